@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Coma.Debugger
+{
+	public class GameDebugger : MonoBehaviour
+	{
+		public bool allies = false;
+		public bool enemies = false;
+	}
+}

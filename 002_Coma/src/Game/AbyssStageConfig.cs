@@ -1,0 +1,15 @@
+/////////////////////////////////////////////////////////////////////
+// DefenseStage
+//-------------------------------------------------------------------
+using UnityEngine;
+using CDC = CommonDataClass;
+//-------------------------------------------------------------------
+namespace Coma.Game
+{
+	/// <summary>
+	/// Abyss stages use the defence settings unchanged.
+	/// </summary>
+	public class AbyssStageConfig : DefenseStageConfig
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Coma.Game
+{	
+	//! The ActorAttackStock class
+	/// 
+	public class ActorAttackStock : ActorStock<ActorAttackOrder>
+	{
+
+	}
+}

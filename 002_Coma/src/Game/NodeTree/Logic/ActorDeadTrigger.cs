@@ -1,0 +1,64 @@
+namespace Coma.Game.NodeTree.Logic
+{
+    using Coma.Game.Event;
+    using System.Linq;
+
+    /// <summary>
+    /// Fires when an actor dies, filtered by optional sender and target lists, and exposes both
+    /// actors.
+    /// </summary>
+    [System.Serializable]
+    [NodeCategory("Actor")]
+    public class ActorDeadTrigger : Trigger, IValue, IDummy
+    {
+        [ValueInput(typeof(IValue<Actor>))]
+        public NodeInput senders;
+        [ValueInput(typeof(IValue<Actor>))]
+        public NodeInput targets;
+
+        [ValueOutput(typeof(IValue<Actor>))]
+        public Actor sender;
+        [ValueOutput(typeof(IValue<Actor>))]
+        public Actor target;
+
+        private void Awake()
+        {
+            this.RegisterNodeInput(senders);
+            this.RegisterNodeInput(targets);
+        }
+
+        public override void OnReady()
+        {
+            EventManager.Add<ActorDead>(this.OnActorDead);
+        }
+
+        private void OnActorDead(ActorDead data)
+        {
+            // Ignored while the trigger is not hitable.
+            if (hitable is false)
+            {
+                return;
+            }
+
+            var sender = (Character)data.sender.instance;
+            var target = (Character)data.target.instance;
+
+            // Runs on every death event, before the filters are checked.
+            Execute();
+
+            var senders = this.senders.ToValues<Actor>();
+            var targets = this.targets.ToValues<Actor>();
+
+            // An empty list matches any actor, so unconnected inputs accept every death.
+            if (senders.Count == 0 || senders.Contains(sender))
+            {
+                if (targets.Count == 0 || targets.Contains(target))
+                {
+                    this.sender = (Character)data.sender;
+                    this.target = (Character)data.target;
+                    OnHitted();
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using Coma.Extensions;
+
+namespace Coma.Game.NodeTree.Logic
+{
+	/// <summary>
+	/// Subclasses choose the next branch themselves by setting next in Execute.
+	/// </summary>
+	[NodeConnect(NodeConnectType.Head)]
+	[Serializable()]
+	public abstract class Selector : Branch
+	{
+	}
+}

@@ -1,0 +1,27 @@
+namespace Coma.Game.NodeTree.Logic
+{
+    using System;
+
+    /// <summary>
+    /// Mirrors its string source input.
+    /// </summary>
+    [Serializable]
+    public class StringVariable : Variable<String>
+    {
+        [ValueInput(typeof(IValue<String>))]
+        public NodeInputString source;
+
+        private void Awake()
+        {
+            RegisterNodeInput(source);
+        }
+
+        /// <summary>
+        /// Copies the source input every update, so the value is at most one update behind.
+        /// </summary>
+        public override void Update()
+        {
+            base.m_value = source.value;
+        }
+    }
+}

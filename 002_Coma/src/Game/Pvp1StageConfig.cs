@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Coma.Game
+{
+	/// <summary>
+	/// Adds nothing to the PvP settings.
+	/// </summary>
+	public class Pvp1StageConfig : PvpStageConfig
+	{}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Coma.Game
+{
+	/// <summary>
+	/// Training stages use only the shared StageConfig settings.
+	/// </summary>
+	public class TrainingStageConfig : StageConfig
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Coma.Game
+{
+	/// <summary>
+	/// Treasure stages use only the shared StageConfig settings.
+	/// </summary>
+	public class TreasureStageConfig : StageConfig
+	{
+	}
+}

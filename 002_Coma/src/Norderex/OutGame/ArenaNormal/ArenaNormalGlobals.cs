@@ -1,0 +1,22 @@
+using Newtonsoft.Json.Linq;
+using System;
+
+namespace Norderex.OutGame.ArenaNormal
+{
+	public class ArenaNormalGlobals
+	{
+		public static void StartArenaNormal(long targetUserID)
+		{
+			// The stage ID is read when the response arrives, not when the fight starts, so
+			// changing selectedStageID in between changes the stage used.
+			Action<JObject> callback = delegate (JObject visit_info)
+			{
+				ArenaRank.ArenaRankGlobals.gotoArenaReady(ArenaNormalGlobals.selectedStageID, visit_info, "ArenaNormal");
+			};
+
+			Norderex.OutGame.ArenaRank.ArenaRankUILogic.Request_VisitAccount(targetUserID, callback);
+		}
+
+		public static int selectedStageID = 0;
+	}
+}

@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Newtonsoft.Json.Linq;
+using CommonDataClass;
+using Norderex.OutGame.UILogicEvent;
+using Norderex.Data;
+using Norderex.Network;
+using Norderex.UI.Component;
+using Norderex.Utility;
+
+namespace Norderex.OutGame.Event
+{
+    /// <summary>
+    /// Lists the cash-consume reward tiers of the current event, ordered by the spend amount each
+    /// tier needs, with the event end date above them.
+    /// </summary>
+    public class ContentCashConsume : ZENMETORContainerBase
+    {
+        [Serializable]
+        public struct UIElements
+        {
+            [Tooltip("스크롤 목록")]
+            public SBBUIScrollView scrollView;
+
+            [Tooltip("이벤트 종료일 : 제목")]
+            public UILabel label_endDateTitle;
+
+            [Tooltip("이벤트 종료일 : 값")]
+            public UILabel label_endDateValue;
+        }
+
+        [Tooltip("UI 요소들")]
+        public UIElements uiElements;
+
+        private List<PeriChargeConsumeEventProperty> dataProvider = null;
+
+        void Start()
+        {
+            // Localize static texts.
+            ZENMETORTextUtil.localize(uiElements.label_endDateTitle, "UI.Event.Gunshot.EndDateOfEvent");
+
+            // Initialize list.
+            uiElements.scrollView.onInitializeItem = onInitializeItem;
+
+            // Register event listeners.
+            EventManager.Add<Event_EventListChanged>(OnEventListChanged);
+
+            // Clear once.
+            reset();
+
+            // Initial data update.
+            update();
+        }
+
+        /// <summary>
+        /// Clears the end date and empties the list; used when no consume event exists and once
+        /// before the first update.
+        /// </summary>
+        private void reset()
+        {
+            ZENMETORTextUtil.localize(uiElements.label_endDateValue);
+
+            dataProvider = null;
+            uiElements.scrollView.SetDataCount(0);
+        }
+
+        private void update()
+        {
+            // Without an event, getEvent would have nothing to read, so the panel is cleared
+            // instead.
+            if (!EventGlobals.allEventData.cashConsumeEvent.hasEvent)
+            {
+                reset();
+                return;
+            }
+
+            var configuration = EventGlobals.allEventData.cashConsumeEvent.getEvent();
+            System.DateTime end = NetworkManager.Instance.ConvertUTCTimeToAccountLocalTime(configuration.endDate);
+            ZENMETORTextUtil.setDateTimeFormat(uiElements.label_endDateValue, end);
+
+            // Tiers arrive as a JSON array string; sorting by conditionPeri puts the cheapest tier
+            // first.
+            dataProvider = JArray.Parse(configuration.detailConsume).ToObject<List<PeriChargeConsumeEventProperty>>();
+            dataProvider.Sort
+            (
+                delegate (PeriChargeConsumeEventProperty x, PeriChargeConsumeEventProperty y)
+                {
+                    return x.conditionPeri.CompareTo(y.conditionPeri);
+                }
+            );
+
+            uiElements.scrollView.SetDataCount(dataProvider.Count);
+        }
+
+        private void onInitializeItem(UnityEngine.GameObject go, int index)
+        {
+            // The scroll view passes index -1 for a row with no data, which is cleared rather than
+            // filled.
+            if (-1 == index)
+            {
+                go.GetComponent<ContentCashConsumeListItem>().reset();
+            }
+            else
+            {
+                go.GetComponent<ContentCashConsumeListItem>().setData(dataProvider[index]);
+            }
+        }
+
+        #region Event Listeners
+
+        /// <summary>
+        /// Rebuilds the list whenever the event list changes, so claimed tiers and new progress
+        /// show up.
+        /// </summary>
+        private void OnEventListChanged(Event_EventListChanged e)
+        {
+            update();
+        }
+
+        #endregion
+    }
+}

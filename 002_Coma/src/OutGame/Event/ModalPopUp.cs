@@ -1,0 +1,9 @@
+namespace Coma.OutGame.Event
+{
+    using UnityEngine;
+    using Coma.Base;
+    using Coma.Client;
+    using Coma.Data;
+
+
+}

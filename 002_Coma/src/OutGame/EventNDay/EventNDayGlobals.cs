@@ -1,0 +1,9 @@
+namespace Coma.OutGame.EventNDay
+{
+    public class EventNDayGlobals
+    {
+
+        public static EventNDayData data = new EventNDayData();
+
+    }
+}
