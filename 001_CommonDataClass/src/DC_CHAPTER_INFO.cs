@@ -1,4 +1,3 @@
-using CommonDataClass.DBUtility;
 
 namespace CommonDataClass
 {

@@ -1,5 +1,4 @@
 using System;
-using CommonDataClass.DBUtility;
 
 namespace CommonDataClass
 {
