@@ -1,0 +1,208 @@
+// Stands in for NGUI's tweens (UITweener, TweenPosition/Scale/Alpha/Rotation) and TypewriterEffect: they run over the engine's frames and then run onFinished.
+using System.Collections.Generic;
+using UnityEngine;
+
+public abstract class UITweener : MonoBehaviour
+{
+	public AnimationCurve animationCurve;
+	public float delay;
+	public float duration = 1f;
+	public bool ignoreTimeScale = true;
+	public List<EventDelegate> onFinished = new List<EventDelegate>();
+	float mFactor;
+	float mDirection = 1f;
+	float mDelayLeft;
+	bool mStarted;
+
+	/// <summary>Waits out the delay, then moves the factor by the frame's share of the duration; at the end it stops and runs onFinished.</summary>
+	void Update()
+	{
+		float delta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
+		if (!mStarted)
+		{
+			mStarted = true;
+			mDelayLeft = delay;
+		}
+		if (mDelayLeft > 0f)
+		{
+			mDelayLeft -= delta;
+			return;
+		}
+		mFactor += (duration > 0f ? delta / duration : 1f) * mDirection;
+		bool done = mFactor >= 1f || mFactor <= 0f;
+		Sample(Mathf.Clamp01(mFactor));
+		if (!done) return;
+		enabled = false;
+		EventDelegate.Execute(onFinished);
+	}
+
+	void Sample(float factor) { OnUpdate(animationCurve != null ? animationCurve.Evaluate(factor) : factor); }
+
+	protected abstract void OnUpdate(float factor);
+
+	public void PlayForward() { Play(1f); }
+	public void PlayReverse() { Play(-1f); }
+
+	void Play(float direction)
+	{
+		mDirection = direction;
+		mFactor = Mathf.Clamp01(mFactor);
+		enabled = true;
+	}
+
+	public void ResetToBeginning()
+	{
+		mStarted = false;
+		mFactor = mDirection < 0f ? 1f : 0f;
+		Sample(mFactor);
+	}
+
+	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
+	public void RemoveOnFinished(EventDelegate del) { onFinished.Remove(del); }
+
+	/// <summary>The object's tween of type T (added if missing), restarted forward over the duration.</summary>
+	public static T Begin<T>(GameObject go, float duration) where T : UITweener
+	{
+		T comp = go.GetComponent<T>();
+		if (comp == null) comp = go.AddComponent<T>();
+		comp.mStarted = false;
+		comp.mFactor = 0f;
+		comp.mDirection = 1f;
+		comp.duration = duration;
+		comp.enabled = true;
+		return comp;
+	}
+}
+
+public class TweenPosition : UITweener
+{
+	public Vector3 from, to;
+
+	protected override void OnUpdate(float f) { transform.localPosition = from * (1f - f) + to * f; }
+
+	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
+	{
+		TweenPosition comp = Begin<TweenPosition>(go, duration);
+		comp.from = go.transform.localPosition;
+		comp.to = pos;
+		return comp;
+	}
+}
+
+public class TweenScale : UITweener
+{
+	public Vector3 from = Vector3.one, to = Vector3.one;
+
+	protected override void OnUpdate(float f) { transform.localScale = from * (1f - f) + to * f; }
+
+	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
+	{
+		TweenScale comp = Begin<TweenScale>(go, duration);
+		comp.from = go.transform.localScale;
+		comp.to = scale;
+		return comp;
+	}
+}
+
+public class TweenRotation : UITweener
+{
+	public Quaternion from = Quaternion.identity, to = Quaternion.identity;
+
+	protected override void OnUpdate(float f) { transform.localRotation = Quaternion.Slerp(from, to, f); }
+
+	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
+	{
+		TweenRotation comp = Begin<TweenRotation>(go, duration);
+		comp.from = go.transform.localRotation;
+		comp.to = rot;
+		return comp;
+	}
+}
+
+/// <summary>Fades the widget or panel on its object, or the first one under it.</summary>
+public class TweenAlpha : UITweener
+{
+	public float from = 1f, to = 1f;
+
+	UIRect rect
+	{
+		get
+		{
+			UIRect r = GetComponent<UIRect>();
+			return r != null ? r : GetComponentInChildren<UIRect>();
+		}
+	}
+
+	protected override void OnUpdate(float f)
+	{
+		UIRect r = rect;
+		if (r != null) r.alpha = Mathf.Lerp(from, to, f);
+	}
+
+	public static TweenAlpha Begin(GameObject go, float duration, float alpha)
+	{
+		TweenAlpha comp = Begin<TweenAlpha>(go, duration);
+		UIRect r = comp.rect;
+		comp.from = r != null ? r.alpha : 1f;
+		comp.to = alpha;
+		return comp;
+	}
+}
+
+/// <summary>Shows its label's text a few characters at a time, then runs onFinished.</summary>
+public class TypewriterEffect : MonoBehaviour
+{
+	public int charsPerSecond = 20;
+	public List<EventDelegate> onFinished = new List<EventDelegate>();
+	string mFullText;
+	float mShown;
+	bool mActive;
+	bool mReset = true;
+
+	public bool isActive { get { return mActive; } }
+
+	void OnEnable()
+	{
+		mReset = true;
+		mActive = true;
+	}
+
+	/// <summary>Starts again from the first character of the label's current text.</summary>
+	public void ResetToBeginning()
+	{
+		mReset = true;
+		mActive = true;
+	}
+
+	UILabel label { get { return GetComponent<UILabel>(); } }
+
+	void Capture()
+	{
+		mReset = false;
+		mFullText = label != null ? label.text : "";
+		mShown = 0f;
+	}
+
+	void Update()
+	{
+		if (!mActive) return;
+		if (mReset) Capture();
+		mShown += charsPerSecond * Time.deltaTime;
+		if (mShown < mFullText.Length)
+		{
+			if (label != null) label.text = mFullText.Substring(0, (int)mShown);
+			return;
+		}
+		Finish();
+	}
+
+	/// <summary>Shows the whole text at once and runs onFinished.</summary>
+	public void Finish()
+	{
+		if (!mActive) return;
+		if (mReset) Capture();
+		mActive = false;
+		if (label != null) label.text = mFullText;
+		EventDelegate.Execute(onFinished);
+	}
+}

@@ -1,0 +1,73 @@
+// Stands in for NGUI's UICamera: the event sender. Touches come from the player's commands through Click; selection and the touch state are kept.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UICamera : MonoBehaviour
+{
+	public class MouseOrTouch
+	{
+		public GameObject pressed;
+		public GameObject dragged;
+	}
+
+	public delegate void BoolDelegate(GameObject go, bool state);
+
+	static List<UICamera> list = new List<UICamera>();
+	static GameObject mSelected;
+
+	public static BoolDelegate onSelect;
+	public static Camera currentCamera;
+	public static MouseOrTouch currentTouch;
+	public static Vector2 lastEventPosition;
+
+	public bool allowMultiTouch = true;
+	public bool useMouse = true;
+	public bool useTouch = true;
+
+	/// <summary>The camera of the first event sender.</summary>
+	public static Camera mainCamera { get { return list.Count > 0 ? list[0].GetComponent<Camera>() : null; } }
+
+	/// <summary>Changing the selection tells the old object OnSelect(false) and the new one OnSelect(true), through onSelect too.</summary>
+	public static GameObject selectedObject
+	{
+		get { return mSelected; }
+		set
+		{
+			if (mSelected == value) return;
+			GameObject old = mSelected;
+			mSelected = value;
+			if (old != null)
+			{
+				if (onSelect != null) onSelect(old, false);
+				old.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);
+			}
+			if (value != null)
+			{
+				if (onSelect != null) onSelect(value, true);
+				value.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+	}
+
+	void OnEnable() { list.Add(this); }
+	void OnDisable() { list.Remove(this); }
+
+	/// <summary>
+	/// A tap on the object, as a touch on the screen gives it: OnPress(true), selection, OnPress(false), OnClick
+	/// (which runs a UIButton's onClick, a UIToggle's switch and a UIEventTrigger's lists). An inactive object,
+	/// or one whose collider is off, takes no touch; then this answers false.
+	/// </summary>
+	public static bool Click(GameObject go)
+	{
+		Collider c = go != null ? go.GetComponent<Collider>() : null;
+		if (go == null || !go.activeInHierarchy || (c != null && !c.enabled)) return false;
+		currentCamera = mainCamera;
+		currentTouch = new MouseOrTouch { pressed = go };
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		selectedObject = go;
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		currentTouch = null;
+		return true;
+	}
+}
