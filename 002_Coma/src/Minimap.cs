@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Coma;
 using Coma.Utility;
-using Coma.Global;
 using Coma.Game;
 using Coma.Game.Event;
 using System.IO;

@@ -1,10 +1,8 @@
 using UnityEngine;
-using Common;
 using Coma.Data;
 using Coma.Game;
 using Coma.Game.Event;
 using Coma.Utility;
-using Coma.OutGame.GUI;
 using Coma.Game.GUI;
 using Coma.OutGame;
 using Coma.OutGame.Event;

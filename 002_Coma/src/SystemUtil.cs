@@ -7,7 +7,6 @@ using Coma.OutGame.Event;
 
 namespace Coma
 {
-    using Coma.UnityUtil;
 
     /// <summary>
     /// System 관련 유틸리티 함수 정의

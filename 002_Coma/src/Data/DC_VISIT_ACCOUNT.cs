@@ -1,4 +1,3 @@
-using Coma.Manager;
 using Coma.Utility;
 using CommonDataClass;
 using Newtonsoft.Json;

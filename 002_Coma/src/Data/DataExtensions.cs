@@ -15,7 +15,6 @@ namespace Coma.Data
 	using Coma.OutGame;
 	using Coma.OutGame.Guild;
 	using Coma.OutGame.Event;
-	using GameManager;
 
 	public static class DataExtensions
 	{

@@ -11,8 +11,6 @@ using Coma.Data;
 using Coma.Data.UILogic;
 using CommonDataClass;
 using Coma.OutGame;
-using Coma.OutGame.LogicBehaviour;
-using Coma.OutGame.UILogic;
 using Coma.OutGame.UILogicEvent;
 using Coma.Network;
 using Newtonsoft.Json;

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Coma.Game.AI;
-using Coma.Game.Data;
 using Coma.Game.Event;
-using Coma.Resource;
 using Coma.Utility;
 using UnityEngine;
 

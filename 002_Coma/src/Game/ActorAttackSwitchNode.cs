@@ -2,9 +2,7 @@ using System;
 using UnityEngine;
 using CommonDataClass;
 using Coma.Data;
-using Coma.Motion;
 using Coma.Phases;
-using Coma.IdleActions;
 using Coma.Network;
 using Coma.Utility;
 

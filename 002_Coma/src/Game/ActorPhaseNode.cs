@@ -1,9 +1,7 @@
 using UnityEngine;
 using CommonDataClass;
 using Coma.Data;
-using Coma.Motion;
 using Coma.Phases;
-using Coma.IdleActions;
 using Coma.Network;
 using Coma.Utility;
 

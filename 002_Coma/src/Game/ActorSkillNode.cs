@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using CommonDataClass;
-using Coma.IdleActions;
 using Coma.Network;
 using Coma.Utility;
 

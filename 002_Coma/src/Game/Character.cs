@@ -9,7 +9,6 @@ namespace Coma.Game
     using Coma.Game.AI;
     using Coma.Game.Event;
     using Coma.Game.GUI;
-    using Coma.Resource;
     using Coma.Utility;
     using Coma.Data;
 

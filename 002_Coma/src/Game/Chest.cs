@@ -1,7 +1,6 @@
 using UnityEngine;
 using Coma.Utility;
 using Coma.Game.Event;
-using Coma.Unit;
 
 namespace Coma.Game {
 	public class Chest : Item {

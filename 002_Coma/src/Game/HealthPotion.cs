@@ -1,6 +1,5 @@
 using UnityEngine;
 using Coma.Game.Event;
-using Coma.Unit;
 
 namespace Coma.Game {
 	public class HealthPotion : Item {

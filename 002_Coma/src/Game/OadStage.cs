@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Coma.Data;
 using Coma.Game.Event;
-using Coma.Game.Utility;
 using CommonDataClass;
 using Newtonsoft.Json.Linq;
 using DC = Coma.Data.DataConvert;

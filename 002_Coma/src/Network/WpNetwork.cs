@@ -1,8 +1,6 @@
 namespace Coma.Network
 {
     using UnityEngine;
-    using Coma.Base;
-    using Coma.Client;
     using Coma.Data;
 
     /// <summary>

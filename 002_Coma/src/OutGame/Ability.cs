@@ -5,7 +5,6 @@ using Coma.Game.Event;
 using Coma.OutGame.Event;
 using Coma.OutGame.Popup;
 using Coma.Utility;
-using Coma.OutGame.CommonUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -4,7 +4,6 @@ using UnityEngine;
 
 using Coma.Data;
 using Coma.Utility;
-using ZENMETOR.Extension;
 
 
 namespace Coma.OutGame {

@@ -1,7 +1,6 @@
 using CommonDataClass;
 using Coma.Data;
 using Coma.Game;
-using Coma.Scene;
 using Coma.UI;
 using Coma.Utility;
 using System;

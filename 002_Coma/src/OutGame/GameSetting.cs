@@ -10,7 +10,6 @@ using CommonDataClass;
 using Coma.Network;
 
 using Coma.Data;
-using Coma.Sound;
 using Coma.Game;
 using Coma.Game.Event;
 

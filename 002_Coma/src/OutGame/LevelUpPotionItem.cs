@@ -1,13 +1,11 @@
 using UnityEngine;
 using Coma.Data;
 using CommonDataClass;
-using MIVATIX;
 using Newtonsoft.Json.Linq;
 using Coma.Network;
 using Coma.Utility;
 using Coma.OutGame.Event;
 using Coma.Game.GUI;
-using Coma.Extension;
 
 namespace Coma.OutGame
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Coma.Data;
 using CommonDataClass;
-using MIVATIX;
 using Coma.Utility;
 using Newtonsoft.Json.Linq;
 using Coma.Network;

@@ -1,11 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using Coma.Base;
 using Coma.Data;
 using Coma.UI;
 using UnityEngine;
-using Coma.MonoBehaviourSingleton;
-using Coma.Util;
 using Coma.Utility;
 using Fighter = global::CommonDataClass.DC_CHARACTER;
 

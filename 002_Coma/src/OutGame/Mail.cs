@@ -8,7 +8,6 @@ namespace Coma.OutGame
 	using Coma.Network;
 	using Coma.UI;
 	using Coma.UI.Component;
-	using Coma.UI.Manager;
 	using Coma.Utility;
 	using Newtonsoft.Json.Linq;
 	using System;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Coma.Data;
 using Coma.OutGame.Event;
-using Coma.Consts;
 using Coma.UI.Component;
 using Coma.Utility;
 using Coma.OutGame.UILogicEvent;

@@ -13,7 +13,6 @@ using Coma.OutGame.Event;
 using Coma.OutGame.UILogicEvent;
 using Coma.UI.Component;
 using Coma.Utility;
-using Coma.Game.GameLogic;
 
 namespace Coma.OutGame
 {

@@ -1,6 +1,5 @@
 namespace Coma.OutGame
 {
-using Coma.UI.Container;
 using Coma.Utility;
 using UnityEngine;
 

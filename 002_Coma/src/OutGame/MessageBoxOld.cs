@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Coma.UI.Container;
 using UnityEngine;
 
 namespace Coma.OutGame

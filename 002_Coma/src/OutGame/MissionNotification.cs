@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Coma.Data;
 using Coma.Utility;
-using Coma.UI.Container;
 
 /// <summary>
 /// Banner that shows completed missions one at a time from a shared static queue, which other code

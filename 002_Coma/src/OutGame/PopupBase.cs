@@ -1,4 +1,3 @@
-using Coma.UI.Container;
 using UnityEngine;
 
 namespace Coma.OutGame

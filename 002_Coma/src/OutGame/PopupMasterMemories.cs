@@ -5,7 +5,6 @@ using UnityEngine;
 using Coma.Data;
 using Coma.Game;
 using Coma.Utility;
-using Coma.UI.Container;
 
 
 namespace Coma.OutGame

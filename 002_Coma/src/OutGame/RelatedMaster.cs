@@ -2,7 +2,6 @@ using Coma.Utility;
 using CommonDataClass;
 using Coma.Data;
 using Coma.OutGame;
-using Coma.OutGame.CommonUI;
 using Coma.Game.Event;
 using Coma.OutGame.Event;
 using System;

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Coma.Data;
-using ZENMETOR.NGUI;
 
 
 namespace Coma.OutGame {

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using CommonDataClass;
 
-using Coma.Game.Resource;
 using Coma.Utility;
 using Coma.Data;
 using Coma.OutGame.Event;

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Unity;
+using Coma.Utility;
 using UnityEngine;
 
 namespace Coma.Test

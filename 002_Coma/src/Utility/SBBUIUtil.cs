@@ -7,8 +7,6 @@ using UnityEngine;
 using Newtonsoft.Json.Linq;
 using CommonDataClass;
 using ComaData = Coma.Data;
-using SimpleBinary;
-using CommonAccount;
 using Coma.Network;
 using Coma.OutGame;
 using Coma.Data;

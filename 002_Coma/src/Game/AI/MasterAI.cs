@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Coma.Game;
-using Coma.Game.Action;
 using Coma.Game.Event;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Coma.Game.Action;
 using Coma.Game.Event;
 using UnityEngine;
 

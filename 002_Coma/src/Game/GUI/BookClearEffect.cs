@@ -10,7 +10,6 @@ namespace Coma.Game.GUI
     using System;
     using System.Collections;
     using Coma.OutGame;
-    using UMM = Coma.Data.UIManagement.UIMessageManager;
 
     /// <summary>
     /// Popup that shows a book clear message and then the list of unlocked books, each for a set

@@ -6,7 +6,6 @@ using Coma.Utility;
 using Coma.Game.Event;
 using CommonDataClass;
 using Coma.Network;
-using Coma.OutGame.Item;
 using Coma.Data.Server;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Coma.Utility;
 using Coma.Game.Event;
-using Coma.Unit;
 
 namespace Coma.Game.GUI {
 	/// <summary>

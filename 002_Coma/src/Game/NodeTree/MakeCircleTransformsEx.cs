@@ -1,6 +1,4 @@
 using System;
-using Coma.Entity;
-using Coma.Extensions;
 using UnityEngine;
 
 namespace Coma.Game.NodeTree

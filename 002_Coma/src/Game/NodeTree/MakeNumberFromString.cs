@@ -1,5 +1,4 @@
 using System;
-using Coma.Extensions;
 
 namespace Coma.Game.NodeTree
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Coma.Extensions;
 
 namespace Coma.Game.NodeTree
 {

@@ -1,5 +1,4 @@
 using Coma.Game.Event;
-using Coma.Game.View;
 using Coma.Utility;
 using System.Collections;
 using UnityEngine;

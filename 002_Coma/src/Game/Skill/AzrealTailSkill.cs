@@ -1,4 +1,3 @@
-using Coma.Game.View;
 using Coma.Utility;
 using System.Collections;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Coma.Game.View;
 using System.Collections;
 using UnityEngine;
 

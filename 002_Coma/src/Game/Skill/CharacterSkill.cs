@@ -1,4 +1,3 @@
-using Coma.Game.View;
 using UnityEngine;
 
 namespace Coma.Game.Skill

@@ -1,5 +1,4 @@
 using Coma.Game.Event;
-using Coma.Game.View;
 using System.Collections;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ namespace Coma.OutGame.AbyssNest
 {
     using UnityEngine;
     using Coma.Data;
-    using Coma.Base;
 
     /// <summary>
     /// Abyss nest run outcome; None (0) is the default value of an unset field.

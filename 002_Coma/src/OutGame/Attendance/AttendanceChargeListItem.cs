@@ -1,6 +1,5 @@
 using Coma.Data;
 using Coma.Game.GUI;
-using Coma.Localize;
 using Coma.Utility;
 using CommonDataClass;
 using UnityEngine;

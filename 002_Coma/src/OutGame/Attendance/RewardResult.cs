@@ -7,7 +7,6 @@ using Coma.Data.Server;
 using Coma.Game.GUI;
 using Coma.OutGame.UILogicEvent;
 using Coma.Utility;
-using Coma.Utility.ZENMETORHelper;
 using Coma.UI.Component;
 
 namespace Coma.OutGame.Attendance {

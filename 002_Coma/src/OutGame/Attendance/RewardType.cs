@@ -3,7 +3,6 @@ namespace Coma.OutGame.Attendance
     using System;
     using UnityEngine;
     using SystemTime = System.DateTime;
-    using Coma.Base;
     using Coma.Data;
     using Coma.SoundManager;
 

@@ -1,10 +1,8 @@
 using CommonDataClass;
 using Coma.Data;
-using Coma.Library;
 using Coma.OutGame.Event;
 using Coma.UI;
 using Coma.UI.Component;
-using Coma.UI.OutGame;
 using Coma.Utility;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,9 +1,6 @@
 using CommonDataClass;
-using ChatServerProtocol;
 using Coma.Data;
-using Coma.Library;
 using Coma.Network;
-using Coma.Resource;
 using Coma.UI;
 using Coma.Utility;
 using System;

@@ -1,6 +1,5 @@
 using CommonDataClass;
 using Coma.Data;
-using Coma.Library;
 using Coma.UI;
 using Coma.Utility;
 using System.IO;

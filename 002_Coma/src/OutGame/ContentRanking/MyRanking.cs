@@ -1,8 +1,6 @@
 using CommonDataClass;
 using Coma.Data;
-using Coma.Library;
 using Coma.UI;
-using Coma.UI.OutGame;
 using Coma.Utility;
 using System.IO;
 using UnityEngine;

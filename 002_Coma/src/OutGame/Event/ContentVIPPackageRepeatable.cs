@@ -5,7 +5,6 @@ using Coma.OutGame.UILogicEvent;
 using Coma.UI.Component;
 using Coma.Utility;
 using CommonDataClass;
-using GLS_COMMON;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using GLS_COMMON;
 using Coma.Utility;
 using Coma.Data;
 using Coma.OutGame.UILogicEvent;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.IO.Compression;
 using Coma;
-using ChatClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

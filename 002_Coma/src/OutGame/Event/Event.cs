@@ -1,7 +1,6 @@
 namespace Coma.OutGame.Event
 {
     using UnityEngine;
-    using Coma.Base;
 
     /// <summary>
     /// None is -1 so that LevelUp takes 0 and the members after it count up from there; inserting a

@@ -3,7 +3,6 @@ using UnityEngine;
 using Coma.Data;
 using Coma.Utility;
 using Coma.OutGame.UILogicEvent;
-using SBS;
 
 namespace Coma.OutGame.Event
 {

@@ -1,6 +1,5 @@
 namespace Coma.OutGame.Event
 {
-    using Coma.Base;
 
     /// <summary>
     /// Raised when a Wi-Fi host is first seen.

@@ -2,7 +2,6 @@ using System;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using System.Collections.Generic;
-using Coma.UI.Container;
 
 namespace Coma.OutGame.Event
 {

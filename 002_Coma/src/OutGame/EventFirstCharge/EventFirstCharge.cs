@@ -6,7 +6,6 @@ using Coma.OutGame.Event;
 using Coma.OutGame.UILogicEvent;
 using Coma.Utility;
 using Newtonsoft.Json.Linq;
-using SBS;
 using System.Collections.Generic;
 using UnityEngine;
 

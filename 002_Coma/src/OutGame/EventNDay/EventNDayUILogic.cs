@@ -8,7 +8,6 @@ namespace Coma.OutGame.EventNDay
     using Data.Server;
     using Game;
     using Network;
-    using UI;
     using Utility;
 
     public class EventNDayUILogic

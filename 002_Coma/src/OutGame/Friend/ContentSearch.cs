@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UI.Message;
 using UnityEngine;
 using CommonDataClass;
 using Coma.OutGame;

@@ -1,4 +1,3 @@
-using UI.Message;
 using UnityEngine;
 using CommonDataClass;
 using Coma.Utility;

@@ -5,7 +5,6 @@ using Coma.Utility;
 using Coma.UI.Component;
 using CommonDataClass;
 using Coma.Data;
-using Toast;
 using Newtonsoft.Json;
 using Coma.OutGame.UILogicEvent;
 using Newtonsoft.Json.Linq;

@@ -1,9 +1,6 @@
 namespace Coma.OutGame.Guild {
-    using Coma.BaseSystem;
     using Coma.Data;
     using Coma.OutGame.UILogicEvent;
-    using Coma.OutGame.ViewModels;
-    using Coma.ResourceManagement;
     using Coma.Utility;
     using CommonDataClass;
     using Newtonsoft.Json.Linq;

@@ -4,7 +4,6 @@ using System;
 using Coma.OutGame.UILogicEvent;
 using Coma.Data;
 using CommonDataClass;
-using Coma.Tutorial;
 
 namespace Coma.OutGame.Guild
 {

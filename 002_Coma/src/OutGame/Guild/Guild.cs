@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Coma.OutGame.Quest;
-using Coma.Tutorial;
 using Newtonsoft.Json;
 using UnityEngine;
 using Coma.Utility;

@@ -1,4 +1,3 @@
-using Coma.Component;
 using Coma.Data;
 using Coma.OutGame.UILogicEvent;
 using Coma.UI.Component;

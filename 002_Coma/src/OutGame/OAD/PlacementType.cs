@@ -1,6 +1,5 @@
 namespace Coma.OutGame.OAD
 {
-	using Coma.Base;
     using Coma.Data;
 
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Coma.UI.Component;
-using Coma.UI.Mgr;
 using Coma.Utility;
 using Coma.Data;
 using Coma.OutGame.UILogicEvent;

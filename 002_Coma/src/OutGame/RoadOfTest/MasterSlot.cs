@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using UnityEngine;
-using Coma.UI.Mgr;
 using Coma.Utility;
 using Coma.Data;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using CommonDataClass;
 using Coma.UI.Component;
-using Coma.UI.Mgr;
 using Coma.Utility;
 using Coma.Data;
 using Coma.OutGame.Event;

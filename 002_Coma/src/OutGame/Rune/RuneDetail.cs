@@ -2,7 +2,6 @@ using Coma.OutGame.UILogicEvent;
 using Coma.Utility;
 using Coma.Data;
 using CommonDataClass;
-using Coma.Controls;
 using UnityEngine;
 
 namespace Coma.OutGame.Rune

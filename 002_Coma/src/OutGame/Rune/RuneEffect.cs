@@ -1,4 +1,3 @@
-using ChatClient;
 using CommonDataClass;
 using Coma.OutGame.UILogicEvent;
 using Coma.Utility;

@@ -1,4 +1,3 @@
-using Coma.Controls;
 using Coma.Data;
 using Coma.OutGame.UILogicEvent;
 using Coma.Utility;

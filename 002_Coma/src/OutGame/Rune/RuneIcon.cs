@@ -3,8 +3,6 @@ using Coma.Data;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
-using Coma.Cs;
-using Coma.Cs.DataClass;
 using Random = UnityEngine.Random;
 
 namespace Coma.OutGame.Rune

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Coma.Cs;
-using Coma.Cs.DataClass;
 using Coma.Data;
 using Coma.OutGame.Event;
 using Coma.OutGame.Rune;

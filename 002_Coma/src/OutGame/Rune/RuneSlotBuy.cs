@@ -2,8 +2,6 @@ using UnityEngine;
 using Coma.Data;
 using Coma.OutGame.UILogicEvent;
 using Coma.Utility;
-using Coma.Cs;
-using Coma.Cs.DataClass;
 
 namespace Coma.OutGame.Rune
 {

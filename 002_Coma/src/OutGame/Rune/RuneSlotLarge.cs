@@ -1,8 +1,5 @@
 using UnityEngine;
-using Coma.Cs.DataClass;
 using Coma.Data;
-using Coma.Cs;
-using Coma.Cs.Collection;
 using Coma.OutGame.Rune;
 using Coma.OutGame.UILogicEvent;
 using Coma.Utility;

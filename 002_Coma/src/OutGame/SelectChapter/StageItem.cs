@@ -4,7 +4,6 @@ using Coma.Data;
 using Coma.Utility;
 using Coma.Game.GUI;
 
-using ZENMETOR.ProtocolStruct;
 
 
 namespace Coma.OutGame.SelectChapter

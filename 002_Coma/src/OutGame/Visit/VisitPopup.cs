@@ -5,7 +5,6 @@ using UnityEngine;
 
 using Newtonsoft.Json.Linq;
 
-using ComaClient;
 
 using Coma.Data;
 using Coma.Network;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using CommonDataClass;
 using Coma.UI.Component;
-using Coma.UI.Def;
 using Coma.OutGame.UILogicEvent;
 namespace Coma.OutGame.WarriorPerform
 {

@@ -408,7 +408,7 @@ namespace Coma.OutGame.WarriorPerform
 			if (data == null || data.status != WarriorPerformSlotStatus.AfterSendAndBeforeCancel)
 				return;
 
-			Coma.OutGame.SceneBase.ShowMessage(Localization.Get("UI.WarriorPerform.SendCancel"), MessageBox.Type.YESNO
+			Coma.SceneBase.ShowMessage(Localization.Get("UI.WarriorPerform.SendCancel"), MessageBox.Type.YESNO
 				, (bool result) =>
 				{
 					// The cancel request is sent only when the player answers yes. Otherwise

@@ -5,8 +5,6 @@ using Coma.OutGame.Event;
 using Coma.OutGame.UILogicEvent;
 using Coma.OutGame.Friend;
 using System.Collections.Generic;
-using Coma.Setting;
-using Coma.Effect;
 using Coma.Utility;
 
 namespace Coma.OutGame.WarriorPerform

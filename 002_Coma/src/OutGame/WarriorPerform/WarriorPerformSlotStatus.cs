@@ -1,7 +1,6 @@
 namespace Coma.OutGame.WarriorPerform
 {
     using UnityEngine;
-    using Coma.Base;
     using Coma.Data;
     using Coma.Network;
 

@@ -2,7 +2,6 @@ namespace Coma.OutGame.Wifi
 {
     using UnityEngine;
     using Newtonsoft.Json;
-    using Coma.Base;
 
     /// <summary>
     /// Bridge to a native Wi-Fi plugin; Final cannot be undone, so Init must succeed again before

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using Coma.Extensions;
-using CDC;
 
 namespace Coma.Game.NodeTree.Logic
 {

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using Coma.Extensions;
 
 namespace Coma.Game.NodeTree.Logic
 {

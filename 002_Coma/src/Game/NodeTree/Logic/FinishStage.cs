@@ -33,7 +33,7 @@ public class FinishStage : Action
     {
         if (!base.Execute()) return false;
 
-        var result = (Coma.Data.UIStageResult)(clear == Clear.Success ? Coma.Data.UIStageResult.WIN : Coma.Data.UIStageResult.LOSE);
+        var result = (Coma.Data.UIStageResult)(clear == Clear.Success ? Coma.Data.UIStageResult.Win : Coma.Data.UIStageResult.Lose);
         var actor  = view.ToValue<Actor>();
 
         // The first Stage found in the scene is used; without one the node does nothing.

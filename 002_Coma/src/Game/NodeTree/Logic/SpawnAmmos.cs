@@ -2,9 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using Coma.Extensions;
 using Transform = Coma.Game.Transform;
-using CDC;
 
 namespace Coma.Game.NodeTree.Logic
 {
