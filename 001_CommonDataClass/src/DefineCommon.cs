@@ -131,7 +131,10 @@ namespace CommonDataClass
 		UNEXPECTED_MISSION, //돌발 미션
 		OAD,				// 통합차원서고 
 		
-		MAX_VALUE
+		MAX_VALUE,
+		exchange,
+		chronos,
+		clearMission,
 	};
 
 	public enum GameModeSubType
@@ -141,7 +144,10 @@ namespace CommonDataClass
 		FRIEND,
 		WIFI,
 		RANKING,
-		MAX_VALUE
+		MAX_VALUE,
+		StageCampaign,
+		StageCampaignEntrance,
+		StageCampaignSub,
 	};
 
 	/// <summary>
@@ -611,6 +617,8 @@ namespace CommonDataClass
 		Transcend_Use_Point_Over = 130001, // 사용 할 수 있는 포인트 초과
 		Transcend_Already_Initialize = 130002, // 이미 초기화한 데이터임
 		Transcend_Max_level = 130003, // 초기화이벤트로 연결되는 레벨 확인 필요
+		COMA_CLIENT_COUPON_ERRCODE_DB_PENDING,
+		COMA_CLIENT_COUPON_ERRCODE_OUT_OF_USABLE_COOLTIME,
 	};
 
 	/// <summary>

@@ -73,5 +73,14 @@ namespace CommonDataClass
         /// Upper bound sentinel; every kind including MASTER lies below it.
         /// </summary>
         MAX_VALUE = 10000000,
+        CURRENCY,
+        GAME_RESOURCE_TYPE_SKILL_PASSIVE_TOOL,
+        GAME_RESOURCE_TYPE_SKILL_ACTIVE_TOOL,
+        BlockPoint,
+        Candy,
+        Soul,
+        WholeSoul,
+        Costume,
+        TREASURE_COIN,
     }
 }

@@ -11,7 +11,11 @@ namespace CommonDataClass
         FORCEQUIT = 3,
         GUILDLEVELUP = 4,
         DELEGATION = 5,
-        CREATE = 6
+        CREATE = 6,
+        Summon,
+        Boss,
+        Quest,
+        Contribute,
     }   
 
 }

@@ -12,6 +12,7 @@ namespace CommonDataClass
         WIN_1STAR = 4,
         WIN_2STAR = 5,
         WIN_3STAR = 6,
-        MAX_VALUE = 7
+        MAX_VALUE = 7,
+        PERFECT,
     }
 }

@@ -248,8 +248,8 @@ namespace Coma
                         // 계산에 사용할 수 있는 데이터.
                         int currentLevel = masterInfo.tc_lv;                                    // 초월 현재 레벨.
                         // Each transcendence level costs the same fixed number of pieces.
-                        int maxLevel = Coma.Utility.SBBUIUtil.getGlobalValue<int>(GlobalValueType.TRANSCENDENCE_MAX_LEVEL);    // 초월 최대 레벨.
-                        int needPieceCount = Coma.Utility.SBBUIUtil.getGlobalValue<int>(GlobalValueType.TRANSCENDENCE_PIECE);  // 초월 1레벨업에 필요한 피스 개수.
+                        int maxLevel = Coma.Utility.SBBUIUtil.getGlobalValue<int>(GlobalValueType.TRANSCEND_MAX_LEVEL);    // 초월 최대 레벨.
+                        int needPieceCount = Coma.Utility.SBBUIUtil.getGlobalValue<int>(GlobalValueType.TRANSCEND_COMMON_CHAR_PARTS_USE);  // 초월 1레벨업에 필요한 피스 개수.
 
                         // 현재 레벨부터 마스터 마지막 레벨까지 샀을 때 필요한 피스의 합을 구하기.
                         for (int i = currentLevel; i < maxLevel; ++i)
@@ -357,7 +357,7 @@ namespace Coma
 
                     case ViewMode.TranscendenceGrade: // 초월 : 승급 가능.
                         {
-                            int perTranscendencePieceCount = Coma.Utility.SBBUIUtil.getGlobalValue<int>(GlobalValueType.TRANSCENDENCE_PIECE);
+                            int perTranscendencePieceCount = Coma.Utility.SBBUIUtil.getGlobalValue<int>(GlobalValueType.TRANSCEND_COMMON_CHAR_PARTS_USE);
                             int currentPieceCount = (parts != null) ? parts.amount : 0;
                             int needPieceCount = perTranscendencePieceCount;
 

@@ -1,10 +1,8 @@
 using CommonDataClass;
 using Coma.OutGame.AbyssNest;
 using Coma.OutGame.ArenaRank;
-using Coma.OutGame.ChaosForest;
-using Coma.OutGame.TreasureHunter;
+using Coma.OutGame;
 using Coma.OutGame.WarriorPerform;
-using SchemeData_Manage;
 using System.Collections.Generic;
 
 namespace Coma.Data
@@ -48,7 +46,7 @@ namespace Coma.Data
             int openLv = 0;
 
             // 비기 시스템
-            openLv = (int)GlobalValueTable.Get((int)GlobalValueType._10001).valueNum;
+            openLv = (int)GlobalValueTable.Get((int)GlobalValueType.CORE_SYSTEM_OPEN_LEVEL).valueNum;
             // An exact match, so a level-up that jumps past openLv never raises the flag.
             if (lv == openLv)
             {
@@ -56,7 +54,7 @@ namespace Coma.Data
             }
 
             // 룬 시스템
-            openLv = (int)GlobalValueTable.Get((int)GlobalValueType._10003).valueNum;
+            openLv = (int)GlobalValueTable.Get((int)GlobalValueType.RUNE_SYSTEM_OPEN_LEVEL).valueNum;
             if (lv == openLv)
             {
                 runeOpened = true;
@@ -69,7 +67,7 @@ namespace Coma.Data
         public static bool CheckNewAccountProperty()
         {
             // 종족 특성 시스템 오픈 검사
-            bool opened = checkUnlockedSystem(GlobalValueType._10002);
+            bool opened = checkUnlockedSystem(GlobalValueType.PROPERTY_SYSTEM_OPEN_LEVEL);
             if (opened == false)
             {
                 return false;
@@ -116,7 +114,7 @@ namespace Coma.Data
         public static bool CheckNewCore()
         {
             // 비기 시스템 오픈 여부 검사
-            bool opened = checkUnlockedSystem(GlobalValueType._10001);
+            bool opened = checkUnlockedSystem(GlobalValueType.CORE_SYSTEM_OPEN_LEVEL);
             if (opened == false)
             {
                 return false;
@@ -140,7 +138,7 @@ namespace Coma.Data
         public static bool CheckNewRune()
         {
             // 룬 시스템 오픈 여부 검사
-            bool opened = checkUnlockedSystem(GlobalValueType._10003);
+            bool opened = checkUnlockedSystem(GlobalValueType.RUNE_SYSTEM_OPEN_LEVEL);
             if (opened == false)
             {
                 return false;
@@ -206,7 +204,7 @@ namespace Coma.Data
                 case (int)ExtraGameModeID.ArenaNormal:
                     // Sorted by pointNum, so mode[0] is the cheapest normal PVP stage; enough
                     // pvp_pts for it counts as new.
-                    var mode = ExtraGameModeStage.FindAll(e => e.modeType == (int)EGameMode.PVP && e.gameModeSubType == (int)EPVPMode.NORMAL);
+                    var mode = ExtraGameModeStage.FindAll(e => e.modeType == (int)GameModeType.ARENA && e.gameModeSubType == (int)GameModeSubType.NORMAL);
                     mode.Sort((x, y) => { return x.pointNum.CompareTo(y.pointNum); });
                     if (mode.Count > 0 && Singleton<DataManager>.Instance.accountInfo.pvp_pts >= mode[0].pointNum)
                         return true;
@@ -214,7 +212,7 @@ namespace Coma.Data
                 case (int)ExtraGameModeID.DailyQuest:
                     // True while today's quest count is below the daily limit in global value _16,
                     // for example 2 done of 3.
-                    if (Singleton<DataManager>.Instance.accountInfo.day_qst_cnt < (int)GlobalValueTable.Get((int)GlobalValueType._16).valueNum)
+                    if (Singleton<DataManager>.Instance.accountInfo.day_qst_cnt < (int)GlobalValueTable.Get((int)GlobalValueType.DAILYQUEST_PLAY_NUM).valueNum)
                         return true;
                     break;
                 case (int)ExtraGameModeID.TreasureHunter:
@@ -247,7 +245,7 @@ namespace Coma.Data
                         var info = AbyssNestGlobals.getGameInfo(i);
                         if (info != null)
                         {
-                            if (info.gameState == GameState.Ready || info.gameState == GameState.OnGoing)
+                            if (info.gameState == GameState.None || info.gameState == GameState.OnGoing)
                             {
                                 return true;
                             }
@@ -259,7 +257,7 @@ namespace Coma.Data
                 case (int)ExtraGameModeID.Raid:
                     // Same rule as normal arena, with raid tickets against the cheapest normal
                     // raid stage.
-                    var raidMode = ExtraGameModeStage.FindAll(e => e.modeType == (int)EGameMode.RAID && e.gameModeSubType == (int)ERaidMode.NORMAL);
+                    var raidMode = ExtraGameModeStage.FindAll(e => e.modeType == (int)GameModeType.RAID && e.gameModeSubType == (int)GameModeSubType.NORMAL);
                     raidMode.Sort((x, y) => { return x.pointNum.CompareTo(y.pointNum); });
                     if (raidMode.Count > 0 && Singleton<DataManager>.Instance.accountInfo.raid_tk >= raidMode[0].pointNum)
                         return true;

@@ -15,11 +15,10 @@ namespace Coma.Data
 	using Coma.OutGame;
 	using Coma.OutGame.Guild;
 	using Coma.OutGame.Event;
-	using GameManager;
 
 	public static class DataExtensions
 	{
-		public static string GetCostumePrefab(this Master value,bool lobby)
+		public static string GetCostumePrefab(this Master value,bool lobby = false)
 		{
 			CostumeTable ct = CostumeTable.Get(value.costumeID);
 			return ct != null ? (lobby ? ct.lobbyMasterprefab : ct.actorprefab) : string.Empty;
@@ -208,7 +207,7 @@ namespace Coma.Data
 			// later calls announce and report only when the total differs from the last call.
 			if (prevCBP != 0 && prevCBP != combinedCBP) {
 
-				int flag = (int)Notification.Flag.CombatPowerUp;
+				int flag = (int)Notification.Flag.CombatPower;
 
 				JObject wind = new JObject();
 				wind.Add("previous", prevCBP);
@@ -378,7 +377,7 @@ namespace Coma.Data
 					if( it == null )
 						continue;
 					
-					if(it.itemSkillType == (int)ItemSkillType.ABILITY)
+					if(it.itemSkillType == (int)ItemSkillTable.Kind.Ability)
 					{
 						ItemAbility itemAbility = ItemAbility.Get(it.abilityID);
 						GetRatioAbilityValues(itemAbility,1.0f,ref plusPerecentRatio);

@@ -172,7 +172,7 @@ namespace Coma.Data
 			if (newMaster == null) return;
 
 			guild.masternickname = FriendGlobals.getUserName(memberAUID);
-			setMemberGuildLevel(memberAUID, GuildMemberLevel.GuildMaster);
+			setMemberGuildLevel(memberAUID, GuildMemberLevel.Master);
 			setMemberGuildLevel(Singleton<DataManager>.Instance.accountInfo.uid, GuildMemberLevel.Member);
 		}
 		#endregion
@@ -203,7 +203,7 @@ namespace Coma.Data
 		public bool isGuildMaster()
 		{
 			if (myGuildMember != null)
-				return checkMemberLevelEquals(myGuildMember.level, GuildMemberLevel.GuildMaster);
+				return checkMemberLevelEquals(myGuildMember.level, GuildMemberLevel.Master);
 			return false;
 		}
 
@@ -266,7 +266,7 @@ namespace Coma.Data
 			switch(guildMemberCommand)
 			{
 				case GuildCommand.GuildRemove:
-					return checkMemberLevelGreater(myGuildMember.level, GuildMemberLevel.GuildMaster);
+					return checkMemberLevelGreater(myGuildMember.level, GuildMemberLevel.Master);
 				case GuildCommand.MemberKick:
 					if (targetMember == null) return false;
 					// Caller must be Elder or higher and the target Member or lower, so an Elder
@@ -275,14 +275,14 @@ namespace Coma.Data
 				case GuildCommand.MemberJoinAccept:
 					return checkMemberLevelGreater(myGuildMember.level, GuildMemberLevel.Elder);
 				case GuildCommand.ChangeMaster:
-					return checkMemberLevelGreater(myGuildMember.level, GuildMemberLevel.GuildMaster);
+					return checkMemberLevelGreater(myGuildMember.level, GuildMemberLevel.Master);
 				case GuildCommand.ChangeSubMaster:
-					return checkMemberLevelGreater(myGuildMember.level, GuildMemberLevel.GuildMaster);
+					return checkMemberLevelGreater(myGuildMember.level, GuildMemberLevel.Master);
 				case GuildCommand.ChangeElder:
 					if (targetMember == null) return false;
 					// A master may change anyone's rank; a SubMaster only members ranked Elder or
 					// lower.
-					if (checkMemberLevelEquals(myGuildMember.level, GuildMemberLevel.GuildMaster)) return true;
+					if (checkMemberLevelEquals(myGuildMember.level, GuildMemberLevel.Master)) return true;
 					if (checkMemberLevelEquals(myGuildMember.level, GuildMemberLevel.SubMaster) && checkMemberLevelLess(targetMember.level, GuildMemberLevel.Elder)) return true;
 					return false;
 				case GuildCommand.MemberFreeJoinOnOff:

@@ -27,9 +27,9 @@ namespace Coma.Data
         public bool IsStageComplete()
         {
             return (stageResult == StageResultType.PERFECT ||
-                    stageResult == StageResultType.C ||
-                    stageResult == StageResultType.B ||
-                    stageResult == StageResultType.A);
+                    stageResult == StageResultType.WIN_1STAR ||
+                    stageResult == StageResultType.WIN_2STAR ||
+                    stageResult == StageResultType.WIN_3STAR);
         }
 
         /// <summary>
@@ -44,15 +44,15 @@ namespace Coma.Data
                     {
                         return 3;
                     }
-                case StageResultType.C:
+                case StageResultType.WIN_1STAR:
                     {
                         return 1;
                     }
-                case StageResultType.B:
+                case StageResultType.WIN_2STAR:
                     {
                         return 2;
                     }
-                case StageResultType.A:
+                case StageResultType.WIN_3STAR:
                     {
                         return 3;
                     }

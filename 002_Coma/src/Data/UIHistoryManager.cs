@@ -298,7 +298,7 @@ namespace Coma.Data
 
             switch(popup.getPopUpType())
             {
-                case PopupBase.PopUpType.None:
+                case PopupBase.PopUpType.Interaction:
                     popupManager.addPopUp(popup);
                     break;
 
@@ -312,7 +312,7 @@ namespace Coma.Data
         {
             switch (popup.getPopUpType())
             {
-                case PopupBase.PopUpType.None:
+                case PopupBase.PopUpType.Interaction:
                     popupManager.removePopUp(popup);
                     break;
 

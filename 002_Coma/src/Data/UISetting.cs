@@ -118,7 +118,7 @@ namespace Coma.Data
 		{
 			if( grade == 0 )
 				return string.Empty;
-			return string.Format( "UI/Common/ItemIcon/Item_{0}", ( ( CommonDataClass.ItemGrade )grade ).ToString() );
+			return string.Format( "UI/Common/ItemIcon/Item_{0}", ( ( CommonDataClass.ItemGradeType )grade ).ToString() );
 		}
 
 		public static string GetCoreBG( int grade )

@@ -30,7 +30,7 @@ namespace Coma.Game
 				EventManager.Send(new Event.ActorHeal(this.owner, target, this.power * this.order.power.scale, Power.Flags.None, this.order.reaction, buffer.ToArray()), false);
 				// Beyond the main target, the owner and every friend in range get the same heal
 				// and statuses; the main target is skipped here so it is not healed twice.
-				if (this.order.range.type != ActorRange.Type.ONE)
+				if (this.order.range.type != ActorRange.Type.None)
 				{
 					Actor.Targets targets = Actor.Targets.Self | Actor.Targets.Friends;
 					foreach (Character actor in Field.instance.FindActors(this.owner, targets, this.order.range))

@@ -142,7 +142,7 @@ namespace Coma.Game
 		{
 			// Bosses use their own function, so a finishing rule for normal enemies does not apply
 			// to them.
-			FatalAttributes.Function function = target.grade != Character.Grade.BOSS ? this.attributes.defaultFunction : this.attributes.bossFunction;
+			FatalAttributes.Function function = target.grade != Character.Grade.Boss ? this.attributes.defaultFunction : this.attributes.bossFunction;
 			// The condition may test the attacker instead of the victim, e.g. a blow that only
 			// lands while the owner is at low health.
 			Character refer = function.conditionReference == FatalAttributes.Function.Reference.Owner ? this.owner : target;

@@ -171,9 +171,9 @@ namespace Coma.Game
 				if (collider != null) {
 					Master master = collider.GetComponent<Master>();
 					if (master != null && master.alive) {
-						// Camp.All lets any master take the item; otherwise the camps must match.
+						// A Neutral item lets any master take it; otherwise the camps must match.
 						// OnTaken runs before the taken event is sent.
-						if (this.camp == Camp.All || this.camp == master.camp) {
+						if (this.camp == Camp.Neutral || this.camp == master.camp) {
 							this.OnTaken(master);
 							
 							EventManager.Send(new ItemTakenEvent(master, this));

@@ -118,8 +118,8 @@ namespace Coma.Game
                                 OadMapObjectType type = (OadMapObjectType)positionInfo.objectType;
                                 switch (type)
                                 {
-                                    case OadMapObjectType.OadCard:
-                                    case OadMapObjectType.Trap:
+                                    case OadMapObjectType.Monster:
+                                    case OadMapObjectType.Tower:
                                         {
                                             // Cards and traps share one path: prefab, stars and
                                             // status group all come from the card table entry for

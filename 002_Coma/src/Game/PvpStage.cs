@@ -149,7 +149,7 @@ namespace Coma.Game
             // base handler runs.
             if(!(data.character is Master))
             {
-                if(Singleton<GameManager>.Instance.modeType == GameModeType.PVP && 
+                if(Singleton<GameManager>.Instance.modeType == GameModeType.ARENA && 
                     (Singleton<GameManager>.Instance.modeSubType == GameModeSubType.StageCampaign || 
                     Singleton<GameManager>.Instance.modeSubType == GameModeSubType.StageCampaignEntrance || 
                     Singleton<GameManager>.Instance.modeSubType == GameModeSubType.StageCampaignSub))
@@ -221,7 +221,7 @@ namespace Coma.Game
                 }
             }
 
-            if (Singleton<GameManager>.Instance.modeType == GameModeType.PVP && 
+            if (Singleton<GameManager>.Instance.modeType == GameModeType.ARENA && 
                 (Singleton<GameManager>.Instance.modeSubType == GameModeSubType.StageCampaign || 
                 Singleton<GameManager>.Instance.modeSubType == GameModeSubType.StageCampaignEntrance || 
                 Singleton<GameManager>.Instance.modeSubType == GameModeSubType.StageCampaignSub))
@@ -674,7 +674,7 @@ namespace Coma.Game
 
                 // Slot i gives ability type BaseAD + i, so the two orders raise BaseAD and the
                 // type that follows it in the enum.
-                statusOrder.ability.type = Character.Abilities.Type.BaseAD + i;
+                statusOrder.ability.type = Character.Abilities.Type.PhysicalPower + i;
                 statusOrder.ability.operating = AbilityOperator.Add;
                 statusOrder.ability.apply = AbilityValueApply.BasisRate;
                 statusOrder.ability.value = config.powerup.valueUpRate;

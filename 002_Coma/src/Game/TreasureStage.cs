@@ -179,7 +179,7 @@ namespace Coma.Game
             }
 
             Demon demon = actor.instance as Demon;
-            if (demon.grade != Demon.Grade.Normal || demon.camp != Actor.Camp.Enemies) {
+            if (demon.grade != Demon.Grade.Minion || demon.camp != Actor.Camp.Enemies) {
                 return false;
             }
 

@@ -76,7 +76,7 @@ namespace Coma.Game
                 t = mode.FindChild("CandyRoom");
                 mode.FindChild("GoldRoom").SetActive(false);
                 break;
-            case GameResourceType.Gold:
+            case GameResourceType.GAME_MONEY:
                 t = mode.FindChild("GoldRoom");
                 mode.FindChild("CandyRoom").SetActive(false);
                 break;

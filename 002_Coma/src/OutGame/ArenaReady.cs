@@ -291,7 +291,7 @@ namespace Coma.OutGame {
                 case CommonDataClass.GameModeSubType.NORMAL: return new ArenaReadyNormal();
                 case CommonDataClass.GameModeSubType.WIFI: return new ArenaReadyWifi();
                 case CommonDataClass.GameModeSubType.FRIEND: return new ArenaReadyFriend();
-                case CommonDataClass.GameModeSubType.RANK: return new ArenaReadyRank();
+                case CommonDataClass.GameModeSubType.RANKING: return new ArenaReadyRank();
             }
             Debug.LogError("Not implemented.");
             return null;
@@ -420,7 +420,7 @@ namespace Coma.OutGame {
             Singleton<GameManager>.Instance.SetOpponent(uiRoot.opponent.jo);
             // The scene change runs as the start callback; the argument order, opponent auid,
             // stage and three masters, must match what StartGame expects.
-            Singleton<GameManager>.Instance.StartGame(CommonDataClass.GameModeType.EVENT, CommonDataClass.GameModeSubType.NORMAL, false, null,
+            Singleton<GameManager>.Instance.StartGame(CommonDataClass.GameModeType.ARENA, CommonDataClass.GameModeSubType.NORMAL, false, null,
                                            ()=> uiRoot.ChangeScene("ArenaNormal"),
                                            new object[] { uiRoot.opponent.auid, uiRoot.stageID, selectedMasters[0], selectedMasters[1], selectedMasters[2]  });
         }
@@ -440,7 +440,7 @@ namespace Coma.OutGame {
             Singleton<GameManager>.Instance.SetDefaultData(selectedMasters);
             Singleton<GameManager>.Instance.SetOpponent(uiRoot.opponent.jo);
 
-            Singleton<GameManager>.Instance.StartGame(CommonDataClass.GameModeType.EVENT, CommonDataClass.GameModeSubType.FRIEND, false, null, null,
+            Singleton<GameManager>.Instance.StartGame(CommonDataClass.GameModeType.ARENA, CommonDataClass.GameModeSubType.FRIEND, false, null, null,
                                            new object[] { uiRoot.stageID, selectedMasters[0], selectedMasters[1], selectedMasters[2]  });
         }
     }
@@ -475,7 +475,7 @@ namespace Coma.OutGame {
             Singleton<GameManager>.Instance.Clear();
             Singleton<GameManager>.Instance.SetDefaultData(selectedMasters);
             Singleton<GameManager>.Instance.SetOpponent(uiRoot.opponent.jo);
-            Singleton<GameManager>.Instance.StartGame(CommonDataClass.GameModeType.EVENT, CommonDataClass.GameModeSubType.RANK, false, null,
+            Singleton<GameManager>.Instance.StartGame(CommonDataClass.GameModeType.ARENA, CommonDataClass.GameModeSubType.RANKING, false, null,
                 ()=> uiRoot.ChangeScene("ArenaRank"), 
                 new object[] { uiRoot.opponent.auid, Singleton<DataManager>.Instance.rankingWarInfo.rank, uiRoot.opponent.rankingWarInfo.rank, uiRoot.stageID, selectedMasters[0], selectedMasters[1], selectedMasters[2]  });
                 

@@ -120,7 +120,7 @@ namespace Coma.OutGame
             // stage selection with the EVENT mode.
             switch (gameModeSubType)
             {
-                case CommonDataClass.GameModeSubType.RANK:
+                case CommonDataClass.GameModeSubType.RANKING:
                     previousSceneName = "ArenaRank";
                     break;
                 case CommonDataClass.GameModeSubType.FRIEND:
@@ -132,7 +132,7 @@ namespace Coma.OutGame
                 case CommonDataClass.GameModeSubType.WIFI:
                     previousSceneName = "SelectExtraStage";
                     previousSceneParam = new SceneParam();
-                    previousSceneParam.Add("Mode", (int)CommonDataClass.GameModeType.EVENT);
+                    previousSceneParam.Add("Mode", (int)CommonDataClass.GameModeType.ARENA);
                     break;
                 default:
                     previousSceneName = "Lobby";
@@ -312,7 +312,7 @@ namespace Coma.OutGame
             }
 
             //랭킹전 정보
-            if (this.gameModeSubType == CommonDataClass.GameModeSubType.RANK)
+            if (this.gameModeSubType == CommonDataClass.GameModeSubType.RANKING)
             {
                 this.__UI_RankingInfo1.setArenaRankData (this.myRankingWarInfo);
                 __UI_RankingInfo2.setArenaRankData (this.oppRankingWarInfo);

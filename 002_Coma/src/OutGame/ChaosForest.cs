@@ -270,7 +270,7 @@ namespace Coma.OutGame
             }
             else
             {
-                GameManager.Instance.StartGame(GameModeType.CHAOSFOREST, GameModeSubType.GMST_NONE, true, null, null, this.currentStageID, DataManager.Instance.accountInfo.team_slot1, DataManager.Instance.accountInfo.team_slot2, DataManager.Instance.accountInfo.team_slot3);
+                GameManager.Instance.StartGame(GameModeType.CHAOS_FOREST, GameModeSubType.NONE, true, null, null, this.currentStageID, DataManager.Instance.accountInfo.team_slot1, DataManager.Instance.accountInfo.team_slot2, DataManager.Instance.accountInfo.team_slot3);
             }
         }
 

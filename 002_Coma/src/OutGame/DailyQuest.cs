@@ -321,7 +321,7 @@ namespace Coma.OutGame
         private void OnProceedButton()
         {
             int dailyGameSid = int.Parse(UIButton.current.name);
-            GameManager.Instance.StartGame(GameModeType.DailyGame, GameModeSubType.None, true, null, null, new object[] { dailyGameSid });
+            GameManager.Instance.StartGame(GameModeType.DAILY_QUEST, GameModeSubType.NONE, true, null, null, new object[] { dailyGameSid });
         }
         #endregion Event Handler
 

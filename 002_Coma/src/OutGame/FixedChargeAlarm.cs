@@ -99,19 +99,19 @@ namespace Coma.OutGame
 			{
 				GameResourceType rewardType = (GameResourceType)(int)data[string.Format("reward0{0}Type", i)];
 				int count = (int)data[string.Format("reward0{0}Num", i)];
-				if(count == 0 || rewardType == GameResourceType.Empty) continue;
+				if(count == 0 || rewardType == GameResourceType.NONE) continue;
 
 				string name = string.Empty;
 				// A reward type not listed here keeps an empty name but still adds a line.
 				switch(rewardType)
 				{
-					case GameResourceType.DaimondCash:
+					case GameResourceType.CASH_MONEY:
 						name = Localization.Get("Glossary.Peri");
 						break;
-					case GameResourceType.ActionPoint:
+					case GameResourceType.ACTION_POINT:
 						name = Localization.Get("Glossary.ActionPoint");
 						break;
-					case GameResourceType.GoldPoint:
+					case GameResourceType.GAME_MONEY:
 						name = Localization.Get("Glossary.Gold");
 						break;
 				}

@@ -731,10 +731,10 @@ namespace Coma.OutGame
 							complete = false;
 							break;
 
-						case CommonDataClass.ErrorType.COMA_CLIENT_COUPON_ERRCODE_USED:
-						case CommonDataClass.ErrorType.COMA_CLIENT_COUPON_ERRCODE_EXPIRED:
+						case CommonDataClass.ErrorType.AlreadyUsedCouponCode:
+						case CommonDataClass.ErrorType.ExpiredCouponCode:
 						case CommonDataClass.ErrorType.COMA_CLIENT_COUPON_ERRCODE_OUT_OF_USABLE_COOLTIME:
-						case CommonDataClass.ErrorType.COMA_CLIENT_COUPON_ERRCODE_FAILED:
+						case CommonDataClass.ErrorType.InvalidCouponCode:
 							complete = true;
 							break;
 					}

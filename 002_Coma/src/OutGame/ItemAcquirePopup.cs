@@ -179,7 +179,7 @@ namespace Coma.OutGame {
         IEnumerator ProcessMaster(ItemAcquireData data) {
             masterAttributes.spawnNode.RemoveAllChild();
 
-            if ( data.rewardData.resourceType != GameResourceType.Item ) yield break;
+            if ( data.rewardData.resourceType != GameResourceType.ITEM ) yield break;
             ItemTable item = ItemTable.Get(data.rewardData.resourceNum);
             if ( null == item ) yield break;
             // Only type 7 items, which point at a character through itemParam01, get the character
@@ -279,7 +279,7 @@ namespace Coma.OutGame {
             effect.transform.localPosition = Vector3.zero;
             effect.transform.ReplayTweeners();
 
-            if (data.rewardData.resourceType == GameResourceType.Time) {
+            if (data.rewardData.resourceType == GameResourceType.FIXED_CHARGE_LIMIT_TIME) {
                 SetTitle(data.name, data.days);
             } else {
                 SetTitle(data.name);
@@ -307,7 +307,7 @@ namespace Coma.OutGame {
             {
             	TweenRotation.Begin(obj, itemAttributes.alphaDuration, Quaternion.Euler(new Vector3(0.0f, 90.0f)));
             	yield return new WaitForSeconds(itemAttributes.alphaDuration);
-            	rewardSlot.SetReward(GameResourceType.MasterTicket, data.commonCharParts, 1);
+            	rewardSlot.SetReward(GameResourceType.COMMON_CHAR_PARTS, data.commonCharParts, 1);
             	TweenRotation.Begin(obj, itemAttributes.alphaDuration, Quaternion.Euler(new Vector3(0.0f, 0.0f)));
             	yield return new WaitForSeconds(itemAttributes.alphaDuration);
             }
@@ -459,7 +459,7 @@ namespace Coma.OutGame {
             data.grade       = itemTable.grade;
             data.name        = itemTable.itemName;
             data.rewardData          = new RewardData();
-            data.rewardData.resourceType = GameResourceType.Item;
+            data.rewardData.resourceType = GameResourceType.ITEM;
             data.rewardData.resourceNum  = rewardDropItem.item_sid;
             data.rewardData.itemAmount   = rewardDropItem.item_amt;
 
@@ -486,9 +486,9 @@ namespace Coma.OutGame {
                         {
                            // The ticket amount is read from consecutive global values, one per
                            // starting grade, so a grade 3 character reads
-                           // SetCommonMasterTicketStart01 + 2. A missing row leaves
+                           // COMMON_CHAR_PARTS_EXCHAGE_AMOUNT_STAR1 + 2. A missing row leaves
                            // commonCharParts at zero and no ticket flip happens.
-                           int gvID =(int)GlobalValueTable.Constant.SetCommonMasterTicketStart01 + master.startGrade -1;
+                           int gvID =(int)GlobalValueType.COMMON_CHAR_PARTS_EXCHAGE_AMOUNT_STAR1 + master.startGrade -1;
                            GlobalValueTable gvTable =  GlobalValueTable.Get(gvID);
                            if(gvTable != null)
                            {
@@ -510,11 +510,11 @@ namespace Coma.OutGame {
             // Coin, Item and None rows from server rewards yield no entry here; the caller drops
             // null results without advancing the index.
             switch (rewardTableData.type) {
-                case (int)GameResourceType.Coin:
-                case (int)GameResourceType.Item:
-                case (int)GameResourceType.None:
+                case (int)GameResourceType.GAME_MONEY:
+                case (int)GameResourceType.ITEM:
+                case (int)GameResourceType.NONE:
                     break;
-                case (int)GameResourceType.OADCard:{
+                case (int)GameResourceType.OAD_MONSTERTOWER:{
                         OadCardTable record = OadCardTable.Get(rewardTableData.num);
                         if ( record != null ) {
                             data = new ItemAcquireData();
@@ -522,33 +522,33 @@ namespace Coma.OutGame {
                             data.grade       = record.starGrade;
                             data.name        = record.unitCardName;
                             data.rewardData          = new RewardData();
-                            data.rewardData.resourceType = GameResourceType.OADCard;
+                            data.rewardData.resourceType = GameResourceType.OAD_MONSTERTOWER;
                             data.rewardData.resourceNum  = rewardTableData.num;
                             data.rewardData.itemAmount   = count;
                         }
                     }
                     break;
-                case (int)GameResourceType.OADParts:{
+                case (int)GameResourceType.OAD_ITEM:{
                         OadItem record = OadItem.Get(rewardTableData.num);
                         if ( record != null ) {
                             data = new ItemAcquireData();
                             data.index       = index;
                             data.name        = record.name;
                             data.rewardData          = new RewardData();
-                            data.rewardData.resourceType = GameResourceType.OADParts;
+                            data.rewardData.resourceType = GameResourceType.OAD_ITEM;
                             data.rewardData.resourceNum  = rewardTableData.num;
                             data.rewardData.itemAmount   = count;
                         }
                     }
                     break;
-                case (int)GameResourceType.OADStage:{
+                case (int)GameResourceType.OAD_MAPSKIN:{
                         OadMapTable record = OadMapTable.Get(rewardTableData.num);
                         if ( record != null ) {
                             data = new ItemAcquireData();
                             data.index       = index;
                             data.name        = record.name;
                             data.rewardData          = new RewardData();
-                            data.rewardData.resourceType = GameResourceType.OADStage;
+                            data.rewardData.resourceType = GameResourceType.OAD_MAPSKIN;
                             data.rewardData.resourceNum  = rewardTableData.num;
                             data.rewardData.itemAmount   = count;
                         }
@@ -556,7 +556,7 @@ namespace Coma.OutGame {
                     break;
                 // Time rewards also carry the day count from FixedCharge, which ProcessItem passes
                 // as a format argument to the title.
-                case (int)GameResourceType.Time: {
+                case (int)GameResourceType.FIXED_CHARGE_LIMIT_TIME: {
                         // RewardUITable is keyed by resource type, not by the reward number, so
                         // every reward of a type shares one name.
                         RewardUITable rewardUITable = RewardUITable.Get(rewardTableData.type);

@@ -150,7 +150,7 @@ namespace Coma.OutGame
 
             switch(where)
             {
-                case UILogicEvent.Equipment_CompareOpen.Where.EquipmentTab:
+                case UILogicEvent.Equipment_CompareOpen.Where.Inventory:
                     {
                         var dcItem = Singleton<DataManager>.Instance.FindItem(itemID);
                         // On a missing item or table the popup stays hidden, since Show is

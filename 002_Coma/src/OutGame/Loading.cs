@@ -7,7 +7,7 @@ using UnityEngine;
 using Coma.MonoBehaviourSingleton;
 using Coma.Util;
 using Coma.Utility;
-using Fighter = global::CommonDataClass.DC_CHARACTER;
+using Fighter = global::CommonDataClass.DC_CHAR;
 
 namespace Coma.OutGame
 {

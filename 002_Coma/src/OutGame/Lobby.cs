@@ -707,8 +707,8 @@ namespace Coma.OutGame
         /// </summary>
         private void CheckClientNotification()
         {
-            bool show = Store.GetFreeGachaRemainTime(GlobalValueType.FreeGachaCooltimePremium).TotalSeconds <= 0d
-                || Store.GetFreeGachaRemainTime(GlobalValueType.FreeGachaCooltimeNormal).TotalSeconds <= 0d;
+            bool show = Store.GetFreeGachaRemainTime(GlobalValueType.SHOP_FREE_GACHA_MASTER_SHOPID).TotalSeconds <= 0d
+                || Store.GetFreeGachaRemainTime(GlobalValueType.SHOP_FREE_GACHA_ITEM_SHOPID).TotalSeconds <= 0d;
             SetNotificationAlarm("BottomBar/Shop", show);
             SetNotificationAlarm("BottomBar/Item", ContentsChecker.CheckNewEquipment());
             SetNotificationAlarm("BottomBar/Master", ContentsChecker.CheckNewMaster());

@@ -160,7 +160,7 @@ namespace Coma.OutGame
 				this.addMailList(result);
 				if (Singleton<DataManager>.Instance.newcntInfo.new_mail == 1u)
 				{
-					Singleton<DataManager>.Instance.AckNewCntInfo(AckNewCntInfoType.Mail, null);
+					Singleton<DataManager>.Instance.AckNewCntInfo(AckNewCntInfoType.MAIL, null);
 				}
 				this.updateMailCount();
 			};
@@ -411,7 +411,7 @@ namespace Coma.OutGame
 			bool popupVisible = true;
 			EventManager.Handler<Event.ModalPopUpClosed> OnModalPopUpClosed = delegate(Event.ModalPopUpClosed e)
 			{
-				if (e.modalPopUptype == PopUpType.OpenAll)
+				if (e.modalPopUptype == Event.ModalPopUpType.ItemAcquire)
 				{
 					popupVisible = false;
 				}

@@ -57,7 +57,7 @@ namespace Coma.OutGame
         private List<CostumeTable> skinList;
         public static bool allowTranscendence()
         {
-            if (SBBUIUtil.getGlobalValue<int>(GlobalValueType.MasterTranscendenceEnable) == 1)
+            if (SBBUIUtil.getGlobalValue<int>(GlobalValueType.TRANSCEND_ENABLE) == 1)
                 return true;
 
             return false;
@@ -66,7 +66,7 @@ namespace Coma.OutGame
         public static int getCommonPartsDailyLimit()
         {
 
-            int commonPartsDailyLimit = SBBUIUtil.getGlobalValue<int>(GlobalValueType.MasterPartsDailyCount);
+            int commonPartsDailyLimit = SBBUIUtil.getGlobalValue<int>(GlobalValueType.COMMON_CHAR_PARTS_DAILY_USE_AMOUNT_LIMIT);
 
             VipTable vipTable = VipTable.Find(x => x.vipLevel == Singleton<DataManager>.Instance.accountInfo.vip_lv);
             if ( vipTable !=null )
@@ -341,7 +341,7 @@ namespace Coma.OutGame
                         {
                             partsAmount = dcCharPart.amount;
                         }
-                        partsUpperLimit = SBBUIUtil.getGlobalValue<int>(GlobalValueType.MasterPartsMaxTranscendence);
+                        partsUpperLimit = SBBUIUtil.getGlobalValue<int>(GlobalValueType.TRANSCEND_COMMON_CHAR_PARTS_USE);
                     }
 
                 }

@@ -39,10 +39,10 @@ namespace Coma.OutGame
             /// </summary>
             public static string getItemBackgroundSpriteNameByGrade(int grade)
             {
-                if (grade < (int)ItemGrade.Common) grade = (int)ItemGrade.Common;
-                if (grade > (int)ItemGrade.Mythical) grade = (int)ItemGrade.Mythical;
+                if (grade < (int)CommonDataClass.ItemGradeType.Normal) grade = (int)CommonDataClass.ItemGradeType.Normal;
+                if (grade > (int)CommonDataClass.ItemGradeType.Legend) grade = (int)CommonDataClass.ItemGradeType.Legend;
 
-                string STR = string.Format("Item_{0}", ((ItemGrade)grade).ToString());
+                string STR = string.Format("Item_{0}", ((CommonDataClass.ItemGradeType)grade).ToString());
                 return STR;
             }
 
@@ -51,7 +51,7 @@ namespace Coma.OutGame
             /// </summary>
             public static void getMatchingCost(out CommonDataClass.GameResourceType costType, out int costValue)
             {
-                costType = CommonDataClass.GameResourceType.Diamond;
+                costType = CommonDataClass.GameResourceType.CASH_MONEY;
                 costValue = 0;
 
                 OadMatchingCost oadMatchingCost = OadMatchingCost.Get(Singleton<DataManager>.Instance.accountInfo.lv);

@@ -110,7 +110,7 @@ namespace Coma.OutGame
 				}
 
 				
-                if(mInfo.type == (int)ItemType.COMUPGMTRL)
+                if(mInfo.type == (int)ItemType.ITEM_UPGRADE_POINT)
                 {
 					// Common upgrade materials are counted from an account property keyed by the
 					// item's first parameter, not from inventory.

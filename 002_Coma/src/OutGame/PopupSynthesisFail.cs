@@ -48,7 +48,7 @@ namespace Coma.OutGame
 			else
 			{
 				this.money.gameObject.SetActive(true);
-				this.money.SetReward(GameResourceType.Money, money, 1);
+				this.money.SetReward(GameResourceType.GAME_MONEY, money, 1);
 			}
             
             var itemInfo = Singleton<DataManager>.Instance.FindItem(uid);

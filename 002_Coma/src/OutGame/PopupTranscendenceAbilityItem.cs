@@ -47,12 +47,12 @@ namespace Coma.OutGame
         {
             switch (transcendStatType)
             {
-                case CommonDataClass.TranscendStatType.PhysicalDamage: return AbilityType.PhysicalDamage;
-                case CommonDataClass.TranscendStatType.PhysicalArmor : return AbilityType.PhysicalArmor;
-                case CommonDataClass.TranscendStatType.MagicalDamage : return AbilityType.MagicalDamage;
-                case CommonDataClass.TranscendStatType.MagicalArmor  : return AbilityType.MagicalArmor;
-                case CommonDataClass.TranscendStatType.HP            : return AbilityType.HP;
-                case CommonDataClass.TranscendStatType.HPRegeneration: return AbilityType.HPRegeneration;
+                case CommonDataClass.TranscendStatType.Physical_Pwr: return AbilityType.PhysicalDamage;
+                case CommonDataClass.TranscendStatType.Physical_Def : return AbilityType.PhysicalArmor;
+                case CommonDataClass.TranscendStatType.Magical_Pwr : return AbilityType.MagicalDamage;
+                case CommonDataClass.TranscendStatType.Magical_Def  : return AbilityType.MagicalArmor;
+                case CommonDataClass.TranscendStatType.Health            : return AbilityType.HP;
+                case CommonDataClass.TranscendStatType.Recovery: return AbilityType.HPRegeneration;
                 default                                              : return AbilityType.None;
             }
         }        
@@ -121,34 +121,34 @@ namespace Coma.OutGame
             int abilityTranscendence = 0;
             switch (transcendStatType)
             {
-                case CommonDataClass.TranscendStatType.PhysicalDamage:
+                case CommonDataClass.TranscendStatType.Physical_Pwr:
                     abilityOrig = masterAbilityOrig.physicalDamage;
                     point = dcCHAR.tc_physical_pwr_point;
                     // Bonus equals per-point gain times points, e.g. a gain of 5 with 3 points
                     // shows "(15)".
                     abilityTranscendence = masterTable.tCPhysicalPwr * point;
                     break;
-                case CommonDataClass.TranscendStatType.PhysicalArmor:
+                case CommonDataClass.TranscendStatType.Physical_Def:
                     abilityOrig = masterAbilityOrig.physicalArmor;
                     point = dcCHAR.tc_physical_def_point;
                     abilityTranscendence = masterTable.tCPhysicalDef * point;
                     break;
-                case CommonDataClass.TranscendStatType.MagicalDamage:
+                case CommonDataClass.TranscendStatType.Magical_Pwr:
                     abilityOrig = masterAbilityOrig.magicalDamage;
                     point = dcCHAR.tc_magical_pwr_point;
                     abilityTranscendence = masterTable.tCMagicalPwr * point;
                     break;
-                case CommonDataClass.TranscendStatType.MagicalArmor:
+                case CommonDataClass.TranscendStatType.Magical_Def:
                     abilityOrig = masterAbilityOrig.magicalArmor;
                     point = dcCHAR.tc_magical_def_point;
                     abilityTranscendence = masterTable.tCMagicalDef * point;
                     break;
-                case CommonDataClass.TranscendStatType.HP:
+                case CommonDataClass.TranscendStatType.Health:
                     abilityOrig = masterAbilityOrig.hP;
                     point = dcCHAR.tc_health_point;
                     abilityTranscendence = masterTable.tCHealth * point;
                     break;
-                case CommonDataClass.TranscendStatType.HPRegeneration:
+                case CommonDataClass.TranscendStatType.Recovery:
                     abilityOrig = masterAbilityOrig.hPRegeneration;
                     point = dcCHAR.tc_recovery_point;
                     abilityTranscendence = masterTable.tCRecovery * point;

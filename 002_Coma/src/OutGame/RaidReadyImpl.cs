@@ -19,8 +19,8 @@ namespace Coma.OutGame
         {
             switch (subType)
             {
-                case GameModeSubType.EXTRAMODE_PVE:     return new RaidReadySolo();
-                case GameModeSubType.EXTRAMODE_MULTI:   return new RaidReadyWifi();
+                case GameModeSubType.NORMAL:     return new RaidReadySolo();
+                case GameModeSubType.WIFI:   return new RaidReadyWifi();
             }
             // Any other sub type gets no implementation and the caller receives null.
             Debug.LogError("Not implemented.");

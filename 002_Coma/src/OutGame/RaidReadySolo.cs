@@ -65,7 +65,7 @@ namespace Coma.OutGame
             GameManager.Instance.Clear();
             GameManager.Instance.SetDefaultData(selectedMasters);
             // Passes exactly the first three heroes; fewer than three slots throws here.
-            GameManager.Instance.StartGame(CommonDataClass.GameModeType.EXTRAMODE, CommonDataClass.GameModeSubType.EXTRAMODE_PVE, false, null, null, uiRoot.stageID, selectedMasters[0], selectedMasters[1], selectedMasters[2]);
+            GameManager.Instance.StartGame(CommonDataClass.GameModeType.RAID, CommonDataClass.GameModeSubType.NORMAL, false, null, null, uiRoot.stageID, selectedMasters[0], selectedMasters[1], selectedMasters[2]);
         } 
     }
 }

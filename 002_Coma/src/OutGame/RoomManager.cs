@@ -94,14 +94,14 @@ namespace Coma.OutGame
 
             switch (stageInfo.modeType)
             {
-                case (int)GameModeType.Raid:
+                case (int)GameModeType.RAID:
                     foreach (PlayerInfo playerInfo in playerList)
                     {
                         SlotInfo slotInfo = new SlotInfo { owner = playerInfo.guid, };
                         slotList.Add(slotInfo);
                     }
                     break;
-                case (int)GameModeType.Arena:
+                case (int)GameModeType.ARENA:
                     foreach (PlayerInfo playerInfo in playerList)
                     {
                         for (int i = 0; i < 3; ++i)
@@ -164,10 +164,10 @@ namespace Coma.OutGame
                 SlotInfo checkSlot2 = null; 
                 switch((GameModeType)stageInfo.modeType)
                 {
-                    case GameModeType.Raid:
+                    case GameModeType.RAID:
                         checkSlot2 = slotList.Find(x => x.masterSID == masterSID);
                         break;
-                    case GameModeType.Arena:
+                    case GameModeType.ARENA:
                         checkSlot2 = slotList.Find(x => x.masterSID == masterSID && x.owner == checkSlot.owner);
                         break;
                 }
@@ -550,7 +550,7 @@ namespace Coma.OutGame
 
             switch ((GameModeType)stageInfo.modeType)
             {
-                case GameModeType.Raid:
+                case GameModeType.RAID:
                     SceneBase.currentScene.ChangeScene("RaidReady", new SceneParam()
                     {
                         { "StageID", stageInfo.ID },
@@ -558,7 +558,7 @@ namespace Coma.OutGame
                         { "PrevSceneParam", new SceneParam(){{"Mode", stageInfo.modeType}}},
                     });
                     break;
-                case GameModeType.Arena:
+                case GameModeType.ARENA:
                     SceneBase.currentScene.ChangeScene("ArenaReady", new SceneParam()
                     {
                         { "StageID", stageInfo.ID },
@@ -657,16 +657,16 @@ namespace Coma.OutGame
             var masterList = GetLocalMasterList();
             switch ((GameModeType)stageInfo.modeType)
             {
-                case GameModeType.Raid:
-                    Singleton<GameManager>.Instance.StartGame(GameModeType.Raid, GameModeSubType.Raid_LAN, false, null, null, stageInfo.ID, playerID,masterList[0]);
+                case GameModeType.RAID:
+                    Singleton<GameManager>.Instance.StartGame(GameModeType.RAID, GameModeSubType.WIFI, false, null, null, stageInfo.ID, playerID,masterList[0]);
                     break;
-                case GameModeType.Arena:
+                case GameModeType.ARENA:
                     // LAN에서는 2명 미만인 경우가 없으니까 굳이 체크 안해도 됨.
                     while(masterList.Count<3)
                         masterList.Add(0);
 
                     long account_ID = (long)Singleton<GameManager>.Instance.GetOpponent()["uid"];
-                    Singleton<GameManager>.Instance.StartGame(GameModeType.Arena, GameModeSubType.Arena_LAN, false, null, null, account_ID, stageInfo.ID, playerID, masterList[0], masterList[1], masterList[2]);
+                    Singleton<GameManager>.Instance.StartGame(GameModeType.ARENA, GameModeSubType.WIFI, false, null, null, account_ID, stageInfo.ID, playerID, masterList[0], masterList[1], masterList[2]);
                     break;
             }
 		}

@@ -115,17 +115,17 @@ namespace Coma.OutGame {
 					continue;
 				}
 
-				if (list[i].gameModeSubType == (int) GameModeSubType.ARENA_RANK) {
+				if (list[i].gameModeSubType == (int) GameModeSubType.RANKING) {
 					continue;
 				}
 
-				if (list[i].gameModeSubType == (int) GameModeSubType.ARENA_WIFI) {
+				if (list[i].gameModeSubType == (int) GameModeSubType.WIFI) {
 					continue;
 				}
-				if (list[i].gameModeSubType == (int) GameModeSubType.RAID_WIFI && wifi == false) {
+				if (list[i].gameModeSubType == (int) GameModeSubType.WIFI && wifi == false) {
 					continue;
 				}
-				if (list[i].gameModeSubType == (int) GameModeSubType.ARENA_NORMAL  && wifi == true) {
+				if (list[i].gameModeSubType == (int) GameModeSubType.NORMAL  && wifi == true) {
 					continue;
 				}
 				stages.Add(list[i]);
@@ -229,12 +229,12 @@ namespace Coma.OutGame {
                         startBtn.isEnabled = true;
                         break;
                     }
-                    case CommonDataClass.PointType.RAID: {
+                    case CommonDataClass.PointType.RAIDTICKET: {
                         // Equal is enough: 3 tickets with a cost of 3 enables the button.
                         startBtn.isEnabled = (record.pointNum <= DataManager.Instance.accountInfo.raid_tk) ? true : false;
                         break;
                     }
-                    case CommonDataClass.PointType.ARENA: { // 투기장
+                    case CommonDataClass.PointType.PVPPOINT: { // 투기장
                         startBtn.isEnabled = (record.pointNum <= DataManager.Instance.accountInfo.pvp_pts) ? true : false;
                         break;
                     }

@@ -133,7 +133,7 @@ namespace Coma.OutGame {
 			switch ((GameModeType)gameMode.modeType) {
 				case CommonDataClass.GameModeType.ARENA: {
 						// 투기장
-						if (gameMode.gameModeSubType == (int)GameModeSubType.ARENA_RANK) {
+						if (gameMode.gameModeSubType == (int)GameModeSubType.RANKING) {
 							ChangeScene("ArenaRank", new SceneParam() { { "Mode", gameMode.modeType } });
 						}
 						else {
@@ -146,21 +146,21 @@ namespace Coma.OutGame {
 						ChangeScene("DailyQuest", new SceneParam() { { "Mode", gameMode.modeType } });
 					}
 					break;
-				case CommonDataClass.GameModeType.SELECT_EXTRA_MAP_NORMAL: { // 트레져헌터
+				case CommonDataClass.GameModeType.TREASURE_HUNTER: { // 트레져헌터
 						ChangeScene("TreasureHunter", new SceneParam() { { "Mode", gameMode.modeType } });
 					}
 					break;
-				case CommonDataClass.GameModeType.SELECT_EXTRA_MAP: { // 심연의 둥지
+				case CommonDataClass.GameModeType.ABYSS_NEST: { // 심연의 둥지
 						//심연의 둥지
 						ChangeScene("AbyssNest", new SceneParam() { { "Mode", gameMode.modeType } });
 					}
 					break;
-				case CommonDataClass.GameModeType.MULTIARENA: { // 지옥의 숲
+				case CommonDataClass.GameModeType.CHAOS_FOREST: { // 지옥의 숲
 						//지옥의 숲
 						ChangeScene("ChaosForest", new SceneParam() { { "Mode", gameMode.modeType } });
 					}
 					break;
-				case CommonDataClass.GameModeType.WARROIR_PARADE: { // 전사의 퍼레이드 
+				case CommonDataClass.GameModeType.WARRIOR_PERFORM: { // 전사의 퍼레이드 
 						//전사의 퍼레이드
 						ChangeScene("WarriorPerform", new SceneParam() { { "Mode", gameMode.modeType } });
 					}

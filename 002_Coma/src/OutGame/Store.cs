@@ -229,7 +229,7 @@ namespace Coma.OutGame
 			Transform storeLinkGrid = attributes.storeLink.GetComponentInChildren<UIGrid>().transform;
 			// The alarm shows when either free summon (material or item) is ready, that is, its
 			// remaining time is zero or negative.
-			bool hasAlarm = (GetFreeGachaRemainTime(GlobalValueType.GTC_MATERIAL_COUNT).TotalSeconds <= 0 || GetFreeGachaRemainTime(GlobalValueType.GTC_ITEM_COUNT).TotalSeconds <= 0) ? true : false;
+			bool hasAlarm = (GetFreeGachaRemainTime(GlobalValueType.SHOP_FREE_GACHA_MASTER_SHOPID).TotalSeconds <= 0 || GetFreeGachaRemainTime(GlobalValueType.SHOP_FREE_GACHA_ITEM_SHOPID).TotalSeconds <= 0) ? true : false;
 			storeLinkGrid.SetChildActive("Summon/Alarm", hasAlarm);
 		}
 
@@ -279,11 +279,11 @@ namespace Coma.OutGame
 			// callers see the free summon as not ready.
 			TimeSpan time = new TimeSpan(9999, 0, 0); // 최댓값
 			DateTime saveTime;
-			if (type == GlobalValueType.GTC_ITEM_COUNT) { saveTime = DataManager.Instance.accountInfo.free_gtc_i_time; }
-			else if (type == GlobalValueType.GTC_MATERIAL_COUNT) { saveTime = DataManager.Instance.accountInfo.free_gtc_m_time; }
+			if (type == GlobalValueType.SHOP_FREE_GACHA_ITEM_SHOPID) { saveTime = DataManager.Instance.accountInfo.free_gtc_i_time; }
+			else if (type == GlobalValueType.SHOP_FREE_GACHA_MASTER_SHOPID) { saveTime = DataManager.Instance.accountInfo.free_gtc_m_time; }
 			else { return time; }
 
-			GlobalValueTable gTable = GlobalValueTable.Get((int)GlobalValueType.GTC_RENEWAL_TIME);
+			GlobalValueTable gTable = GlobalValueTable.Get((int)GlobalValueType.SHOP_FREE_GACHA_INTERVAL_HOUR);
 			VipTable cTable = VipTable.Get(DataManager.Instance.accountInfo.vip_lv);
 
 			if (gTable != null)
@@ -307,8 +307,8 @@ namespace Coma.OutGame
 		{
 			// The GTC_*_COUNT rows hold shop sids in valueNum; the two names are swapped against
 			// the rows they read, but the result does not depend on the order.
-			var iSid = Convert.ToInt32(GlobalValueTable.Get((int)GlobalValueType.GTC_MATERIAL_COUNT).valueNum);
-			var mSid = Convert.ToInt32(GlobalValueTable.Get((int)GlobalValueType.GTC_ITEM_COUNT).valueNum);
+			var iSid = Convert.ToInt32(GlobalValueTable.Get((int)GlobalValueType.SHOP_FREE_GACHA_MASTER_SHOPID).valueNum);
+			var mSid = Convert.ToInt32(GlobalValueTable.Get((int)GlobalValueType.SHOP_FREE_GACHA_ITEM_SHOPID).valueNum);
 			return (sid == mSid || sid == iSid);
 		}
 

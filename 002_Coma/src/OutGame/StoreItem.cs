@@ -204,8 +204,8 @@ namespace Coma.OutGame
 			}
 
 			// Same sids as Store.IsFreeItem; iSid is the item summon and mSid the material summon.
-			int iSid = Convert.ToInt32(GlobalValueTable.Get((int)GlobalValueType.GTC_ITEM_COUNT).valueNum);
-			int mSid = Convert.ToInt32(GlobalValueTable.Get((int)GlobalValueType.GTC_MATERIAL_COUNT).valueNum);
+			int iSid = Convert.ToInt32(GlobalValueTable.Get((int)GlobalValueType.SHOP_FREE_GACHA_ITEM_SHOPID).valueNum);
+			int mSid = Convert.ToInt32(GlobalValueTable.Get((int)GlobalValueType.SHOP_FREE_GACHA_MASTER_SHOPID).valueNum);
 			bool isFreeItem = (sid == mSid || sid == iSid);
 
 			// 남은 시간 갱신
@@ -219,11 +219,11 @@ namespace Coma.OutGame
 				// 남은 시간 갱신
 				if (sid == iSid)
 				{
-					remainTime = Store.GetFreeGachaRemainTime(GlobalValueType.GTC_ITEM_COUNT);
+					remainTime = Store.GetFreeGachaRemainTime(GlobalValueType.SHOP_FREE_GACHA_ITEM_SHOPID);
 				}
 				else if (sid == mSid)
 				{
-					remainTime = Store.GetFreeGachaRemainTime(GlobalValueType.GTC_MATERIAL_COUNT);
+					remainTime = Store.GetFreeGachaRemainTime(GlobalValueType.SHOP_FREE_GACHA_MASTER_SHOPID);
 				}
 
 				// Stops any timer from an earlier call before a new one may be started, so only
@@ -270,7 +270,7 @@ namespace Coma.OutGame
 			}
 
 			// 레벨 제한 & 무료 아이템일 경우 처리
-			int nCheckLevel = (int)GlobalValueTable.Get((int)GlobalValueType.GTC_FREE_SHOP_LEVEL).valueNum;
+			int nCheckLevel = (int)GlobalValueTable.Get((int)GlobalValueType.FREE_GACHA_LIMIT_LEVEL).valueNum;
 			// At or below the GTC_FREE_SHOP_LEVEL level free summons are withheld: the price
 			// shows, the label becomes a limit notice and the timer stops, overriding everything
 			// above.
@@ -462,7 +462,7 @@ namespace Coma.OutGame
 				// 월간 정액권 / 전설 정액권의 경우 이미 구매한 이력이 있는 경우 구매 차단
 				switch ((GameResourceType)shop.paramType01)
 				{
-					case GameResourceType.FIXED_CHARGE:
+					case GameResourceType.FIXED_CHARGE_LIMIT_TIME:
 						// Each fixed charge type can be owned only once; a nonzero history value
 						// blocks the buy before any SDK call.
 						if (DataManager.Instance.purchaseHistory.fixed_charge != 0)
@@ -471,7 +471,7 @@ namespace Coma.OutGame
 							return;
 						}
 						break;
-					case GameResourceType.FIXED_CHARGE_LT:
+					case GameResourceType.FIXED_CHARGE_LIFE_TIME:
 						if (DataManager.Instance.purchaseHistory.fixed_charge_lt != 0)
 						{
 							EventManager.Send(new ShowMessage(Localization.Get("Fixedcharge.PopUp.OverlapNotice")));
@@ -507,8 +507,8 @@ namespace Coma.OutGame
 			string msg = string.Empty;
 			switch ((GameResourceType)shop.paramType01)
 			{
-				case GameResourceType.FIXED_CHARGE:
-				case GameResourceType.FIXED_CHARGE_LT:
+				case GameResourceType.FIXED_CHARGE_LIMIT_TIME:
+				case GameResourceType.FIXED_CHARGE_LIFE_TIME:
 					msg = Localization.Get("Fixedcharge.PopUp.Buy");
 					break;
 				default:

@@ -150,14 +150,14 @@ namespace Coma.OutGame
 				case ShopType.RankingCoin:
 					attributes.resource.SetActive(true);
 					resourceLabel = attributes.resource.transform.SetChildLabelText("Label", DataManager.Instance.accountInfo.rw_pts.ToString("N0"));
-					resourceLabel.color = UISetting.GetResourceColor(CommonDataClass.GameResourceType.RANKING_WAR_POINT);
-					attributes.resource.transform.SetChildSpriteName("Icon", UISetting.GetResourceIcon(CommonDataClass.GameResourceType.RANKING_WAR_POINT));
+					resourceLabel.color = UISetting.GetResourceColor(CommonDataClass.GameResourceType.RANKINGWAR_POINT);
+					attributes.resource.transform.SetChildSpriteName("Icon", UISetting.GetResourceIcon(CommonDataClass.GameResourceType.RANKINGWAR_POINT));
 					break;
 				case ShopType.MineJewel:
 					attributes.resource.SetActive(true);
 					resourceLabel = attributes.resource.transform.SetChildLabelText("Label", DataManager.Instance.accountInfo.mj_enchant.ToString("N0"));
-					resourceLabel.color = UISetting.GetResourceColor(CommonDataClass.GameResourceType.MINE_JEWEL);
-					attributes.resource.transform.SetChildSpriteName("Icon", UISetting.GetResourceIcon(CommonDataClass.GameResourceType.MINE_JEWEL));
+					resourceLabel.color = UISetting.GetResourceColor(CommonDataClass.GameResourceType.JEWEL_ENCHANT);
+					attributes.resource.transform.SetChildSpriteName("Icon", UISetting.GetResourceIcon(CommonDataClass.GameResourceType.JEWEL_ENCHANT));
 					break;
 				// The Peri shop has no top resource; its goods come from the publisher SDK, and
 				// the waiting screen stays up until OnPublisherGoodsListReceived clears it.
@@ -435,8 +435,8 @@ namespace Coma.OutGame
 						return false;
 
 					case CommonDataClass.GameResourceType.TREASURE_COIN:
-					case CommonDataClass.GameResourceType.MINE_JEWEL:
-					case CommonDataClass.GameResourceType.GOLD:
+					case CommonDataClass.GameResourceType.JEWEL_ENCHANT:
+					case CommonDataClass.GameResourceType.GAME_MONEY:
 						{
 							// 재화 부족 체크는 하지 않는다!!!!!! 상점에서 가져와서 메시지를 보여줄 데이터가 없다. _ NGUILocalize 참조
 						}
@@ -447,7 +447,7 @@ namespace Coma.OutGame
 						}
 						return false;
 
-					case CommonDataClass.GameResourceType.RANKING_WAR_POINT:
+					case CommonDataClass.GameResourceType.RANKINGWAR_POINT:
 						{
 							SceneBase.ShowMessage(Lang.Get("Error.Insufficient_RankingWarPoint"), MessageBox.Type.OK);
 						}
@@ -491,7 +491,7 @@ namespace Coma.OutGame
 			EventManager.Handler<ModalPopUpClosed> OnModalPopUpClosed =
 				(e) =>
 				{
-					if (e.modalPopUptype == ModalPopUpType.ITEM_ACQUIRE)
+					if (e.modalPopUptype == ModalPopUpType.ItemAcquire)
 					{
 						popupVisible = false;
 					}

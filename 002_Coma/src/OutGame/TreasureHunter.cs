@@ -175,7 +175,7 @@ namespace Coma.OutGame {
 
 				var acct = DataManager.Instance.accountInfo;
 				// The three account team slots are sent as the team for the run.
-				Singleton<GameManager>.Instance.StartGame(GameModeType.TREASURE_HUNTER, GameModeSubType.TREASURE_HUNTER_NORMAL, true, OnStartSuccess, null, stage.ID, acct.team_slot1, acct.team_slot2, acct.team_slot3);
+				Singleton<GameManager>.Instance.StartGame(GameModeType.TREASURE_HUNTER, GameModeSubType.NORMAL, true, OnStartSuccess, null, stage.ID, acct.team_slot1, acct.team_slot2, acct.team_slot3);
 			}
 		}
 	}

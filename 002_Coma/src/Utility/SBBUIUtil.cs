@@ -132,7 +132,7 @@ namespace Coma.Utility
             }
 
             // Rewards are merged by resource type only, so two different items that share
-            // GameResourceType.Item fold into one entry. Its itemID and icon come from the first
+            // GameResourceType.ITEM fold into one entry. Its itemID and icon come from the first
             // one seen.
             Dictionary<GameResourceType, UIRewardData> dic = new Dictionary<GameResourceType, UIRewardData>();
             roundRewards.ForEach(x =>
@@ -216,7 +216,7 @@ namespace Coma.Utility
             UIRewardData retData = new UIRewardData(type);
             switch (type)
             {
-                case GameResourceType.DropGroup:
+                case GameResourceType.ITEM_DROPID:
                     var dropTable = ComaData.ItemDrop.Find(e => e.dropGroupID == value);
                     if (dropTable != null)
                     {
@@ -247,7 +247,7 @@ namespace Coma.Utility
                         }
                     }
                     break;
-                case GameResourceType.Item:
+                case GameResourceType.ITEM:
                     var itemTable2 = ComaData.ItemTable.Get(value);
                     if (itemTable2 != null)
                     {
@@ -260,7 +260,7 @@ namespace Coma.Utility
                         retData.count = count;
                         retData.countVisible = isCountvisibleType((ItemType)itemTable2.type);
                         retData.bg = ComaData.UISetting.GetItemBG(itemTable2.grade);
-                        if (itemTable2.type == (int)ItemType.Soul)
+                        if (itemTable2.type == (int)ItemType.MASTER)
                         {
                             Coma.Data.Master masterTable = Coma.Data.Master.Get(itemTable2.itemParam01);
                             if (masterTable != null)
@@ -273,7 +273,7 @@ namespace Coma.Utility
                         }
                     }
                     break;
-                case GameResourceType.Buff:
+                case GameResourceType.BUFF:
                     var buffTable = BuffTable.Get(value);
                     if (buffTable != null)
                     {
@@ -286,7 +286,7 @@ namespace Coma.Utility
                         retData.count = count;
                     }
                     break;
-                case GameResourceType.OadCard:
+                case GameResourceType.OAD_MONSTERTOWER:
                     var oadCard = OadCardTable.Get(value);
                     if (oadCard != null)
                     {
@@ -301,7 +301,7 @@ namespace Coma.Utility
                         retData.bg = UISetting.GetItemBG(oadCard.starGrade);
                     }
                     break;
-                case GameResourceType.OadItem:
+                case GameResourceType.OAD_ITEM:
                     var oadItem = Coma.Data.OadItem.Get(value);
                     if (oadItem != null)
                     {
@@ -314,7 +314,7 @@ namespace Coma.Utility
                         retData.count = count;
                     }
                     break;
-                case GameResourceType.OadMap:
+                case GameResourceType.OAD_MAPSKIN:
                     var oadMap = Coma.Data.OadMapTable.Get(value);
                     if (oadMap != null)
                     {
@@ -327,9 +327,9 @@ namespace Coma.Utility
                         retData.count = count;
                     }
                     break;
-                case GameResourceType.None:
+                case GameResourceType.NONE:
                     break;
-                case GameResourceType.FixedCharge:
+                case GameResourceType.FIXED_CHARGE_LIMIT_TIME:
                     // The RewardUITable is keyed by the resource type's own number, not by value.
                     var rewardUITable1 = RewardUITable.Get((int)type);
                     if (rewardUITable1 != null)
@@ -376,11 +376,11 @@ namespace Coma.Utility
                     }
                     // Gold and Cash always get their fixed frame, which overrides any grade frame
                     // set from param01 above. This applies even when no RewardUITable row exists.
-                    if(type == GameResourceType.Gold)
+                    if(type == GameResourceType.GAME_MONEY)
                     {
                         retData.bg = "UI/Common/ItemIcon/Item_Gold";
                     }
-                    else if(type == GameResourceType.Cash)
+                    else if(type == GameResourceType.CASH_MONEY)
                     {
                         retData.bg = "UI/Common/ItemIcon/Item_Cash";
                     }
@@ -430,7 +430,7 @@ namespace Coma.Utility
                 case ItemType.ActionPointUsable:
                 case ItemType.DevilEssenceUsable:
                 case ItemType.ArenaPointUsable:
-                case ItemType.Soul:
+                case ItemType.MASTER:
                 case ItemType.Feed:
                     return false;
 
@@ -443,7 +443,7 @@ namespace Coma.Utility
         {
             switch (type)
             {
-                case GameResourceType.Item:
+                case GameResourceType.ITEM:
                 case GameResourceType.Soul:
                 case GameResourceType.WholeSoul:
                 case GameResourceType.Costume:
@@ -563,7 +563,7 @@ namespace Coma.Utility
             {
                 // Drop groups are left out here, along with empty slots, so only direct resources
                 // become RewardData. itemAmount is left at 0.
-                if(arr[i].type == 0 || arr[i].type == (int)GameResourceType.DropGroup)
+                if(arr[i].type == 0 || arr[i].type == (int)GameResourceType.ITEM_DROPID)
                 {
                     continue;
                 }
@@ -885,7 +885,7 @@ namespace Coma.Utility
                         rdl.Add(rewardData);
 
                         ItemType itemType = convertGameResourceTypeToItemType(rewardData.resourceType);
-                        // Types with no mapping all fall to ItemType.None. That entry is harmless
+                        // Types with no mapping all fall to ItemType.NONE. That entry is harmless
                         // because None is not in the removal cases below.
                         exceptDIC[itemType] = 1;
                     }
@@ -937,16 +937,16 @@ namespace Coma.Utility
                     {
                         switch ((ItemType)itemTable.type)
                         {
-                            case ItemType.Gold:
-                            case ItemType.Cash:
-                            case ItemType.ActionPoint:
-                            case ItemType.UpgradeTicket:
-                            case ItemType.RacingToken:
-                            case ItemType.CCUP:
-                            case ItemType.MagicStone:
-                            case ItemType.HonorPointRank:
-                            case ItemType.EnchantScroll:
-                            case ItemType.CostumeExchange:
+                            case ItemType.GAME_MONEY:
+                            case ItemType.CASH_MONEY:
+                            case ItemType.ACTION_POINT:
+                            case ItemType.ITEM_UPGRADE_POINT:
+                            case ItemType.RAID_TICKET:
+                            case ItemType.COMMON_CHAR_PARTS:
+                            case ItemType.BLOOD_STONE:
+                            case ItemType.RANKINGWAR_POINT:
+                            case ItemType.JEWEL_ENCHANT:
+                            case ItemType.JEWEL_RECOVER_SCROLL:
                                 if (exceptDIC.ContainsKey((ItemType)itemTable.type))
                                 {
                                     rewardDropItemList.RemoveAt(removeIndex);
@@ -964,43 +964,43 @@ namespace Coma.Utility
         {
             switch (gameResourceType)
             {
-                case GameResourceType.Gold:
-                    return ItemType.Gold;
+                case GameResourceType.GAME_MONEY:
+                    return ItemType.GAME_MONEY;
 
-                case GameResourceType.Cash:
-                    return ItemType.Cash;
+                case GameResourceType.CASH_MONEY:
+                    return ItemType.CASH_MONEY;
 
-                case GameResourceType.ActionPoint:
-                    return ItemType.ActionPoint;
+                case GameResourceType.ACTION_POINT:
+                    return ItemType.ACTION_POINT;
 
-                case GameResourceType.MagicStone:
-                    return ItemType.MagicStone;
+                case GameResourceType.BLOOD_STONE:
+                    return ItemType.BLOOD_STONE;
 
                 // All four ActionPoint1 to ActionPoint4 types map to UpgradeTicket. One of them in
                 // the delta removes every UpgradeTicket drop.
-                case GameResourceType.ActionPoint1:
-                case GameResourceType.ActionPoint2:
-                case GameResourceType.ActionPoint3:
-                case GameResourceType.ActionPoint4:
-                    return ItemType.UpgradeTicket;
+                case GameResourceType.ITEM_UPGRADE1:
+                case GameResourceType.ITEM_UPGRADE2:
+                case GameResourceType.ITEM_UPGRADE3:
+                case GameResourceType.ITEM_UPGRADE4:
+                    return ItemType.ITEM_UPGRADE_POINT;
 
-                case GameResourceType.RacingToken:
-                    return ItemType.RacingToken;
+                case GameResourceType.RAID_TICKET:
+                    return ItemType.RAID_TICKET;
 
-                case GameResourceType.CCUP:
-                    return ItemType.CCUP;
+                case GameResourceType.COMMON_CHAR_PARTS:
+                    return ItemType.COMMON_CHAR_PARTS;
 
-                case GameResourceType.HonorPointRank:
-                    return ItemType.HonorPointRank;
+                case GameResourceType.RANKINGWAR_POINT:
+                    return ItemType.RANKINGWAR_POINT;
 
-                case GameResourceType.EnchantScroll:
-                    return ItemType.EnchantScroll;
+                case GameResourceType.JEWEL_ENCHANT:
+                    return ItemType.JEWEL_ENCHANT;
 
-                case GameResourceType.CostumeExchange:
-                    return ItemType.CostumeExchange;
+                case GameResourceType.JEWEL_RECOVER_SCROLL:
+                    return ItemType.JEWEL_RECOVER_SCROLL;
 
                 default:
-                    return ItemType.None;
+                    return ItemType.NONE;
             }
         }
 
@@ -1120,7 +1120,7 @@ namespace Coma.Utility
                 return false;
             }
 
-            return shop.paramType01 == (int)GameResourceType.Buff;
+            return shop.paramType01 == (int)GameResourceType.BUFF;
         }
 
         public static bool isOADGoods(int shop_sid)
@@ -1155,23 +1155,23 @@ namespace Coma.Utility
                     switch (type)
                     {
                         //SKYB-305 팔찌 
-                        case GameResourceType.ActionPoint:
-                        case GameResourceType.ArenaPoint:
-                        case GameResourceType.ActionPoint1:
-                        case GameResourceType.ActionPoint2:
-                        case GameResourceType.ActionPoint3:
-                        case GameResourceType.ActionPoint4:
-                        case GameResourceType.Gold:
-                        case GameResourceType.Cash:
-                        case GameResourceType.EnchantScroll:
-                        case GameResourceType.GuildCoin:
-                        case GameResourceType.MagicStone:
-                        case GameResourceType.RacingToken:
-                        case GameResourceType.HonorPointRank:
-                        case GameResourceType.CCUP:
-                        case GameResourceType.CostumeExchange:
+                        case GameResourceType.ACTION_POINT:
+                        case GameResourceType.PVP_POINT:
+                        case GameResourceType.ITEM_UPGRADE1:
+                        case GameResourceType.ITEM_UPGRADE2:
+                        case GameResourceType.ITEM_UPGRADE3:
+                        case GameResourceType.ITEM_UPGRADE4:
+                        case GameResourceType.GAME_MONEY:
+                        case GameResourceType.CASH_MONEY:
+                        case GameResourceType.JEWEL_ENCHANT:
+                        case GameResourceType.GUILDCOIN:
+                        case GameResourceType.BLOOD_STONE:
+                        case GameResourceType.RAID_TICKET:
+                        case GameResourceType.RANKINGWAR_POINT:
+                        case GameResourceType.COMMON_CHAR_PARTS:
+                        case GameResourceType.JEWEL_RECOVER_SCROLL:
                         //SKYB-378
-                        case GameResourceType.FriendShipPoint:
+                        case GameResourceType.FRIEND_POINT:
                             list.Add(new PriceTableData(type, value));
                             break;
                         default:
@@ -1255,12 +1255,12 @@ namespace Coma.Utility
                 return 0;
             }
 
-            // 400 is compared as a raw number here, while isBuffGoods uses GameResourceType.Buff.
+            // 400 is compared as a raw number here, while isBuffGoods uses GameResourceType.BUFF.
             if (shop.paramType01 == 400) // Buff
             {
                 return DataManager.Instance.getAccountBuffBuyCount(shop.paramNum01);
             }
-            else if(shop.paramType01 == (int)GameResourceType.OadCard || shop.paramType01 == (int)GameResourceType.OadItem)
+            else if(shop.paramType01 == (int)GameResourceType.OAD_MONSTERTOWER || shop.paramType01 == (int)GameResourceType.OAD_ITEM)
             {
                 return DataManager.Instance.oad.shopManager.getGoodsBuyCount(shop.ID);
             }
@@ -1277,37 +1277,37 @@ namespace Coma.Utility
             switch (type)
             {
                 //SKYB-378
-                case GameResourceType.FriendShipPoint:
+                case GameResourceType.FRIEND_POINT:
                     return DataManager.Instance.accountInfo.cur_friend_point;
-                case GameResourceType.Cash:
+                case GameResourceType.CASH_MONEY:
                     return DataManager.Instance.accountInfo.c_money;
-                case GameResourceType.Gold:
+                case GameResourceType.GAME_MONEY:
                     return DataManager.Instance.accountInfo.g_money;
-                case GameResourceType.MagicStone:
+                case GameResourceType.BLOOD_STONE:
                     return DataManager.Instance.accountInfo.b_stone;
-                case GameResourceType.HonorPointRank:
+                case GameResourceType.RANKINGWAR_POINT:
                     return DataManager.Instance.accountInfo.rw_pts;
-                case GameResourceType.EnchantScroll:
+                case GameResourceType.JEWEL_ENCHANT:
                     return DataManager.Instance.accountInfo.mj_enchant;
-                case GameResourceType.GuildCoin:
+                case GameResourceType.GUILDCOIN:
                     return DataManager.Instance.accountInfo.guildCoin;
-                case GameResourceType.ActionPoint1:
+                case GameResourceType.ITEM_UPGRADE1:
                     return DataManager.Instance.accountInfo.item_upg_cnt1;
-                case GameResourceType.ActionPoint2:
+                case GameResourceType.ITEM_UPGRADE2:
                     return DataManager.Instance.accountInfo.item_upg_cnt2;
-                case GameResourceType.ActionPoint3:
+                case GameResourceType.ITEM_UPGRADE3:
                     return DataManager.Instance.accountInfo.item_upg_cnt3;
-                case GameResourceType.ActionPoint4:
+                case GameResourceType.ITEM_UPGRADE4:
                     return DataManager.Instance.accountInfo.item_upg_cnt4;
-                case GameResourceType.ActionPoint:
+                case GameResourceType.ACTION_POINT:
                     return DataManager.Instance.accountInfo.act_pts;
-                case GameResourceType.ArenaPoint:
+                case GameResourceType.PVP_POINT:
                     return DataManager.Instance.accountInfo.pvp_pts;
-                case GameResourceType.RacingToken:
+                case GameResourceType.RAID_TICKET:
                     return DataManager.Instance.accountInfo.raid_tk;
-                case GameResourceType.CCUP:
+                case GameResourceType.COMMON_CHAR_PARTS:
                     return DataManager.Instance.accountInfo.ccup;
-                case GameResourceType.CostumeExchange:
+                case GameResourceType.JEWEL_RECOVER_SCROLL:
                     return DataManager.Instance.accountInfo.mj_rcv_scroll;
                 default:
                     return 0;

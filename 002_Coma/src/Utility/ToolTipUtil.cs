@@ -7,7 +7,7 @@ using Coma.OutGame;
 using UnityEngine;
 using CommonDataClass;
 using Newtonsoft.Json.Linq;
-using ExplorerValueType = Coma.Data.SystemData.ExplorerValueType;
+using ExplorerValueType = CommonDataClass.GameResourceType;
 
 namespace Coma.Utility
 {
@@ -110,9 +110,9 @@ namespace Coma.Utility
 
             ZENMETORTextUtil.localizeChildNoError(parent, "ItemType", string.Format("Item.Type.{0}", name));
             ZENMETORTextUtil.localize(parent, "ItemDescription", item.itemDescription);
-            ZENMETORTextUtil.localizeChildNoError(parent, "ItemGrade", string.Format("Item.Grade.{0}", ((ItemGrade)item.grade).ToString()));
+            ZENMETORTextUtil.localizeChildNoError(parent, "ItemGrade", string.Format("Item.Grade.{0}", ((ItemGradeType)item.grade).ToString()));
             parent.SetChildSpriteName("ItemGrade/GradeLabel",
-                string.Format("UI/Common/ItemIcon/Item_Label_{0}", ((ItemGrade)item.grade).ToString()), false);
+                string.Format("UI/Common/ItemIcon/Item_Label_{0}", ((ItemGradeType)item.grade).ToString()), false);
 
         }
 
@@ -147,9 +147,9 @@ namespace Coma.Utility
             itemType = itemType.Replace(" ", string.Empty);
             key.Append(itemType);
             ZENMETORTextUtil.localizeChildNoError(parent, "ItemType", key.ToString());
-            ZENMETORTextUtil.localizeChildNoError(parent, "ItemGrade", string.Format("Item.Grade.{0}", ((ItemGrade)item.grade).ToString()));
+            ZENMETORTextUtil.localizeChildNoError(parent, "ItemGrade", string.Format("Item.Grade.{0}", ((ItemGradeType)item.grade).ToString()));
             parent.SetChildSpriteName("ItemGrade/GradeLabel",
-                string.Format("UI/Common/ItemIcon/Item_Label_{0}", ((ItemGrade)item.grade).ToString()), false);
+                string.Format("UI/Common/ItemIcon/Item_Label_{0}", ((ItemGradeType)item.grade).ToString()), false);
 
             UILabel itemNameLabel = SBBUIUtil.getUIElement<UILabel>(parent, "ItemName", false);
             if (itemNameLabel != null)
@@ -271,10 +271,10 @@ namespace Coma.Utility
                     case ItemType.QUICK_SLOT:
                     case ItemType.FRIEND_POINT:
                     case ItemType.GUILD_COIN:
-                    case ItemType.DIAMOND:
+                    case ItemType.CASH_MONEY:
                     case ItemType.DIAMOND_PAID:
                     case ItemType.DIAMOND_FREE:
-                    case ItemType.GOLD:
+                    case ItemType.GAME_MONEY:
 
                     // For these types, amount is passed as a format argument to the description
                     // text.
@@ -343,7 +343,7 @@ namespace Coma.Utility
                 return;
             }
 
-            if (!data.dataExist || data.type != ExplorerValueType.OAD_CARD)
+            if (!data.dataExist || data.type != ExplorerValueType.OAD_MONSTERTOWER)
             {
                 return;
             }
@@ -362,9 +362,9 @@ namespace Coma.Utility
             var grade = table.starGrade;
             // Star grade 1 reads grade colour entry 0, as for items.
             var gradeColor = UISetting.ItemGrade(grade - 1);
-            ZENMETORTextUtil.localizeChildNoError(parent, "ItemGrade", string.Format("Item.Grade.{0}", ((ItemGrade)grade).ToString()));
+            ZENMETORTextUtil.localizeChildNoError(parent, "ItemGrade", string.Format("Item.Grade.{0}", ((ItemGradeType)grade).ToString()));
             parent.SetChildSpriteName("ItemGrade/GradeLabel",
-                string.Format("UI/Common/ItemIcon/Item_Label_{0}", ((ItemGrade)grade).ToString()), false);
+                string.Format("UI/Common/ItemIcon/Item_Label_{0}", ((ItemGradeType)grade).ToString()), false);
 
             UILabel itemNameLabel = SBBUIUtil.getUIElement<UILabel>(parent, "ItemName", true);
             if (itemNameLabel != null)

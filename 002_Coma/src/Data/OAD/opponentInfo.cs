@@ -143,7 +143,7 @@ public class OpponentInfo
                         x.positionInfoList.ForEach(
                             y =>
                             {
-                                if (y.objectType == (int)AccountOadMapArea.PositionInfo.ObjectType.TYPE_MASTER)
+                                if (y.objectType == (int)OadMapObjectType.Master)
                                 {
                                     placedMasterIDList.Add(y.objectID);
                                 }

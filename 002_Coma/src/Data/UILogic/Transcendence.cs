@@ -31,7 +31,7 @@ namespace Coma.Data.UILogic
 		/// </summary>
 		public bool isMaxLevel()
 		{
-			return dcChar.tc_lv >= SBBUIUtil.getGlobalValue<int>(CommonDataClass.GlobalValueType.TRANSCEND_LIMIT_LEVEL);
+			return dcChar.tc_lv >= SBBUIUtil.getGlobalValue<int>(CommonDataClass.GlobalValueType.TRANSCEND_MAX_LEVEL);
 		}
 
 		int getPointPerLevel()
@@ -97,7 +97,7 @@ namespace Coma.Data.UILogic
 			}
 
 			// 영웅 정보 copy
-			this.dcChar = dcChar.ToJObject().ToObject<CommonDataClass.DC_CHAR>();
+			this.dcChar = JsonUtil.ToJObject(dcChar).ToObject<CommonDataClass.DC_CHAR>();
 
 			/// 데이터 변경 이벤트 전송
 			dataChanged();
@@ -205,7 +205,7 @@ namespace Coma.Data.UILogic
 
 			switch(transcendStatType)
 			{
-				case CommonDataClass.TranscendStatType.PhysicalDamage:
+				case CommonDataClass.TranscendStatType.Physical_Pwr:
 				{
 					if(modifyAbilityValue(dcChar.tc_physical_pwr_point, delta, out result))
 					{
@@ -214,7 +214,7 @@ namespace Coma.Data.UILogic
 					}
 					break;
 				}
-				case CommonDataClass.TranscendStatType.PhysicalDefence:
+				case CommonDataClass.TranscendStatType.Physical_Def:
 				{
 					if(modifyAbilityValue(dcChar.tc_physical_def_point, delta, out result))
 					{
@@ -223,7 +223,7 @@ namespace Coma.Data.UILogic
 					}
 					break;
 				}
-				case CommonDataClass.TranscendStatType.MagicalDamage:
+				case CommonDataClass.TranscendStatType.Magical_Pwr:
 				{
 					if(modifyAbilityValue(dcChar.tc_magical_pwr_point, delta, out result))
 					{
@@ -232,7 +232,7 @@ namespace Coma.Data.UILogic
 					}
 					break;
 				}
-				case CommonDataClass.TranscendStatType.MagicalDefence:
+				case CommonDataClass.TranscendStatType.Magical_Def:
 				{
 					if(modifyAbilityValue(dcChar.tc_magical_def_point, delta, out result))
 					{

@@ -155,7 +155,7 @@ namespace Coma.Game.AI
 					var item = field.items[i];
 					if (item != null && item.flags.Has(Actor.Flags.Key)) {
 						if (item.takable) {
-							if (item.camp == Actor.Camp.None || item.camp == owner.camp) {
+							if (item.camp == Actor.Camp.Neutral || item.camp == owner.camp) {
 								candidates.Add(new Objective { actor = item });
 							}
 						} else if (item is Wall) {
@@ -208,7 +208,7 @@ namespace Coma.Game.AI
 			for (int i = 0; i < field.items.Count; i += 1) {
 				var item = field.items[i];
 				if (item != null && item.itemAttributes.type == Item.ItemAttributes.Type.Heal && item.takable) {
-					if (item.camp == Actor.Camp.None || item.camp == owner.camp) {
+					if (item.camp == Actor.Camp.Neutral || item.camp == owner.camp) {
 						if (item is HealthPotion) {
 							if (Vector3Extensions.FlatDistance(position, item.position) <= (float)owner.abilities.detect.visible) {
 								candidates.Add(new Objective { actor = item });

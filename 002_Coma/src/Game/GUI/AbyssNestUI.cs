@@ -189,7 +189,7 @@ namespace Coma.Game.GUI
                 rewardList.ForEach(
                     (x) =>
                     {
-                        if(x.type == GameResourceType.Money)
+                        if(x.type == GameResourceType.GAME_MONEY)
                             this.gameMoney = x.count;
 
                     }

@@ -73,7 +73,7 @@ namespace Coma.Game.GUI {
 			reset();
 
 			// Results order as values, and anything at or above win counts as a win.
-			if (data.stageResult >= StageResultType.win) {
+			if (data.stageResult >= StageResultType.WIN) {
 				EventManager.Send(new GameResultStartWin());
 				transform.SetChildActive("Win", true);
 				transform.FindComponent<UIPlaySound>("Win", true).Play();
@@ -87,7 +87,7 @@ namespace Coma.Game.GUI {
 			}
 
 			// Exchange and chronos get the full reward sequence even on a loss.
-			if (data.stageResult >= StageResultType.win ||
+			if (data.stageResult >= StageResultType.WIN ||
 				data.gameModeType == GameModeType.exchange ||
 				data.gameModeType == GameModeType.chronos) {
 
@@ -126,13 +126,13 @@ namespace Coma.Game.GUI {
 
 				comp = transform.FindComponent<LevelLimitter>("ContentsGuide/Info/Core", true);
 				// Each guide entry is limited by its own global table value.
-				comp.SetLimit((int)GlobalValueTable.Get((int)GlobalValueTable.Id.boostLimitOnBook).valueNum);
+				comp.SetLimit((int)GlobalValueTable.Get((int)GlobalValueType.CORE_SYSTEM_OPEN_LEVEL).valueNum);
 
 				comp = transform.FindComponent<LevelLimitter>("ContentsGuide/Info/Property", true);
-				comp.SetLimit((int)GlobalValueTable.Get((int)GlobalValueTable.Id.setItemLimitOnBook).valueNum);
+				comp.SetLimit((int)GlobalValueTable.Get((int)GlobalValueType.PROPERTY_SYSTEM_OPEN_LEVEL).valueNum);
 
 				comp = transform.FindComponent<LevelLimitter>("ContentsGuide/Info/Rune", true);
-				comp.SetLimit((int)GlobalValueTable.Get((int)GlobalValueTable.Id.runeBuildLimitOnBook).valueNum);
+				comp.SetLimit((int)GlobalValueTable.Get((int)GlobalValueType.RUNE_SYSTEM_OPEN_LEVEL).valueNum);
 
 				// A loss has no item coroutine, so this timer is what starts the remaining
 				// effects.
@@ -164,7 +164,7 @@ namespace Coma.Game.GUI {
 
 		private IEnumerator checkNewLobbyGameMode() {
 			// Only a first clear that is also a win can announce new lobby modes.
-			if (data.firstClear && data.stageResult >= StageResultType.win) {
+			if (data.firstClear && data.stageResult >= StageResultType.WIN) {
 				attributes.newContents.CheckNewContents(data.stageID);
 				// Waits until the new contents popup closes itself.
 				while (attributes.newContents.gameObject.activeSelf) { yield return 0; }
@@ -193,11 +193,11 @@ namespace Coma.Game.GUI {
 			transform.SetChildActive("ButtonArea",  true);
 
 			switch (data.gameModeType) {
-				case GameModeType.arena:
+				case GameModeType.ARENA:
 				case GameModeType.chronos:
-				case GameModeType.raid:
+				case GameModeType.RAID:
 				case GameModeType.exchange:
-				case GameModeType.dungeon:
+				case GameModeType.UNEXPECTED_MISSION:
 				case GameModeType.clearMission:
 					// These modes offer no Retry or Next; the buttons are hidden instead of
 					// disabled.
@@ -205,7 +205,7 @@ namespace Coma.Game.GUI {
 					transform.SetChildActive("ButtonArea/Next",         false);
 					break;
 
-				case GameModeType.story:
+				case GameModeType.STORY:
 					{
 						int nextStageID = 0;
 						if (data.IsStageComplete() && data.stageID != 0) {
@@ -252,7 +252,7 @@ namespace Coma.Game.GUI {
 		void SetData() {
 			// Zero or more means a win. The value above zero is the star count; for example, a
 			// result two above win gives 2 stars.
-			int stageResultResource = (int)(data.stageResult - StageResultType.win);
+			int stageResultResource = (int)(data.stageResult - StageResultType.WIN);
 			transform.SetChildActive("Win",  stageResultResource >=  0);
 			transform.SetChildActive("Lose", stageResultResource < 0);
 
@@ -303,16 +303,16 @@ namespace Coma.Game.GUI {
 
 			StageResultType result = data.stageResult;
 			switch (data.gameModeType) {
-				case GameModeType.arena:
-				case GameModeType.raid:
+				case GameModeType.ARENA:
+				case GameModeType.RAID:
 				case GameModeType.exchange:
-				case GameModeType.dungeon:
+				case GameModeType.UNEXPECTED_MISSION:
 					// These modes always show the star count of the point result, whatever the
 					// real outcome.
-					result = StageResultType.point;
+					result = StageResultType.WIN;
 					break;
 			}
-			int stageResultResource = (int)(result - StageResultType.win);
+			int stageResultResource = (int)(result - StageResultType.WIN);
 
 			if (stageResultResource > 0) {
 				Transform star = transform.Find("Win/Stars");
@@ -337,7 +337,7 @@ namespace Coma.Game.GUI {
 
 			// Missions are shown only on a win, even in modes that play the reward sequence on a
 			// loss.
-			if (data.stageResult >= StageResultType.win) {
+			if (data.stageResult >= StageResultType.WIN) {
 				Transform star = transform.Find("InfoArea/MissionBox");
 				for (int i=0; i < star.childCount; i++) {
 					Transform p = star.GetChild(i);
@@ -416,7 +416,7 @@ namespace Coma.Game.GUI {
 				// taking a slot. Because of that, the later slots can stay empty.
 				for (int i=0; i < Mathf.Min(data.rewardInfos.Count, node.childCount); i++) {
 					ResultData.RewardInfo info = data.rewardInfos[i];
-					if (info.type == GameResourceType.Money) { continue; }
+					if (info.type == GameResourceType.GAME_MONEY) { continue; }
 
 					Transform child = node.GetChild(index++);
 					GameObject go = NGUITools.AddChild(child.gameObject, attributes.rewardPrefab);
@@ -496,7 +496,7 @@ namespace Coma.Game.GUI {
 
 		private void UnexpectedMissionStart() {
 			// Starts the dungeon mode with the mission data from this result.
-			GameManager.Instance.StartGame(GameModeType.dungeon, GameModeSubType.base_GameMode, true, null, null, data.unexpectedMission);
+			GameManager.Instance.StartGame(GameModeType.UNEXPECTED_MISSION, GameModeSubType.NONE, true, null, null, data.unexpectedMission);
 		}
 
 		private class BookClearChecker {
@@ -531,7 +531,7 @@ namespace Coma.Game.GUI {
 
 			private List<int> checkBookUnlock(ResultData data) {
 				List<int> result = new List<int>();
-				if (data.gameModeType == GameModeType.story && data.IsStageComplete() && data.firstClear) {
+				if (data.gameModeType == GameModeType.STORY && data.IsStageComplete() && data.firstClear) {
 					// A clearStageID of 0 means no unlock condition; such rows are excluded so
 					// they never match.
 					List<BookTable> books = BookTable.table.FindAll(x => (x.clearStageID != 0 && x.clearStageID == data.stageID));
@@ -543,7 +543,7 @@ namespace Coma.Game.GUI {
 			}
 
 			private bool checkBookClear(ResultData data) {
-				if (data.gameModeType == GameModeType.story && data.IsStageComplete() && data.firstClear) {
+				if (data.gameModeType == GameModeType.STORY && data.IsStageComplete() && data.firstClear) {
 					int bookID = data.stageID.findBookIDByStage();
 					// A book counts as cleared only on a first full clear of its last stage.
 					if (data.stageID == bookID.findLastStageIDOfBook()) {

@@ -78,7 +78,7 @@ namespace Coma.Game.GUI {
 
 			// Any result at or above STAR_1 counts as a win; everything below it takes the lose
 			// branch.
-			if(data.stageResult >= StageResultType.STAR_1) {
+			if(data.stageResult >= StageResultType.WIN) {
 				EventManager.Send( new Coma.Game.Event.GameResultStartWin() );
 				transform.SetChildActive("Win", true);
 				transform.SetChildActive("Lose", false);
@@ -93,7 +93,7 @@ namespace Coma.Game.GUI {
 			StartCoroutine(playScore(uiElements.scoreDelay, data.oadScore));
 			StartCoroutine(playGameMoney(uiElements.gameMoneyDelay));
 
-			if(data.stageResult >= StageResultType.STAR_1) {
+			if(data.stageResult >= StageResultType.WIN) {
 				StartCoroutine(playStar(uiElements.clearStarDelay));
 				// Only when the stage is complete: the BGM is cleared with the delay and the
 				// completion clip is played once as a one-shot sound.
@@ -131,12 +131,12 @@ namespace Coma.Game.GUI {
 
 			StageResultType stageResult = data.stageResult;
 			// The event mode always shows the full star count, whatever result came back.
-			if(data.gameModeType == GameModeType.GAME_MODE_TYPE_OAD_EVENT)
-				stageResult = StageResultType.STAR_MAX;
+			if(data.gameModeType == GameModeType.OAD)
+				stageResult = StageResultType.WIN_3STAR;
 
 			// STAR_1 itself gives zero stars, so the enum values must stay in order; e.g. one step
 			// above STAR_1 gives one star.
-			int starCount = (int)stageResult - (int)StageResultType.STAR_1;
+			int starCount = (int)stageResult - (int)StageResultType.WIN;
 			if(starCount > 0) {
 				Transform starTransfomr = transform.Find("Win/Stars");
 

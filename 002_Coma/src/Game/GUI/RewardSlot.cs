@@ -109,7 +109,7 @@ namespace Coma.Game.GUI
 
 		public void SetReward(Coma.Data.Server.RewardDropItem rewardDropItem)
 		{
-			SetReward(GameResourceType.GAME_RESOURCE_TYPE_VARIABLE_ITEM, rewardDropItem.item_sid, rewardDropItem.item_amt);
+			SetReward(GameResourceType.ITEM, rewardDropItem.item_sid, rewardDropItem.item_amt);
 		}
 
 		public void SetReward(Coma.Data.Server.RewardData rewardData)
@@ -200,11 +200,11 @@ namespace Coma.Game.GUI
 
 				switch(data.type)
 				{
-				case GameResourceType.GAME_RESOURCE_TYPE_OAD_CARD:
+				case GameResourceType.OAD_MONSTERTOWER:
 					setIconSprite(OADGlobals.UIAtlas_OADCard, data.icon);
 					break;
-				case GameResourceType.GAME_RESOURCE_TYPE_FIXED_ITEM:
-				case GameResourceType.GAME_RESOURCE_TYPE_VARIABLE_ITEM:
+				case GameResourceType.ITEM_DROPID:
+				case GameResourceType.ITEM:
 					ItemTable itemTable = ItemTable.Get(data.itemID);
 					if( UISprite_Icon2 != null && itemTable != null && itemTable.type == (int)ItemType.MASTER_PARTS )
 						UISprite_Icon2.gameObject.SetActive(true);
@@ -341,7 +341,7 @@ namespace Coma.Game.GUI
 
 			switch(data.type)
 			{
-			case GameResourceType.GAME_RESOURCE_TYPE_OAD_CARD:
+			case GameResourceType.OAD_MONSTERTOWER:
 			case GameResourceType.GAME_RESOURCE_TYPE_SKILL_PASSIVE_TOOL:
 			case GameResourceType.GAME_RESOURCE_TYPE_SKILL_ACTIVE_TOOL:
 				tooltip = getToolTip(data.type);
@@ -355,7 +355,7 @@ namespace Coma.Game.GUI
 
 			switch(data.type)
 			{
-			case GameResourceType.GAME_RESOURCE_TYPE_OAD_CARD:
+			case GameResourceType.OAD_MONSTERTOWER:
 				ToolTipUtil.SetOADCardInfo(tooltip.transform.Find("info"), data, OADGlobals.UIAtlas_OADCard);
 				break;
 			case GameResourceType.GAME_RESOURCE_TYPE_SKILL_PASSIVE_TOOL:
@@ -373,7 +373,7 @@ namespace Coma.Game.GUI
 			ItemTable itemTable = null;
 
 			// NOTE : 아이템 종류는 따로 검사함
-			if(data.type == GameResourceType.GAME_RESOURCE_TYPE_FIXED_ITEM || data.type == GameResourceType.GAME_RESOURCE_TYPE_VARIABLE_ITEM)
+			if(data.type == GameResourceType.ITEM_DROPID || data.type == GameResourceType.ITEM)
 			{
 				itemTable = ItemTable.Get(data.itemID);
 			}
@@ -381,7 +381,7 @@ namespace Coma.Game.GUI
 			GameObject tooltip = null;
 			// Resources with no item table entry use the default tooltip.
 			if(itemTable == null)
-				tooltip = getToolTip(ItemType.EMPTY);
+				tooltip = getToolTip(ItemType.NONE);
 			else
 				tooltip = getToolTip((ItemType)itemTable.type);
 
@@ -393,7 +393,7 @@ namespace Coma.Game.GUI
 			{
 				switch((ItemType)itemTable.type)
 				{
-				case ItemType.MASTER_HISTORY:
+				case ItemType.MASTER:
 				case ItemType.MASTER_PARTS:
 					ToolTipUtil.SetMasterInfo(tooltip.transform.Find("info"), itemTable, data);
 					break;
@@ -405,7 +405,7 @@ namespace Coma.Game.GUI
 				case ItemType.POINT_UMANITY_QP:
 				case ItemType.CORE:
 				case ItemType.RUNE:
-				case ItemType.USABLE:
+				case ItemType.USE:
 					ToolTipUtil.SetItem(tooltip.transform.Find("info"), itemTable, 1);
 					break;
 				default:
@@ -423,7 +423,7 @@ namespace Coma.Game.GUI
 			GameObject tooltip = null;
 			switch(gameResourceType)
 			{
-			case GameResourceType.GAME_RESOURCE_TYPE_OAD_CARD:
+			case GameResourceType.OAD_MONSTERTOWER:
 				if(oadCardTooltip == null)
 					oadCardTooltip = createToolTipPrefab("oadCard");
 				tooltip = oadCardTooltip;
@@ -452,7 +452,7 @@ namespace Coma.Game.GUI
 					itemTooltip = createToolTipPrefab("item");
 				tooltip = itemTooltip;
 				break;
-			case ItemType.MASTER_HISTORY:
+			case ItemType.MASTER:
 				if(masterTooltip == null)
 					masterTooltip = createToolTipPrefab("master");
 				tooltip = masterTooltip;
@@ -472,7 +472,7 @@ namespace Coma.Game.GUI
 					runeTooltip = createToolTipPrefab("rune");
 				tooltip = runeTooltip;
 				break;
-			case ItemType.USABLE:
+			case ItemType.USE:
 				if(usableTooltip == null)
 					usableTooltip = createToolTipPrefab("usable");
 				tooltip = usableTooltip;

@@ -98,7 +98,7 @@ namespace Coma.Game.GUI
 		{
 			// Visibility is decided at game start from the current mode, not kept from an earlier
 			// game.
-			visibleExtraUIs = Singleton<GameManager>.Instance.modeType == CommonDataClass.GameModeType.GAME_MODE_TYPE_ROAD_OF_TEST;
+			visibleExtraUIs = Singleton<GameManager>.Instance.modeType == CommonDataClass.GameModeType.ROAD_OF_TEST;
 			updateExtraUIsVisible();
 		}
 

@@ -252,7 +252,7 @@ namespace Coma.Game.GUI {
 			if (button.isEnabled) {
 				// Button A always sends; other slots send only while at least one charge is
 				// stacked.
-				if (type == Controller.Button.Type.A || _currentStack > 0) {
+				if (type == Controller.Button.Type.Attack || _currentStack > 0) {
 					EventManager.Send (new NotifyButton (type, TouchPhase.Began));
 				}
 			}
@@ -260,7 +260,7 @@ namespace Coma.Game.GUI {
 
 		public void onRelease () {
 			if (button.isEnabled) {
-				if (type == Controller.Button.Type.A || _currentStack > 0) {
+				if (type == Controller.Button.Type.Attack || _currentStack > 0) {
 					EventManager.Send (new NotifyButton (type, TouchPhase.Ended));
 				}
 			}
@@ -268,7 +268,7 @@ namespace Coma.Game.GUI {
 
 		public void onClick () {
 			if (button.isEnabled) {
-				if (type == Controller.Button.Type.A || _currentStack > 0) {
+				if (type == Controller.Button.Type.Attack || _currentStack > 0) {
 					EventManager.Send (new NotifyButton (type, TouchPhase.Ended));
 				}
 			}
@@ -283,7 +283,7 @@ namespace Coma.Game.GUI {
 
 		public void onDragOut () {
 			if (button.isEnabled) {
-				if (type == Controller.Button.Type.A || _currentStack > 0) {
+				if (type == Controller.Button.Type.Attack || _currentStack > 0) {
 					EventManager.Send (new NotifyButton (type, TouchPhase.Canceled));
 				}
 			}

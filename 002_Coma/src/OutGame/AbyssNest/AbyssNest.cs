@@ -255,7 +255,7 @@ namespace Coma.OutGame.AbyssNest
             // Only living heroes are passed as the default party.
             GameManager.Instance.SetDefaultData(AbyssNestGlobals.selectedGameInfo.getMasterIDList(false));
             GameManager.Instance.StartGame(
-                CommonDataClass.GameModeType.DP_ABYSS_NEST
+                CommonDataClass.GameModeType.ABYSS_NEST
                 , CommonDataClass.GameModeSubType.NORMAL,
                 false, null, null,
                 stageID, masterIDArray[0], masterIDArray[1], masterIDArray[2], masterIDArray[3], masterIDArray[4], masterIDArray[5]

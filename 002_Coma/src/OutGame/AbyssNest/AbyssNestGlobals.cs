@@ -90,7 +90,7 @@ namespace Coma.OutGame.AbyssNest
         public static int getStageIDByDifficultyIndex(int index) {
             if(stageIDList == null) {
                 stageIDList = new List<int>();
-                List<StageTable> list = Coma.Data.StageTable.FindAll(x => (int)x.modeType == (int)GameModeType.DP_ABYSS_NEST);
+                List<StageTable> list = Coma.Data.StageTable.FindAll(x => (int)x.modeType == (int)GameModeType.ABYSS_NEST);
                 list.ForEach(x => {
                     stageIDList.Add(x.ID);
                 });

@@ -241,7 +241,7 @@ public class ArenaRankGlobals {
 			return;
 		}
 		
-		ExtraGameModeStage stage = ExtraGameModeStage.Find((ExtraGameModeStage item) => item.gameModeSubType == (int)ExtraGameModeType.ArenaRank);
+		ExtraGameModeStage stage = ExtraGameModeStage.Find((ExtraGameModeStage item) => item.gameModeSubType == (int)GameModeSubType.RANKING);
 		if (stage == null) {
 			return;
 		}

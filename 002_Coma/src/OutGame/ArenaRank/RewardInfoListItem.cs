@@ -67,11 +67,11 @@ namespace Coma.OutGame.ArenaRank
 					string columnType = string.Format("reward0{0}Type", i + 1);
 					string columnNum = string.Format("reward0{0}Num", i + 1);
 
-					if ((int)reward[columnType] == (int)ItemTable.eRESOURCE.RANKING_COIN)
+					if ((int)reward[columnType] == (int)CommonDataClass.GameResourceType.RANKINGWAR_POINT)
 					{
 						__UI_Label_RankingCoin.text = reward[columnNum].ToString();
 					}
-					else if ((int)reward[columnType] == (int)ItemTable.eRESOURCE.CASH)
+					else if ((int)reward[columnType] == (int)CommonDataClass.GameResourceType.CASH_MONEY)
 					{
 						__UI_Label_Cash.text = reward[columnNum].ToString();
 					}

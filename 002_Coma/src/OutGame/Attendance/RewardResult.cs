@@ -267,7 +267,7 @@ namespace Coma.OutGame.Attendance {
                 rewardData.uiRewardData = itemReward;
 
                 //보상 아이템. 서버에서 지급한 드랍 아이템을 가져온다.
-                if( itemReward.type == GameResourceType.ItemSet && list.Count > 0) {
+                if( itemReward.type == GameResourceType.ITEM_DROPID && list.Count > 0) {
                     RewardDropItem reward = list[ 0 ];
                     // Takes drops from the caller's list, so the event's list is emptied as it is
                     // used.

@@ -223,7 +223,7 @@ namespace Coma.OutGame.Event
                         int rewardCount = rewards.Count;
                         while (rewardIndex < rewardCount)
                         {
-                            if (rewards[rewardIndex].resourceType == GameResourceType.Master)
+                            if (rewards[rewardIndex].resourceType == GameResourceType.MASTER)
                             {
                                 Coma.Data.ItemTable table = Coma.Data.ItemTable.Get(rewards[rewardIndex].resourceNum);
                                 if ((table != null) && (table.type == 7))

@@ -89,12 +89,12 @@ namespace Coma.OutGame.EventFirstCharge
 		public bool isCompleted()
 		{
 			// Completion counts only if the stored record belongs to the current event.
-			return isValid() && currentEvent.event_id == myData.event_id && myData.type == EventFirstChargType.COMPLETE;
+			return isValid() && currentEvent.event_id == myData.event_id && myData.type == EventFirstChargType.FIRST_CHARGE_REWARD;
 		}
 
 		public bool hasUnreceivedReward()
 		{
-			return isValid() && currentEvent.event_id == myData.event_id && myData.type == EventFirstChargType.UNRECEIVED;
+			return isValid() && currentEvent.event_id == myData.event_id && myData.type == EventFirstChargType.FIRST_CHARGE;
 		}
 	}
 }

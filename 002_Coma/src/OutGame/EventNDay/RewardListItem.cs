@@ -123,7 +123,7 @@ namespace Coma.OutGame.EventNDay
 
             string localizationKey = string.Format("UI.EventNDay.ServerOpenEventConditionType.Desc.{0}", (ServerOpenEventConditionType)data.conditionType);
 
-            if (data.conditionType == (int)ServerOpenEventConditionType.SERVER_OPEN_EVENT_TYPE_STAGE_CLEAR)
+            if (data.conditionType == (int)ServerOpenEventConditionType.STAGE_CLEAR)
             {
                 int chapterIndex = 0; // clear 하는 챕터 넘버(1~)
                 int stageIndex = 0; // clear 하는 스테이지 넘버(1~)

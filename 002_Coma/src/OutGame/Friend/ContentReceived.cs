@@ -50,7 +50,7 @@ namespace Coma.OutGame.Friend
 		{
 			if (DataManager.Instance.newcntInfo.new_frd_req == 1 && dataList != null && dataList.Count == 0)
 			{
-				DataManager.Instance.AckNewCntInfo(AckNewCntInfoType.RECV_FRIEND_REQ_LIST);
+				DataManager.Instance.AckNewCntInfo(AckNewCntInfoType.FRIEND_REQ);
 			}
 		}
 

@@ -212,7 +212,7 @@ namespace Coma.OutGame.Friend
             // nothing to clear.
             if (DataManager.Instance.newcntInfo.new_frd == 1)
             {
-                DataManager.Instance.AckNewCntInfo(CommonDataClass.AckNewCntInfoType.NEW_CNT_FRIEND,
+                DataManager.Instance.AckNewCntInfo(CommonDataClass.AckNewCntInfoType.FRIEND,
                     () => { requestGetFriendInfo(); }
                 );
             }
@@ -322,7 +322,7 @@ namespace Coma.OutGame.Friend
             System.Action<JObject> callback = (JObject result) =>
             {
                 Data.ExtraGameModeStage stage =
-                    Data.ExtraGameModeStage.Find(item => item.gameModeSubType == (int)CommonDataClass.ExtraGameModeSubType.ARENA);
+                    Data.ExtraGameModeStage.Find(item => item.gameModeSubType == (int)CommonDataClass.GameModeSubType.FRIEND);
 
                 if (stage == null)
                 {

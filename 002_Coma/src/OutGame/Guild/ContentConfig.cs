@@ -95,7 +95,7 @@ namespace Coma.OutGame.Guild
       {
         // The new value is the opposite of the current cached permit. The button label refreshes
         // only when a later guild update event redraws the screen.
-        var newJoinpermit = (Singleton<DataManager>.Instance.guild.guild.joinpermit == (int)GuildJoinPermit.JoinPermitted) ? GuildJoinPermit.JoinNotPermitted : GuildJoinPermit.JoinPermitted;
+        var newJoinpermit = (Singleton<DataManager>.Instance.guild.guild.joinpermit == (int)GuildJoinPermit.None) ? GuildJoinPermit.AfterConfirm : GuildJoinPermit.None;
         GuildGlobals.changeGuildPropertyJoinPermit(newJoinpermit);
       });
       // 길드 해체
@@ -151,7 +151,7 @@ namespace Coma.OutGame.Guild
       if (Singleton<DataManager>.Instance.guild.checkCommand(Data.Guild.GuildCommand.MemberFreeJoinOnOff))
       {
         uiElements.UIButton_OpenGuild.gameObject.SetActive(true);
-        if (Singleton<DataManager>.Instance.guild.guild.joinpermit == (int)GuildJoinPermit.JoinPermitted)
+        if (Singleton<DataManager>.Instance.guild.guild.joinpermit == (int)GuildJoinPermit.None)
           ZENMETORTextUtil.localizeButton(uiElements.UIButton_OpenGuild, "UI.Guild.Config.Button.OpenGuildYes");
         else
           ZENMETORTextUtil.localizeButton(uiElements.UIButton_OpenGuild, "UI.Guild.Config.Button.OpenGuildNo");

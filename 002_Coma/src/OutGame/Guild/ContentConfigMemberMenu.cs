@@ -61,9 +61,9 @@ namespace Coma.OutGame.Guild
 			this.buttonHeight = (float)componentInChildren.localSize.y;
 			// Passing false hides the button without reading guildMember, which is still unset
 			// here.
-			this.setAuthorityDelegationButton(this.uiElements.UIButton_Master, false, GuildMemberLevel.NonMember);
-			this.setAuthorityDelegationButton(this.uiElements.UIButton_SubMaster, false, GuildMemberLevel.NonMember);
-			this.setAuthorityDelegationButton(this.uiElements.UIButton_Elder, false, GuildMemberLevel.NonMember);
+			this.setAuthorityDelegationButton(this.uiElements.UIButton_Master, false, GuildMemberLevel.Member);
+			this.setAuthorityDelegationButton(this.uiElements.UIButton_SubMaster, false, GuildMemberLevel.Member);
+			this.setAuthorityDelegationButton(this.uiElements.UIButton_Elder, false, GuildMemberLevel.Member);
 			ZENMETORTextUtil.localizeButton(this.uiElements.UIButton_Kick, "UI.Guild.Config.Menu.Kick", new object[0]);
 			EventDelegate.Set(this.uiElements.UIButton_Kick.onClick, delegate
 			{
@@ -102,29 +102,29 @@ namespace Coma.OutGame.Guild
 			if (availableCommands[GuildCommand.ChangeMaster])
 			{
 				list.Add(this.uiElements.UIButton_Master);
-				this.setAuthorityDelegationButton(this.uiElements.UIButton_Master, true, GuildMemberLevel.GUILD_MASTER);
+				this.setAuthorityDelegationButton(this.uiElements.UIButton_Master, true, GuildMemberLevel.Master);
 			}
 			else
 			{
-				this.setAuthorityDelegationButton(this.uiElements.UIButton_Master, false, GuildMemberLevel.NonMember);
+				this.setAuthorityDelegationButton(this.uiElements.UIButton_Master, false, GuildMemberLevel.Member);
 			}
 			if (availableCommands[GuildCommand.ChangeSubMaster])
 			{
 				list.Add(this.uiElements.UIButton_SubMaster);
-				this.setAuthorityDelegationButton(this.uiElements.UIButton_SubMaster, true, GuildMemberLevel.GUILD_SUB_MASTER);
+				this.setAuthorityDelegationButton(this.uiElements.UIButton_SubMaster, true, GuildMemberLevel.SubMaster);
 			}
 			else
 			{
-				this.setAuthorityDelegationButton(this.uiElements.UIButton_SubMaster, false, GuildMemberLevel.NonMember);
+				this.setAuthorityDelegationButton(this.uiElements.UIButton_SubMaster, false, GuildMemberLevel.Member);
 			}
 			if (availableCommands[GuildCommand.ChangeElder])
 			{
 				list.Add(this.uiElements.UIButton_Elder);
-				this.setAuthorityDelegationButton(this.uiElements.UIButton_Elder, true, GuildMemberLevel.ELDER);
+				this.setAuthorityDelegationButton(this.uiElements.UIButton_Elder, true, GuildMemberLevel.Elder);
 			}
 			else
 			{
-				this.setAuthorityDelegationButton(this.uiElements.UIButton_Elder, false, GuildMemberLevel.NonMember);
+				this.setAuthorityDelegationButton(this.uiElements.UIButton_Elder, false, GuildMemberLevel.Member);
 			}
 			if (availableCommands[GuildCommand.MemberKick])
 			{
@@ -168,7 +168,7 @@ namespace Coma.OutGame.Guild
 			base.transform.position = UICamera.selectedObject.transform.position;
 			base.transform.position = SBGUI.ClampInScreen(base.gameObject, this.uiElements.UISprite_BG.localSize);
 		}
-		private void setAuthorityDelegationButton(UIButton button, bool visible, GuildMemberLevel guildMemberLevel = GuildMemberLevel.NonMember)
+		private void setAuthorityDelegationButton(UIButton button, bool visible, GuildMemberLevel guildMemberLevel = GuildMemberLevel.Member)
 		{
 			if (visible)
 			{
@@ -189,7 +189,7 @@ namespace Coma.OutGame.Guild
 							FriendGlobals.getUserName(this.guildMember.auid),
 							GuildGlobals.getMemberLevelText(guildMemberLevel)
 						});
-						this.changeGuildMemberLevel(GuildMemberLevel.NonMember, confirmText);
+						this.changeGuildMemberLevel(GuildMemberLevel.Member, confirmText);
 					});
 				}
 				else

@@ -79,7 +79,7 @@ namespace Coma.OutGame.Guild
 			}
 
 			valid = true;
-			uiElements.rewardSlot.SetReward(GameResourceType.Buff, (int)buffInfo.buffKey, 1);
+			uiElements.rewardSlot.SetReward(GameResourceType.BUFF, (int)buffInfo.buffKey, 1);
 			expireDate = buffInfo.expireDate;
 
 			gameObject.SetActive(true);

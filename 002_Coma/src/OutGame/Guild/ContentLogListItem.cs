@@ -64,7 +64,7 @@ namespace Coma.OutGame.Guild
 			string key = string.Format("{0}.Type{1}", "UI.Guild.Log", guildLog.type);
 			switch ((GuildActivationLogType)guildLog.type)
 			{
-				case GuildActivationLogType.Join:
+				case GuildActivationLogType.JOIN:
 				case GuildActivationLogType.Summon:
 				case GuildActivationLogType.Boss:
 				case GuildActivationLogType.Quest:
@@ -83,7 +83,7 @@ namespace Coma.OutGame.Guild
 						strings[1]);
 					break;
 
-				case GuildActivationLogType.AuthorityChange:
+				case GuildActivationLogType.DELEGATION:
 					string[] arr = guildLog.text.Split('/');
 					// AuthorityChange text holds two account fields at positions 0 and 1, then the
 					// old level at 2 and the new level at 3.

@@ -336,7 +336,7 @@ namespace Coma.OutGame.Guild
                 // Handing over leader goes through changeGuildMaster, presumably so the previous
                 // leader is demoted. Other levels use the level the server echoes back, not the
                 // one requested.
-                if (guildMemberLevel == GuildMemberLevel.Leader)
+                if (guildMemberLevel == GuildMemberLevel.Master)
                 {
                     DataManager.Instance.guild.changeGuildMaster(long.Parse(result["delegation_auid"].ToString()));
                 }
@@ -390,9 +390,9 @@ namespace Coma.OutGame.Guild
             ErrorType errorType = NetworkManager.Instance.lastError["err_type"].ToString().ToEnum<ErrorType>();
             switch (errorType)
             {
-                case ErrorType.GuildNotExists:
-                case ErrorType.GuildAlreadyJoined:
-                case ErrorType.GuildJoinRequestNotExists:
+                case ErrorType.Guild_Not_Exists:
+                case ErrorType.Guild_YouAlreadyJoined:
+                case ErrorType.Guild_JoinPermit_NotExistsUser:
                     // These errors mean the local guild state is out of date, so every guild popup
                     // closes and the account's guild info is reloaded from scratch.
                     EventManager.Send(default(UILogicEvent.Guild_CloseAllPopUp), false);

@@ -5,7 +5,7 @@ using Coma.UI.Component;
 using Coma.Utility;
 using CommonDataClass;
 using UnityEngine;
-using Fighter = global::CommonDataClass.DC_CHARACTER;
+using Fighter = global::CommonDataClass.DC_CHAR;
 
 namespace Coma.OutGame.Guild
 {

@@ -2,7 +2,7 @@ using Coma.Data;
 using Coma.OutGame.UILogicEvent;
 using Coma.Utility;
 using UnityEngine;
-using Fighter = global::CommonDataClass.DC_CHARACTER;
+using Fighter = global::CommonDataClass.DC_CHAR;
 
 namespace Coma.OutGame.Guild
 {

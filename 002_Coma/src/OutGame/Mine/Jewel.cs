@@ -175,14 +175,14 @@ namespace Coma.OutGame.Mine {
                 var reward = RewardTable.Get(jewel.rewardID);
                 if (reward != null) {
                     switch ((CommonDataClass.GameResourceType)reward.reward01Type) {
-                        case CommonDataClass.GameResourceType.MetalType1:
-                        case CommonDataClass.GameResourceType.MetalType2:
-                        case CommonDataClass.GameResourceType.MetalType3:
-                        case CommonDataClass.GameResourceType.MetalType4:
+                        case CommonDataClass.GameResourceType.ITEM_UPGRADE1:
+                        case CommonDataClass.GameResourceType.ITEM_UPGRADE2:
+                        case CommonDataClass.GameResourceType.ITEM_UPGRADE3:
+                        case CommonDataClass.GameResourceType.ITEM_UPGRADE4:
                             ZENMETORTextUtil.localize(window.rewardLabel, string.Format("Reward.Name.{0}", reward.reward01Type));
                             window.rewardIcon.gameObject.SetActive(true);
                             break;
-                        case CommonDataClass.GameResourceType.Cash:
+                        case CommonDataClass.GameResourceType.CASH_MONEY:
                             ZENMETORTextUtil.setText(window.rewardLabel, ZENMETORTextUtil.currencyFormat(reward.reward01Num));
                             window.rewardIcon.gameObject.SetActive(true);
                             break;

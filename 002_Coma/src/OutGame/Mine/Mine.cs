@@ -373,7 +373,7 @@ namespace Coma.OutGame.Mine
 		{
 			if(Singleton<DataManager>.Instance.newcntInfo.new_mine > 0)
 			{
-				Singleton<DataManager>.Instance.AckNewCntInfo(AckNewCntInfoType.Mine, null);
+				Singleton<DataManager>.Instance.AckNewCntInfo(AckNewCntInfoType.MINE, null);
 			}
 		}
 

@@ -95,7 +95,7 @@ namespace Coma.OutGame.Mine
 				{
 					int extraParts = (int)jo["extra_common_char_parts_num"];
 					if(extraParts > 0)
-						mr.rewards.Add(new System.Tuple<GameResourceType, int>(GameResourceType.CommonCharParts, extraParts));
+						mr.rewards.Add(new System.Tuple<GameResourceType, int>(GameResourceType.COMMON_CHAR_PARTS, extraParts));
 				}
 				result.Add(mr);
 			}

@@ -133,15 +133,15 @@ namespace Coma.OutGame.Mission
                     if (table == null)
                         continue;
                     
-                    if (table.type == CommonDataClass.MissionType.Day.ToInt())
+                    if (table.type == CommonDataClass.MissionType.DAILY_MISSION.ToInt())
                     {
                         dataListDaily.Add(new MissionData(missionID, pair.Value));
                     }
-                    else if (table.type == CommonDataClass.MissionType.Week.ToInt())
+                    else if (table.type == CommonDataClass.MissionType.WEEKLY_MISSION.ToInt())
                     {
                         dataListWeekly.Add(new MissionData(missionID, pair.Value));
                     }
-                    else if (table.type == CommonDataClass.MissionType.Month.ToInt())
+                    else if (table.type == CommonDataClass.MissionType.MONTHLY_MISSION.ToInt())
                     {
                         dataListMonthly.Add(new MissionData(missionID, pair.Value));
                     }

@@ -304,20 +304,20 @@ namespace Coma.OutGame.OAD
 			for (int i = 0; i < 3; ++i)
 			{
 				TabContent tabContent = null;
-				CommonDataClass.OadMapObjectType type = CommonDataClass.OadMapObjectType.MASTER;
+				CommonDataClass.OadMapObjectType type = CommonDataClass.OadMapObjectType.Master;
 				switch (uiElements.Array_UITabContent[i].placementType)
 				{
 					case PlacementType.Master:
 						tabContent = new TabContentMaster();
-						type = CommonDataClass.OadMapObjectType.MASTER;
+						type = CommonDataClass.OadMapObjectType.Master;
 						break;
 					case PlacementType.Monster:
 						tabContent = new TabContentMonster();
-						type = CommonDataClass.OadMapObjectType.MONSTER;
+						type = CommonDataClass.OadMapObjectType.Monster;
 						break;
 					case PlacementType.Tower:
 						tabContent = new TabContentTower();
-						type = CommonDataClass.OadMapObjectType.TOWER;
+						type = CommonDataClass.OadMapObjectType.Tower;
 						break;
 				}
 

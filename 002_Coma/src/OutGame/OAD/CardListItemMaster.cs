@@ -68,7 +68,7 @@ namespace Coma.OutGame.OAD
 			EventDelegate.Set(uiElements.UIButton_Select.onClick, () =>
 			{
 				if (masterID > 0)
-					Singleton<DataManager>.Instance.oad.mapManager.startCardPlacement(CommonDataClass.OadMapObjectType.MASTER, masterID);
+					Singleton<DataManager>.Instance.oad.mapManager.startCardPlacement(CommonDataClass.OadMapObjectType.Master, masterID);
 			});
 		}
 
@@ -129,7 +129,7 @@ namespace Coma.OutGame.OAD
 
 			bool selection = false;
 			if (Singleton<DataManager>.Instance.oad.mapManager.cardPlacementMode &&
-				Singleton<DataManager>.Instance.oad.mapManager.selectedCardType == CommonDataClass.OadMapObjectType.MASTER &&
+				Singleton<DataManager>.Instance.oad.mapManager.selectedCardType == CommonDataClass.OadMapObjectType.Master &&
 				Singleton<DataManager>.Instance.oad.mapManager.selectedCardID == masterID)
 			{
 				selection = true;

@@ -82,7 +82,7 @@ namespace Coma.OutGame.OAD
 			EventDelegate.Set(uiElements.UIButton_Select.onClick, () =>
 			{
 				if (cardID > 0)
-					Singleton<DataManager>.Instance.oad.mapManager.startCardPlacement(CommonDataClass.OadMapObjectType.MONSTER, cardID);
+					Singleton<DataManager>.Instance.oad.mapManager.startCardPlacement(CommonDataClass.OadMapObjectType.Monster, cardID);
 			});
 		}
 
@@ -189,7 +189,7 @@ namespace Coma.OutGame.OAD
 				// Highlighted only while placement mode is on and this exact monster card is the
 				// one picked.
 				if (Singleton<DataManager>.Instance.oad.mapManager.cardPlacementMode &&
-					Singleton<DataManager>.Instance.oad.mapManager.selectedCardType == CommonDataClass.OadMapObjectType.MONSTER &&
+					Singleton<DataManager>.Instance.oad.mapManager.selectedCardType == CommonDataClass.OadMapObjectType.Monster &&
 					Singleton<DataManager>.Instance.oad.mapManager.selectedCardID == cardID)
 				{
 					selection = true;

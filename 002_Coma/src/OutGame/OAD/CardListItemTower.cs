@@ -102,7 +102,7 @@ namespace Coma.OutGame.OAD
 			EventDelegate.Set(uiElements.UIButton_Select.onClick, () =>
 			{
 				if (towerID > 0)
-					Singleton<DataManager>.Instance.oad.mapManager.startCardPlacement(CommonDataClass.OadMapObjectType.TOWER, towerID);
+					Singleton<DataManager>.Instance.oad.mapManager.startCardPlacement(CommonDataClass.OadMapObjectType.Tower, towerID);
 			});
 		}
 
@@ -210,7 +210,7 @@ namespace Coma.OutGame.OAD
 
 
 				if (Singleton<DataManager>.Instance.oad.mapManager.cardPlacementMode &&
-					Singleton<DataManager>.Instance.oad.mapManager.selectedCardType == CommonDataClass.OadMapObjectType.TOWER &&
+					Singleton<DataManager>.Instance.oad.mapManager.selectedCardType == CommonDataClass.OadMapObjectType.Tower &&
 					Singleton<DataManager>.Instance.oad.mapManager.selectedCardID == towerID)
 				{
 					selection = true;

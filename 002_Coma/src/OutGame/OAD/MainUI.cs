@@ -101,7 +101,7 @@ namespace Coma.OutGame.OAD
             ZENMETORTextUtil.localize(uiElements.UILabel_MonsterTitle, string.Format("UI.OAD.MapObject.{0}", (int)CommonDataClass.OadMapObjectType.Monster));
             ZENMETORTextUtil.localize(uiElements.UILabel_TowerTitle, string.Format("UI.OAD.MapObject.{0}", (int)CommonDataClass.OadMapObjectType.Tower));
 
-            ZENMETORTextUtil.localize(uiElements.UILabel_HealingTitle, string.Format("UI.OAD.Item.{0}", (int)CommonDataClass.OadItemType.FountainOfHealth));
+            ZENMETORTextUtil.localize(uiElements.UILabel_HealingTitle, string.Format("UI.OAD.Item.{0}", (int)CommonDataClass.OadItemType.Healing));
 
             // Global values 4002 and 4003 are cast to int and zero-padded to two digits, so 9
             // shows as "09".
@@ -171,7 +171,7 @@ namespace Coma.OutGame.OAD
         private void updateTextTime()
         {
             // When no expiry applies, the localized "None" text is passed as the fallback.
-            uiElements.UILabel_HealingValue.text = ZENMETORTextUtil.calculateRemainTime(DataManager.Instance.oad.myInfo.getItemExpireDate(OadItemType.FountainOfHealth),
+            uiElements.UILabel_HealingValue.text = ZENMETORTextUtil.calculateRemainTime(DataManager.Instance.oad.myInfo.getItemExpireDate(OadItemType.Healing),
                 ZENMETORTextUtil.TimeFormat.None, Localization.Get("UI.Common.None"));
         }
 
@@ -233,7 +233,7 @@ namespace Coma.OutGame.OAD
                 return;
             }
 
-            StageTable stageTable = StageTable.Find((StageTable x) => { return x.modeType == (int)StageTable.ModeType.OadTrial && x.ID == mapTable.mapIndex; });
+            StageTable stageTable = StageTable.Find((StageTable x) => { return x.modeType == (int)GameModeType.OAD && x.ID == mapTable.mapIndex; });
             if (stageTable == null)
             {
                 return;

@@ -449,10 +449,10 @@ namespace Coma.OutGame.OAD
 			// confirm data and leaves canUpgrade false.
 			var resourceType = (GameResourceType)upgradeTable.paramType;
 			var paramNum = upgradeTable.paramNum;
-			if (resourceType == GameResourceType.GameMoney)
+			if (resourceType == GameResourceType.GAME_MONEY)
 			{
 				upgradeConfirmKey = "UI.OAD.UnitInfo.UpgradeConfirm.GameMoney";
-				upgradeConfirmParam1 = UISetting.GetResourceColorString(GameResourceType.GameMoney);
+				upgradeConfirmParam1 = UISetting.GetResourceColorString(GameResourceType.GAME_MONEY);
 				upgradeConfirmParam2 = ZENMETORTextUtil.currencyFormat(paramNum);
 
 				uiElements.extraInfoUpgrade.GameObject_GameMoney.SetActive(true);
@@ -461,10 +461,10 @@ namespace Coma.OutGame.OAD
 				uiElements.extraInfoUpgrade.UILabel_Cash.text = string.Empty;
 				canUpgrade = true;
 			}
-			else if (resourceType == GameResourceType.Cash)
+			else if (resourceType == GameResourceType.CASH_MONEY)
 			{
 				upgradeConfirmKey = "UI.OAD.UnitInfo.UpgradeConfirm.Cash";
-				upgradeConfirmParam1 = UISetting.GetResourceColorString(GameResourceType.Cash);
+				upgradeConfirmParam1 = UISetting.GetResourceColorString(GameResourceType.CASH_MONEY);
 				upgradeConfirmParam2 = ZENMETORTextUtil.currencyFormat(paramNum);
 
 				uiElements.extraInfoUpgrade.GameObject_GameMoney.SetActive(false);

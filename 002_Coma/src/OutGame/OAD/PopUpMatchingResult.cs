@@ -329,7 +329,7 @@ namespace Coma.OutGame.OAD
             // the list.
             switch((OadMapObjectType)objectType)
             {
-                case OadMapObjectType.DcChar:
+                case OadMapObjectType.Master:
                     {
                         Master master = Master.Get(objectID);
                         DC_CHAR dcChar = Singleton<DataManager>.Instance.oad.opponentInfo.findMaster(objectID);
@@ -353,8 +353,8 @@ namespace Coma.OutGame.OAD
                         ret.starMax = 5;
                     }
                     break;
-                case OadMapObjectType.OadCard:
-                case OadMapObjectType.OadGear:
+                case OadMapObjectType.Monster:
+                case OadMapObjectType.Tower:
                     {
                         OadCardTable oadCard = OadCardTable.Get(objectID);
                         AccountOadCard myOadCard = Singleton<DataManager>.Instance.oad.opponentInfo.findCard(objectID);
@@ -469,7 +469,7 @@ namespace Coma.OutGame.OAD
             Singleton<GameManager>.Instance.Clear();
             Singleton<GameManager>.Instance.stage_id = stage.ID;
             Singleton<GameManager>.Instance.SetDefaultData(new List<int>(Singleton<DataManager>.Instance.GetSlots()));
-            Singleton<GameManager>.Instance.StartGame(GameModeType.OAD_Arena, GameModeSubType.Stage_Normal, false,
+            Singleton<GameManager>.Instance.StartGame(GameModeType.OAD, GameModeSubType.NORMAL, false,
                 null,
                 () => {
                     // This callback always calls endBattle(false), pairing it with the

@@ -101,7 +101,7 @@ namespace Coma.OutGame.RoadOfTest
 			uiElements.ScrollView.onInitializeItem = this.onInitializeItem;
 
 			// Must run before SetDataCount so onInitializeItem can index dataList.
-			dataList = ExtraGameModeStage.FindAll(x => x.modeType == (int)GameModeType.RoadOfTest);
+			dataList = ExtraGameModeStage.FindAll(x => x.modeType == (int)GameModeType.ROAD_OF_TEST);
 
 			if (dataList == null || dataList.Count == 0)
 			{

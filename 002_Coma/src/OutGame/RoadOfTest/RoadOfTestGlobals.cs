@@ -115,7 +115,7 @@ namespace Coma.OutGame.RoadOfTest
 			masterDeploymentDic = new Dictionary<int, int[]>();
 
 			// 게임 모드 스테이지 목록
-			var list = ExtraGameModeStage.FindAll(x => x.modeType == (int)GameModeType.RoadOfTest);
+			var list = ExtraGameModeStage.FindAll(x => x.modeType == (int)GameModeType.ROAD_OF_TEST);
 			if (list == null || list.Count == 0)
 			{
 				return;
@@ -250,7 +250,7 @@ namespace Coma.OutGame.RoadOfTest
 				{
 					// Clears the new-content notice when this run uses up the last play. The count
 					// read here does not include the run that just started, hence the + 1.
-					Singleton<DataManager>.Instance.AckNewCntInfo(AckNewCntInfoType.RoadOfTest);
+					Singleton<DataManager>.Instance.AckNewCntInfo(AckNewCntInfoType.ROAD_OF_TEST);
 				}
 			}
 		}
@@ -288,8 +288,8 @@ namespace Coma.OutGame.RoadOfTest
 			Singleton<Coma.Data.GameManager>.Instance.SetDefaultData(new List<int>(masterIDArray));
 
 			Singleton<Coma.Data.GameManager>.Instance.StartGame(
-				GameModeType.RoadOfTest,
-				GameModeSubType.Normal,
+				GameModeType.ROAD_OF_TEST,
+				GameModeSubType.NORMAL,
 				false,
 				callback,
 				null,
@@ -582,7 +582,7 @@ namespace Coma.OutGame.RoadOfTest
 		// 전리품
 		public int getTotalGameMoney()
 		{
-			var finded = totalRewardDataList.Find(x => x.resourceType == GameResourceType.GameMoney);
+			var finded = totalRewardDataList.Find(x => x.resourceType == GameResourceType.GAME_MONEY);
 			if(null == finded)
 			{
 				return 0;

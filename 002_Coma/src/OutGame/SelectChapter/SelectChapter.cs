@@ -219,7 +219,7 @@ namespace Coma.OutGame.SelectChapter
 			if (!SelectChapterGlobals.util.checkStart(true)) {
 				return;
 			}
-			Singleton<GameManager>.Instance.StartGame(GameModeType.StageStory, GameModeSubType.None, true, null, null, new object[]{
+			Singleton<GameManager>.Instance.StartGame(GameModeType.STORY, GameModeSubType.NONE, true, null, null, new object[]{
 				SelectChapterGlobals.currentInfo.getSelectedStage()
 			});
 		}
@@ -254,7 +254,7 @@ namespace Coma.OutGame.SelectChapter
 					if (resultSweep != null) {
 						resultSweep.Show(
 							data.result,
-							is5X ? ResultSweep.Type.Sweep5X : ResultSweep.Type.Sweep,
+							is5X ? ResultSweep.Type.Result5X : ResultSweep.Type.Result,
 							OnResultSweepButton
 						);
 					}

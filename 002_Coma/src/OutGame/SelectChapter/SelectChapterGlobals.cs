@@ -98,7 +98,7 @@ namespace Coma.OutGame.SelectChapter
 			/// </summary>
 			private int getLastPlayableStage()
 			{
-				List<StageTable> stageList = StageTable.FindAll(x => x.modeType == (int)GameModeType.StageStory);
+				List<StageTable> stageList = StageTable.FindAll(x => x.modeType == (int)GameModeType.STORY);
 				if (stageList.Count == 0) {
 					return 0;
 				}
@@ -159,7 +159,7 @@ namespace Coma.OutGame.SelectChapter
 			{
 				// Only the first clear of a completed story stage moves the current stage forward;
 				// replays leave it alone.
-				if (data.gameModeType == GameModeType.StageStory && data.IsStageComplete() && data.firstClear) {
+				if (data.gameModeType == GameModeType.STORY && data.IsStageComplete() && data.firstClear) {
 					int nextStage = getNextStage(data.stageID);
 					if (nextStage != 0) {
 						saveStageInfo(nextStage);

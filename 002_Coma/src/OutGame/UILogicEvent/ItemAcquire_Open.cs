@@ -32,7 +32,7 @@ namespace Coma.OutGame.UILogicEvent
 		public static ItemAcquire_Open createInstanceCash(int cash)
 		{
 			RewardData cash_data = new RewardData();
-			cash_data.resourceType = CommonDataClass.GameResourceType.CASH;
+			cash_data.resourceType = CommonDataClass.GameResourceType.CASH_MONEY;
 			cash_data.resourceNum = cash;
 			List<RewardData> reward = new List<RewardData>();
 			reward.Add(cash_data);

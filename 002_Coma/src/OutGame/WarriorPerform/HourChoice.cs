@@ -49,9 +49,9 @@ namespace Coma.OutGame.WarriorPerform
             // Slot order fixes which duration each of the three items shows, so the array must
             // hold at least TYPE_COUNT items.
             var slot = new CommonDataClass.GlobalValueType[] {
-                CommonDataClass.GlobalValueType.MASTER_SEND_TYPE_INTERVAL_HOUR_OPTION_1,
-                CommonDataClass.GlobalValueType.MASTER_SEND_TYPE_INTERVAL_HOUR_OPTION_2,
-                CommonDataClass.GlobalValueType.MASTER_SEND_TYPE_INTERVAL_HOUR_OPTION_3,
+                CommonDataClass.GlobalValueType.WARRIOR_PERFORM_TYPE1_INTERVAL_HOUR,
+                CommonDataClass.GlobalValueType.WARRIOR_PERFORM_TYPE2_INTERVAL_HOUR,
+                CommonDataClass.GlobalValueType.WARRIOR_PERFORM_TYPE3_INTERVAL_HOUR,
             };
 
             for (var i = 0; i < TYPE_COUNT; ++i)
@@ -86,7 +86,7 @@ namespace Coma.OutGame.WarriorPerform
             }
             else
             {
-                this.selectedTypeIntervalHour = CommonDataClass.GlobalValueType.MASTER_SEND_TYPE_INTERVAL_HOUR_OPTION_1;
+                this.selectedTypeIntervalHour = CommonDataClass.GlobalValueType.WARRIOR_PERFORM_TYPE1_INTERVAL_HOUR;
             }
 
             for (var i = 0; i < TYPE_COUNT; ++i)
@@ -120,7 +120,7 @@ namespace Coma.OutGame.WarriorPerform
             }
 
             // Every open starts on the first duration, whatever was chosen last time.
-            this.selectType(CommonDataClass.GlobalValueType.MASTER_SEND_TYPE_INTERVAL_HOUR_OPTION_1);
+            this.selectType(CommonDataClass.GlobalValueType.WARRIOR_PERFORM_TYPE1_INTERVAL_HOUR);
             this.Show(null);
         }
 

@@ -42,7 +42,7 @@ namespace Coma.OutGame.WarriorPerform
             this.__UI_Label_Time.localize("UI.Common.Time.Hour", GlobalValueTable.Get((int)this._typeIntervalHour).valueNum.ToInt());
             this.__UI_Label_RewardTitle.localize("Glossary.Common.Reward");
 
-            var rewardID = GlobalValueTable.Get((int)CommonDataClass.GlobalValueType.MASTER_SEND_TYPE_INTERVAL_HOUR_REWARD_ID).valueNum.ToInt();
+            var rewardID = GlobalValueTable.Get((int)CommonDataClass.GlobalValueType.WARRIOR_PERFORM_COMPLETE_REWARDID).valueNum.ToInt();
             var reward = SBBUIUtil.getReward(rewardID);
             var rewardLen = (reward == null) ? 0 : reward.Count;
 
@@ -110,20 +110,20 @@ namespace Coma.OutGame.WarriorPerform
                 var levelMaster = LevelMaster.Get(masterLevel);
                 if (levelMaster != null)
                 {
-                    if (this._typeIntervalHour == CommonDataClass.GlobalValueType.MASTER_SEND_TYPE_INTERVAL_HOUR_OPTION_1)
+                    if (this._typeIntervalHour == CommonDataClass.GlobalValueType.WARRIOR_PERFORM_TYPE1_INTERVAL_HOUR)
                     {
                         rewardO = levelMaster.warriorPerformRewardExp1;
                     }
-                    else if (this._typeIntervalHour == CommonDataClass.GlobalValueType.MASTER_SEND_TYPE_INTERVAL_HOUR_OPTION_2)
+                    else if (this._typeIntervalHour == CommonDataClass.GlobalValueType.WARRIOR_PERFORM_TYPE2_INTERVAL_HOUR)
                     {
                         rewardO = levelMaster.warriorPerformRewardExp2;
                     }
-                    else if (this._typeIntervalHour == CommonDataClass.GlobalValueType.MASTER_SEND_TYPE_INTERVAL_HOUR_OPTION_3)
+                    else if (this._typeIntervalHour == CommonDataClass.GlobalValueType.WARRIOR_PERFORM_TYPE3_INTERVAL_HOUR)
                     {
                         rewardO = levelMaster.warriorPerformRewardExp3;
                     }
                 }
-                this.__UI_RewardSlot[0].SetReward(CommonDataClass.GameResourceType.O, rewardO, 1);
+                this.__UI_RewardSlot[0].SetReward(CommonDataClass.GameResourceType.CHAR_EXP, rewardO, 1);
             }
             else
             {

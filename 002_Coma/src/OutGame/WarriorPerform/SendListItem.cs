@@ -9,7 +9,7 @@ using Coma.Utility;
 
 using UnityEngine;
 
-using Localization = Coma.Data.Localization;
+using Localization = global::Localization;
 
 namespace Coma.OutGame.WarriorPerform
 {
@@ -210,9 +210,9 @@ namespace Coma.OutGame.WarriorPerform
 				else
 				{
 					// Only the file name part of the image path is used as the sprite name.
-					__UI_Texture_FriendMaster.spriteName = Path.GetFileName(simpleAcc.getLeaderMasterImage());
+					__UI_Texture_FriendMaster.spriteName = Path.GetFileName(SBBUIUtil.getLeaderMasterImage(simpleAcc));
 					__UI_Label_FriendName.text = UIURLLabel.MakeVisitAccountText(simpleAcc.owner_uid, simpleAcc.name);
-					__UI_Label_FriendLevel.localize("Glossary.Common.Level", simpleAcc.getLevelFromSimpleAccount());
+					__UI_Label_FriendLevel.localize("Glossary.Common.Level", SBBUIUtil.getLevelFromSimpleAccount(simpleAcc));
 				}
 			}
 			else

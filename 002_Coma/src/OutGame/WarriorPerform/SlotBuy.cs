@@ -36,7 +36,7 @@ namespace Coma.OutGame.WarriorPerform
             base.Start();
 
             // Price comes from the price table entry whose id is stored in the global value table.
-            var price = PriceTable.Get((int)GlobalValueTable.Get((int)CommonDataClass.GlobalValueType.BUY_WARRIOR_SEND_SLOT_PID).valueNum).price01Num;
+            var price = PriceTable.Get((int)GlobalValueTable.Get((int)CommonDataClass.GlobalValueType.WARRIOR_PERFORM_SLOT_UNLOCK_PRICEID).valueNum).price01Num;
             this.__UI_Label_Price.text = price.currencyFormat();
             // The info text reuses the formatted price label, so the label must be set first.
             this.__UI_Label_Info.localize("UI.WarriorPerform.BuySlot.Info", __UI_Label_Price.text);

@@ -193,9 +193,9 @@ namespace Coma.OutGame.WarriorPerform
 		public static bool isValidTypeIntervalHour(int type)
 		{
 			switch (type) {
-				case (int)GlobalValueType.WarriorPerform_01_IntervalHour:
-				case (int)GlobalValueType.WarriorPerform_02_IntervalHour:
-				case (int)GlobalValueType.WarriorPerform_03_IntervalHour:
+				case (int)GlobalValueType.WARRIOR_PERFORM_TYPE1_INTERVAL_HOUR:
+				case (int)GlobalValueType.WARRIOR_PERFORM_TYPE2_INTERVAL_HOUR:
+				case (int)GlobalValueType.WARRIOR_PERFORM_TYPE3_INTERVAL_HOUR:
 					return true;
 			}
 			return false;
@@ -205,11 +205,11 @@ namespace Coma.OutGame.WarriorPerform
 		public static int convertHourEnumToInt(GlobalValueType type)
 		{
 			switch (type) {
-				case GlobalValueType.WarriorPerform_01_IntervalHour:
+				case GlobalValueType.WARRIOR_PERFORM_TYPE1_INTERVAL_HOUR:
 					return 1;
-				case GlobalValueType.WarriorPerform_02_IntervalHour:
+				case GlobalValueType.WARRIOR_PERFORM_TYPE2_INTERVAL_HOUR:
 					return 2;
-				case GlobalValueType.WarriorPerform_03_IntervalHour:
+				case GlobalValueType.WARRIOR_PERFORM_TYPE3_INTERVAL_HOUR:
 					return 3;
 			}
 			return -1;
@@ -220,11 +220,11 @@ namespace Coma.OutGame.WarriorPerform
 		{
 			switch (type) {
 				case 1:
-					return GlobalValueType.WarriorPerform_01_IntervalHour;
+					return GlobalValueType.WARRIOR_PERFORM_TYPE1_INTERVAL_HOUR;
 				case 2:
-					return GlobalValueType.WarriorPerform_02_IntervalHour;
+					return GlobalValueType.WARRIOR_PERFORM_TYPE2_INTERVAL_HOUR;
 				case 3:
-					return GlobalValueType.WarriorPerform_03_IntervalHour;
+					return GlobalValueType.WARRIOR_PERFORM_TYPE3_INTERVAL_HOUR;
 			}
 			// Unknown hour values map to enum 0, which getHour treats as zero hours.
 			return (GlobalValueType)0;

@@ -105,7 +105,7 @@ namespace Norderex.Game.AI
 							// While the owner acts or chases, the only change is to queue the next
 							// combo hit, and only when the current melee action can be cancelled
 							// and nothing is queued yet.
-							if (action.type == CharacterAction.Type.Melee && action.cancellable && nextAction == null)
+							if (action.type == CharacterAction.Type.Attack && action.cancellable && nextAction == null)
 								owner.SelectNextAttack();
 						}
 						else

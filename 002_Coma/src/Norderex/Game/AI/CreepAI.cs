@@ -121,7 +121,7 @@ namespace Norderex.Game.AI
 						}
 						else if (owner.acting || action != null && owner.chasing)
 						{
-							if (action.type == CharacterAction.Type.Melee && action.cancellable && nextAction == null)
+							if (action.type == CharacterAction.Type.Attack && action.cancellable && nextAction == null)
 								owner.SelectNextAttack();
 						}
 						else

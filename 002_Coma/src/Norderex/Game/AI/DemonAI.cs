@@ -53,7 +53,7 @@ namespace Norderex.Game.AI
 						{
 							// A combo hit is queued only during a cancellable melee action with
 							// nothing queued yet, so each tick adds at most one follow-up.
-							if (action.type == CharacterAction.Type.Melee && action.cancellable && nextAction == null)
+							if (action.type == CharacterAction.Type.Attack && action.cancellable && nextAction == null)
 								owner.SelectNextAttack();
 						}
 						else

@@ -390,7 +390,7 @@ namespace Norderex.Game.GUI
 
         bool isQuestMode()
         {
-            return Singleton<GameManager>.Instance.modeType == GameModeType.ADVENTURE;
+            return Singleton<GameManager>.Instance.modeType == GameModeType.STORY;
         }
 
         void initQuest()
@@ -534,8 +534,8 @@ namespace Norderex.Game.GUI
 
         public void OnQuit()
         {
-            if (Singleton<GameManager>.Instance.modeType == GameModeType.TRAVERSE_FORCE ||
-                Singleton<GameManager>.Instance.modeType == GameModeType.EXPERIENCE)
+            if (Singleton<GameManager>.Instance.modeType == GameModeType.ABYSS_NEST ||
+                Singleton<GameManager>.Instance.modeType == GameModeType.ROAD_OF_TEST)
             {
                 SceneBase.ShowMessage(Localization.Get("UI.RoadOfTest.QuitConfirm"), Norderex.OutGame.MessageBox.Type.YESNO, delegate(bool result)
                 {
@@ -613,21 +613,21 @@ namespace Norderex.Game.GUI
             // here.
             switch ((GameModeType)data.modeType)
             {
-                case GameModeType.ADVENTURE:
+                case GameModeType.STORY:
                 case GameModeType.UNEXPECTED_MISSION:
                     ChangeScene("SelectChapter");
                     break;
                 case GameModeType.DAILY_QUEST:
                     ChangeScene("DailyQuest");
                     break;
-                case GameModeType.DIMENSION_GATE:
+                case GameModeType.RAID:
                     ChangeScene("SelectExtraStage", new SceneParam {
-                        { "Mode", (int)GameModeType.DIMENSION_GATE }
+                        { "Mode", (int)GameModeType.RAID }
                     });
                     break;
-                case GameModeType.TRAVERSE_FORCE:
+                case GameModeType.ABYSS_NEST:
                     ChangeScene("AbyssNest", new SceneParam {
-                        { "Mode", (int)GameModeType.TRAVERSE_FORCE }
+                        { "Mode", (int)GameModeType.ABYSS_NEST }
                     });
                     break;
                 default:
@@ -774,7 +774,7 @@ namespace Norderex.Game.GUI
         private void OnOpenGameResult(OpenGameResult data)
         {
             Singleton<DataManager>.Instance.uiLogicManager.inGame.unexpectedMission = data.result.unexpectedMission;
-            if (data.result.gameModeType == GameModeType.STORY_ON_AIR)
+            if (data.result.gameModeType == GameModeType.OAD)
             {
                 additiveSceneLoader.LoadScene("ResultOAD", delegate
                 {

@@ -152,7 +152,7 @@ namespace Coma.OutGame.Popup.ResultSweep
 			this.sweepCallback = sweepCallback;
 
 			// 돈이 빠진 리워드만 추린다. - 젬은 돈 위치에 가능하지만 아이템 리워드 쪽에 출력해야 한다.
-			rewardInfos = this.data.rewardInfos.FindAll(x => x.type != CommonDataClass.GameResourceType.GEM);
+			rewardInfos = this.data.rewardInfos.FindAll(x => x.type != CommonDataClass.GameResourceType.CASH_MONEY);
 
 			// The base show runs before reset and SetData, so the popup is active when tweeners
 			// replay and the timed steps are scheduled.
