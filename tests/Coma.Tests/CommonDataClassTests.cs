@@ -85,17 +85,15 @@ namespace Coma.Tests
 			DC_ACCOUNT_INFO acc = new DC_ACCOUNT_INFO(9) { n_name = "kim", lv = 12 };
 			acc.SetTeamSlot(101, 102, 103);
 			acc.SetTeamSlot(-1, 202, -1);
-			Dictionary<int, DC_CHAR> chars = new Dictionary<int, DC_CHAR> { { 101, new DC_CHAR(9, 101) { lv = 30, star_grade = 5 } } };
+			Dictionary<int, DC_CHAR> chars = new Dictionary<int, DC_CHAR> { { 101, new DC_CHAR(9, 101) { lv = 30, star_grade = 5 } }, { 202, new DC_CHAR(9, 202) { lv = 2, star_grade = 1 } } };
 			DC_SIMPLE_ACCOUNT sum = new DC_SIMPLE_ACCOUNT();
 			sum.Initialize(acc, chars);
-			Assert.Equal(("kim", 9L, "12/101,30,5/0,0,0/0,0,0"), (sum.name, sum.owner_uid, sum.info));
+			Assert.Equal(("kim", 9L, "12/101,30,5/202,2,1/0,0,0"), (sum.name, sum.owner_uid, sum.info));
 
 			// A rebuilt summary takes the new level and keeps the slots it finds no character for.
 			acc.lv = 13;
-			chars.Remove(101);
-			chars[202] = new DC_CHAR(9, 202) { lv = 2, star_grade = 1 };
-			sum.Initialize(acc, chars);
-			Assert.Equal("13/101,30,5/202,2,1/0,0,0", sum.info);
+			sum.Initialize(acc, new Dictionary<int, DC_CHAR> { { 103, new DC_CHAR(9, 103) { lv = 7 } } });
+			Assert.Equal("13/101,30,5/202,2,1/103,7,0", sum.info);
 			DC_SIMPLE_ACCOUNT none = new DC_SIMPLE_ACCOUNT();
 			none.Initialize(acc, (Dictionary<int, DC_CHAR>)null);
 			Assert.Equal("13/0,0,0/0,0,0/0,0,0", none.info);
