@@ -4,7 +4,7 @@ using Coma.Data;
 using Coma.UI;
 using UnityEngine;
 using Coma.Utility;
-using Fighter = global::CommonDataClass.DC_CHARACTER;
+using Fighter = global::CommonDataClass.DC_CHAR;
 
 namespace Coma.OutGame
 {
