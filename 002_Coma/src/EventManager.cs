@@ -107,7 +107,7 @@ namespace Coma
 				}
 			}
 		}
-		public static void Send<T>(T data, bool fromRemote = false)
+		public static void Send<T>(T data = default(T), bool fromRemote = false)
 		{
 			Type type = typeof(T);
 			if (callbacks.ContainsKey(type))

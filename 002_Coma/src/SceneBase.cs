@@ -155,7 +155,7 @@ namespace Coma {
 
 			EventManager.Add<StartScreenFade>(OnStartFade);
 			EventManager.Add<Coma.Game.Event.Dialog>(OnDialog);
-			EventManager.Add<ChangeScene>(OnChangeScene);
+			EventManager.Add<Coma.Game.Event.ChangeScene>(OnChangeScene);
 			EventManager.Add<ShowBossWarning>(OnShowBossWarning);
 			EventManager.Add<Coma.Game.Event.ShowText>(OnShowText);
 			EventManager.Add<SetWaiting>(OnSetWaiting);
@@ -164,8 +164,8 @@ namespace Coma {
 			EventManager.Add<Coma.OutGame.Event.SetButtonVisible>(OnSetButtonVisible);		
 			EventManager.Add<ShowTutorialTitle>(OnShowTutorialTitle);
 			EventManager.Add<ShowTutorialGuide>(OnShowTutorialGuide);
-			EventManager.Add<SetTutorialStep>(OnSetTutorialStep);
-			EventManager.Add<SetTutorialEnd>(OnSetTutorialEnd);
+			EventManager.Add<Coma.OutGame.Event.SetTutorialStep>(OnSetTutorialStep);
+			EventManager.Add<Coma.OutGame.Event.SetTutorialEnd>(OnSetTutorialEnd);
 			EventManager.Add<OpenMasterMemories>(OnOpenMasterMemories);
 			EventManager.Add<Coma.OutGame.Event.Notification>(OnNotification);
 			EventManager.Add<Coma.OutGame.Event.ShowMessage>(OnShowMessage);
@@ -855,10 +855,10 @@ namespace Coma {
 				return;
 			}
 
-			global::Dialog.CreateDialog(data.file, data.key, data.callback);
+			Dialog.CreateDialog(data.file, data.key, data.callback);
 		}
 
-		private void OnChangeScene(ChangeScene e) {
+		private void OnChangeScene(Coma.Game.Event.ChangeScene e) {
 			ChangeScene(e.sceneName, e.sceneParam);
 		}
 

@@ -39,7 +39,7 @@ namespace Coma.Game
                 UnityEngine.Vector3 position = this.transform.position + (UnityEngine.Quaternion.Euler(0, this.rotation, 0) * new UnityEngine.Vector3(x, 0, z));
                 UnityEngine.Quaternion rotation = this.transform.rotation;
                 Coma.Data.EffectOrder order = this.stock.Get(this.effect);
-                Coma.Game.EventManager.Send(new Event.CreateEffect2(null, position, rotation, order), false);
+                Coma.EventManager.Send(new Event.CreateEffect2(null, position, rotation, order), false);
 
                 this.elapsed -= this.interval;
             }

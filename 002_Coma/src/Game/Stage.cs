@@ -994,7 +994,7 @@ namespace Coma.Game
 		            }
 		            else
 		            {
-		                EventManager.Send(new Dialog(modeAttributes.outro.dialogueFile, modeAttributes.outro.dialogueID,
+		                EventManager.Send(new Event.Dialog(modeAttributes.outro.dialogueFile, modeAttributes.outro.dialogueID,
 		                    () =>
 		                    {
 		                        EventManager.Send(new GameOver(this.stageResult));
@@ -1182,7 +1182,7 @@ namespace Coma.Game
 		            if (!PublisherSDK.Instance.SkipStory)
 		            {
 		                // Requires at least two values. Only the length-0 case is guarded above.
-		                EventManager.Send(new Dialog(values[0], values[1]));
+		                EventManager.Send(new Event.Dialog(values[0], values[1]));
 		            }
 		            else
 		            {

@@ -1,8 +1,8 @@
-using Norderex.Network;
+using Coma.Network;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Norderex.Data
+namespace Coma.Data
 {
     public static class GameLog
     {

@@ -1,8 +1,8 @@
-using Norderex.Network;
+using Coma.Network;
 using System;
 using System.Threading;
 
-namespace Norderex.Data {
+namespace Coma.Data {
     public class UInt64GUID {
         static int _count = 0;
 

@@ -19,7 +19,7 @@ namespace Coma.OutGame.Event
         /// </summary>
         public PopupBase.Callback callback;
 
-        public ShowMessage(string text, MessageBox.Type type, PopupBase.Callback callback) {
+        public ShowMessage(string text, MessageBox.Type type = MessageBox.Type.OK, PopupBase.Callback callback = null) {
             this.text = text;
             this.type = type;
             this.callback = callback;
@@ -205,14 +205,14 @@ namespace Coma.OutGame.Event
         public Type type;
         public string name;
         /// <summary>
-        /// The x, y, w and h fields are all passed in every case, so senders must fill them even
-        /// where autoSize may replace them.
+        /// Senders that give only the type and the name leave autoSize false and x, y, w and h
+        /// zero.
         /// </summary>
         public bool autoSize;
         public int x, y;
         public int w, h;
 
-        public SetFocusButton(Type type, string name, bool autoSize, int x, int y, int w, int h)
+        public SetFocusButton(Type type, string name, bool autoSize = false, int x = 0, int y = 0, int w = 0, int h = 0)
         {
             this.type = type;
             this.name = name;

@@ -17,7 +17,7 @@ namespace Coma.Game.NodeTree.Logic
 			if (!base.Execute())
 				return false;
 
-			EventManager.Send(new Dialog(fileName, sequence));
+			EventManager.Send(new Event.Dialog(fileName, sequence));
 			return true;
 		}
 	}

@@ -34,7 +34,7 @@ namespace Coma.Game.NodeTree.Logic
 
 			string message = text.value;
 			Number duration = time.value;
-			EventManager.Send(new ShowText(message, duration, color1, color2, border));
+			EventManager.Send(new Event.ShowText(message, duration, color1, color2, border));
 			return true;
 		}
 	}

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections;
-using Norderex.Utility;
+using Coma.Utility;
 
-namespace Norderex.Game.AI
+namespace Coma.Game.AI
 {
 	public abstract class ActorAI : ActorAction
 	{

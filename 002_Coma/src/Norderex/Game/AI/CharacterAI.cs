@@ -1,9 +1,9 @@
 using UnityEngine;
 using System.Collections;
-using Norderex.Utility;
+using Coma.Utility;
 using System;
 
-namespace Norderex.Game.AI
+namespace Coma.Game.AI
 {
 	// abstract character ai.
 	public abstract class CharacterAI : ActorAI

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-namespace Norderex.Game.AI
+namespace Coma.Game.AI
 {
 	public class DemonAI : CharacterAI
 	{

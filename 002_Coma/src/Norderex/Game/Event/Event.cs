@@ -1,20 +1,15 @@
 using UnityEngine;
-using Norderex.Game;
-using Norderex.Game.GUI;
-using Norderex.Game.UI;
-using Norderex.Game.Console;
-using Norderex;
-using Cloud = Norderex.Cloud;
-using Json = Norderex.Json;
-using Network = Norderex.Network;
+using Coma.Game;
+using Coma.Game.GUI;
+using Coma;
+using Network = Coma.Network;
 using System.Collections.Generic;
-using Norderex.Grant;
 using System;
 using Newtonsoft.Json;
-using Norderex.Game;
+using Coma.Game;
 #pragma warning disable 0414
 
-namespace Norderex.Game.Event
+namespace Coma.Game.Event
 {
 	// 구조체 데이터에 이벤트 발생자(Actor가 포함되어 있다면 ID<Actor>형으로 대체해야함, 구조체 배열은 지원하지 않음(ID배열로 우회))
 	public struct ActorDamage : EventData, EventNeedsSync
@@ -180,7 +175,9 @@ namespace Norderex.Game.Event
 	public struct InGameMenuPopUp : EventData { public bool toggle; public InGameMenuPopUp(bool toggle) { this.toggle = toggle; } }
 
 	// 인게임 보정 옵션.
-	public struct ApplyOption : EventData { public int option; public ApplyOption(int option) { this.option = option; } }
+	public struct ApplyOption : EventData { public int option; public ApplyOption(int option) { this.option = option; }
+		// option carries SaveData.option.graphicQuality; each quality level names what Character.OnApplyOption changes.
+		public static class Option { public const int ScreenAntialiasing = (int)Coma.Data.Option.Qualilty.best, Fog = (int)Coma.Data.Option.Qualilty.good, Lighting = (int)Coma.Data.Option.Qualilty.fast; } }
 
 	// UIroot가 붙은 슈퍼 Camera의 Visible 설정
 	public struct SetUIVisible : EventData { public bool visible; public float time; public SetUIVisible(bool visible, float time = 0) { this.visible = visible; this.time = time; } }
@@ -299,7 +296,7 @@ namespace Norderex.Game.Event
 
 	// 인게임리저트
 	public struct InGameResult_BookClearEffectOpen : EventData { public int clearedBookID; public List<int> unlockedBookIDList; public InGameResult_BookClearEffectOpen(int clearedBookID = 0, List<int> unlockedBookIDList = null) { this.clearedBookID = clearedBookID; this.unlockedBookIDList = unlockedBookIDList; } }
-	public struct InGameResult_ButtonClick : EventData { public Result.ButtonType type; public InGameResult_ButtonClick(Norderex.Game.GUI.Result.ButtonType type) { this.type = type; } }
+	public struct InGameResult_ButtonClick : EventData { public Result.ButtonType type; public InGameResult_ButtonClick(Coma.Game.GUI.Result.ButtonType type) { this.type = type; } }
 	// UI
 	public struct SetMasterIcon : EventData { public Master master; public string icon; public SetMasterIcon(Master master, string icon) { this.master = master; this.icon = icon; } }
 	public struct SetSkillIcon : EventData { public Actor actor; public int skillIndex; public string icon; public SetSkillIcon(Actor actor, int skillIndex, string icon) { this.actor = actor; this.skillIndex = skillIndex; this.icon = icon; } }
@@ -313,20 +310,20 @@ namespace Norderex.Game.Event
 	public struct SetTargetHealthBarVisible : EventData, EventNeedsSync { public bool visible; public SetTargetHealthBarVisible(bool visible) { this.visible = visible; } }
 
     // 수호 전장
-    public class MasterHit : Game.Event.EventData { public ID<Character> sender; public ID<Master> target; public Power power; public MasterHit(Character sender, Master target, Power power) { this.sender = sender; this.target = target; this.power = power; } }
-    public class TowerHit : Game.Event.EventData { public ID<Character> sender; public ID<Tower> target; public TowerHit(Character sender, Tower target) { this.sender = sender; this.target = target; } }
+    public class MasterHit : EventData { public ID<Character> sender; public ID<Master> target; public Power power; public MasterHit(Character sender, Master target, Power power) { this.sender = sender; this.target = target; this.power = power; } }
+    public class TowerHit : EventData { public ID<Character> sender; public ID<Tower> target; public TowerHit(Character sender, Tower target) { this.sender = sender; this.target = target; } }
     /// <summary>
     /// The icons list starts empty and the sender fills it after construction, so it is never null
     /// on a new instance.
     /// </summary>
-    public class SetMinimapInfo : Game.Event.EventData { public string fileName; public Bounds bounds; public float rotation; public Vector2 border; public List<string> icons = new List<string>(); public SetMinimapInfo(string fileName, Bounds bounds, float rotation, Vector2 border) { this.fileName = fileName; this.bounds = bounds; this.rotation = rotation; this.border = border; } }
+    public class SetMinimapInfo : EventData { public string fileName; public Bounds bounds; public float rotation; public Vector2 border; public List<string> icons = new List<string>(); public SetMinimapInfo(string fileName, Bounds bounds, float rotation, Vector2 border) { this.fileName = fileName; this.bounds = bounds; this.rotation = rotation; this.border = border; } }
     /// <summary>
     /// The parameterless constructor leaves tower at its default, so handlers must allow an event
     /// with no tower.
     /// </summary>
-    public class UpdateMinimap : Game.Event.EventData { public ID<Tower> tower; public List<Vector3> masters = new List<Vector3>(); public UpdateMinimap() { } public UpdateMinimap(Tower tower) { this.tower = tower; } }
+    public class UpdateMinimap : EventData { public ID<Tower> tower; public List<Vector3> masters = new List<Vector3>(); public UpdateMinimap() { } public UpdateMinimap(Tower tower) { this.tower = tower; } }
 	// 수호 전장에서 A,B팀의 전체 처치 수 갱신시
-	public class UpdateKillScore : Game.Event.EventData { public int ateam; public int bteam; public UpdateKillScore(int ateam, int bteam) { this.ateam = ateam; this.bteam = bteam; } }
+	public class UpdateKillScore : EventData { public int ateam; public int bteam; public UpdateKillScore(int ateam, int bteam) { this.ateam = ateam; this.bteam = bteam; } }
 
 	public struct KillCombo : EventData { public string iconNameSender; public string iconNameTarget; public int count; public KillCombo(string iconNameSender, string iconNameTarget, int count) { this.iconNameSender = iconNameSender; this.iconNameTarget = iconNameTarget; this.count = count; } }
 
@@ -334,7 +331,7 @@ namespace Norderex.Game.Event
 	public struct StartMasterRespawnCountdown : EventData { public Master master; public float respawnTime;  public StartMasterRespawnCountdown(Master master, float respawnTime ) { this.master = master; this.respawnTime = respawnTime; } }
 
     // 웨이브 시작 알림
-	public struct StartWave : EventData { public int wave; public string spawnIndex; public string actorGroup; public float interval; public StartWave(int wave, string spawnIndex, string actorGroup, float interval) { this.wave = wave;  this.spawnIndex = spawnIndex; this.actorGroup = actorGroup; this.interval = interval; } }
+	public class StartWave : EventData { public int wave; public string spawnIndex; public string actorGroup; public float interval; public StartWave(int wave, string spawnIndex, string actorGroup, float interval) { this.wave = wave;  this.spawnIndex = spawnIndex; this.actorGroup = actorGroup; this.interval = interval; } }
     
 	//  디펜스 웨이브 UI 갱신
     public struct DefenseUI : EventData { public int wave; public int maxWave; public int towerHP; public DefenseUI(int wave, int maxWave, int towerHP) { this.wave = wave; this.maxWave = maxWave; this.towerHP = towerHP; } }

@@ -2,12 +2,12 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using CommonDataClass;
-using Norderex.Data;
-using Norderex.Game.Event;
-using Norderex.Utility;
+using Coma.Data;
+using Coma.Game.Event;
+using Coma.Utility;
 using Object = System.Object;
 
-namespace Norderex.Game.GUI
+namespace Coma.Game.GUI
 {
     public class GameScene : SceneBase
     {
@@ -115,7 +115,7 @@ namespace Norderex.Game.GUI
             EventManager.Add<GameFinished>(OnGameFinished);
             EventManager.Add<SetTargetHealthBar>(OnSetTargetHealthBar);
             EventManager.Add<InGameResult_ButtonClick>(OnInGameResult_ButtonClick);
-            EventManager.Add<Norderex.OutGame.Event.SetFocusButton>(OnSetFocusButton);
+            EventManager.Add<Coma.OutGame.Event.SetFocusButton>(OnSetFocusButton);
             // The array is sized by the button type count and indexed by each button's type, so it
             // can hold null slots when the panel has fewer buttons than types.
             skillButtons = new SkillButton[Convert.ToInt32(Controller.Button.typeCount)];
@@ -188,7 +188,7 @@ namespace Norderex.Game.GUI
                 masterButtons[i].name = string.Format("MasterButton{0}", i);
             }
 
-            Singleton<Norderex.OutGame.RoomManager>.Instance.SendUIWasLoaded();
+            Singleton<Coma.OutGame.RoomManager>.Instance.SendUIWasLoaded();
 
             mode = Field.instance.sceneManager.mode as Stage;
             if (mode != null && (mode.type == Stage.Type.Arena || mode.type == Stage.Type.Unexpected))
@@ -221,7 +221,7 @@ namespace Norderex.Game.GUI
                 }
             }
             updateCoreButton();
-            EventManager.Send(new Norderex.OutGame.Event.SetCurrentScene(this, SceneBase.previousScene, null));
+            EventManager.Send(new Coma.OutGame.Event.SetCurrentScene(this, SceneBase.previousScene, null));
             // Culling mask 0 hides the whole UI until OnIntroEnd restores the UI layer.
             nguiCamera.camera.cullingMask = 0;
 
@@ -537,7 +537,7 @@ namespace Norderex.Game.GUI
             if (Singleton<GameManager>.Instance.modeType == GameModeType.TRAVERSE_FORCE ||
                 Singleton<GameManager>.Instance.modeType == GameModeType.EXPERIENCE)
             {
-                SceneBase.ShowMessage(Localization.Get("UI.RoadOfTest.QuitConfirm"), Norderex.OutGame.MessageBox.Type.YESNO, delegate(bool result)
+                SceneBase.ShowMessage(Localization.Get("UI.RoadOfTest.QuitConfirm"), Coma.OutGame.MessageBox.Type.YESNO, delegate(bool result)
                 {
                     if (result)
                     {
@@ -717,7 +717,7 @@ namespace Norderex.Game.GUI
             }
             else
             {
-                EventManager.Send(new Dialog(data.dialogueFile, data.dialogueID));
+                EventManager.Send(new Event.Dialog(data.dialogueFile, data.dialogueID));
             }
 
             // The pause button is hidden during the main tutorial.
@@ -1021,7 +1021,7 @@ namespace Norderex.Game.GUI
             }
         }
 
-        private void OnSetFocusButton(Norderex.OutGame.Event.SetFocusButton data)
+        private void OnSetFocusButton(Coma.OutGame.Event.SetFocusButton data)
         {
             for (int i = 0; i < skillButtons.Length; i++)
             {
@@ -1029,7 +1029,7 @@ namespace Norderex.Game.GUI
                 // moves. Every slot must be filled, or this throws.
                 if (skillButtons[i].name != data.name)
                 {
-                    EventManager.Send(new Norderex.Game.Event.NotifyButton(skillButtons[i].type, TouchPhase.Canceled));
+                    EventManager.Send(new Coma.Game.Event.NotifyButton(skillButtons[i].type, TouchPhase.Canceled));
                 }
             }
         }

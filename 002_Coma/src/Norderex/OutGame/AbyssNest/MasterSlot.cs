@@ -1,10 +1,10 @@
-using Norderex.Data;
+using Coma.Data;
 using CommonDataClass;
 using System.IO;
 using UnityEngine;
-using Norderex.Utility;
+using Coma.Utility;
 
-namespace Norderex.OutGame.AbyssNest
+namespace Coma.OutGame.AbyssNest
 {
 	/// <summary>
 	/// Shows one squad member's portrait, type icon, star grade, rank-up level and death overlay,

@@ -1,8 +1,8 @@
-using Norderex.Data;
+using Coma.Data;
 using UnityEngine;
-using Norderex.Utility;
+using Coma.Utility;
 
-namespace Norderex.OutGame.AbyssNest
+namespace Coma.OutGame.AbyssNest
 {
 	/// <summary>
 	/// Shows which premium level unlocks a given standby slot.

@@ -1,7 +1,7 @@
 using Newtonsoft.Json.Linq;
 using System;
 
-namespace Norderex.OutGame.ArenaNormal
+namespace Coma.OutGame.ArenaNormal
 {
 	public class ArenaNormalGlobals
 	{
@@ -14,7 +14,7 @@ namespace Norderex.OutGame.ArenaNormal
 				ArenaRank.ArenaRankGlobals.gotoArenaReady(ArenaNormalGlobals.selectedStageID, visit_info, "ArenaNormal");
 			};
 
-			Norderex.OutGame.ArenaRank.ArenaRankUILogic.Request_VisitAccount(targetUserID, callback);
+			Coma.OutGame.ArenaRank.ArenaRankUILogic.Request_VisitAccount(targetUserID, callback);
 		}
 
 		public static int selectedStageID = 0;

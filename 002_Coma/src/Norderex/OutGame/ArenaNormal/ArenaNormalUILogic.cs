@@ -1,10 +1,10 @@
-using Norderex.Data;
-using Norderex.Network;
+using Coma.Data;
+using Coma.Network;
 using Newtonsoft.Json.Linq;
 using CommonDataClass;
 using System;
 
-namespace Norderex.OutGame.ArenaNormal
+namespace Coma.OutGame.ArenaNormal
 {
 	public class ArenaNormalUILogic
 	{
@@ -24,7 +24,7 @@ namespace Norderex.OutGame.ArenaNormal
 				}
             };
 
-			Singleton<Norderex.Network.NetworkManager>.Instance.Request(
+			Singleton<Coma.Network.NetworkManager>.Instance.Request(
 				CMMCMsgType.FindArenaNormalUser,
 				responseCallback,
 				null,

@@ -1,12 +1,12 @@
 using System;
-using Norderex.Data;
-using Norderex.Game.GUI;
+using Coma.Data;
+using Coma.Game.GUI;
 using CommonDataClass;
 using UnityEngine;
 using System.IO;
-using Norderex.Utility;
+using Coma.Utility;
 
-namespace Norderex.OutGame.ArenaNormal
+namespace Coma.OutGame.ArenaNormal
 {
 	/// <summary>
 	/// One opponent row in the casual arena: name, level, combat power, leader portrait, reward

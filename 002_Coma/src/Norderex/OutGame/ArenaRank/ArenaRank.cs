@@ -1,13 +1,13 @@
 using System;
-using Norderex.UI.Component;
-using Norderex.Network;
-using Norderex.OutGame.Event;
-using Norderex.OutGame.UILogicEvent;
-using Norderex.Data;
+using Coma.UI.Component;
+using Coma.Network;
+using Coma.OutGame.Event;
+using Coma.OutGame.UILogicEvent;
+using Coma.Data;
 using UnityEngine;
-using Norderex.Utility;
+using Coma.Utility;
 
-namespace Norderex.OutGame.ArenaRank
+namespace Coma.OutGame.ArenaRank
 {
 	/// <summary>
 	/// Ranked arena screen: server clock, fight cooldown, remaining fights, reward claim or info
@@ -199,7 +199,7 @@ namespace Norderex.OutGame.ArenaRank
 				this.storePopup = NGUITools.AddChild(SceneBase.currentScene.gameObject, this.uiElements.storePopupPrefab).GetComponent<StorePopup>();
 			}
 
-			this.storePopup.Show(Norderex.Data.ShopType.RankingCoin);
+			this.storePopup.Show(Coma.Data.ShopType.RankingCoin);
 		}
 
 		private void onInitializeItem(GameObject go, int index)

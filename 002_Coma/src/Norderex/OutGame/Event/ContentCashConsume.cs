@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using UnityEngine;
 using Newtonsoft.Json.Linq;
 using CommonDataClass;
-using Norderex.OutGame.UILogicEvent;
-using Norderex.Data;
-using Norderex.Network;
-using Norderex.UI.Component;
-using Norderex.Utility;
+using Coma.OutGame.UILogicEvent;
+using Coma.Data;
+using Coma.Network;
+using Coma.UI.Component;
+using Coma.Utility;
 
-namespace Norderex.OutGame.Event
+namespace Coma.OutGame.Event
 {
     /// <summary>
     /// Lists the cash-consume reward tiers of the current event, ordered by the spend amount each

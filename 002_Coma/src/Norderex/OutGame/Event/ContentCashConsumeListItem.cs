@@ -2,12 +2,12 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using CommonDataClass;
-using Norderex.Data.Server;
-using Norderex.Game.GUI;
-using Norderex.Network;
-using Norderex.Utility;
+using Coma.Data.Server;
+using Coma.Game.GUI;
+using Coma.Network;
+using Coma.Utility;
 
-namespace Norderex.OutGame.Event
+namespace Coma.OutGame.Event
 {
     /// <summary>
     /// One row of the consume list: title, up to five rewards, and one of three states: completed,

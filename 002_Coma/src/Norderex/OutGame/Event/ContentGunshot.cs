@@ -1,14 +1,13 @@
 using System;
 using UnityEngine;
 using CommonDataClass;
-using Norderex.OutGame.UILogicEvent;
-using Norderex.Data;
-using Norderex.Data.Server;
-using Norderex.MessageBox;
-using Norderex.Network;
-using Norderex.Utility;
+using Coma.OutGame.UILogicEvent;
+using Coma.Data;
+using Coma.Data.Server;
+using Coma.Network;
+using Coma.Utility;
 
-namespace Norderex.OutGame.Event
+namespace Coma.OutGame.Event
 {
     /// <summary>
     /// Shooting roulette panel: six reward values on a wheel, totals, shot cost, play count and

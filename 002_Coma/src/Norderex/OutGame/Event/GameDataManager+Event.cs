@@ -4,7 +4,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using CommonDataClass;
 
-namespace Norderex.OutGame.Event
+namespace Coma.OutGame.Event
 {
     /// <summary>
     /// 启服活动
@@ -46,7 +46,7 @@ namespace Norderex.OutGame.Event
             this.currentEvent = null;
             if (jo == null) return;
 
-            DateTime lastTime = Singleton<Norderex.Network.NetworkManager>.Instance.ServerUtcNow;
+            DateTime lastTime = Singleton<Coma.Network.NetworkManager>.Instance.ServerUtcNow;
             // The top-level keys are ignored; only the setting values are used.
             Dictionary<string, DC_SERVER_OPEN_FUND_EVENT_SETTING> tData = jo.ToObject<Dictionary<string, DC_SERVER_OPEN_FUND_EVENT_SETTING>>();
             foreach (var tmpData in tData.Values)
@@ -65,7 +65,7 @@ namespace Norderex.OutGame.Event
         /// </summary>
         public void refresh()
         {
-            DateTime currentTime = Singleton<Norderex.Network.NetworkManager>.Instance.ServerUtcNow;
+            DateTime currentTime = Singleton<Coma.Network.NetworkManager>.Instance.ServerUtcNow;
             // Start is inclusive and end exclusive. Find returns the first match in dictionary
             // order if windows overlap.
             this.currentEvent = this.allEventList.Find(x => currentTime >= x.startdate && currentTime < x.enddate);
@@ -152,7 +152,7 @@ namespace Norderex.OutGame.Event
         {
             if (this.ticketBought())
             {
-                int currentLevel = Singleton<Norderex.Data.DataManager>.Instance.accountInfo.lv;
+                int currentLevel = Singleton<Coma.Data.DataManager>.Instance.accountInfo.lv;
                 JArray _JArray = JArray.Parse(this.currentEvent.detail);
                 for (int i = 0, size = _JArray.Count; i < size; i++)
                 {
@@ -232,7 +232,7 @@ namespace Norderex.OutGame.Event
             this.currentEvent = null;
             if (jo == null) return;
 
-            DateTime lastTime = Singleton<Norderex.Network.NetworkManager>.Instance.ServerUtcNow;
+            DateTime lastTime = Singleton<Coma.Network.NetworkManager>.Instance.ServerUtcNow;
             Dictionary<string, DC_SERVER_EVENT_NCONNECT_SETTING> tData = jo.ToObject<Dictionary<string, DC_SERVER_EVENT_NCONNECT_SETTING>>();
             foreach (var tmpData in tData.Values)
             {
@@ -249,7 +249,7 @@ namespace Norderex.OutGame.Event
         /// </summary>
         public void refresh()
         {
-            DateTime currentTime = Singleton<Norderex.Network.NetworkManager>.Instance.ServerUtcNow;
+            DateTime currentTime = Singleton<Coma.Network.NetworkManager>.Instance.ServerUtcNow;
             // Same window as in setEventData: active from startdate up to but not including
             // startdate plus day days.
             this.currentEvent = this.allEventList.Find(x => currentTime >= x.startdate && currentTime < x.startdate.AddDays(x.day));
@@ -367,7 +367,7 @@ namespace Norderex.OutGame.Event
             if (jo == null) return;
 
 
-            DateTime lastTime = Singleton<Norderex.Network.NetworkManager>.Instance.ServerUtcNow;
+            DateTime lastTime = Singleton<Coma.Network.NetworkManager>.Instance.ServerUtcNow;
             Dictionary<string, DC_SERVER_EVENT_KEEPCONNECT_SETTING> tData = jo.ToObject<Dictionary<string, DC_SERVER_EVENT_KEEPCONNECT_SETTING>>();
             foreach (var tmpData in tData.Values)
             {
@@ -383,7 +383,7 @@ namespace Norderex.OutGame.Event
         /// </summary>
         public void refresh()
         {
-            DateTime currentTime = Singleton<Norderex.Network.NetworkManager>.Instance.ServerUtcNow;
+            DateTime currentTime = Singleton<Coma.Network.NetworkManager>.Instance.ServerUtcNow;
             DC_SERVER_EVENT_KEEPCONNECT_SETTING findOne = this.allEventList.Find(x => currentTime >= x.startdate && currentTime < x.enddate);
             // Progress is recomputed only when the selected event object changes, not on every
             // refresh.
@@ -559,7 +559,7 @@ namespace Norderex.OutGame.Event
             this.detailList.Clear();
             if (jt == null) return;
 
-            DateTime lastTime = Singleton<Norderex.Network.NetworkManager>.Instance.ServerUtcNow;
+            DateTime lastTime = Singleton<Coma.Network.NetworkManager>.Instance.ServerUtcNow;
             Dictionary<string, DC_SERVER_EVENT_VIPDISPOSABLE_PACKAGE_SETTING> tData = jt.ToObject<Dictionary<string, DC_SERVER_EVENT_VIPDISPOSABLE_PACKAGE_SETTING>>();
             foreach (var tmpData in tData.Values)
             {
@@ -575,7 +575,7 @@ namespace Norderex.OutGame.Event
         /// </summary>
         public void refresh()
         {
-            DateTime currentTime = Singleton<Norderex.Network.NetworkManager>.Instance.ServerUtcNow;
+            DateTime currentTime = Singleton<Coma.Network.NetworkManager>.Instance.ServerUtcNow;
             this.currentEvent = this.allEventList.Find(x => currentTime >= x.startdate && currentTime < x.enddate);
 
             // detailList is replaced, not reused, when an event is active, so references handed
@@ -697,7 +697,7 @@ namespace Norderex.OutGame.Event
             this.detailList.Clear();
             if (jt == null) return;
 
-            DateTime lastTime = Singleton<Norderex.Network.NetworkManager>.Instance.ServerUtcNow;
+            DateTime lastTime = Singleton<Coma.Network.NetworkManager>.Instance.ServerUtcNow;
             Dictionary<string, DC_SERVER_EVENT_VIPREPEAT_PACKAGE_SETTING> tData = jt.ToObject<Dictionary<string, DC_SERVER_EVENT_VIPREPEAT_PACKAGE_SETTING>>();
             foreach (var tmpData in tData.Values)
             {
@@ -713,7 +713,7 @@ namespace Norderex.OutGame.Event
         /// </summary>
         public void refresh()
         {
-            DateTime currentTime = Singleton<Norderex.Network.NetworkManager>.Instance.ServerUtcNow;
+            DateTime currentTime = Singleton<Coma.Network.NetworkManager>.Instance.ServerUtcNow;
             this.currentEvent = this.allEventList.Find(x => currentTime >= x.startdate && currentTime < x.enddate);
 
             this.detailList.Clear();
@@ -766,7 +766,7 @@ namespace Norderex.OutGame.Event
                 // counts only while the server time is in the same period as acdatetime. Example:
                 // start 00:00, cooltime 3600, now 02:30 gives step 2; a purchase at 01:59 is step
                 // 1 and reads as not received.
-                int curTimeStep = this.calculateTimeStep(this.currentEvent.startdate, Singleton<Norderex.Network.NetworkManager>.Instance.ServerUtcNow, this.currentEvent.cooltime);
+                int curTimeStep = this.calculateTimeStep(this.currentEvent.startdate, Singleton<Coma.Network.NetworkManager>.Instance.ServerUtcNow, this.currentEvent.cooltime);
                 int myTimeStep = this.calculateTimeStep(this.currentEvent.startdate, this.myData.acdatetime, this.currentEvent.cooltime);
 
                 if (curTimeStep == myTimeStep)
@@ -786,7 +786,7 @@ namespace Norderex.OutGame.Event
         {
             if (this.hasEvent)
             {
-                int curTimeStep = this.calculateTimeStep(this.currentEvent.startdate, Singleton<Norderex.Network.NetworkManager>.Instance.ServerUtcNow, this.currentEvent.cooltime);
+                int curTimeStep = this.calculateTimeStep(this.currentEvent.startdate, Singleton<Coma.Network.NetworkManager>.Instance.ServerUtcNow, this.currentEvent.cooltime);
                 // The reset lands on the next step boundary measured from startdate. Example:
                 // cooltime 3600, step 2 gives 10800 seconds, so 03:00 after start; a cooltime of 0
                 // gives step 0 and a reset time equal to startdate.
@@ -874,7 +874,7 @@ namespace Norderex.OutGame.Event
             this.detailList.Clear();
             if (jt == null) return;
             
-            DateTime lastTime = Singleton<Norderex.Network.NetworkManager>.Instance.ServerUtcNow;
+            DateTime lastTime = Singleton<Coma.Network.NetworkManager>.Instance.ServerUtcNow;
             Dictionary<string, DC_EVENT_HOTSALE_SETTING> tData = jt.ToObject<Dictionary<string, DC_EVENT_HOTSALE_SETTING>>();
             foreach (var tmpData in tData.Values)
             {
@@ -890,7 +890,7 @@ namespace Norderex.OutGame.Event
         /// </summary>
         public void refresh()
         {
-            DateTime currentTime = Singleton<Norderex.Network.NetworkManager>.Instance.ServerUtcNow;
+            DateTime currentTime = Singleton<Coma.Network.NetworkManager>.Instance.ServerUtcNow;
             this.currentEvent = this.allEventList.Find(x => currentTime >= x.startDate && currentTime < x.endDate);
 
             this.detailList.Clear();
