@@ -1,8 +1,6 @@
 namespace Coma.Network
 {
     using UnityEngine;
-    using Coma.Base;
-    using Coma.Client;
     using Coma.Data;
 
     /// <summary>
@@ -222,6 +220,7 @@ namespace Coma.Network
         OadRewardList = 208,
         OadRewardMD5 = 209,
         OadUnLocked = 210,
+        CyouLogin,
     };
 
     /// <summary>

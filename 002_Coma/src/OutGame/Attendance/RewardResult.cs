@@ -7,7 +7,6 @@ using Coma.Data.Server;
 using Coma.Game.GUI;
 using Coma.OutGame.UILogicEvent;
 using Coma.Utility;
-using Coma.Utility.ZENMETORHelper;
 using Coma.UI.Component;
 
 namespace Coma.OutGame.Attendance {
@@ -267,7 +266,7 @@ namespace Coma.OutGame.Attendance {
                 rewardData.uiRewardData = itemReward;
 
                 //보상 아이템. 서버에서 지급한 드랍 아이템을 가져온다.
-                if( itemReward.type == GameResourceType.ItemSet && list.Count > 0) {
+                if( itemReward.type == GameResourceType.ITEM_DROPID && list.Count > 0) {
                     RewardDropItem reward = list[ 0 ];
                     // Takes drops from the caller's list, so the event's list is emptied as it is
                     // used.
