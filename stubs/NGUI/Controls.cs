@@ -9,7 +9,7 @@ public class UIButtonColor : UIWidgetContainer
 	public enum State { Normal, Disabled }
 
 	public GameObject tweenTarget;
-	public Color disabledColor = Color.grey;
+	public Color disabledColor = Color.gray;
 	Color mDefaultColor;
 	bool mInit;
 
@@ -183,7 +183,8 @@ public class UIInput : MonoBehaviour
 
 	void Start()
 	{
-		if (!string.IsNullOrEmpty(savedAs) && PlayerPrefs.HasKey(savedAs)) value = PlayerPrefs.GetString(savedAs);
+		string saved = string.IsNullOrEmpty(savedAs) ? "" : PlayerPrefs.GetString(savedAs);
+		if (saved != "") value = saved;
 	}
 
 	/// <summary>Types the text at the end of the value as a keyboard would: characters the validation refuses are dropped, and the value stops at characterLimit.</summary>

@@ -22,7 +22,7 @@ public static class Localization
 			mLanguage = value;
 			mIndex = System.Array.IndexOf(mLanguages, value);
 			foreach (UIRoot root in UIRoot.list.ToArray())
-				root.BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
+				root.gameObject.BroadcastMessage("OnLocalize");
 		}
 	}
 

@@ -76,6 +76,6 @@ public static class NGUIText
 
 public class RealTime : MonoBehaviour
 {
-	/// <summary>Frame time that time scale does not change.</summary>
-	public static float deltaTime { get { return Time.unscaledDeltaTime; } }
+	/// <summary>Frame time that time scale does not change: the engine stand-in's frame length.</summary>
+	public static float deltaTime { get { return Host.FrameSeconds; } }
 }

@@ -108,7 +108,7 @@ public class TweenRotation : UITweener
 {
 	public Quaternion from = Quaternion.identity, to = Quaternion.identity;
 
-	protected override void OnUpdate(float f) { transform.localRotation = Quaternion.Slerp(from, to, f); }
+	protected override void OnUpdate(float f) { transform.localRotation = Quaternion.Lerp(from, to, f); }
 
 	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
 	{

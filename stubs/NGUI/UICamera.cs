@@ -39,12 +39,12 @@ public class UICamera : MonoBehaviour
 			if (old != null)
 			{
 				if (onSelect != null) onSelect(old, false);
-				old.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);
+				old.SendMessage("OnSelect", false);
 			}
 			if (value != null)
 			{
 				if (onSelect != null) onSelect(value, true);
-				value.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
+				value.SendMessage("OnSelect", true);
 			}
 		}
 	}
@@ -63,10 +63,10 @@ public class UICamera : MonoBehaviour
 		if (go == null || !go.activeInHierarchy || (c != null && !c.enabled)) return false;
 		currentCamera = mainCamera;
 		currentTouch = new MouseOrTouch { pressed = go };
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnPress", true);
 		selectedObject = go;
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnPress", false);
+		go.SendMessage("OnClick");
 		currentTouch = null;
 		return true;
 	}

@@ -60,16 +60,14 @@ public class UIWidget : UIRect
 	{
 		int p = (int)pivot;
 		Vector3 center = new Vector3((1 - p % 3) * width * 0.5f, (p / 3 - 1) * height * 0.5f, 0f);
-		return new Bounds(center, new Vector3(width, height, 0f));
+		return new Bounds { center = center, extents = new Vector3(width * 0.5f, height * 0.5f, 0f) };
 	}
 
 	public void ResizeCollider()
 	{
 		BoxCollider box = GetComponent<BoxCollider>();
 		if (box == null) return;
-		Bounds b = CalculateBounds();
-		box.center = b.center;
-		box.size = b.size;
+		box.size = new Vector3(width, height, 0f);
 	}
 }
 

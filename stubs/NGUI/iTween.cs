@@ -17,6 +17,7 @@ public class iTween : MonoBehaviour
 	bool started;
 	Vector3[] points;
 	float from, to;
+	Quaternion startRotation;
 	static GameObject cameraFade;
 
 	/// <summary>Pairs of name and value into a table.</summary>
@@ -32,7 +33,7 @@ public class iTween : MonoBehaviour
 	public static void MoveTo(GameObject target, Hashtable args) { Launch(target, Kind.Move, args); }
 	/// <summary>Scales to "scale", or to "x"/"y"/"z" alone.</summary>
 	public static void ScaleTo(GameObject target, Hashtable args) { Launch(target, Kind.Scale, args); }
-	/// <summary>Turns by "x"/"y"/"z" degrees more than the rotation it starts from.</summary>
+	/// <summary>Turns by "x"/"y"/"z" degrees about its own axes, from the rotation it has when it starts.</summary>
 	public static void RotateAdd(GameObject target, Hashtable args) { Launch(target, Kind.RotateAdd, args); }
 	/// <summary>Eases a number from "from" to "to", handing each value to "onupdate".</summary>
 	public static void ValueTo(GameObject target, Hashtable args) { Launch(target, Kind.Value, args); }
@@ -70,16 +71,10 @@ public class iTween : MonoBehaviour
 
 	Vector3 Current
 	{
-		get
-		{
-			if (kind == Kind.Scale) return transform.localScale;
-			if (kind == Kind.RotateAdd) return transform.localEulerAngles;
-			return isLocal ? transform.localPosition : transform.position;
-		}
+		get { return kind == Kind.Scale ? transform.localScale : isLocal ? transform.localPosition : transform.position; }
 		set
 		{
 			if (kind == Kind.Scale) transform.localScale = value;
-			else if (kind == Kind.RotateAdd) transform.localEulerAngles = value;
 			else if (isLocal) transform.localPosition = value;
 			else transform.position = value;
 		}
@@ -95,17 +90,17 @@ public class iTween : MonoBehaviour
 			to = System.Convert.ToSingle(args["to"]);
 			return;
 		}
-		Vector3 start = Current;
+		Vector3 start = kind == Kind.RotateAdd ? Vector3.zero : Current;
+		startRotation = transform.localRotation;
 		if (args.Contains("path"))
 		{
 			points = (Vector3[])args["path"];
 			return;
 		}
 		Vector3 end = args.Contains(kind == Kind.Scale ? "scale" : "position") ? (Vector3)args[kind == Kind.Scale ? "scale" : "position"] : start;
-		float sign = kind == Kind.RotateAdd ? 1f : 0f;
-		if (args.Contains("x")) end.x = System.Convert.ToSingle(args["x"]) + sign * start.x;
-		if (args.Contains("y")) end.y = System.Convert.ToSingle(args["y"]) + sign * start.y;
-		if (args.Contains("z")) end.z = System.Convert.ToSingle(args["z"]) + sign * start.z;
+		if (args.Contains("x")) end.x = System.Convert.ToSingle(args["x"]);
+		if (args.Contains("y")) end.y = System.Convert.ToSingle(args["y"]);
+		if (args.Contains("z")) end.z = System.Convert.ToSingle(args["z"]);
 		points = new Vector3[] { start, end };
 	}
 
@@ -121,6 +116,7 @@ public class iTween : MonoBehaviour
 		float f = time > 0f ? Mathf.Clamp01(elapsed / time) : 1f;
 		float e = Ease(ease, f);
 		if (kind == Kind.Value) Call("onupdate", from + (to - from) * e);
+		else if (kind == Kind.RotateAdd) transform.localRotation = startRotation * Quaternion.Euler(PointAt(e));
 		else Current = PointAt(e);
 		if (f < 1f) return;
 		Destroy(this);
@@ -131,11 +127,11 @@ public class iTween : MonoBehaviour
 	Vector3 PointAt(float e)
 	{
 		float total = 0f;
-		for (int i = 1; i < points.Length; ++i) total += Vector3.Distance(points[i - 1], points[i]);
+		for (int i = 1; i < points.Length; ++i) total += (points[i] - points[i - 1]).magnitude;
 		float d = e * total;
 		for (int i = 1; i < points.Length; ++i)
 		{
-			float len = Vector3.Distance(points[i - 1], points[i]);
+			float len = (points[i] - points[i - 1]).magnitude;
 			if (d <= len && len > 0f) return points[i - 1] + (points[i] - points[i - 1]) * (d / len);
 			d -= len;
 		}
@@ -147,8 +143,7 @@ public class iTween : MonoBehaviour
 	{
 		if (!args.Contains(key)) return;
 		GameObject target = args.Contains(key + "target") ? (GameObject)args[key + "target"] : gameObject;
-		if (value != null) target.SendMessage((string)args[key], value, SendMessageOptions.DontRequireReceiver);
-		else target.SendMessage((string)args[key], SendMessageOptions.DontRequireReceiver);
+		target.SendMessage((string)args[key], value);
 	}
 
 	static float Ease(EaseType type, float t)
