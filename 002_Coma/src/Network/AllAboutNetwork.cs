@@ -7,6 +7,8 @@ using System;
 
 namespace Coma.Network
 {
+    using Action = System.Action;
+
     public class MasterInfo
     {
         // Methods

@@ -222,6 +222,7 @@ namespace Coma.Network
         OadRewardList = 208,
         OadRewardMD5 = 209,
         OadUnLocked = 210,
+        CyouLogin = 211,
     };
 
     /// <summary>

@@ -267,7 +267,7 @@ namespace Coma.OutGame {
 
             GameObject effect;
             // Grade R and above gets the rare effect; every grade below it gets the normal one.
-            if(data.grade >= (int)RarityType.R)
+            if(data.grade >= (int)ItemGradeType.Rare)
             {
             	effect = NGUITools.AddChild(itemAttributes.root.gameObject, itemAttributes.rareItem);
             }
