@@ -461,7 +461,7 @@ namespace UnityEngine
 		}
 
 		// Instantiate: copies the object with its children and components; references into the copied tree point at the copies.
-		internal static Object Clone(Object original)
+		internal static Object Clone(Object original, Vector3? position = null, Quaternion? rotation = null)
 		{
 			if (original is null)
 				throw new ArgumentException("The Object you want to instantiate is null.");
@@ -483,6 +483,8 @@ namespace UnityEngine
 					}
 				}
 			copy.name = source.name + "(Clone)";
+			copy.transform.position = position ?? copy.transform.position;
+			copy.transform.rotation = rotation ?? copy.transform.rotation;
 			copy.SetActive(source.active);
 			return map[original];
 		}

@@ -9,7 +9,7 @@ namespace UnityEngine
 	public class Object
 	{
 		static int lastId;
-		readonly int id = ++lastId;
+		int id = ++lastId;
 		string objectName = "";
 		internal bool destroyed;
 
@@ -34,17 +34,7 @@ namespace UnityEngine
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 
 		public static Object Instantiate(Object original) => Host.Clone(original);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object copy = Host.Clone(original);
-			Transform t = copy is GameObject go ? go.transform : (copy as Component)?.transform;
-			if (t is not null)
-			{
-				t.position = position;
-				t.rotation = rotation;
-			}
-			return copy;
-		}
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Host.Clone(original, position, rotation);
 		public static void Destroy(Object obj, float t = 0f) => Host.DestroyLater(obj, t);
 		public static void DestroyObject(Object obj, float t = 0f) => Host.DestroyLater(obj, t);
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) => Host.DestroyNow(obj);
@@ -64,6 +54,7 @@ namespace UnityEngine
 		{
 			Object copy = (Object)MemberwiseClone();
 			copy.destroyed = false;
+			copy.id = ++lastId;
 			return copy;
 		}
 	}
