@@ -157,6 +157,8 @@ public class UIInput : MonoBehaviour
 	public enum Validation { None, Alphanumeric }
 
 	public string savedAs;
+	/// <summary>The text shown while the value is empty.</summary>
+	public string defaultText = "";
 	public int characterLimit;
 	public Validation validation;
 	public List<EventDelegate> onChange = new List<EventDelegate>();

@@ -30,13 +30,20 @@ public abstract class UITweener : MonoBehaviour
 		}
 		mFactor += (duration > 0f ? delta / duration : 1f) * mDirection;
 		bool done = mFactor >= 1f || mFactor <= 0f;
-		Sample(Mathf.Clamp01(mFactor));
+		Sample(Mathf.Clamp01(mFactor), done);
 		if (!done) return;
 		enabled = false;
 		EventDelegate.Execute(onFinished);
 	}
 
-	void Sample(float factor) { OnUpdate(animationCurve != null ? animationCurve.Evaluate(factor) : factor); }
+	public float tweenFactor
+	{
+		get { return mFactor; }
+		set { mFactor = Mathf.Clamp01(value); }
+	}
+
+	/// <summary>Puts the tweened value at the factor's point of the curve.</summary>
+	public void Sample(float factor, bool isFinished) { OnUpdate(animationCurve != null ? animationCurve.Evaluate(factor) : factor); }
 
 	protected abstract void OnUpdate(float factor);
 
@@ -54,7 +61,7 @@ public abstract class UITweener : MonoBehaviour
 	{
 		mStarted = false;
 		mFactor = mDirection < 0f ? 1f : 0f;
-		Sample(mFactor);
+		Sample(mFactor, false);
 	}
 
 	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
