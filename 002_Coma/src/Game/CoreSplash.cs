@@ -148,7 +148,7 @@ namespace Coma.Game
                 string masterName = splashInfo.illust[i];
                 texture.mainTexture = ResourceManager.LoadPNG(master["illust"].ToString());
 
-                var record = Master.table.Find(e => e.name.ToLower().Contains(masterName.ToLower()));
+                var record = Data.Master.table.Find(e => e.name.ToLower().Contains(masterName.ToLower()));
                 if(record != null)
                 {
                     var type = (MasterType)record.type;

@@ -39,7 +39,7 @@ namespace Coma.Game
                 if (o != null) {
                     // Offline fallback matches by case-insensitive substring of the first field
                     // element's actor name, and falls back to ID 1 when nothing matches.
-                    Master m = Master.Find(e => e.name.ToLower().Contains(o.elements[0].actor.name.ToLower()));
+                    Data.Master m = Data.Master.Find(e => e.name.ToLower().Contains(o.elements[0].actor.name.ToLower()));
                     if (m != null) {
                         masterSID = m.ID;
                     }
@@ -60,7 +60,7 @@ namespace Coma.Game
                 FieldMasters o = GetComponent<FieldMasters>();
                 if (o != null && o.elements.Length > 0)
                 {
-                    Master m_Master = Master.Get(masterSID);
+                    Data.Master m_Master = Data.Master.Get(masterSID);
 
                     DC_CHAR m_DC_Master = DataManager.Instance.FindMaster(masterSID);
                     if (m_DC_Master == null)
@@ -82,7 +82,7 @@ namespace Coma.Game
 
                     // The field element must match the forced values so the spawned actor agrees
                     // with the record given to GameManager.
-                    o.elements[0].actor.uri = String.Format("Assets/Resources/{0}.prefab", m_Master.GetCostumePrefab());
+                    o.elements[0].actor.uri = string.Format("Assets/Resources/{0}.prefab", m_Master.GetCostumePrefab(false));
                     o.elements[0].ownerAUID = DataManager.Instance.accountInfo.uid;
                     o.elements[0].level = 1;
                     o.elements[0].stars = 5;

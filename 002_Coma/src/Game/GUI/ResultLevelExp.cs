@@ -103,7 +103,7 @@ namespace Coma.Game.GUI {
 			}
 			slider.value = (float)this.startExp / LevelMaster.Get(this.startLevel).needExp;
 			if (icon != null) {
-				icon.spriteName = Path.GetFileName(Master.Get(sid).icon);
+				icon.spriteName = Path.GetFileName(Data.Master.Get(sid).icon);
 			}
 			expTable.Clear();
 			for (int i = startLevel; i <= endLevel; i++) {
