@@ -45,6 +45,8 @@ namespace Coma
 			public float unit;
 		}
 	}
+	public delegate void TimerTickHandler(TimerTick tick);
+
 	public class TimerTick
 	{
 		public TimerTickHandler onInterval;

@@ -528,7 +528,7 @@ namespace Coma.Game {
 		/**
 		 * 행동(animation, sound, particle) function
 		 */
-		public void PlayAnimation(string name, bool replace) {
+		public void PlayAnimation(string name, bool replace = false) {
 			if (animator != null && !string.IsNullOrEmpty(name)) {
 				// Without replace, a state that is already playing on layer 0 is not restarted.
 				if (replace == true || !animator.GetCurrentAnimatorStateInfo(0).IsName(name)) animator.Play(name);

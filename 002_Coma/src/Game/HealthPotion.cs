@@ -16,9 +16,9 @@ namespace Coma.Game {
 
 			// A potion for another camp still spawns, only with the disabled model in place of its
 			// body.
-			bool available = (camp == CampType.ALL) || (Field.instance != null && Field.instance.camp == camp);
+			bool available = (camp == Camp.Neutral) || (Field.instance != null && Field.instance.localPlayerCamp == camp);
 			if (!available) {
-				ChangeBody (potionAttributes.spawnState.disabledModel);
+				ChangeBody (potionAttributes.spawnState.disabledModel, false);
 			}
 
 			this.PlayEffect (potionAttributes.spawnState.efxID);

@@ -161,7 +161,7 @@ namespace Coma.Game
                                                 // second master becomes "OAD4"; OnCharacterCreated
                                                 // parses this number back into slotIndex.
                                                 element.fieldID = string.Format("OAD{0}", 3 + opponentAccount.masters.FindIndex(e => e.sid == positionInfo.objectID));
-                                                element.actor.uri = string.Format("Assets/Resources/{0}.prefab", masterInfo.GetMaster().GetCostumePrefab());
+                                                element.actor.uri = string.Format("Assets/Resources/{0}.prefab", masterInfo.GetMaster().GetCostumePrefab(false));
                                             }
                                         }
                                         break;

@@ -51,7 +51,7 @@ public class RoadOfTestStage : NormalStage
 					elem.elements[n].ownerAUID = master.owner.uid;
 					elem.elements[n].stars     = master.star_grade;
 					elem.elements[n].level     = master.level;
-					elem.elements[n].actor.uri = string.Format("Assets/Resources/{0}.prefab", m.GetCostumePrefab());
+					elem.elements[n].actor.uri = string.Format("Assets/Resources/{0}.prefab", m.GetCostumePrefab(false));
 
 					if(fromIndex!=n){
 
@@ -139,7 +139,7 @@ public class RoadOfTestStage : NormalStage
 		Data.GameManager.Instance.SetMaster(deadMaster.slotIndex, dcChar, Data.DataManager.Instance.items, Data.DataManager.Instance.accountInfo.uid);
 
 		LanManager.Instance.RequestSpawnActor(new SpawnMaster() { 
-			prefabPath = data.GetCostumePrefab(),
+			prefabPath = data.GetCostumePrefab(false),
 			position = deadMaster.transform.position, rotation = deadMaster.transform.rotation,
 			camp = deadMaster.camp, grade = Actor.Grade.Master,
 			fieldID = deadMaster.fieldID,

@@ -214,7 +214,7 @@ namespace Coma.OutGame
 
             // The prefab comes from the table's costume prefab, not from skin_sid. The skin is
             // applied afterward through SetMaster.
-            GameObject go = ResourceManager.InstantiatePrefab(table.GetCostumePrefab());
+            GameObject go = ResourceManager.InstantiatePrefab(table.GetCostumePrefab(true));
             if (go != null)
             {
                 go.transform.position = spawn.position;

@@ -42,7 +42,7 @@ namespace Coma.Game.Skill
 			while (Wait()) yield return 0;
 
 			// 어빌리티 - 이동
-			owner.CreateAmmo(owner, attributes.rushAmmo);
+			owner.CreateAmmo(owner, attributes.rushAmmo, true);
 
 			WaitFor(attributes.rushTime);
 			while(Wait())

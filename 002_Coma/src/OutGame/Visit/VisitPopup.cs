@@ -239,7 +239,7 @@ namespace Coma.OutGame.Visit
 					continue;
 
 				Master master = Master.Get(visitInfo.masters[i].sid);
-				GameObject instance = ResourceManager.InstantiatePrefab(master.GetCostumePrefab());
+				GameObject instance = ResourceManager.InstantiatePrefab(master.GetCostumePrefab(true));
 				if(instance != null)
 				{
 					LobbyMaster lobbyMaster = instance.GetComponent<LobbyMaster>();
