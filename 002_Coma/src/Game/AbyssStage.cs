@@ -27,7 +27,7 @@ namespace Coma.Game
 		private Queue<int>			reserveQueue	= new Queue<int>();
 		private List<int>			waveCheckList;
 		
-		private AbyssNest.GameInfo	gameInfo;
+		private OutGame.AbyssNest.GameInfo	gameInfo;
 		private Coma.Game.Master 	deadMaster;
 		private string 				spawnedMaster;
 

@@ -159,7 +159,7 @@ namespace Coma.Game
 			return living.Where(e =>
 				(e == owner ? types.Has(Actor.Targets.Self) : e.camp == camp ? types.Has(Actor.Targets.Friends) : types.Has(Actor.Targets.Enemies)) &&
 				range.Inclusion(position, rotation, e.position, e.radius))
-				.OrderBy(e => Vector3.Distance(position, e.position)).ToArray();
+				.OrderBy(e => (e.position - position).magnitude).ToArray();
 		}
 
 		public Character[] FindActors(Actor owner, Actor.Targets types, ActorRange range)

@@ -68,7 +68,7 @@ namespace Coma.Game
 
             blend.Update(Time.deltaTime);
             camera.transform.position = Vector3.Lerp(camera.transform.position, blend.track.position, blend.unit);
-            camera.transform.rotation = Quaternion.Slerp(camera.transform.rotation, blend.track.rotation, blend.unit);
+            camera.transform.rotation = Quaternion.Lerp(camera.transform.rotation, blend.track.rotation, blend.unit);
         }
     }
 }

@@ -68,7 +68,7 @@ namespace Coma.Game
             maxPoint = (int) GlobalValueTable.Get(35).valueNum;
         }
 
-        public override void DoFinish(UIStageResult stageResult = null, params Actor[] views)
+        public override void DoFinish(UIStageResult stageResult, params Actor[] views)
         {
             // Views are dropped on purpose; the base always gets null.
             base.DoFinish(stageResult, null);

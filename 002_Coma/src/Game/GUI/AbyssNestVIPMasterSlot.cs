@@ -1,5 +1,4 @@
 using Coma.Data;
-using Coma.OutGame.Lobby.MasterList;
 using Coma.Utility;
 
 namespace Coma.Game.GUI
