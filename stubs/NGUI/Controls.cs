@@ -62,7 +62,7 @@ public class UIButton : UIButtonColor
 
 	void OnClick()
 	{
-		if (current != null || !isEnabled) return;
+		if (!isEnabled) return;
 		current = this;
 		EventDelegate.Execute(onClick);
 		current = null;
