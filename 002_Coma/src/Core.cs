@@ -127,7 +127,7 @@ namespace Coma
 
 				skill.ui.icon = icon;
 				skill.RegisterIcon();
-				skill.RegisterUI();
+				skill.RegisterUI(true);
 				skill.EnableUI(true);
 			}
 		

@@ -385,6 +385,13 @@ namespace Coma
 			return true;
 		}
 
+		public static void Swap<T>(this List<T> list, int index1, int index2)
+		{
+			T item = list[index1];
+			list[index1] = list[index2];
+			list[index2] = item;
+		}
+
 		public static void SafeInvoke<T>(this Action<T> action, T arg)
 		{
 			if (action != null)

@@ -368,7 +368,7 @@ namespace Coma {
 		}
 
 		// 에디터 기반으로 ZENMETORContainerBase을 상속받은 UI 클래스들에서 호출 가능.
-		public static void LoadAdditiveScene(string sceneName, Action callback = null) {
+		public static void LoadAdditiveScene(string sceneName, System.Action callback = null) {
 			// Nothing happens when no scene is current, and the callback is not invoked.
 			if (currentScene == null) {
 				return;

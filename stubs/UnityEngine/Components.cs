@@ -270,6 +270,7 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public bool isKinematic;
+		public bool useGravity = true;
 		public float mass = 1f;
 	}
 

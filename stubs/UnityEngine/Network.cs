@@ -12,6 +12,7 @@ namespace UnityEngine
 		public static NetworkPeerType peerType { get; private set; }
 		public static string incomingPassword { get; set; } = "";
 		public static NetworkLogLevel logLevel { get; set; }
+		public static float sendRate { get; set; } = 15f;
 		public static NetworkPlayer player => new NetworkPlayer { guid = "0", ipAddress = "127.0.0.1", externalIP = "127.0.0.1", port = serverPort, externalPort = serverPort };
 		static int serverPort;
 

@@ -68,6 +68,15 @@ namespace Coma.Data
 			public List<int> properties;
 			public List<DC_CHAR> relations;
 			public List<BuffTable> guildBuff;
+			public string formation;
+
+			/// <summary>
+			/// The slot the account's arena formation puts at this place.
+			/// </summary>
+			public int getSlotIndexByFormationID(OutGame.ArenaRank.ArenaRankGlobals.FormationID id)
+			{
+				return OutGame.ArenaRank.ArenaRankGlobals.getSlotIndexByFormationID(formation, id);
+			}
 		}
 
 		/// <summary>
@@ -163,6 +172,7 @@ namespace Coma.Data
 			DataManager dm = DataManager.Instance;
 			SetAccount(0, dm.accountInfo, dm.cores.Find(e => e.sid == dm.accountInfo.equip_core), dm.accountInfo.FindEquipedRunes(dm.runes), dm.masters);
 			accounts[0].guildBuff = dm.guild.getCurrentBuffList();
+			accounts[0].formation = dm.rankingWarInfo != null ? dm.rankingWarInfo.formation : null;
 
 			for (int i = 0; i < masterSIDs.Count; ++i)
 			{
@@ -192,6 +202,7 @@ namespace Coma.Data
 		{
 			SetAccount(index, visit.accountInfo.ToObject<DC_ACCOUNT_INFO>(), visit.core, visit.runes, visit.relations);
 			accounts[index].guildBuff = visit.getCurrentBuffList();
+			accounts[index].formation = visit.jo["ranking_war_info"] != null ? visit.rankingWarInfo.formation : null;
 		}
 
 		public void SetMaster(int slot, DC_CHAR master, List<DC_ITEM> items, long ownerUID)

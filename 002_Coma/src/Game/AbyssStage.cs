@@ -98,7 +98,7 @@ namespace Coma.Game
 				fieldMasters.elements[i].stars		= chr.star_grade;
 				fieldMasters.elements[i].level		= chr.lv;
 				fieldMasters.elements[i].actor.uri	= string.Format("Assets/Resources/{0}.prefab",	
-				                                                    master.GetCostumePrefab(false));
+				                                                    master.GetCostumePrefab());
 			}
 		}
 		
@@ -150,7 +150,7 @@ namespace Coma.Game
 
 			// 죽은 마스터 위치에 새로운 마스터를 생성한다
 			Singleton<LanManager>.Instance.RequestSpawnActor(new SpawnMaster() {
-				prefabPath	= master.GetCostumePrefab(false),
+				prefabPath	= master.GetCostumePrefab(),
 				position	= deadMaster.transform.position,
 				rotation	= deadMaster.transform.rotation,
 				camp		= deadMaster.camp,

@@ -61,7 +61,7 @@ namespace Coma.Game
 		private float calcInterpolateDurationPerSync(){
 			if( 2 > recentRecvTimeList.Count ) {
 				// With fewer than two receives the configured send rate is used instead.
-				return 1f/ Network.sendRate; 
+				return 1f/ UnityEngine.Network.sendRate; 
 			} else {
 				// Five receives in the window make 4 intervals, giving 0.5 seconds per update.
 				return STATE_SYNC_EXPIRE_LIMIT / (recentRecvTimeList.Count - 1);

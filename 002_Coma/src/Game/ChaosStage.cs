@@ -8,6 +8,7 @@ using UnityEngine;
 
 using Coma.Data;
 using Coma.Game.Event;
+using Coma.Game.Test;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 //-------------------------------------------------------------------

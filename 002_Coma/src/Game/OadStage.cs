@@ -155,13 +155,13 @@ namespace Coma.Game
                                             {
                                                 element.stars = masterInfo.star_grade;
                                                 element.level = masterInfo.lv;
-                                                element.grade = global::Actor.Grade.Master;
+                                                element.grade = Actor.Grade.Master;
                                                 // The field id is "OAD" plus 3 plus the master's
                                                 // index in the opponent's master list, e.g. the
                                                 // second master becomes "OAD4"; OnCharacterCreated
                                                 // parses this number back into slotIndex.
                                                 element.fieldID = string.Format("OAD{0}", 3 + opponentAccount.masters.FindIndex(e => e.sid == positionInfo.objectID));
-                                                element.actor.uri = string.Format("Assets/Resources/{0}.prefab", masterInfo.GetMaster().GetCostumePrefab(false));
+                                                element.actor.uri = string.Format("Assets/Resources/{0}.prefab", masterInfo.GetMaster().GetCostumePrefab());
                                             }
                                         }
                                         break;

@@ -669,7 +669,7 @@ namespace Coma.Game
                 statusOrder.work = StatusOrder.Work.Passive;
                 statusOrder.bias = StatusOrder.Bias.Positive;
                 statusOrder.attach = StatusOrder.Attach.New;
-                statusOrder.end = global::ActorStatus.EndFlag.None;
+                statusOrder.end = ActorStatus.EndFlag.None;
                 statusOrder.time = 0f;
 
                 // Slot i gives ability type BaseAD + i, so the two orders raise BaseAD and the

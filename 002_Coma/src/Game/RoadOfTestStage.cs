@@ -1,4 +1,5 @@
 using UnityEngine;
+using Coma.Data;
 using Coma.Game.Event;
 using Coma.Network;
 using Coma.OutGame.RoadOfTest;
@@ -51,7 +52,7 @@ public class RoadOfTestStage : NormalStage
 					elem.elements[n].ownerAUID = master.owner.uid;
 					elem.elements[n].stars     = master.star_grade;
 					elem.elements[n].level     = master.level;
-					elem.elements[n].actor.uri = string.Format("Assets/Resources/{0}.prefab", m.GetCostumePrefab(false));
+					elem.elements[n].actor.uri = string.Format("Assets/Resources/{0}.prefab", m.GetCostumePrefab());
 
 					if(fromIndex!=n){
 
@@ -139,7 +140,7 @@ public class RoadOfTestStage : NormalStage
 		Data.GameManager.Instance.SetMaster(deadMaster.slotIndex, dcChar, Data.DataManager.Instance.items, Data.DataManager.Instance.accountInfo.uid);
 
 		LanManager.Instance.RequestSpawnActor(new SpawnMaster() { 
-			prefabPath = data.GetCostumePrefab(false),
+			prefabPath = data.GetCostumePrefab(),
 			position = deadMaster.transform.position, rotation = deadMaster.transform.rotation,
 			camp = deadMaster.camp, grade = Actor.Grade.Master,
 			fieldID = deadMaster.fieldID,

@@ -82,7 +82,7 @@ namespace Coma.Game
 
                     // The field element must match the forced values so the spawned actor agrees
                     // with the record given to GameManager.
-                    o.elements[0].actor.uri = string.Format("Assets/Resources/{0}.prefab", m_Master.GetCostumePrefab(false));
+                    o.elements[0].actor.uri = string.Format("Assets/Resources/{0}.prefab", m_Master.GetCostumePrefab());
                     o.elements[0].ownerAUID = DataManager.Instance.accountInfo.uid;
                     o.elements[0].level = 1;
                     o.elements[0].stars = 5;

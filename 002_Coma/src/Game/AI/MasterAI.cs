@@ -695,7 +695,7 @@ namespace Coma.Game.AI
 									// The next attack is queued only into a cancellable action
 									// with nothing already queued, so combos chain without
 									// overwriting.
-									if (action.type == Command.Action && action.cancellable && nextAction == null) {
+									if (action.type == CharacterAction.Type.Attack && action.cancellable && nextAction == null) {
 										owner.SelectNextAttack ();
 									}
 								} else {

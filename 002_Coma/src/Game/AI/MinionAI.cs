@@ -180,7 +180,7 @@ namespace Coma.Game.AI
 							target = null;
 						} else {
 							if (owner.acting || (action != null && owner.chasing)) {
-								if (action.type == Command.Action && action.cancellable && nextAction == null) {
+								if (action.type == CharacterAction.Type.Attack && action.cancellable && nextAction == null) {
 									owner.SelectNextAttack ();
 								}
 							} else {

@@ -36,7 +36,7 @@ namespace Coma.Game.GUI {
 		private Dictionary<int,int>	expTable = new Dictionary<int, int>();
 
 		private Type		type;
-		private Action		callback;
+		private System.Action		callback;
 
 		void Awake() {
 			if (levelup != null) {
@@ -111,7 +111,7 @@ namespace Coma.Game.GUI {
 			}
 		}
 
-		public void Play(float delay = 0.0f, Action callback = null)
+		public void Play(float delay = 0.0f, System.Action callback = null)
 		{
 			this.callback = callback;
 			StartCoroutine("ProcessLevelup", delay);

@@ -235,7 +235,7 @@ namespace Coma.Game.GUI
 				{
 					master.slotIndex = 0;
 					master.stars = 5;
-				    string auid = Singleton<DataManager>.Instance.accountInfo.uid;
+				    long auid = Singleton<DataManager>.Instance.accountInfo.uid;
 				    master.ownerAUID = auid;
 				}
 

@@ -3,7 +3,7 @@ using System.Collections;
 namespace Coma.Game.Skill
 {
 	/// <summary>
-	/// Holds until the actor's animator has played its current state through once.
+	/// Holds for the length of the state the actor's animator is playing.
 	/// </summary>
 	public class HoldUntilAnimatorComplete : Holder
 	{
@@ -14,8 +14,8 @@ namespace Coma.Game.Skill
 		protected override IEnumerator Hold()
 		{
 			Actor actor = owner as Actor;
-			while (actor != null && actor.animator != null && actor.animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
-				yield return null;
+			if (actor != null && actor.animator != null)
+				yield return new UnityEngine.WaitForSeconds(actor.animator.GetCurrentAnimatorStateInfo(0).length);
 		}
 	}
 }

@@ -382,7 +382,7 @@ namespace Coma.OutGame.RoadOfTest
 			playTime = (int)(UnityEngine.Time.time - stepStartTime);
 		}
 
-		public void stepComplete(Action callback)
+		public void stepComplete(System.Action callback)
 		{
 			// 결과 계산 및 정리
 			Singleton<Coma.Data.GameManager>.Instance.roadOfTest_endStep(delegate ()
