@@ -228,5 +228,6 @@ namespace CommonDataClass
         /// Upper bound sentinel above every setting key.
         /// </summary>
         MAX_VALUE = 100000,
+        TREASURE_MAX,
     }
 }

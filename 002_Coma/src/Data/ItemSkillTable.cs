@@ -16,6 +16,20 @@ namespace Coma.Data
 		public int itemSkillType;
 		public int combatPower;
 		public int abilityID;
+
+		public enum Id
+		{
+			CharTimeExpands = 3,
+		}
+
+		/// <summary>
+		/// Values of itemSkillType.
+		/// </summary>
+		public enum Kind
+		{
+			Ability = 1,
+			Aura = 2,
+		}
 		// Public Methods
 
 		[JsonIgnore]

@@ -12,6 +12,13 @@ namespace Coma.Data {
         
         public int startRewardID;
 
+        /// <summary>
+        /// Step 0, the prologue stage, has no tutorial row of its own.
+        /// </summary>
+        public static class Id {
+            public const TutorialStep Invalid = TutorialStep.Prolog;
+        }
+
         private static System.Collections.Generic.List<TutorialTable> _table = null;
         
         #region Method

@@ -38,7 +38,7 @@ namespace Coma.Game
                 float z = UnityEngine.Random.Range(-this.height * 0.5f, this.height * 0.5f);
                 UnityEngine.Vector3 position = this.transform.position + (UnityEngine.Quaternion.Euler(0, this.rotation, 0) * new UnityEngine.Vector3(x, 0, z));
                 UnityEngine.Quaternion rotation = this.transform.rotation;
-                Coma.Data.EffectOrder order = this.stock.Get(this.effect);
+                Coma.Game.EffectOrder order = this.stock.Get(this.effect);
                 Coma.Game.EventManager.Send(new Event.CreateEffect2(null, position, rotation, order), false);
 
                 this.elapsed -= this.interval;

@@ -24,7 +24,7 @@ namespace Coma.Game
 		public struct References
 		{
 			public Coma.Data.DataManager dataManager;
-			public Coma.Game.SoundManager soundManager;
+			public Coma.SoundManager soundManager;
 			public Coma.Data.GameManager gameManager;
 			public Coma.Data.UIManager uiManager;
 		}
@@ -79,9 +79,9 @@ namespace Coma.Game
 
 		private void InitializeSoundManager()
 		{
-			Coma.Game.SoundManager soundManager = FindObjectOfType<Coma.Game.SoundManager>();
+			Coma.SoundManager soundManager = FindObjectOfType<Coma.SoundManager>();
 			if (soundManager == null && this.references.soundManager != null) {
-				soundManager = Instantiate(this.references.soundManager) as Coma.Game.SoundManager;
+				soundManager = Instantiate(this.references.soundManager) as Coma.SoundManager;
 				soundManager.name = soundManager.GetType().Name;
 			}
 		}
@@ -122,12 +122,12 @@ namespace Coma.Game
 			}
 			
 			if (clip == null) {
-				clip = Coma.Game.SoundManager.themeClip;
-				delay = Coma.Game.SoundManager.themeDelay;
+				clip = Coma.SoundManager.themeClip;
+				delay = Coma.SoundManager.themeDelay;
 			}
 			
 			if (clip != null) {
-				Coma.Game.SoundManager.Instance.PlayBGM(clip, delay);
+				Coma.SoundManager.Instance.PlayBGM(clip, delay);
 			}
 		}
 		#endregion

@@ -84,7 +84,7 @@ namespace Coma.OutGame
             base.Show(null);
             this.SetCoreInfo(0, core, previousGrade);
             this.SetCoreInfo(1, core, currentGrade);
-            CoreType coreType = (CoreType)core.type;
+            MasterType coreType = (MasterType)core.type;
             base.transform.localize("UnlockSkill/Title/CoreType", string.Format("Master.Type.{0}", coreType), new object[0]);
             base.transform.localize("UnlockSkill/Title/Corename", core.name, new object[0]);
             this.helpPopup.transform.localize("Label", core.conditions, new object[0]);

@@ -153,7 +153,7 @@ namespace Coma.OutGame
 				UISetting.SetCoreTextColor(typeLabel, core.type);
 				DC_CORE ownedCore = Singleton<DataManager>.Instance.cores.Find((DC_CORE e) => e.sid == core.ID);
 				coreInfo.localize("CoreName", cores[index].name);
-				CoreType coreType = (CoreType)cores[index].type;
+				MasterType coreType = (MasterType)cores[index].type;
 				coreInfo.localize("CoreType", $"Master.Type.{coreType.ToString()}");
 				int grade = 0;
 				int partsAmount = 0;

@@ -91,8 +91,8 @@ namespace Coma.OutGame
 		protected override void Awake()
 		{
 			base.Awake();
-			this.mailMaxVisibleCount = (int)GlobalValueTable.Get(GlobalValue.mail_max_count).valueNum;
-			int expireDays = (int)GlobalValueTable.Get(GlobalValue.mail_expire_day).valueNum;
+			this.mailMaxVisibleCount = (int)GlobalValueTable.Get((int)GlobalValueType.MAIL_MAX_DISPLAY_COUNT).valueNum;
+			int expireDays = (int)GlobalValueTable.Get((int)GlobalValueType.MAIL_EXPIRE_DELETE_DAYS).valueNum;
 			ZENMETORTextUtil.localize(this.__UI_Label_ExpireInfo, "UI.Lobby.Mail.ExpiredTerm", new object[]
 			{
 				expireDays,

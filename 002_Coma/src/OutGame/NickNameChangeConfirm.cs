@@ -18,7 +18,7 @@ namespace Coma.OutGame
 			// A zero nnfc shows the table price; any other value shows the change as free.
 			if (Singleton<DataManager>.Instance.accountInfo.nnfc == 0)
 			{
-				int id = (int)GlobalValueTable.Get(GlobalValue.nickname_change_cost).valueNum;
+				int id = (int)GlobalValueTable.Get((int)CommonDataClass.GlobalValueType.ACCOUNT_NICKNAME_CHANGE_PRICEID).valueNum;
 				PriceTable priceTable = PriceTable.Get(id);
 				// N0 adds group separators and no decimals, e.g. 12000 becomes 12,000.
 				this.changePrice.text = priceTable.price01Num.ToString("N0");

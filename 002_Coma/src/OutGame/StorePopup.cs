@@ -315,8 +315,8 @@ namespace Coma.OutGame
 		/// </summary>
 		private bool isFreeItem(int goodsSID)
 		{
-            int serverFreeTicketSID = System.Convert.ToInt32(GlobalValueTable.Get((int)GlobalValue.ID.GACHA_FREE_TICKET_SID).valueNum);
-		    int serverFreeSID = System.Convert.ToInt32(GlobalValueTable.Get((int)GlobalValue.ID.GACHA_FREE_SID).valueNum);
+            int serverFreeTicketSID = System.Convert.ToInt32(GlobalValueTable.Get((int)GlobalValueType.SHOP_FREE_GACHA_MASTER_SHOPID).valueNum);
+		    int serverFreeSID = System.Convert.ToInt32(GlobalValueTable.Get((int)GlobalValueType.SHOP_FREE_GACHA_ITEM_SHOPID).valueNum);
 
 		    return (goodsSID == serverFreeSID || goodsSID == serverFreeTicketSID);
 		}

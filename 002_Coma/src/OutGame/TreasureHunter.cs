@@ -116,7 +116,7 @@ namespace Coma.OutGame {
             transform.SetChildLabelText("MainFrame/time/debug", Singleton<NetworkManager>.Instance.AccountLocalTime.ToString());
 
 			// 최대 획득 보물 조각
-			reward.text = string.Format("0 ~ {0}", GlobalValueTable.Get((int)GlobalValue.ID.TREASURE_MAX).valueNum.ToString("#"));
+			reward.text = string.Format("0 ~ {0}", GlobalValueTable.Get((int)GlobalValueType.TREASURE_MAX).valueNum.ToString("#"));
 
 			if (availableTime == true)
 			{

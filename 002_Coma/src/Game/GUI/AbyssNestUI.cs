@@ -43,7 +43,7 @@ namespace Coma.Game.GUI
             // Round rewards load only for abyss nest stages; anywhere else rewardDataDic stays
             // null and setWave would fail on it.
             if (stageTable != null && 
-                stageTable.modeType == (int)GameType.AbyssNest)
+                stageTable.modeType == (int)GameModeType.ABYSS_NEST)
             {
                 //라운드 리워드 타입 테이블 파싱.
                 this.rewardDataDic = new Dictionary<int, RewardData>();

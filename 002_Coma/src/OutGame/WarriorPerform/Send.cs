@@ -48,8 +48,8 @@ namespace Coma.OutGame.WarriorPerform
                 this.__UI_SendListItem[i].updateData();
             }
             // The lock markers are shown only while that slot's status is Locked.
-            this.__UI_LockedCash.SetActive(WarriorPerformGlobals.GetStatusAt((int)WarriorPerformConstants.SlotIndex.CASH) == WarriorPerformSlotStatus.Locked);
-            this.__UI_LockedVIP.SetActive(WarriorPerformGlobals.GetStatusAt((int)WarriorPerformConstants.SlotIndex.VIP) == WarriorPerformSlotStatus.Locked);
+            this.__UI_LockedCash.SetActive(WarriorPerformGlobals.GetStatusAt(WarriorPerformGlobals.SLOT_INDEX_CASH) == WarriorPerformSlotStatus.Locked);
+            this.__UI_LockedVIP.SetActive(WarriorPerformGlobals.GetStatusAt(WarriorPerformGlobals.SLOT_INDEX_VIP) == WarriorPerformSlotStatus.Locked);
         }
 
         private void BuySendSlot()
