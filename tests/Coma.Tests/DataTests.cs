@@ -5,7 +5,6 @@ using Xunit;
 
 namespace Coma.Tests
 {
-	[Collection("Engine")]
 	public class DataTests
 	{
 		static readonly string Resources = Host.DataFolder;
