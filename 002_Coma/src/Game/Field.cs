@@ -55,6 +55,10 @@ namespace Coma.Game
 			EventManager.Add<ActorShutdown>(OnActorShutdown);
 			EventManager.Add<ChangeMaster>(OnChangeMaster);
 			EventManager.Add<AutoPlay>(OnAutoPlay);
+			EventManager.Add<CreateAmmo>(OnCreateAmmo);
+			EventManager.Add<CreateEffect>(OnCreateEffect);
+			EventManager.Add<CreateEffect2>(OnCreateEffect2);
+			EventManager.Add<CreateItem>(OnCreateItem);
 		}
 
 		void OnDestroy()
@@ -318,5 +322,65 @@ namespace Coma.Game
 		{
 			autoPlay = data.auto;
 		}
+
+		#region Creation
+
+		/// <summary>
+		/// Shots, effects and items are made here from their orders, placed by the order's
+		/// transform.
+		/// </summary>
+		private void OnCreateAmmo(CreateAmmo data)
+		{
+			Actor owner = data.owner.instance;
+			AmmoOrder order = data.order.Get(owner);
+			if (order == null || order.prefab.source == null)
+				return;
+
+			Ammo ammo = Instantiate(order.prefab.source, data.position, data.rotation) as Ammo;
+			order.prefab.transform.Transform(ammo.transform);
+			ammo.owner = owner;
+			ammo.target = data.target.instance;
+			ammo.order = order;
+			ammo.power = data.power;
+			ammo.powerFlags = data.flags;
+		}
+
+		private void OnCreateEffect(CreateEffect data)
+		{
+			Transform at = data.owner != null ? data.owner.transform : transform;
+			Effect effect = CreateEffect(data.owner, at.position, at.rotation, data.order);
+			if (effect != null)
+				effect.controlID = data.controlID;
+		}
+
+		private void OnCreateEffect2(CreateEffect2 data)
+		{
+			CreateEffect(data.owner, data.position, data.rotation, data.order);
+		}
+
+		Effect CreateEffect(Actor owner, Vector3 position, Quaternion rotation, EffectOrder order)
+		{
+			if (order == null || order.prefab.source == null)
+				return null;
+
+			Effect effect = Instantiate(order.prefab.source, position, rotation) as Effect;
+			order.prefab.transform.Transform(effect.transform);
+			effect.owner = owner;
+			effect.order = order;
+			return effect;
+		}
+
+		private void OnCreateItem(CreateItem data)
+		{
+			if (data.order == null || data.order.prefab.source == null)
+				return;
+
+			Item item = Instantiate(data.order.prefab.source, data.position, data.rotation) as Item;
+			item.owner = data.owner;
+			RegisterActor(item);
+			EventManager.Send(new ItemCreated(item));
+		}
+
+		#endregion
 	}
 }
