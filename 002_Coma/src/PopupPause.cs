@@ -201,18 +201,18 @@ namespace Coma
             /// </summary>
             public void OnQualityHigh()
             {
-                SaveData.option.graphicQuality = Quality.High;
+                SaveData.option.graphicQuality = (int)Option.Qualilty.best;
                 SaveData.SaveOption();
             }
             public void OnQualityNormal()
             {
-                SaveData.option.graphicQuality = Quality.Normal;
+                SaveData.option.graphicQuality = (int)Option.Qualilty.good;
                 SaveData.SaveOption();
 
             }
             public void OnQualityLow()
             {
-                SaveData.option.graphicQuality = Quality.Low;
+                SaveData.option.graphicQuality = (int)Option.Qualilty.fast;
                 SaveData.SaveOption();
 
             }

@@ -12,6 +12,8 @@ using CommonDataClass;
 
 namespace Coma.OutGame
 { 
+	using Network = UnityEngine.Network;
+
 	[RequireComponent(typeof(NetworkView))]
 	public class RoomManager : Singleton<RoomManager>
 	{

@@ -12,6 +12,8 @@ using Newtonsoft.Json.Linq;
 
 namespace Coma.OutGame.Wifi
 {
+	using Network = UnityEngine.Network;
+
 	public class InviteInfo
 	{
 		public HostInfo				hostInfo;
