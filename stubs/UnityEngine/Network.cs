@@ -39,6 +39,9 @@ namespace UnityEngine
 		public static NetworkViewID AllocateViewID() => new NetworkViewID { id = ++lastViewId };
 		public static void DestroyPlayerObjects(NetworkPlayer playerID) { }
 		public static void RemoveRPCs(NetworkPlayer playerID) { }
+		public static bool isServer => peerType == NetworkPeerType.Server;
+		// No other player is ever connected, so there is nobody to close.
+		public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification) { }
 
 		internal static void Reset()
 		{
