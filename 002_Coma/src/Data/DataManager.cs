@@ -167,6 +167,7 @@ namespace Coma.Data
 		public void SetRankingWarInfo(JToken token)
 		{
 			rankingWarInfo = Read(token, rankingWarInfo);
+			EventManager.Send(new UpdateRankingWarInfo());
 		}
 
 		public void SetChapterInfo(JToken token)
