@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Coma.OutGame;
 using Coma.Game;
 using Coma.Game.GUI;
-using Coma.Game.Stage;
+using static Coma.Game.Stage;
 using Coma.OutGame.Event;
 using Coma.Network;
 
