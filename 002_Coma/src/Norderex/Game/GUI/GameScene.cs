@@ -211,7 +211,7 @@ namespace Coma.Game.GUI
                 UIToggle auto = SBBUIUtil.getUIElement<UIToggle>(ingame, "AutoButton");
                 if (auto != null)
                 {
-                    if (Singleton<DataManager>.Instance.GetTutorialStep() == Data.TutorialStep.NONE)
+                    if (Singleton<DataManager>.Instance.GetTutorialStep() == Data.TutorialStep.None)
                     {
                         // Outside the tutorial, auto-play is switched off at the start of every
                         // battle and not carried over from the saved option.
