@@ -74,7 +74,6 @@ public class UIToggle : UIWidgetContainer
 	public delegate bool Validate(bool choice);
 
 	public static UIToggle current;
-	static List<UIToggle> list = new List<UIToggle>();
 
 	public int group;
 	public bool startsActive;
@@ -95,10 +94,8 @@ public class UIToggle : UIWidgetContainer
 		}
 	}
 
-	public static UIToggle GetActiveToggle(int group) { return list.Find(t => t.group == group && t.value); }
-
-	void OnEnable() { list.Add(this); }
-	void OnDisable() { list.Remove(this); }
+	/// <summary>The toggle of the group that is on, among those on active objects.</summary>
+	public static UIToggle GetActiveToggle(int group) { return System.Array.Find(FindObjectsOfType<UIToggle>(), t => t.group == group && t.value); }
 
 	void Start()
 	{
@@ -117,7 +114,7 @@ public class UIToggle : UIWidgetContainer
 		if (mIsActive == state) return;
 		if (state && group != 0)
 		{
-			foreach (UIToggle t in list.ToArray())
+			foreach (UIToggle t in FindObjectsOfType<UIToggle>())
 				if (t != this && t.group == group) t.Set(false);
 		}
 		mIsActive = state;

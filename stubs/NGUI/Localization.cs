@@ -21,7 +21,7 @@ public static class Localization
 		{
 			mLanguage = value;
 			mIndex = System.Array.IndexOf(mLanguages, value);
-			foreach (UIRoot root in UIRoot.list.ToArray())
+			foreach (UIRoot root in UIRoot.list)
 				root.gameObject.BroadcastMessage("OnLocalize");
 		}
 	}

@@ -1,5 +1,4 @@
 // Stands in for NGUI's UICamera: the event sender. Touches come from the player's commands through Click; selection and the touch state are kept.
-using System.Collections.Generic;
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -12,7 +11,6 @@ public class UICamera : MonoBehaviour
 
 	public delegate void BoolDelegate(GameObject go, bool state);
 
-	static List<UICamera> list = new List<UICamera>();
 	static GameObject mSelected;
 
 	public static BoolDelegate onSelect;
@@ -24,8 +22,15 @@ public class UICamera : MonoBehaviour
 	public bool useMouse = true;
 	public bool useTouch = true;
 
-	/// <summary>The camera of the first event sender.</summary>
-	public static Camera mainCamera { get { return list.Count > 0 ? list[0].GetComponent<Camera>() : null; } }
+	/// <summary>The camera of the first event sender on an active object.</summary>
+	public static Camera mainCamera
+	{
+		get
+		{
+			UICamera first = FindObjectOfType<UICamera>();
+			return first != null ? first.GetComponent<Camera>() : null;
+		}
+	}
 
 	/// <summary>Changing the selection tells the old object OnSelect(false) and the new one OnSelect(true), through onSelect too.</summary>
 	public static GameObject selectedObject
@@ -48,9 +53,6 @@ public class UICamera : MonoBehaviour
 			}
 		}
 	}
-
-	void OnEnable() { list.Add(this); }
-	void OnDisable() { list.Remove(this); }
 
 	/// <summary>
 	/// A tap on the object, as a touch on the screen gives it: OnPress(true), selection, OnPress(false), OnClick

@@ -208,10 +208,8 @@ public class UIPanel : UIRect
 
 public class UIRoot : MonoBehaviour
 {
-	public static List<UIRoot> list = new List<UIRoot>();
-
-	void OnEnable() { list.Add(this); }
-	void OnDisable() { list.Remove(this); }
+	/// <summary>The roots on active objects.</summary>
+	public static List<UIRoot> list { get { return new List<UIRoot>(FindObjectsOfType<UIRoot>()); } }
 }
 
 public class UITextList : MonoBehaviour

@@ -163,17 +163,13 @@ public class iTween : MonoBehaviour
 /// <summary>A named path of points, set on an object of the scene.</summary>
 public class iTweenPath : MonoBehaviour
 {
-	static Dictionary<string, iTweenPath> paths = new Dictionary<string, iTweenPath>();
 	public string pathName = "";
 	public List<Vector3> nodes = new List<Vector3>();
 
-	void OnEnable() { paths[pathName] = this; }
-	void OnDisable() { paths.Remove(pathName); }
-
-	/// <summary>The points of the named path; null when no enabled path has that name.</summary>
+	/// <summary>The points of the named path on an active object; null when there is none.</summary>
 	public static Vector3[] GetPath(string requestedName)
 	{
-		iTweenPath p;
-		return paths.TryGetValue(requestedName, out p) ? p.nodes.ToArray() : null;
+		iTweenPath p = System.Array.Find(FindObjectsOfType<iTweenPath>(), x => x.pathName == requestedName);
+		return p != null ? p.nodes.ToArray() : null;
 	}
 }
