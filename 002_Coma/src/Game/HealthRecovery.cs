@@ -52,9 +52,9 @@ namespace Coma.Game
             this.usable = usable;
         }
 
-        private void UpdateActive(Coma.Game.FsmStatus status)
+        private void UpdateActive(FsmStatus status)
         {
-            if (status.condition == Coma.Game.FsmCondition.Enter)
+            if (status.condition == FsmCondition.Enter)
             {
                 RecoveryAttributes.ActiveStateAttributes activeState = this.recoveryAttributes.activeState;
                 // Replaces the detect range with the heal radius for the Heal calls.
@@ -70,9 +70,9 @@ namespace Coma.Game
             }
         }
 
-        private void UpdateDeactive(Coma.Game.FsmStatus status)
+        private void UpdateDeactive(FsmStatus status)
         {
-            if (status.condition == Coma.Game.FsmCondition.Enter)
+            if (status.condition == FsmCondition.Enter)
             {
                 RecoveryAttributes.DeactiveStateAttributes deactiveState = this.recoveryAttributes.deactiveState;
                 base.PlayEffect(deactiveState.efxID);
@@ -81,12 +81,12 @@ namespace Coma.Game
             }
         }
 
-        protected override void UpdatePlayState(Coma.Game.FsmStatus status)
+        protected override void UpdatePlayState(FsmStatus status)
         {
             base.UpdatePlayState(status);
             switch (status.condition)
             {
-                case Coma.Game.FsmCondition.Enter:
+                case FsmCondition.Enter:
                 {
                     RecoveryAttributes.DetectStateAttributes detectState = this.recoveryAttributes.detectState;
                     this.range = new Coma.Game.ActorRange();
@@ -96,7 +96,7 @@ namespace Coma.Game
                     base.PlaySfx(detectState.sfxID);
                     break;
                 }
-                case Coma.Game.FsmCondition.Update:
+                case FsmCondition.Update:
                     if (Coma.Game.Field.instance.FindFriends(this, this.range, false).Length > 0)
                     {
                         // Switches once a friend is in range; the detect effect and range are set

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Coma.Data;
 using Coma.Delegate;
-using Coma.Fsm;
 using Coma.Game;
 using Coma.Utility;
 using Holoville.HOTween;

@@ -1,5 +1,4 @@
 using System;
-using Coma.Entity;
 using Coma.Extensions;
 using UnityEngine;
 

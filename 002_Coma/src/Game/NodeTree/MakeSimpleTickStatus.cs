@@ -1,5 +1,4 @@
 using System;
-using CDC;
 
 namespace Coma.Game.NodeTree
 {

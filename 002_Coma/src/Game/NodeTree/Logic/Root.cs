@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Coma.Entity;
-using CDC;
 using Coma.Extensions;
 
 namespace Coma.Game.NodeTree.Logic

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections;
 using Coma.Extensions;
 using Transform = Coma.Game.Transform;
-using CDC;
 
 namespace Coma.Game.NodeTree.Logic
 {
