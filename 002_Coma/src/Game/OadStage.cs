@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Coma.Data;
 using Coma.Game.Event;
-using Coma.Game.Utility;
 using CommonDataClass;
 using Newtonsoft.Json.Linq;
 using DC = Coma.Data.DataConvert;
@@ -118,8 +117,8 @@ namespace Coma.Game
                                 OadMapObjectType type = (OadMapObjectType)positionInfo.objectType;
                                 switch (type)
                                 {
-                                    case OadMapObjectType.OadCard:
-                                    case OadMapObjectType.Trap:
+                                    case OadMapObjectType.Monster:
+                                    case OadMapObjectType.Tower:
                                         {
                                             // Cards and traps share one path: prefab, stars and
                                             // status group all come from the card table entry for

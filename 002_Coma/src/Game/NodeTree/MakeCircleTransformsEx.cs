@@ -1,5 +1,4 @@
 using System;
-using Coma.Extensions;
 using UnityEngine;
 
 namespace Coma.Game.NodeTree

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using CommonDataClass;
 using Coma.UI.Component;
-using Coma.UI.Mgr;
 using Coma.Utility;
 using Coma.Data;
 using Coma.OutGame.Event;
@@ -101,7 +100,7 @@ namespace Coma.OutGame.RoadOfTest
 			uiElements.ScrollView.onInitializeItem = this.onInitializeItem;
 
 			// Must run before SetDataCount so onInitializeItem can index dataList.
-			dataList = ExtraGameModeStage.FindAll(x => x.modeType == (int)GameModeType.RoadOfTest);
+			dataList = ExtraGameModeStage.FindAll(x => x.modeType == (int)GameModeType.ROAD_OF_TEST);
 
 			if (dataList == null || dataList.Count == 0)
 			{
