@@ -6,7 +6,6 @@ using UnityEngine.SceneManagement;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Debug = UnityEngine.Debug;
 
 
 namespace Coma {
@@ -96,8 +95,8 @@ public class Logger {
                 // Log-level messages are never sent to the Unity console, even when outputUnity[0]
                 // is true.
                 case Type.Log: break;
-                case Type.Warning: Debug.LogWarning(message); break;
-                case Type.Error: Debug.LogError(message); break;
+                case Type.Warning: UnityEngine.Debug.LogWarning(message); break;
+                case Type.Error: UnityEngine.Debug.LogError(message); break;
             }
         }
     }
