@@ -97,8 +97,8 @@ namespace Coma.Tests
 		{
 			Host.Reset();
 			StringWriter output = new StringWriter();
-			TextWriter console = Console.Out;
-			Console.SetOut(output);
+			TextWriter console = System.Console.Out;
+			System.Console.SetOut(output);
 			try
 			{
 				new CoroutineRelayTest().Run(new GameObject("owner").AddComponent<TestActor>());
@@ -109,7 +109,7 @@ namespace Coma.Tests
 			}
 			finally
 			{
-				Console.SetOut(console);
+				System.Console.SetOut(console);
 			}
 			Assert.Equal("TestPlay", Application.loadedLevelName);
 			Assert.Equal("", output.ToString());
