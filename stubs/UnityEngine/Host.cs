@@ -431,7 +431,7 @@ namespace UnityEngine
 		}
 
 		static bool Serializable(Type t) => (t.IsDefined(typeof(SerializableAttribute), false) || t == typeof(AnimationCurve)) && !t.IsAbstract && !t.IsGenericType
-			&& !t.IsEnum && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly && (t.Assembly != engine || t == typeof(AnimationCurve));
+			&& !t.IsEnum && !typeof(Delegate).IsAssignableFrom(t) && !typeof(Object).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly && (t.Assembly != engine || t == typeof(AnimationCurve));
 
 		static object New(Type t)
 		{
