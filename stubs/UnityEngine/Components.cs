@@ -235,6 +235,10 @@ namespace UnityEngine
 		public float length => 0f;
 	}
 
+	public class AudioListener : Behaviour
+	{
+	}
+
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
