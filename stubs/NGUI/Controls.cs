@@ -157,6 +157,8 @@ public class UIInput : MonoBehaviour
 	public enum Validation { None, Alphanumeric }
 
 	public string savedAs;
+	/// <summary>What an empty input shows.</summary>
+	public string defaultText;
 	public int characterLimit;
 	public Validation validation;
 	public List<EventDelegate> onChange = new List<EventDelegate>();

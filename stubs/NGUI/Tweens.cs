@@ -36,7 +36,10 @@ public abstract class UITweener : MonoBehaviour
 		EventDelegate.Execute(onFinished);
 	}
 
-	void Sample(float factor) { OnUpdate(animationCurve != null ? animationCurve.Evaluate(factor) : factor); }
+	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
+
+	public void Sample(float factor, bool isFinished) { OnUpdate(animationCurve != null ? animationCurve.Evaluate(factor) : factor); }
+	void Sample(float factor) { Sample(factor, false); }
 
 	protected abstract void OnUpdate(float factor);
 
