@@ -1,7 +1,7 @@
 namespace Coma.Game
 {
 	/// <summary>
-	/// A voice line of an actor: the clip, its volume and how long after the cue it plays.
+	/// A voice line: its clip, volume and delay.
 	/// </summary>
 	[System.Serializable]
 	public class VfxOrder : ActorOrder
