@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 using Coma.Game;
 using Coma.OutGame;
-using Coma.OutGame.Event;
 using Coma.UI.Component;
 using Coma.Utility;
 using UnityEngine;
@@ -72,12 +71,9 @@ namespace Coma.Tests
 		}
 
 		[Fact]
-		public void LotterySlotValueGroupsDigitsByThousands()
+		public void CurrencyFormatGroupsDigitsByThousands()
 		{
-			PopUpLotterySlot slot = Make<PopUpLotterySlot>("slot");
-			slot.__UI_Label = Make<UILabel>("label", slot.gameObject);
-			slot.SetValue(1234567);
-			Assert.Equal("1,234,567", slot.__UI_Label.text);
+			Assert.Equal("1,234,567", ZENMETORTextUtil.currencyFormat(1234567));
 			Assert.Equal("-1,000", (-1000L).currencyFormat());
 		}
 
