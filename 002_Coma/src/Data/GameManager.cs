@@ -296,14 +296,15 @@ namespace Coma.Data
 		}
 
 		/// <summary>
-		/// Clears the stage repeatCount times at once; the reply opens the sweep result.
+		/// Clears a stage cleared before with three stars repeatCount times at once; the reply opens
+		/// the sweep result.
 		/// </summary>
 		public void startStageSweep(int stageID, int repeatCount, System.Action onSuccess)
 		{
 			modeType = GameModeType.STORY;
 			NetworkManager.Instance.Request(CMMCMsgType.GetStageResult, result =>
 			{
-				EventManager.Send(new OpenGameResult(MakeResult(stageID, StageResultType.WIN, result, null)));
+				EventManager.Send(new OpenGameResult(MakeResult(stageID, StageResultType.WIN_3STAR, result, null)));
 				if (onSuccess != null)
 					onSuccess();
 			}, null, stageID, repeatCount);
@@ -430,7 +431,7 @@ namespace Coma.Data
 		}
 
 		/// <summary>
-		/// A win is graded by the stage's cleared quests, one star each.
+		/// A win is graded by the stage's cleared quests, one star each, and gets at least one.
 		/// </summary>
 		StageResultType GetStageResult(UIStageResult uiResult)
 		{
@@ -439,7 +440,7 @@ namespace Coma.Data
 			case UIStageResult.Win:
 				Stage stage = mode as Stage;
 				int stars = stage != null ? stage.QuestList.FindAll(e => e.cleared).Count : 0;
-				return StageResultType.WIN + stars;
+				return StageResultType.WIN + Mathf.Clamp(stars, 1, 3);
 			case UIStageResult.Draw:
 				return StageResultType.DRAW;
 			default:
