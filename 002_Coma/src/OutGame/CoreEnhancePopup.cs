@@ -1,6 +1,7 @@
 using CommonDataClass;
 using Coma.Data;
 using Coma.Game;
+using Core = Coma.Data.Core;
 using Coma.UI;
 using Coma.Utility;
 using System;

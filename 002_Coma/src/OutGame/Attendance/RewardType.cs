@@ -4,7 +4,6 @@ namespace Coma.OutGame.Attendance
     using UnityEngine;
     using SystemTime = System.DateTime;
     using Coma.Data;
-    using Coma.SoundManager;
 
     /// <summary>
     /// Attendance reward categories start at 1, so a zero value matches no member.

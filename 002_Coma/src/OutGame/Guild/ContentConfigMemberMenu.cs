@@ -1,5 +1,5 @@
 using Coma.Data;
-using Coma.Data.Guild;
+using static Coma.Data.Guild;
 using Coma.OutGame;
 using Coma.OutGame.Friend;
 using Coma.Utility;

@@ -3,7 +3,7 @@ namespace Coma.OutGame.Guild
 	using System.Collections.Generic;
 	using UnityEngine;
 	using CommonDataClass;
-	using Coma.Data.Guild;
+	using static Coma.Data.Guild;
 	using Coma.Game.GUI;
 	using Coma.OutGame.Event;
 	using Coma.OutGame.Friend;
