@@ -227,11 +227,11 @@ namespace Coma.Game.Event
 	public struct Dialog : EventData {
 		public string file;
 		public string key;
-		public Action callback;
+		public System.Action callback;
 		/// <summary>
 		/// The callback is optional and may be null, so a handler must check it before invoking.
 		/// </summary>
-		public Dialog(string file, string key, Action callback = null) { this.file = file; this.key = key; this.callback = callback; }
+		public Dialog(string file, string key, System.Action callback = null) { this.file = file; this.key = key; this.callback = callback; }
 	}
 
 	// 서버에서 클라이언트로 메시지

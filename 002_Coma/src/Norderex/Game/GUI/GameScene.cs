@@ -252,7 +252,7 @@ namespace Coma.Game.GUI
         {
             if (mode == null)
             {
-                return global::Stage.Type.Normal;
+                return Stage.Type.Normal;
             }
 
             return mode.type;
@@ -271,7 +271,7 @@ namespace Coma.Game.GUI
         void updateCoreButton()
         {
             // The core button, slot 5, is hidden in Oad stages.
-            if (mode != null && mode.type == global::Stage.Type.Oad && skillButtons[5] != null)
+            if (mode != null && mode.type == Stage.Type.Oad && skillButtons[5] != null)
             {
                 skillButtons[5].gameObject.SetActive(false);
             }
