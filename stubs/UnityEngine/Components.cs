@@ -235,6 +235,10 @@ namespace UnityEngine
 		public float length => 0f;
 	}
 
+	public class AudioListener : Behaviour
+	{
+	}
+
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
@@ -270,6 +274,7 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public bool isKinematic;
+		public bool useGravity = true;
 		public float mass = 1f;
 	}
 

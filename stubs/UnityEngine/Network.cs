@@ -12,6 +12,7 @@ namespace UnityEngine
 		public static NetworkPeerType peerType { get; private set; }
 		public static string incomingPassword { get; set; } = "";
 		public static NetworkLogLevel logLevel { get; set; }
+		public static float sendRate { get; set; } = 15f;
 		public static NetworkPlayer player => new NetworkPlayer { guid = "0", ipAddress = "127.0.0.1", externalIP = "127.0.0.1", port = serverPort, externalPort = serverPort };
 		static int serverPort;
 
@@ -38,6 +39,9 @@ namespace UnityEngine
 		public static NetworkViewID AllocateViewID() => new NetworkViewID { id = ++lastViewId };
 		public static void DestroyPlayerObjects(NetworkPlayer playerID) { }
 		public static void RemoveRPCs(NetworkPlayer playerID) { }
+		public static bool isServer => peerType == NetworkPeerType.Server;
+		// No other player is ever connected, so there is nobody to close.
+		public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification) { }
 
 		internal static void Reset()
 		{
