@@ -111,7 +111,7 @@ namespace Coma
         /// <summary>
         /// There are never pending purchases here, so next runs at once when given.
         /// </summary>
-        public void CheckUnconsumed(Action next)
+        public void CheckUnconsumed(System.Action next)
         {
             if (next != null)
                 next();

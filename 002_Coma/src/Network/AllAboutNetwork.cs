@@ -7,8 +7,6 @@ using System;
 
 namespace Coma.Network
 {
-    using Action = System.Action;
-
     public class MasterInfo
     {
         // Methods
@@ -16,7 +14,7 @@ namespace Coma.Network
         {
         }
 
-        public void Request_ReqTranscend(int masterID, int commonPartsCount, Action callback = null)
+        public void Request_ReqTranscend(int masterID, int commonPartsCount, System.Action callback = null)
         {
             // The server result is ignored; callback runs only if one was given and takes no data.
             Action<JObject> onResult = delegate (JObject result) {
@@ -34,7 +32,7 @@ namespace Coma.Network
             Singleton<NetworkManager>.Instance.Request(CMMCMsgType.ReqTranscend, onResult, null, new object[] { Crypto.base64Encode(JsonUtil.ToJsonString(JsonUtil.ToJObject(transcendReq), Formatting.None)) });
         }
 
-        public void Request_TranscendStatDistribute(DC_CHAR dcChar, Action callback = null)
+        public void Request_TranscendStatDistribute(DC_CHAR dcChar, System.Action callback = null)
         {
             Action<JObject> onResult = delegate (JObject result) {
                 if (callback != null)

@@ -577,7 +577,7 @@ namespace Coma.OutGame
 		#endregion
 
 		#region Request
-		public void RequestEncryptionKey(Action nextAction)
+		public void RequestEncryptionKey(System.Action nextAction)
 		{
 			Action<JObject> OnSuccess = (reqResult) =>
 			{
@@ -617,7 +617,7 @@ namespace Coma.OutGame
 			};
 
 			// Any login failure logs out instead of retrying.
-			Action OnError = () => EventManager.Send(new LogOut()); 
+			System.Action OnError = () => EventManager.Send(new LogOut()); 
 
 			JObject my_info = new JObject();
 			my_info["e_dvie_info"] = Singleton<NetworkManager>.Instance.DeviceInfo;
@@ -673,7 +673,7 @@ namespace Coma.OutGame
 				afterAccountInfoReceived();
 			};
 
-			Action OnFail = () =>
+			System.Action OnFail = () =>
 			{
 				CreateAccountInfo("UI.Login.InputNickName");
 			};
@@ -1010,7 +1010,7 @@ namespace Coma.OutGame
 				}
 			};
 			
-			Action OnFail = () =>
+			System.Action OnFail = () =>
 			{
 				received = true;
 			};
