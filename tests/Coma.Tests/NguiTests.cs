@@ -1,3 +1,5 @@
+using System.Text;
+using Coma.Game;
 using Coma.OutGame.Visit;
 using UnityEngine;
 using Xunit;
@@ -29,6 +31,29 @@ namespace Coma.Tests
 			Host.RunFor(0.6f);
 			Assert.Equal(0f, target.localPosition.x);
 			Assert.True(!ui.GameObject_select.activeSelf && ui.GameObject_deselect.activeSelf);
+		}
+
+		[Fact]
+		public void FloatingTextShowsItsKeyInTheChosenLanguageAndGoesWhenItsTweenEnds()
+		{
+			Host.Reset();
+			Localization.LoadCSV(Encoding.UTF8.GetBytes("KEY,en,kr\r\nUI.Combo,\"Combo, \"\"x2\"\"\",콤보\r\n"));
+			Localization.language = "en";
+			ShowText text = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("Game/ShowText"))).GetComponent<ShowText>();
+			text.gameObject.AddComponent<UIRoot>();
+			text.tween = text.gameObject.AddComponent<TweenScale>();
+
+			text.Show("UI.Combo", 0.5f, Color.red);
+			Assert.Equal("Combo, \"x2\"", text.label.text);
+			Localization.language = "kr";
+			Assert.Equal("콤보", text.label.text);
+			text.Show("UI.Missing", 0.5f, Color.red);
+			Assert.Equal("UI.Missing", text.label.text);
+
+			Host.RunFor(0.4f);
+			Assert.True(text != null);
+			Host.RunFor(0.2f);
+			Assert.True(text == null);
 		}
 	}
 }
