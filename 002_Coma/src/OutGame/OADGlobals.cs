@@ -17,6 +17,11 @@ namespace Coma.OutGame
             public static float notOwnCardAlpha = 0.5f;
 
             /// <summary>
+            /// A tower card's attack kinds by card ID; a tower with no entry shows no attack image.
+            /// </summary>
+            public static System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<CommonDataClass.AttackType>> towerAttackTypeDictionary = new System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<CommonDataClass.AttackType>>();
+
+            /// <summary>
             /// The count turns red when it falls outside min to max, both ends included. For
             /// example, 5/4 and -1/4 are invalid and 0/4 is valid.
             /// </summary>

@@ -221,7 +221,7 @@ namespace Coma.Data.OAD
                 }
             };
             // A failed request skips this battle instead of stopping the whole run.
-            Action onError = () =>
+            System.Action onError = () =>
             {
                 this.requestNextReward();
             };
@@ -241,7 +241,7 @@ namespace Coma.Data.OAD
                 this.rewardDataList.Add(this.currentRrewardData);
                 this.requestNextReward();
             };
-            Action onError = () =>
+            System.Action onError = () =>
             {
                 this.requestNextReward();
             };
@@ -379,7 +379,7 @@ namespace Coma.Data.OAD
         /// Shop data registered today is kept as is; otherwise the card list is fetched and the
         /// callback runs only after the network reply.
         /// </summary>
-        public void refreshShopGoods(Action callback)
+        public void refreshShopGoods(System.Action callback)
         {
             if (SBBUIUtil.IsInToday(this.accountOADShop.regDate))
             {
@@ -388,7 +388,7 @@ namespace Coma.Data.OAD
             }
 
             //取得できるカードを更新
-            Action onCardListRefresh = () =>
+            System.Action onCardListRefresh = () =>
             {
                 this.refreshAvailableCardList();
                 callback();

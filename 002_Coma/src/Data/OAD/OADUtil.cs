@@ -88,7 +88,7 @@ namespace Coma.Data.OAD
         {
             if (string.IsNullOrEmpty(input))
             {
-                return String.Empty;
+                return string.Empty;
             }
 
             byte[] hash = MD5.Create().ComputeHash(Encoding.ASCII.GetBytes(input));
