@@ -362,5 +362,25 @@ namespace Coma.Data.OAD
             }
             return false;
         }
+        public bool isUsedTower(int towerID)
+        {
+            if (accountOadMap != null && accountOadMap.areaList != null && accountOadMap.areaList.Count > 0)
+            {
+                for (int i = 0, cnt = accountOadMap.areaList.Count; i < cnt; i++)
+                {
+                    var positionInfoList = accountOadMap.areaList[i].positionInfoList;
+                    if (positionInfoList != null)
+                    {
+                        for (int n = 0, ncnt = positionInfoList.Count; n < ncnt; n++)
+                        {
+                            if (positionInfoList[n].objectType == (int)OadMapObjectType.Tower &&
+                                positionInfoList[n].objectID == towerID)
+                                return true;
+                        }
+                    }
+                }
+            }
+            return false;
+        }
     }
 }

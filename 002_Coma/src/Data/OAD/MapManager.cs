@@ -333,6 +333,10 @@ namespace Coma.Data.OAD
         {
             return currentMapData.isUsedMonster(monsterID);
         }
+        public bool isUsedTower(int towerID)
+        {
+            return currentMapData.isUsedTower(towerID);
+        }
 
         public MapData.MapRestrictionValues getMapRestrictionValue()
         {
