@@ -7,6 +7,7 @@ using Newtonsoft.Json.Linq;
 using CommonDataClass;
 using Coma.Data;
 using Coma.Game;
+using Master = Coma.Data.Master;
 using Coma.Game.Event;
 using Coma.Network;
 using Coma.OutGame.Event;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Coma.Utility;
+using Coma.Data;
 
 namespace Coma.OutGame
 {

@@ -4,6 +4,7 @@ using CommonDataClass;
 using UnityEngine;
 using Coma.Data;
 using Coma.Game;
+using Master = Coma.Data.Master;
 using Coma.Utility;
 
 

@@ -199,7 +199,7 @@ namespace Coma.OutGame.ArenaRank
 				this.storePopup = NGUITools.AddChild(SceneBase.currentScene.gameObject, this.uiElements.storePopupPrefab).GetComponent<StorePopup>();
 			}
 
-			this.storePopup.Show(Coma.Data.ShopType.RankingCoin);
+			this.storePopup.Show(Coma.OutGame.ShopType.RankingCoin);
 		}
 
 		private void onInitializeItem(GameObject go, int index)
