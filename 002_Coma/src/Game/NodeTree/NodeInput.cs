@@ -162,12 +162,16 @@ namespace Coma.Game.NodeTree
 			if (type == typeof(Number) && value is IConvertible)
 				return (T)(object)new Number(System.Convert.ToSingle(value));
 
-			// A component stands for its object, e.g. an actor where a Transform is asked for.
+			// A component stands for its object, e.g. an actor where a location is asked for.
 			var component = value as Component;
-			if (component != null && type == typeof(GameObject))
-				return (T)(object)component.gameObject;
-			if (component != null && type == typeof(Transform))
-				return (T)(object)component.transform;
+			var gameObject = component != null ? component.gameObject : value as GameObject;
+			if (gameObject != null && type == typeof(GameObject))
+				return (T)(object)gameObject;
+			if (gameObject != null && type == typeof(Transform))
+			{
+				var transform = gameObject.transform;
+				return (T)(object)new Transform(transform.position, transform.rotation, transform.localScale);
+			}
 
 			if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(type))
 			{

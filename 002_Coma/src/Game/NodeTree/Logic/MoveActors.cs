@@ -57,7 +57,7 @@ public class MoveActors : Action
                     actor.transform.position = tr.position;
                 }
                 actor.transform.rotation = tr.rotation;
-                actor.transform.localScale = tr.localScale;
+                actor.transform.localScale = tr.scale;
             }
         }
         return true;

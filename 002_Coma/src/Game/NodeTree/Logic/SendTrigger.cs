@@ -1,5 +1,4 @@
 using Coma.Game.Event;
-using Coma.Game.FieldTrigger;
 using UnityEngine;
 
 namespace Coma.Game.NodeTree.Logic
@@ -37,7 +36,7 @@ namespace Coma.Game.NodeTree.Logic
 			string second = value2.value;
 			// The trigger event takes four value slots. Only the first two are filled, and the
 			// rest are empty strings.
-			FieldTrigger.Event triggerEvent = new FieldTrigger.Event(triggerID, new string[] { first, second, string.Empty, string.Empty });
+			Coma.Game.FieldTrigger.Event triggerEvent = new Coma.Game.FieldTrigger.Event(triggerID, new string[] { first, second, string.Empty, string.Empty });
 			EventManager.Send(new FieldTriggerEvent(triggerEvent));
 			return true;
 		}

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using Transform = Coma.Game.Transform;
 
 namespace Coma.Game.NodeTree.Logic
 {
