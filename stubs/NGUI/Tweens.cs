@@ -81,55 +81,47 @@ public abstract class UITweener : MonoBehaviour
 	}
 }
 
-public class TweenPosition : UITweener
+/// <summary>A tween of one of the object's values, from one value to another.</summary>
+public abstract class UITweener<T, V> : UITweener where T : UITweener<T, V>
 {
-	public Vector3 from, to;
+	public V from, to;
 
-	protected override void OnUpdate(float f) { transform.localPosition = from * (1f - f) + to * f; }
+	protected abstract V value { get; set; }
 
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
+	/// <summary>The object's tween of this type, restarted from the value the object has now to the given one.</summary>
+	public static T Begin(GameObject go, float duration, V to)
 	{
-		TweenPosition comp = Begin<TweenPosition>(go, duration);
-		comp.from = go.transform.localPosition;
-		comp.to = pos;
+		T comp = Begin<T>(go, duration);
+		comp.from = comp.value;
+		comp.to = to;
 		return comp;
 	}
 }
 
-public class TweenScale : UITweener
+public class TweenPosition : UITweener<TweenPosition, Vector3>
 {
-	public Vector3 from = Vector3.one, to = Vector3.one;
-
-	protected override void OnUpdate(float f) { transform.localScale = from * (1f - f) + to * f; }
-
-	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
-	{
-		TweenScale comp = Begin<TweenScale>(go, duration);
-		comp.from = go.transform.localScale;
-		comp.to = scale;
-		return comp;
-	}
+	protected override Vector3 value { get { return transform.localPosition; } set { transform.localPosition = value; } }
+	protected override void OnUpdate(float f) { value = from * (1f - f) + to * f; }
 }
 
-public class TweenRotation : UITweener
+public class TweenScale : UITweener<TweenScale, Vector3>
 {
-	public Quaternion from = Quaternion.identity, to = Quaternion.identity;
+	public TweenScale() { from = to = Vector3.one; }
 
-	protected override void OnUpdate(float f) { transform.localRotation = Quaternion.Lerp(from, to, f); }
+	protected override Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
+	protected override void OnUpdate(float f) { value = from * (1f - f) + to * f; }
+}
 
-	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
-	{
-		TweenRotation comp = Begin<TweenRotation>(go, duration);
-		comp.from = go.transform.localRotation;
-		comp.to = rot;
-		return comp;
-	}
+public class TweenRotation : UITweener<TweenRotation, Quaternion>
+{
+	protected override Quaternion value { get { return transform.localRotation; } set { transform.localRotation = value; } }
+	protected override void OnUpdate(float f) { value = Quaternion.Lerp(from, to, f); }
 }
 
 /// <summary>Fades the widget or panel on its object, or the first one under it.</summary>
-public class TweenAlpha : UITweener
+public class TweenAlpha : UITweener<TweenAlpha, float>
 {
-	public float from = 1f, to = 1f;
+	public TweenAlpha() { from = to = 1f; }
 
 	UIRect rect
 	{
@@ -140,20 +132,13 @@ public class TweenAlpha : UITweener
 		}
 	}
 
-	protected override void OnUpdate(float f)
+	protected override float value
 	{
-		UIRect r = rect;
-		if (r != null) r.alpha = Mathf.Lerp(from, to, f);
+		get { return rect != null ? rect.alpha : 1f; }
+		set { if (rect != null) rect.alpha = value; }
 	}
 
-	public static TweenAlpha Begin(GameObject go, float duration, float alpha)
-	{
-		TweenAlpha comp = Begin<TweenAlpha>(go, duration);
-		UIRect r = comp.rect;
-		comp.from = r != null ? r.alpha : 1f;
-		comp.to = alpha;
-		return comp;
-	}
+	protected override void OnUpdate(float f) { value = Mathf.Lerp(from, to, f); }
 }
 
 /// <summary>Shows its label's text a few characters at a time, then runs onFinished.</summary>
