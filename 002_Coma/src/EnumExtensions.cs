@@ -16,9 +16,9 @@ namespace Coma
 		/// <summary>
 		/// The member of that name; an unknown name throws.
 		/// </summary>
-		public static T ToEnum<T>(this string name)
+		public static T ToEnum<T>(this string name, bool ignoreCase = false)
 		{
-			return (T)Enum.Parse(typeof(T), name);
+			return (T)Enum.Parse(typeof(T), name, ignoreCase);
 		}
 
 		public static int ToInt(this Enum value)

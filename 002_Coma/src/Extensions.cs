@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using Coma.Utility;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace Coma
@@ -321,6 +322,11 @@ namespace Coma
 			return string.IsNullOrEmpty(text);
 		}
 
+		public static int GetIndex<T>(this T[] array, T value)
+		{
+			return Array.IndexOf(array, value);
+		}
+
 		public static T Find<T>(this T[] array, Predicate<T> match)
 		{
 			return Array.Find(array, match);
@@ -373,6 +379,17 @@ namespace Coma
 		}
 
 		/// <summary>
+		/// Adds the item unless it is null.
+		/// </summary>
+		public static void AddSafety<T>(this List<T> list, T item)
+		{
+			if (item != null)
+			{
+				list.Add(item);
+			}
+		}
+
+		/// <summary>
 		/// Adds the item unless the list holds it already; tells whether it was added.
 		/// </summary>
 		public static bool AddUniquely<T>(this List<T> list, T item)
@@ -398,6 +415,19 @@ namespace Coma
 			{
 				action(arg);
 			}
+		}
+
+		/// <summary>
+		/// The value under the key as T; default when the key is missing or null.
+		/// </summary>
+		public static T Get<T>(this JToken token, string key)
+		{
+			object value = token[key];
+			if (value == null || ((JToken)value).Type == JTokenType.Null)
+			{
+				return default(T);
+			}
+			return value is T ? (T)value : ((JToken)value).ToObject<T>();
 		}
 
 		/// <summary>

@@ -242,6 +242,8 @@ namespace UnityEngine
 			get => parentTransform is null ? localRotation : parentTransform.rotation * localRotation;
 			set => localRotation = parentTransform is null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
 		}
+		// Turns by the Euler angles about the object's own axes.
+		public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
 		internal Vector3 lossyScale => parentTransform is null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 		public Vector3 forward => rotation * Vector3.forward;
 		public Vector3 right => rotation * Vector3.right;

@@ -1,6 +1,6 @@
 using CommonDataClass;
 using Coma.Data;
-using Coma.Game.Event;
+using Coma.OutGame;
 using UnityEngine;
 
 namespace Coma.Utility
