@@ -85,7 +85,7 @@ namespace Coma
 			t.gameObject.SetActive(active);
 		}
 
-		public static void SetChildActive(this Transform t, string childPath, bool active, bool showError = true)
+		public static void SetChildActive(this Transform t, string childPath, bool active = true, bool showError = true)
 		{
 			Transform child = t.FindComponent<Transform>(childPath, showError);
 			if (child != null)
@@ -260,6 +260,11 @@ namespace Coma
 			ZENMETORTextUtil.localize(t, childPath, key, args);
 		}
 
+		public static void localize(this Transform t, string childPath, Func<string> func)
+		{
+			ZENMETORTextUtil.localizeFunc(t, childPath, func);
+		}
+
 		public static void localizeFunc(this UILabel label, Func<string> func)
 		{
 			ZENMETORTextUtil.localizeFunc(label, func);
@@ -428,6 +433,11 @@ namespace Coma
 				return default(T);
 			}
 			return value is T ? (T)value : ((JToken)value).ToObject<T>();
+		}
+
+		public static T[] ToArray<T>(this JArray array)
+		{
+			return array.ToObject<T[]>();
 		}
 
 		/// <summary>

@@ -2,6 +2,7 @@ using Coma.Data;
 using Coma.Network;
 using Coma.OutGame.Event;
 using Coma.OutGame.UILogicEvent;
+using Coma.Utility;
 using CommonDataClass;
 using Newtonsoft.Json.Linq;
 using System;
