@@ -220,6 +220,8 @@ namespace UnityEngine
 		{
 			settings ??= File.Exists(Host.SettingsFile)
 				? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(Host.SettingsFile)) : new Dictionary<string, JsonElement>();
+			if (Host.Settings.TryGetValue(className + "." + methodName, out object set))
+				return JsonSerializer.SerializeToElement(set);
 			if (settings.TryGetValue(className + "." + methodName, out JsonElement value))
 				return value;
 			throw new Exception("java.lang.ClassNotFoundException: " + className);

@@ -20,6 +20,10 @@ namespace UnityEngine
 		public static float FrameSeconds { get; set; } = 1f / 30f;
 		// Scene name to the short name of the MonoBehaviour class that a loaded scene holds, where they differ.
 		public static readonly Dictionary<string, string> SceneClasses = new Dictionary<string, string> { { "Patch", "PatchScene" } };
+		// Prefab path to the short name of the component its object holds, where it is not the path's last part.
+		public static readonly Dictionary<string, string> PrefabClasses = new Dictionary<string, string>();
+		// Answers for AndroidJavaClass calls ("<class>.<method>": value) set for this run, over the settings file's.
+		public static readonly Dictionary<string, object> Settings = new Dictionary<string, object>();
 		// Set by Application.Quit.
 		public static bool QuitRequested { get; internal set; }
 
@@ -564,7 +568,7 @@ namespace UnityEngine
 				return null;
 			else if (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type))
 			{
-				Type cls = FindClass(last);
+				Type cls = FindClass(PrefabClasses.TryGetValue(path, out string mapped) ? mapped : last);
 				GameObject prefab = cls is null ? new GameObject(last) { asset = true } : Build(last, cls, true);
 				asset = type.IsAssignableFrom(typeof(GameObject)) ? prefab : prefab.GetComponent(type);
 			}
