@@ -370,7 +370,7 @@ namespace Coma.Game
             }
         }
 
-        public void Play(Vector3 position, float delay)
+        public void Play(Vector3 position, float delay = 0f)
         {
             spawnTarget = position;
             spawnDelay = delay;
@@ -1086,7 +1086,7 @@ namespace Coma.Game
             return false;
         }
 
-        public bool DoStun(ref AmmoOrder.Reaction.Stun.Values data, bool force)
+        public bool DoStun(ref AmmoOrder.Reaction.Stun.Values data, bool force = false)
         {
             if (conditions.regist.stun == false || force == true)
             {
