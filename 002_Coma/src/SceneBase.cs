@@ -376,7 +376,7 @@ namespace Coma {
 			currentScene._additiveSceneLoader.LoadScene(sceneName, callback);
 		}
 
-		public static void ShowMessage(string text, MessageBox.Type type, PopupBase.Callback callback = null) {
+		public static void ShowMessage(string text, MessageBox.Type type = MessageBox.Type.OK, PopupBase.Callback callback = null) {
 			// The message box is made once and kept in a static field; if the prefab is missing
 			// nothing is shown and the callback never runs.
 			if(messagebox == null) {

@@ -189,7 +189,7 @@ namespace Coma.OutGame.Wifi {
 				WifiInviteStatusPopup.Open();
 			}
 			else {
-				ShowMessage(Localization.Get("UI.Wifi.InviteSelect.FailedSend"));
+				SceneBase.ShowMessage(Localization.Get("UI.Wifi.InviteSelect.FailedSend"));
 			}
 		}
 
