@@ -148,7 +148,7 @@ namespace Coma.OutGame.AbyssNest
             // A new run starts from the player's saved slots; a started run uses the six heroes
             // from the server.
             if(gameState == GameState.None) {
-                List<int> slots = DataManager.Instance.GetSlots();
+                int[] slots = DataManager.Instance.GetSlots();
                 list = new List<int>(slots);
             } else {
                 if(difficultyInfo != null) {
