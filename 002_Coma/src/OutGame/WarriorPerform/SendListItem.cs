@@ -9,7 +9,6 @@ using Coma.Utility;
 
 using UnityEngine;
 
-using Localization = global::Localization;
 
 namespace Coma.OutGame.WarriorPerform
 {
