@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using Coma.Utility;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace Coma
@@ -84,7 +85,7 @@ namespace Coma
 			t.gameObject.SetActive(active);
 		}
 
-		public static void SetChildActive(this Transform t, string childPath, bool active, bool showError = true)
+		public static void SetChildActive(this Transform t, string childPath, bool active = true, bool showError = true)
 		{
 			Transform child = t.FindComponent<Transform>(childPath, showError);
 			if (child != null)
@@ -259,6 +260,11 @@ namespace Coma
 			ZENMETORTextUtil.localize(t, childPath, key, args);
 		}
 
+		public static void localize(this Transform t, string childPath, Func<string> func)
+		{
+			ZENMETORTextUtil.localizeFunc(t, childPath, func);
+		}
+
 		public static void localizeFunc(this UILabel label, Func<string> func)
 		{
 			ZENMETORTextUtil.localizeFunc(label, func);
@@ -321,6 +327,11 @@ namespace Coma
 			return string.IsNullOrEmpty(text);
 		}
 
+		public static int GetIndex<T>(this T[] array, T value)
+		{
+			return Array.IndexOf(array, value);
+		}
+
 		public static T Find<T>(this T[] array, Predicate<T> match)
 		{
 			return Array.Find(array, match);
@@ -373,6 +384,17 @@ namespace Coma
 		}
 
 		/// <summary>
+		/// Adds the item unless it is null.
+		/// </summary>
+		public static void AddSafety<T>(this List<T> list, T item)
+		{
+			if (item != null)
+			{
+				list.Add(item);
+			}
+		}
+
+		/// <summary>
 		/// Adds the item unless the list holds it already; tells whether it was added.
 		/// </summary>
 		public static bool AddUniquely<T>(this List<T> list, T item)
@@ -398,6 +420,24 @@ namespace Coma
 			{
 				action(arg);
 			}
+		}
+
+		/// <summary>
+		/// The value under the key as T; default when the key is missing or null.
+		/// </summary>
+		public static T Get<T>(this JToken token, string key)
+		{
+			object value = token[key];
+			if (value == null || ((JToken)value).Type == JTokenType.Null)
+			{
+				return default(T);
+			}
+			return value is T ? (T)value : ((JToken)value).ToObject<T>();
+		}
+
+		public static T[] ToArray<T>(this JArray array)
+		{
+			return array.ToObject<T[]>();
 		}
 
 		/// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Coma;
 using Coma.Data;
@@ -188,7 +189,7 @@ namespace Coma.OutGame.Wifi {
 				WifiInviteStatusPopup.Open();
 			}
 			else {
-				ShowMessage(Localization.Get("UI.Wifi.InviteSelect.FailedSend"));
+				SceneBase.ShowMessage(Localization.Get("UI.Wifi.InviteSelect.FailedSend"));
 			}
 		}
 
