@@ -7,6 +7,7 @@ using Coma.OutGame.UILogicEvent;
 
 namespace Coma.Data
 {
+	using Action = System.Action;
 	// 길드 활동 - 기부아이템.
 	public class GuildItemSell
 	{

@@ -7,6 +7,7 @@ using Coma.Utility;
 using Newtonsoft.Json.Linq;
 
 namespace Coma.OutGame {
+    using Action = System.Action;
     /// <summary>
     /// 아레나 게임 로비
     /// </summary>

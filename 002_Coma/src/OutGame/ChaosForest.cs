@@ -1,5 +1,6 @@
 namespace Coma.OutGame
 {
+    using Action = System.Action;
     using CommonDataClass;
     using Coma;
     using Coma.Data;

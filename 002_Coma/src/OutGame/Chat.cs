@@ -9,6 +9,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace Coma.OutGame {
+	using Action = System.Action;
 	/// <summary>
 	/// Lobby chat panel with general and guild tabs. Messages are kept in one list and filtered per
 	/// tab when drawn.

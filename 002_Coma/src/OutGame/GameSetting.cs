@@ -31,6 +31,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Coma.OutGame
 {
+	using Action = System.Action;
 	/// <summary>
 	/// Settings popup. Values edited here go into SaveData.option at once; the village theme is
 	/// only sent to the server when the popup closes.

@@ -14,6 +14,7 @@ using Coma.Utility;
 
 namespace Coma.OutGame
 {
+    using Action = System.Action;
     public class Lobby : OutGameScene
     {
         private const int MASTER_SLOT_COUNT = 3;

@@ -21,6 +21,7 @@ using CommonDataClass;
 
 namespace Coma.OutGame
 {
+	using Action = System.Action;
 	/// <summary>
 	/// Login scene driven by an Fsm. The order is SDK init, then GetServerList, Authentication,
 	/// GetAccountList and SelectServer, then GetAccountData, which chains the account data requests

@@ -1,5 +1,6 @@
 namespace Coma.OutGame
 {
+	using Action = System.Action;
 	using CommonDataClass;
 	using Coma.Data;
 	using Coma.Data.Server;

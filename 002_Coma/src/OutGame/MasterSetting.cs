@@ -17,6 +17,7 @@ using Coma.Utility;
 
 namespace Coma.OutGame
 {
+    using Action = System.Action;
     public class MasterSetting : PopupBase
     {
         [Serializable]

@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Coma.OutGame
 {
+    using Action = System.Action;
     /// <summary>
     /// One skin entry: picture, name, owned or equipped mark, buy button and stat preview.
     /// </summary>

@@ -11,6 +11,7 @@ using Coma.Data.Server;
 
 namespace Coma.OutGame.AbyssNest
 {
+    using Action = System.Action;
     public class AbyssNest : OutGameScene
     {
         /// <summary>

@@ -4,6 +4,7 @@ using Newtonsoft.Json.Linq;
 using System;
 
 namespace Coma.OutGame.AbyssNest {
+    using Action = System.Action;
     public class AbyssNestUILogic
     {
         /// <summary>

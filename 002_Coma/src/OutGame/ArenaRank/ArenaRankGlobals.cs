@@ -8,6 +8,7 @@ using Coma.OutGame.UILogicEvent;
 using Coma.Data;
 
 namespace Coma.OutGame.ArenaRank {
+	using Action = System.Action;
 public class ArenaRankGlobals {
 
 	public enum FormationID {

@@ -12,6 +12,7 @@ using Coma.Data;
 using Coma.Data.Server;
 
 namespace Coma.OutGame.ArenaRank {
+	using Action = System.Action;
 public class ArenaRankUILogic {
 
 	public static void Request_GetArenaRankInfo() {

@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Coma.OutGame.Attendance
 {
+    using Action = System.Action;
     /// <summary>
     /// 출석부
     /// </summary>

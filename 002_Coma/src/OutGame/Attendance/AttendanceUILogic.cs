@@ -10,6 +10,7 @@ using Coma.Data.Server;
 using Newtonsoft.Json.Linq;
 
 namespace Coma.OutGame.Attendance {
+	using Action = System.Action;
 	/// <summary>
 	/// Sends attendance requests and, on success, stores the new attendance info before any reward
 	/// popup reads it.

@@ -9,6 +9,7 @@ using UnityEngine;
 
 namespace Coma.OutGame.ContentRanking
 {
+    using Action = System.Action;
     /// <summary> 컨텐츠 순위 </summary>
     public class ContentRanking : OutGameScene
     {

@@ -9,6 +9,7 @@ using UnityEngine;
 
 namespace Coma.OutGame.ContentRanking
 {
+	using Action = System.Action;
 	/// <summary> UI controller for Contents ranking </summary>
 	public class ContentRankingUILogicUILogic
 	{

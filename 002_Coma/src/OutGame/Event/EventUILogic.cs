@@ -13,6 +13,7 @@ using Coma.Utility;
 
 namespace Coma.OutGame.Event
 {
+	using Action = System.Action;
 	public class EventUILogic
 	{
 		/// <summary>

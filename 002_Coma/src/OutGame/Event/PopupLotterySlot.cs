@@ -4,6 +4,7 @@ using System;
 
 namespace Coma.OutGame.Event
 {
+	using Action = System.Action;
 	public class PopUpLotterySlot : MonoBehaviour
 	{
 	    [Tooltip("텍스트")]                          public UILabel               __UI_Label;

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 namespace Coma.OutGame.Event
 {
+    using Action = System.Action;
     /// <summary>
     /// Event data types sent through EventManager; each is a plain value carrying only the fields
     /// its receivers read.

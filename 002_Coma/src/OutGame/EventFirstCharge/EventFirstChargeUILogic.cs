@@ -12,6 +12,7 @@ using UnityEngine;
 
 namespace Coma.OutGame.EventFirstCharge
 {
+	using Action = System.Action;
 	public class EventFirstChargeUILogic
 	{
 		public static void RequestEventServerFirstChargeReward(long event_id, Action callback = null)

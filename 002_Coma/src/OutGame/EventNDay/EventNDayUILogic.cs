@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Coma.OutGame.EventNDay
 {
+    using Action = System.Action;
     using Data.Server;
     using Game;
     using Network;

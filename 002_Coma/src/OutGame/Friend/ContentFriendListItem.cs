@@ -1,5 +1,6 @@
 namespace Coma.OutGame.Friend
 {
+    using Action = System.Action;
     using System;
     using System.IO;
     using Coma.Network;

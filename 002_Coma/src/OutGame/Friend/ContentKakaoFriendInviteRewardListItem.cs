@@ -6,6 +6,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Coma.OutGame.Friend
 {
+    using Action = System.Action;
     //순정카카오 친구 초대 - 초대 보상 아이템
     public class ContentKakaoFriendInviteRewardListItem : MonoBehaviour
     {

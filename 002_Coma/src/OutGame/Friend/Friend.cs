@@ -8,6 +8,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Coma.OutGame.Friend
 {
+    using Action = System.Action;
     /// <summary>
     /// Friends lobby scene: tab switching, per-tab server requests, notification badges and
     /// friendly battles.

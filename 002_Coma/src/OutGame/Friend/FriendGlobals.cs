@@ -4,6 +4,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Coma.OutGame.Friend
 {
+    using Action = System.Action;
     /// <summary>
     /// Static state shared by the friend screens: cached account summaries, a batched loader and
     /// the messenger friend manager.

@@ -12,6 +12,7 @@ using UnityEngine;
 
 namespace Coma.OutGame.Friend
 {
+  using Action = System.Action;
   public class FriendUILogic
   {
     public FriendUILogic()

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 namespace Coma.OutGame.Friend
 {
+    using Action = System.Action;
     /// <summary>
     /// Serialises account-summary requests: one server call at a time, processed in order, in
     /// chunks of at most 100 uids.

@@ -8,6 +8,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Coma.OutGame.Guild
 {
+    using Action = System.Action;
     /// <summary>
     /// Static request helpers for guild messages. Each sends one message and applies the reply to
     /// DataManager.Instance.guild before calling the optional callback, so the callback always sees

@@ -9,6 +9,7 @@ using Coma.OutGame.Friend;
 
 namespace Coma.OutGame.Guild
 {
+    using Action = System.Action;
     /// <summary>
     /// Popup showing another guild's details, its members and a join button. It opens through the
     /// Guild_OpenGuildInfo event.

@@ -9,6 +9,7 @@ using Fighter = global::CommonDataClass.DC_CHAR;
 
 namespace Coma.OutGame.Guild
 {
+	using Action = System.Action;
 	/// <summary>
 	/// Popup where the player builds a list of owned items to contribute to the guild. All state
 	/// lives in DataManager.Instance.guild.guildItemSell; this class only redraws when that data

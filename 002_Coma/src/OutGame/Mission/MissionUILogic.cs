@@ -6,6 +6,7 @@ using Coma.OutGame.UILogicEvent;
 
 namespace Coma.OutGame.Mission
 {
+    using Action = System.Action;
     public class MissionUILogic
     {
         public static void Request_GetMissionList(Action callback = null)

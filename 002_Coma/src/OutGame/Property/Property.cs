@@ -6,6 +6,7 @@ using Coma.OutGame.Event;
 
 namespace Coma.OutGame.Property
 {
+  using Action = System.Action;
   /// <summary>
   /// 특성
   /// </summary>

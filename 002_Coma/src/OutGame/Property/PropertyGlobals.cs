@@ -5,6 +5,7 @@ using Coma.OutGame.UILogicEvent;
 
 namespace Coma.OutGame.Property
 {
+  using Action = System.Action;
   public class PropertyGlobals
   {
     public const int SLOT_COUNT = 7;

@@ -8,6 +8,7 @@ using Coma.OutGame.UILogicEvent;
 
 namespace Coma.OutGame.Property
 {
+  using Action = System.Action;
   public class PropertyUILogic
   {
     public static void Request_SelectProperty(int slotLevel, int propertyNum, Action callback = null)

@@ -6,6 +6,7 @@ using Coma.Data;
 
 namespace Coma.OutGame.RoadOfTest
 {
+	using Action = System.Action;
 	public class MasterSlot : MonoBehaviour
 	{
 		[Tooltip("UI 요소들")]

@@ -11,6 +11,7 @@ using Coma.Game.GUI;
 
 namespace Coma.OutGame.RoadOfTest
 {
+	using Action = System.Action;
 	public class RoadOfTest : OutGameScene
 	{
 		[Tooltip("UI 요소들")]

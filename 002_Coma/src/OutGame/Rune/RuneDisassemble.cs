@@ -6,6 +6,7 @@ using Coma.OutGame.UILogicEvent;
 
 namespace Coma.OutGame.Rune
 {
+    using Action = System.Action;
     /// <summary>
     /// 룬 분해 UI.
     /// </summary>

@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace Coma.OutGame.Rune
 {
+    using Action = System.Action;
     /// <summary>
     /// 룬 강화 UI.
     /// </summary>

@@ -5,6 +5,7 @@ using Coma.Utility;
 
 namespace Coma.OutGame.Rune
 {
+    using Action = System.Action;
     /// <summary>
     /// Confirmation popup for buying the paid rune slot with premium currency.
     /// </summary>

@@ -7,6 +7,7 @@ using System;
 
 namespace Coma.OutGame.Rune
 {
+    using Action = System.Action;
     /// <summary>
     /// Static request helpers for rune screens. Each ack merges the server's rune records into
     /// DataManager.Instance.runes by sid, so the local list mirrors the server after every call.

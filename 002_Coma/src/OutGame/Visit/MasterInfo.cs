@@ -8,6 +8,7 @@ using CommonDataClass;
 
 namespace Coma.OutGame.Visit
 {
+    using Action = System.Action;
     /// <summary>
     /// MasterInfo 팝업 UI
     /// </summary>

@@ -14,6 +14,7 @@ using CommonDataClass;
 
 namespace Coma.OutGame.Visit
 {
+	using Action = System.Action;
 	public class VisitPopup : PopupBase
 	{
 		public UIButton backButton;

@@ -1,5 +1,6 @@
 namespace Coma.OutGame.WarriorPerform
 {
+    using Action = System.Action;
     using Coma.Data;
     using Coma.Utility;
     using UnityEngine;

@@ -9,6 +9,7 @@ using Coma.Utility;
 
 namespace Coma.OutGame.WarriorPerform
 {
+	using Action = System.Action;
 	/// <summary>
 	/// Lobby scene for lending characters: loads friends, then slot state, then claims any returned
 	/// characters once.

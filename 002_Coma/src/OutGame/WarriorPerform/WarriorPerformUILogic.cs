@@ -14,6 +14,7 @@ using CommonDataClass;
 
 namespace Coma.OutGame.WarriorPerform
 {
+    using Action = System.Action;
     /// <summary>
     /// Server requests for the lending feature; each reply refreshes the static slot state.
     /// </summary>
