@@ -260,7 +260,7 @@ namespace Coma.Game.GUI
 
         protected override void SetSceneLog()
         {
-            GoogleAnalytics.SendScreen("InGame");
+            OutGame.GoogleAnalytics.SendScreen("InGame");
         }
 
         protected override void Update()
