@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 using Coma;
 using Coma.Data;
 using Coma.Data.Server;
+using Coma.Network;
 using Coma.OutGame;
 using Coma.OutGame.Event;
 using Coma.Utility;
