@@ -98,7 +98,7 @@ namespace Coma.OutGame
         /// <summary>
         /// A sid of 0 matches the first Shortcut row of this type, whatever its searchParam.
         /// </summary>
-        public void Show(ContentsGuide.Type type, int sid, PopupBase.Callback callback = null)
+        public void Show(ContentsGuide.Type type, int sid = 0, PopupBase.Callback callback = null)
         {
             this.type = type;
             this.sid = sid;

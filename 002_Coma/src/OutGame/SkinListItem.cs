@@ -32,7 +32,7 @@ namespace Coma.OutGame
 	        EventDelegate.Set(buyButton.onClick, ()=>{ onClickBuy(); });
 	    }
 
-        public void SetSkin(CostumeTable skin, Action onClickSelect, Action onClickBuy)
+        public void SetSkin(CostumeTable skin, Action onClickSelect, Action onClickBuy = null)
         {
             this.onClickSelect = onClickSelect ?? delegate{};
             this.onClickBuy = onClickBuy ?? delegate{};

@@ -26,7 +26,7 @@ namespace Coma.OutGame.Attendance {
             NetworkManager.Instance.Request( CMMCMsgType.CheckAttendance, networkSuccess, null );
         }
 
-        public static void Request_GetAttendanceReward( bool continueValue, Action callback = null ) {
+        public static void Request_GetAttendanceReward( bool continueValue = false, Action callback = null ) {
             Action< JObject > networkSuccess = delegate( JObject result ) {
 				// Info is stored first because the popups and hasRewardAccumulation read mon_cnt,
 				// cont_cnt and accum_cnt from it.
