@@ -47,7 +47,8 @@ namespace Coma.Game.NodeTree
 	}
 
 	/// <summary>
-	/// A number as the nodes pass it around: made from a float or an int, read back as either.
+	/// A number as the nodes pass it around: made from a float or an int, read back as either (an
+	/// int drops the fraction).
 	/// </summary>
 	[Serializable()]
 	public struct Number
@@ -87,9 +88,20 @@ namespace Coma.Game.NodeTree
 			return value.number;
 		}
 
-		public static explicit operator int(Number value)
+		public static implicit operator int(Number value)
 		{
 			return value.ToInt();
+		}
+
+		// Compared as floats, so an interval of 0.5 is over 0 rather than cut down to 0 first.
+		public static bool operator >(Number a, Number b)
+		{
+			return a.number > b.number;
+		}
+
+		public static bool operator <(Number a, Number b)
+		{
+			return a.number < b.number;
 		}
 	}
 
