@@ -50,7 +50,7 @@ namespace Player
 		public static bool Command(string line)
 		{
 			string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-			GameObject target = words.Length > 1 ? Host.Find(words[1]) : null;
+			GameObject target = words.Length > 1 ? Host.Find(words[1]) ?? (words[0] == "click" ? Button(words[1]) : null) : null;
 			switch (words.FirstOrDefault())
 			{
 				case null:
@@ -82,6 +82,22 @@ namespace Player
 			}
 			Host.RunFor(1f);
 			return true;
+		}
+
+		// A button that the scene would hold, wired to a public method: "<object path>/<method>" adds it
+		// there, named after the method, when no object has that path.
+		static GameObject Button(string path)
+		{
+			int cut = path.LastIndexOf('/');
+			GameObject owner = cut > 0 ? Host.Find(path.Substring(0, cut)) : null;
+			string method = path.Substring(cut + 1);
+			MonoBehaviour target = owner?.GetComponents<MonoBehaviour>().FirstOrDefault(c => c.GetType().GetMethod(method, Type.EmptyTypes) != null);
+			if (target == null)
+				return null;
+			GameObject button = new GameObject(method);
+			button.transform.SetParent(owner.transform, false);
+			EventDelegate.Set(button.AddComponent<UIButton>().onClick, new EventDelegate(target, method));
+			return button;
 		}
 
 		// The active hierarchy, one object a line, with label texts, toggle and input values and sprite names.
