@@ -12,6 +12,8 @@ namespace Player
 	{
 		// Prefabs whose component is not named after the path's last part.
 		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew") };
+		// Asset references that the scenes hold: "<class>.<field>", resource.
+		static readonly (string field, string resource)[] Assets = { ("Splash.localization", "Localization") };
 
 		public static int Main(string[] args)
 		{
@@ -44,6 +46,8 @@ namespace Player
 			Host.WriteFolder = Directory.CreateDirectory(writeFolder).FullName;
 			foreach (var (path, cls) in Prefabs)
 				Host.PrefabClasses[path] = cls;
+			foreach (var (field, resource) in Assets)
+				Host.InspectorAssets[field] = resource;
 		}
 
 		// Runs one typed command; false on quit.

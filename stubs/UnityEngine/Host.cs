@@ -22,6 +22,8 @@ namespace UnityEngine
 		public static readonly Dictionary<string, string> SceneClasses = new Dictionary<string, string> { { "Patch", "PatchScene" } };
 		// Prefab path to the short name of the component its object holds, where it is not the path's last part.
 		public static readonly Dictionary<string, string> PrefabClasses = new Dictionary<string, string>();
+		// "<class>.<field>" to the resource that an inspector reference of an asset type (a TextAsset, ...) holds.
+		public static readonly Dictionary<string, string> InspectorAssets = new Dictionary<string, string>();
 		// Answers for AndroidJavaClass calls ("<class>.<method>": value) set for this run, over the settings file's.
 		public static readonly Dictionary<string, object> Settings = new Dictionary<string, object>();
 		// Set by Application.Quit.
@@ -419,6 +421,8 @@ namespace UnityEngine
 						value = c;
 					}
 				}
+				else if (value is null && InspectorAssets.TryGetValue(target.GetType().Name + "." + f.Name, out string resource))
+					value = LoadAsset(resource, t);
 				else if (value is null && (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
 					value = t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t);
 				else if (value is null && t == typeof(string))
