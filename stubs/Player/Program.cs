@@ -12,6 +12,8 @@ namespace Player
 	{
 		// Prefabs whose component is not named after the path's last part.
 		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew") };
+		// Asset references that the scenes hold: "<class>.<field>", resource.
+		static readonly (string field, string resource)[] Assets = { ("Splash.localization", "Localization") };
 
 		public static int Main(string[] args)
 		{
@@ -44,13 +46,15 @@ namespace Player
 			Host.WriteFolder = Directory.CreateDirectory(writeFolder).FullName;
 			foreach (var (path, cls) in Prefabs)
 				Host.PrefabClasses[path] = cls;
+			foreach (var (field, resource) in Assets)
+				Host.InspectorAssets[field] = resource;
 		}
 
 		// Runs one typed command; false on quit.
 		public static bool Command(string line)
 		{
 			string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-			GameObject target = words.Length > 1 ? Host.Find(words[1]) : null;
+			GameObject target = words.Length > 1 ? Host.Find(words[1]) ?? (words[0] == "click" ? Button(words[1]) : null) : null;
 			switch (words.FirstOrDefault())
 			{
 				case null:
@@ -82,6 +86,22 @@ namespace Player
 			}
 			Host.RunFor(1f);
 			return true;
+		}
+
+		// A button that the scene would hold, wired to a public method: "<object path>/<method>" adds it
+		// there, named after the method, when no object has that path.
+		static GameObject Button(string path)
+		{
+			int cut = path.LastIndexOf('/');
+			GameObject owner = cut > 0 ? Host.Find(path.Substring(0, cut)) : null;
+			string method = path.Substring(cut + 1);
+			MonoBehaviour target = owner?.GetComponents<MonoBehaviour>().FirstOrDefault(c => c.GetType().GetMethod(method, Type.EmptyTypes) != null);
+			if (target == null)
+				return null;
+			GameObject button = new GameObject(method);
+			button.transform.SetParent(owner.transform, false);
+			EventDelegate.Set(button.AddComponent<UIButton>().onClick, new EventDelegate(target, method));
+			return button;
 		}
 
 		// The active hierarchy, one object a line, with label texts, toggle and input values and sprite names.
