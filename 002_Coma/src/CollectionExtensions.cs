@@ -15,6 +15,14 @@ namespace Coma
 		}
 
 		/// <summary>
+		/// The dictionary's values as a list, e.g. the merged rewards by resource type.
+		/// </summary>
+		public static List<V> ToList<K, V>(this Dictionary<K, V> dictionary)
+		{
+			return new List<V>(dictionary.Values);
+		}
+
+		/// <summary>
 		/// Fills the array with the numbers from first to last in order, e.g. Fill(0, 3) gives
 		/// 0, 1, 2, 3.
 		/// </summary>

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Coma.Utility;
+using Coma.Data;
 
 namespace Coma.OutGame
 {

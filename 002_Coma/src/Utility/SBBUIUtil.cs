@@ -164,8 +164,8 @@ namespace Coma.Utility
                 return null;
             }
 
-            // The pairs are turned into a list of the dictionary's values. Order follows the
-            // dictionary's enumeration, not the order of the reward rows.
+            // The dictionary's values become the list. Order follows the dictionary's
+            // enumeration, not the order of the reward rows.
             return dic.ToList();
         }
 
@@ -1004,14 +1004,14 @@ namespace Coma.Utility
 
         public static void openItemAcquire(JObject result, int goodsSID = 0, int count = 1)
         {
-            var uiEvent = UILogicEvent.ItemAcquire_Open.createInstanceFromJObject(result, goodsSID, count);
+            var uiEvent = OutGame.UILogicEvent.ItemAcquire_Open.createInstanceFromJObject(result, goodsSID, count);
             // A popup with neither rewards nor drops is not opened. A close event is sent instead,
             // so anything waiting on the ItemAcquire popup still goes on.
             if (uiEvent.reward == null || uiEvent.reward.Count == 0)
             {
                 if (uiEvent.reward_drop_item == null || uiEvent.reward_drop_item.Count == 0)
                 {
-                    EventManager.Send(new Event.ModalPopUpClosed(Event.ModalPopUpType.ItemAcquire), false);
+                    EventManager.Send(new OutGame.Event.ModalPopUpClosed(OutGame.Event.ModalPopUpType.ItemAcquire), false);
                     return;
                 }
             }

@@ -31,7 +31,7 @@ namespace Coma.Utility
 			getLocalize(label).Set(key, args, null);
 		}
 
-		public static void localize(Transform t, string childPath, string key, params object[] args)
+		public static void localize(Transform t, string childPath, string key = null, params object[] args)
 		{
 			localize(t.FindComponent<UILabel>(childPath), key, args);
 		}

@@ -80,7 +80,7 @@ namespace Coma.OutGame.ArenaRank
 			DateTime time = DateTime.Parse(result[6]);
 			long level = Convert.ToInt64(result[7]);
 
-			_setData(isAttack, win_result, auid, ranking, userName, value, time, level);
+			_setData(isAttack, win_result, ranking, value, userName, (int)level, time, auid);
 		}
 
 		private void _setData(bool isAttack, int result, long ranking, int value, string userName, int level, DateTime time, long auid)
@@ -96,7 +96,7 @@ namespace Coma.OutGame.ArenaRank
 				__UI_GameObject_Defense.SetActive(true);
 			}
 
-			if (result == (int)ArenaRankReport.RESULT.WIN)
+			if (result == (int)CommonDataClass.StageResultType.WIN)
 			{
 				__UI_Label_WinTitle.gameObject.SetActive(true);
 			}
