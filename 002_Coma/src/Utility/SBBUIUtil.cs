@@ -164,8 +164,8 @@ namespace Coma.Utility
                 return null;
             }
 
-            // The pairs are turned into a list of the dictionary's values. Order follows the
-            // dictionary's enumeration, not the order of the reward rows.
+            // The dictionary's values become the list. Order follows the dictionary's
+            // enumeration, not the order of the reward rows.
             return dic.ToList();
         }
 
