@@ -2,22 +2,23 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
+using Coma;
+using Coma.Data;
+using Coma.OutGame;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace Player
 {
 	public static class Program
 	{
 		// Prefabs whose component is not named after the path's last part.
-		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew") };
-		// Asset references that the scenes hold: "<class>.<field>", resource.
-		static readonly (string field, string resource)[] Assets = { ("Splash.localization", "Localization") };
+		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup") };
 
 		public static int Main(string[] args)
 		{
-			string scene = "Patch", replies = Path.Combine(Host.DataFolder, "..", "..", "stubs", "GameServer", "replies.json"), server = null, user = "player";
+			string scene = SceneBase.ENTRY_SCENE, replies = Path.Combine(Host.DataFolder, "..", "..", "stubs", "GameServer", "replies.json"), server = null, user = "player";
 			for (int i = 0; i < args.Length; i++)
 			{
 				if (args[i] == "--replies") replies = args[++i];
@@ -28,11 +29,11 @@ namespace Player
 			}
 			GameServer.Server stand = server == null ? new GameServer.Server(Path.GetFullPath(replies)) : null;
 			Start(stand?.Address ?? server, Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Coma", user));
-			Console.WriteLine("[Player] server {0}, commands: click <path> | type <path> <text> | wait <seconds> | show | quit", stand?.Address ?? server);
+			System.Console.WriteLine("[Player] server {0}, commands: click <path> | type <path> <text> | wait <seconds> | show | quit", stand?.Address ?? server);
 			Host.LoadScene(scene);
 			Host.RunFor(1f);
 			string line;
-			while (!Host.QuitRequested && (line = Console.ReadLine()) != null && Command(line.Trim()))
+			while (!Host.QuitRequested && (line = System.Console.ReadLine()) != null && Command(line.Trim()))
 				;
 			stand?.Dispose();
 			return 0;
@@ -41,13 +42,52 @@ namespace Player
 		// What the player sets before the first scene: the dev server address, where PlayerPrefs are written, the prefab names.
 		public static void Start(string serverAddress, string writeFolder)
 		{
-			Assembly.Load("Coma");
 			Host.Settings["com.bratabex.cmm.DevDummySDK.GetServerAddress"] = serverAddress;
 			Host.WriteFolder = Directory.CreateDirectory(writeFolder).FullName;
 			foreach (var (path, cls) in Prefabs)
 				Host.PrefabClasses[path] = cls;
-			foreach (var (field, resource) in Assets)
-				Host.InspectorAssets[field] = resource;
+			Host.Building = Building;
+		}
+
+		// Objects that the scenes and prefabs hold and their code reaches by path: the owner (a component's class or a
+		// prefab's name), the path under it, the components there.
+		static readonly (string owner, string path, string components)[] Parts =
+		{
+			("Lobby", "TopBar/AccountInfo/GaugeFrame/nickname", "UILabel"),
+			("Lobby", "TopBar/AccountInfo/level", "UILabel"),
+			("Lobby", "BottomBar/GameCenter", "UISprite"),
+			("Lobby", "BottomBar/LeftTab/Core", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Property", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Rune", "LevelLimitter"),
+			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
+			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
+			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
+		};
+
+		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
+		// UIRoot, and the UIManager prefab comes with it where none runs yet (as SceneManager brings it to a stage);
+		// Splash holds the localization text; the message box's buttons carry the UIEventTrigger it hangs its handlers on.
+		static void Building(GameObject go)
+		{
+			if (go.GetComponent<SceneBase>() != null)
+			{
+				go.AddComponent<UIRoot>();
+				if (Object.FindObjectOfType<UIManager>() == null)
+					Object.Instantiate(Resources.Load("UIManager"));
+			}
+			if (go.GetComponent<Splash>() is Splash splash)
+				splash.localization = Resources.Load<TextAsset>("Localization");
+			if (go.GetComponent<MessageBoxNew>() != null)
+				foreach (UIButton button in go.GetComponentsInChildren<UIButton>(true))
+					button.gameObject.AddComponent<UIEventTrigger>();
+			foreach (Transform owner in go.GetComponentsInChildren<Transform>(true))
+				foreach (var (name, path, components) in Parts)
+					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name))
+					{
+						Transform at = owner;
+						foreach (string part in path.Split('/'))
+							at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
+						foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+							Host.AddComponent(at.gameObject, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
+					}
 		}
 
 		// Runs one typed command; false on quit.
@@ -62,14 +102,14 @@ namespace Player
 				case "quit":
 					return false;
 				case "show":
-					Console.Write(Show());
+					System.Console.Write(Show());
 					return true;
 				case "wait" when words.Length == 2 && float.TryParse(words[1], out float seconds):
 					Host.RunFor(seconds);
 					return true;
 				case "click" when target != null:
 					if (!UICamera.Click(target))
-						Console.WriteLine("[Player] takes no touch: " + words[1]);
+						System.Console.WriteLine("[Player] takes no touch: " + words[1]);
 					break;
 				case "type" when target != null && target.GetComponent<UIInput>() != null:
 					UIInput input = target.GetComponent<UIInput>();
@@ -78,29 +118,31 @@ namespace Player
 					break;
 				case "click":
 				case "type":
-					Console.WriteLine("[Player] no such object" + (words[0] == "type" ? " with an input" : "") + ": " + (words.Length > 1 ? words[1] : ""));
+					System.Console.WriteLine("[Player] no such object" + (words[0] == "type" ? " with an input" : "") + ": " + (words.Length > 1 ? words[1] : ""));
 					return true;
 				default:
-					Console.WriteLine("[Player] commands: click <path> | type <path> <text> | wait <seconds> | show | quit");
+					System.Console.WriteLine("[Player] commands: click <path> | type <path> <text> | wait <seconds> | show | quit");
 					return true;
 			}
 			Host.RunFor(1f);
 			return true;
 		}
 
-		// A button that the scene would hold, wired to a public method: "<object path>/<method>" adds it
-		// there, named after the method, when no object has that path.
+		// A button that the scene would hold, wired to a public method of the object or of its nearest parent that has
+		// one: "<object path>/<method>" adds it there, named after the method, when no object has that path.
 		static GameObject Button(string path)
 		{
 			int cut = path.LastIndexOf('/');
 			GameObject owner = cut > 0 ? Host.Find(path.Substring(0, cut)) : null;
 			string method = path.Substring(cut + 1);
-			MonoBehaviour target = owner?.GetComponents<MonoBehaviour>().FirstOrDefault(c => c.GetType().GetMethod(method, Type.EmptyTypes) != null);
+			MonoBehaviour target = null;
+			for (Transform t = owner?.transform; t != null && target == null; t = t.parent)
+				target = t.GetComponents<MonoBehaviour>().FirstOrDefault(c => c.GetType().GetMethod(method, Type.EmptyTypes) != null);
 			if (target == null)
 				return null;
 			GameObject button = new GameObject(method);
 			button.transform.SetParent(owner.transform, false);
-			EventDelegate.Set(button.AddComponent<UIButton>().onClick, new EventDelegate(target, method));
+			EventDelegate.Set(button.AddComponent<UIButton>().onClick, (EventDelegate.Callback)Delegate.CreateDelegate(typeof(EventDelegate.Callback), target, method));
 			return button;
 		}
 

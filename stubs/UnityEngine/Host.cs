@@ -22,8 +22,8 @@ namespace UnityEngine
 		public static readonly Dictionary<string, string> SceneClasses = new Dictionary<string, string> { { "Patch", "PatchScene" } };
 		// Prefab path to the short name of the component its object holds, where it is not the path's last part.
 		public static readonly Dictionary<string, string> PrefabClasses = new Dictionary<string, string>();
-		// "<class>.<field>" to the resource that an inspector reference of an asset type (a TextAsset, ...) holds.
-		public static readonly Dictionary<string, string> InspectorAssets = new Dictionary<string, string>();
+		// Called with each scene and prefab object as it is built, before it wakes: adds what it holds beyond its class's inspector references.
+		public static Action<GameObject> Building;
 		// Answers for AndroidJavaClass calls ("<class>.<method>": value) set for this run, over the settings file's.
 		public static readonly Dictionary<string, object> Settings = new Dictionary<string, object>();
 		// Set by Application.Quit.
@@ -69,7 +69,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		// Drops every object, coroutine, invoke, asset and pending load without sending messages, and restarts the clock.
+		// Drops every object, coroutine, invoke, asset and pending load without sending messages, and what the player set; restarts the clock.
 		public static void Reset()
 		{
 			foreach (GameObject g in objects)
@@ -94,6 +94,9 @@ namespace UnityEngine
 			Random.source = new System.Random(1);
 			PlayerPrefs.values = null;
 			AndroidJavaObject.settings = null;
+			Settings.Clear();
+			PrefabClasses.Clear();
+			Building = null;
 			Application.logCallback = null;
 			Network.Reset();
 			QuitRequested = false;
@@ -384,11 +387,21 @@ namespace UnityEngine
 					Send(mb, "OnLevelWasLoaded", new object[] { levels.IndexOf(scene) });
 		}
 
-		// Builds an object holding a component of this type, its inspector references filled, as a scene or prefab would hold it.
+		// Adds a component as a scene or prefab holds it: with its inspector references filled.
+		public static Component AddComponent(GameObject go, Type type)
+		{
+			Component c = go.AddComponent(type);
+			Fill(c, go.transform, 0, new List<Type> { type });
+			return c;
+		}
+
+		// Builds an object holding a component of this type (none for a prefab of no class), its inspector references filled, as a scene or prefab would hold it.
 		static GameObject Build(string name, Type type, bool asset)
 		{
 			GameObject go = new GameObject(name) { active = asset, asset = asset };
-			Fill(go.AddComponent(type), go.transform, 0, new List<Type> { type });
+			if (type is not null)
+				Fill(go.AddComponent(type), go.transform, 0, new List<Type> { type });
+			Building?.Invoke(go);
 			if (!asset)
 				go.SetActive(true);
 			return go;
@@ -421,8 +434,6 @@ namespace UnityEngine
 						value = c;
 					}
 				}
-				else if (value is null && InspectorAssets.TryGetValue(target.GetType().Name + "." + f.Name, out string resource))
-					value = LoadAsset(resource, t);
 				else if (value is null && (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
 					value = t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t);
 				else if (value is null && t == typeof(string))
@@ -573,7 +584,7 @@ namespace UnityEngine
 			else if (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type))
 			{
 				Type cls = FindClass(PrefabClasses.TryGetValue(path, out string mapped) ? mapped : last);
-				GameObject prefab = cls is null ? new GameObject(last) { asset = true } : Build(last, cls, true);
+				GameObject prefab = Build(last, cls, true);
 				asset = type.IsAssignableFrom(typeof(GameObject)) ? prefab : prefab.GetComponent(type);
 			}
 			else
