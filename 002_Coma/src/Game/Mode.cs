@@ -32,7 +32,7 @@ namespace Coma.Game
 
 			public Skybox skybox = new Skybox();
 			public Light light = new Light();
-			public string UI;
+			public string UI = string.Empty;
 			public AudioClip bgm;
 			public float bgmDelay;
 		}
