@@ -17,7 +17,7 @@ namespace Coma.Network
 	/// time in the order they were made, and their callbacks run in Update on the frame loop. A
 	/// reply whose err_type is not NONE is an error: it is kept in lastError and goes to onFail, or
 	/// is shown as the message Error.&lt;ErrorType&gt; when there is no onFail. A reply that
-	/// carries account_info updates the account.
+	/// carries account_info updates the account, and one that carries newcnt_info its red dots.
 	/// </summary>
 	public class NetworkManager : Singleton<NetworkManager>
 	{
@@ -251,6 +251,8 @@ namespace Coma.Network
 			}
 			if (result["account_info"] != null)
 				DataManager.Instance.SetAccountInfo(result["account_info"]);
+			if (result["newcnt_info"] != null)
+				DataManager.Instance.SetNewCntInfo(result["newcnt_info"]);
 			if (packet.onSuccess != null)
 				packet.onSuccess(result);
 		}
