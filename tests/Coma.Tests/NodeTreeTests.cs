@@ -1,8 +1,11 @@
 using System.Collections.Generic;
+using Coma.Game;
+using Coma.Game.Event;
 using Coma.Game.NodeTree;
 using Coma.Game.NodeTree.Logic;
 using UnityEngine;
 using Xunit;
+using Root = Coma.Game.NodeTree.Logic.Root;
 
 namespace Coma.Tests
 {
@@ -16,35 +19,84 @@ namespace Coma.Tests
 			return node;
 		}
 
-		[Fact]
-		public void IndexSwitchTakesTheBranchThatItsVariableGives()
+		static GameObject Tree()
 		{
 			Host.Reset();
+			EventManager.Clear();
 			GameObject tree = new GameObject("tree");
 			tree.SetActive(false);
-			FloatVariable count = Add<FloatVariable>(tree, n => n.source = new NodeInputNumber(1.9f));
-			Note first = Add<Note>(tree), second = Add<Note>(tree);
-			IndexSwitch choose = Add<IndexSwitch>(tree, n =>
+			return tree;
+		}
+
+		// Removes the scene object of that name, as a stage tree opens a gate.
+		static DestroyObject Remove(GameObject tree, string name)
+		{
+			FindObject find = Add<FindObject>(tree, n => n.id = new NodeInputString { constant = name });
+			return Add<DestroyObject>(tree, n => n.target = new NodeInput { source = find });
+		}
+
+		[Fact]
+		public void RootRunsTheBranchThatTheComparedNumberChoosesAndWaitsOnTimeActions()
+		{
+			GameObject tree = Tree();
+			new GameObject("gate");
+			new GameObject("wall");
+			IntVariable count = Add<IntVariable>(tree, n => n.source = new NodeInputNumber(3.9f));
+			CompareNumber compare = Add<CompareNumber>(tree, n =>
 			{
-				n.index = new NodeInputNumber { source = count };
-				n.nexts = new Branch[] { first, second };
+				n.value1 = new NodeInputNumber { source = count };
+				n.operating = StageQuest.Compare.Greater;
+				n.value2 = new NodeInputNumber(2);
 			});
+			WaitForTime wait = Add<WaitForTime>(tree, n => n.time = new NodeInputNumber(1f));
+			wait.next = Remove(tree, "gate");
+			ConditionSwitch choose = Add<ConditionSwitch>(tree, n =>
+			{
+				n.condition = new NodeInput { source = compare };
+				n.yes = wait;
+				n.no = Remove(tree, "wall");
+			});
+			Root root = Add<Root>(tree, n => n.next = choose);
 			tree.SetActive(true);
-
-			// The variable copies its source in Update; the index drops the fraction.
+			// The variable copies its source (3) in Update.
 			Host.RunFrames(1);
-			Assert.True(choose.Execute());
-			Assert.Same(second, choose.next);
 
-			count.source.constant = 0;
-			Host.RunFrames(1);
-			choose.Execute();
-			Assert.Same(first, choose.next);
+			root.Execute();
+			Host.RunFor(0.8f);
+			Assert.NotNull(Host.Find("gate"));
+			Assert.True(root.playing);
+			Host.RunFor(0.4f);
+			Assert.Null(Host.Find("gate"));
+			Assert.NotNull(Host.Find("wall"));
+			Assert.False(root.playing);
+		}
 
-			count.source.constant = 2;
+		[Fact]
+		public void TriggerStartsItsBranchOnItsEventUntilTheTreeIsTerminated()
+		{
+			GameObject tree = Tree();
+			new GameObject("door");
+			SceneTrigger trigger = Add<SceneTrigger>(tree);
+			DestroyObject open = Remove(tree, "door");
+			trigger.next = open;
+			open.next = Add<Terminate>(tree);
+			Root root = Add<Root>(tree, n => n.end = Root.TreeEnd.Manual);
+			tree.SetActive(true);
+			root.Execute();
 			Host.RunFrames(1);
-			choose.Execute();
-			Assert.Null(choose.next);
+			Assert.NotNull(Host.Find("door"));
+
+			EventManager.Send(new SceneAnimationComplete("intro"));
+			Host.RunFrames(1);
+			Assert.Null(Host.Find("door"));
+			Assert.Equal("intro", trigger.id);
+
+			// The Terminate node of the branch unhooked the trigger; Restart hooks it again.
+			EventManager.Send(new SceneAnimationComplete("outro"));
+			Assert.Equal("intro", trigger.id);
+			root.Restart();
+			EventManager.Send(new SceneAnimationComplete("outro"));
+			Assert.Equal("outro", trigger.id);
 		}
 
 		enum Step { Patch, Error, Play, Idle, Move }
