@@ -100,6 +100,7 @@ namespace Coma.Game
         {
             // Routes through the close handler, so the hide still waits one second.
             OnCloseCoreSplash(default(CloseCoreSplash));
+            EventManager.Send(new NodeTree.Logic.CoreSplashFinished());
         }
 
         IEnumerator LoadMasters()

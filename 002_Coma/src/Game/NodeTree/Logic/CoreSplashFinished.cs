@@ -1,9 +1,9 @@
 namespace Coma.Game.NodeTree.Logic
 {
 	/// <summary>
-	/// Event that ends the wait of WaitForSplash.
+	/// Sent by CoreSplash when its animation has played; it ends the wait of WaitForSplash.
 	/// </summary>
-	public class CoreSplashFinished
+	public struct CoreSplashFinished : EventData
 	{
 	}
 }
