@@ -25,7 +25,7 @@ namespace Coma.Tests
 
 		public void Dispose() => ForgetManagers();
 
-		static void Reset()
+		internal static void Reset()
 		{
 			Host.Reset();
 			EventManager.Clear();

@@ -19,7 +19,7 @@ namespace Coma.Tests
 			string file = Path.GetTempFileName(), user = Directory.CreateTempSubdirectory().FullName;
 			File.WriteAllText(file, replies.ToString());
 			using var server = new GameServer.Server(file) { Log = TextWriter.Null };
-			Host.Reset();
+			StageTests.Reset();
 			Player.Program.Start(server.Address, user);
 			Host.LoadScene(SceneBase.ENTRY_SCENE);
 			Host.RunFor(1f);
@@ -41,6 +41,7 @@ namespace Coma.Tests
 			Assert.Equal(Localization.Get("Error.ServerIsRunning"), Host.Find("Lobby/MessageBox(Clone)/label_text").GetComponent<UILabel>().text);
 			Player.Program.Command("click Lobby/MessageBox(Clone)/button_ok");
 			Assert.False(Host.Find("Lobby/MessageBox(Clone)").activeSelf);
+			StageTests.Reset();
 			Directory.Delete(user, true);
 			File.Delete(file);
 		}
