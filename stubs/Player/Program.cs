@@ -16,6 +16,13 @@ namespace Player
 		// Prefabs whose component is not named after the path's last part.
 		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup") };
 
+		// Overlay scenes loaded additively: their root is an AdditiveUIRoot whose actual root, named after the scene,
+		// holds the overlay's class and lists it as its child UI.
+		static readonly (string scene, string cls)[] Overlays =
+		{
+			("ResultSweep", "ResultSweep"), ("StageReward", "StageReward"), ("MasterMemories", "PopupMasterMemories"), ("Relationship", "RelationshipPopup"), ("ItemCompare", "ItemCompare"),
+		};
+
 		public static int Main(string[] args)
 		{
 			string scene = SceneBase.ENTRY_SCENE, replies = Path.Combine(Host.DataFolder, "..", "..", "stubs", "GameServer", "replies.json"), server = null, user = "player";
@@ -46,6 +53,8 @@ namespace Player
 			Host.WriteFolder = Directory.CreateDirectory(writeFolder).FullName;
 			foreach (var (path, cls) in Prefabs)
 				Host.PrefabClasses[path] = cls;
+			foreach (var (scene, _) in Overlays)
+				Host.SceneClasses[scene] = "AdditiveUIRoot";
 			Host.Building = Building;
 		}
 
@@ -59,7 +68,23 @@ namespace Player
 			("Lobby", "BottomBar/LeftTab/Core", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Property", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Rune", "LevelLimitter"),
 			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
+			("PopupStage", "stage/cleared", ""), ("PopupStage", "challenge/Textcount/count", "UILabel"),
+			("ResultSweep", "InfoArea/Reward/Item/1", ""), ("ResultSweep", "InfoArea/Reward/Gold/Label", "UILabel"), ("ResultSweep", "InfoArea/UserInfo/LevelBar", "UISlider ResultLevelExp"),
+			("ResultSweep", "InfoArea/MasterInfo", ""), ("ResultSweep", "Win/Stars", ""),
+			("MessageBoxOld", "window/yes", "UIButton BoxCollider"), ("MessageBoxOld", "window/no", "UIButton BoxCollider"), ("MessageBoxOld", "window/label", "UILabel"), ("PopupStage", "resetMsgBox/window/history", "UILabel"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
+		};
+
+		// Inspector fields that the scenes and prefabs fill beyond what the engine gives: the owner class, the field (a
+		// path through [Serializable] values), and for an array its elements: component classes, each on a new child
+		// named after it (Class*n: n of them, numbered from 1), or a count of plain values; for a reference, the
+		// subclass that the object named after the field holds in its place.
+		static readonly (string owner, string field, string elements)[] Fields =
+		{
+			("SelectChapter", "__UI_childUIs", "PopupStage MasterSelect"), ("SelectChapter", "uiElements.Array_ColorByDifficulty", "1"),
+			("StageItemGroup", "uiElements.stageItemList", "StageItem*6"), ("StageItemGroup", "uiElements.stageItemLinkerList", "StageItemLinker*5"),
+			("StageButtonNormal", "uiElements2.spriteNames", "7"), ("MasterSelect", "uiElements.Array_MasterSelectSlot", "MasterSelectSlot*3"),
+			("PopupStage", "resetMsgBox", "MessageBoxOld"),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
@@ -75,9 +100,17 @@ namespace Player
 			}
 			if (go.GetComponent<Splash>() is Splash splash)
 				splash.localization = Resources.Load<TextAsset>("Localization");
+			if (go.GetComponent<AdditiveUIRoot>() is AdditiveUIRoot overlay)
+			{
+				GameObject actual = overlay.uiElements.additiveUIActualRoot.gameObject;
+				actual.name = go.name;
+				actual.GetComponent<AdditiveUIActualRoot>().uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(actual, Class(Overlays.First(o => o.scene == go.name).cls)) };
+			}
 			if (go.GetComponent<MessageBoxNew>() != null)
 				foreach (UIButton button in go.GetComponentsInChildren<UIButton>(true))
 					button.gameObject.AddComponent<UIEventTrigger>();
+			foreach (MonoBehaviour owner in go.GetComponentsInChildren<MonoBehaviour>(true))
+				FillFields(owner);
 			foreach (Transform owner in go.GetComponentsInChildren<Transform>(true))
 				foreach (var (name, path, components) in Parts)
 					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name))
@@ -86,8 +119,44 @@ namespace Player
 						foreach (string part in path.Split('/'))
 							at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
 						foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-							Host.AddComponent(at.gameObject, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
+							Host.AddComponent(at.gameObject, Class(component));
 					}
+		}
+
+		static void FillFields(Component owner)
+		{
+			foreach (var (name, field, elements) in Fields)
+				if (owner.GetType().Name == name)
+					SetField(owner, field.Split('.'), 0, (type, old) => int.TryParse(elements, out int count) ? Array.CreateInstance(type.GetElementType(), count)
+						: type.IsArray ? Elements(owner.transform, type.GetElementType(), elements) : Elements(owner.transform, type, elements, old as Component).GetValue(0));
+		}
+
+		static Array Elements(Transform owner, Type type, string elements, Component old = null)
+		{
+			var list = elements.Split(' ').SelectMany(e => e.Split('*') is [string c, string n] ? Enumerable.Range(1, int.Parse(n)).Select(i => (c, c + i)) : new[] { (e, e) }).ToArray();
+			Array array = Array.CreateInstance(type, list.Length);
+			for (int i = 0; i < list.Length; i++)
+			{
+				GameObject child = new GameObject(old != null ? old.name : list[i].Item2) { transform = { parent = owner } };
+				if (old != null)
+					Object.DestroyImmediate(old.gameObject);
+				Component c = Host.AddComponent(child, Class(list[i].Item1));
+				foreach (MonoBehaviour inner in child.GetComponentsInChildren<MonoBehaviour>(true))
+					FillFields(inner);
+				array.SetValue(c, i);
+			}
+			return array;
+		}
+
+		// A component class by its short name: NGUI's, the engine's or the project's.
+		static Type Class(string name) => typeof(UILabel).Assembly.GetType(name) ?? typeof(Component).Assembly.GetType("UnityEngine." + name) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == name);
+
+		// Sets a field through a path of fields, boxed structs written back on the way out.
+		static object SetField(object target, string[] path, int at, Func<Type, object, object> value)
+		{
+			var f = target.GetType().GetField(path[at], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+			f.SetValue(target, at == path.Length - 1 ? value(f.FieldType, f.GetValue(target)) : SetField(f.GetValue(target), path, at + 1, value));
+			return target;
 		}
 
 		// Runs one typed command; false on quit.

@@ -222,9 +222,11 @@ namespace UnityEngine
 				Switch(go, !was);
 		}
 
-		// Sends Awake/OnEnable or OnDisable through the part of the tree whose own active flags are set.
+		// Sends Awake/OnEnable or OnDisable through the part of the tree whose own active flags are set; a child that a
+		// message moves elsewhere is still reached, as Unity wakes every object of a scene it loads.
 		static void Switch(GameObject go, bool on)
 		{
+			List<Transform> children = go.transform.children.ToList();
 			foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
 			{
 				if (mb.destroyed)
@@ -238,8 +240,8 @@ namespace UnityEngine
 					StopCoroutines(c => c.owner == mb);
 				}
 			}
-			foreach (Transform child in go.transform.children.ToList())
-				if (child.gameObject.active)
+			foreach (Transform child in children)
+				if (child.gameObject.active && child.gameObject.activeInHierarchy == on)
 					Switch(child.gameObject, on);
 		}
 

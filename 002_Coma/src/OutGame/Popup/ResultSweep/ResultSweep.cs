@@ -156,7 +156,7 @@ namespace Coma.OutGame.Popup.ResultSweep
 
 			// The base show runs before reset and SetData, so the popup is active when tweeners
 			// replay and the timed steps are scheduled.
-			Show(null);
+			base.Show(null);
 
 			reset();
 			SetData();

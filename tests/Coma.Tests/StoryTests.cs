@@ -1,0 +1,105 @@
+using System.Linq;
+using Coma.Data;
+using Coma.OutGame.SelectChapter;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Coma.Tests
+{
+	public class StoryTests
+	{
+		// An account with master 1001 in its first team slot, as the login's lists bring it; more account fields may follow.
+		internal static void Team(JObject r, string account = "")
+		{
+			r["GetMyAccountInfo"] = JObject.Parse("{account_info: {uid: 1, n_name: 'Aria', lv: 2, tut_step: 100, max_stage: '{}', team_slot1: 1001" + account + "}}");
+			r["GetCharacterList"] = JObject.Parse("{char_list: [{owner_uid: 1, sid: 1001, lv: 2, star_grade: 1}]}");
+		}
+
+		static string Text(string path) => Host.Find(path).GetComponent<UILabel>().text;
+
+		static JToken Args(Session s, string request) => s.Sent(request).Last()["args"];
+
+		// The Lobby's adventure button opens the chapter map on stage 101, the one after nothing cleared; tapping it
+		// asks for its record and opens its pop-up; Play starts it.
+		static Session Story(string stageInfo, string account = "")
+		{
+			var s = new Session(r =>
+			{
+				Team(r, account);
+				r["GetStageInfo"] = JObject.Parse("{stage_info: [" + stageInfo + "]}");
+				r["StartStage"] = JObject.Parse("{clear_reward: {stage_id: 101, stage_key: 'key-101'}}");
+			});
+			Player.Program.Command("click Lobby/OnAdventureButton");
+			Player.Program.Command("wait 2");
+			Player.Program.Command("click SelectChapter/stageItemGroup/StageItem1/101/button");
+			return s;
+		}
+
+		[Fact]
+		public void AStageIsPickedOnTheChapterMapAndStarted()
+		{
+			using Session s = Story("{sid: 101, clr_state: 0, dp_cnt: 3}");
+			Assert.Equal("SelectChapter", Application.loadedLevelName);
+			Assert.Equal(Localization.Get("Chapter.Title.1"), Text("SelectChapter/Label_Chapter"));
+			Assert.False(Host.Find("SelectChapter/stageItemGroup/StageItem2/102/button").GetComponent<UIButton>().isEnabled);
+			Assert.Equal(new JArray(101, 101), Args(s, "GetStageInfo"));
+			Assert.True(Host.Find("SelectChapter/PopupStage").activeSelf);
+			Assert.Equal("[-]7/10", Text("SelectChapter/PopupStage/challenge/Textcount/count"));
+
+			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_Play");
+			Assert.Equal(new JArray(101), Args(s, "StartStage"));
+			Assert.Equal("key-101", DataManager.Instance.clearReward.stage_key);
+			Assert.Equal("Stage_101", SceneBase.nextScene);
+		}
+
+		// Play past the day's tries shows why and sends nothing; the reset, once confirmed, restores the tries; a sweep
+		// needs three stars; without enough action points the player is asked to charge them.
+		[Fact]
+		public void PlayAndSweepAreRefusedUntilTheirConditionsHold()
+		{
+			using Session s = Story("{sid: 101, clr_state: 5, dp_cnt: 10, dpr_cnt: 1}", ", act_pts: 3");
+			s.Reply("ResetStagePlayCount", JObject.Parse("{stage_info: {sid: 101, clr_state: 5, dp_cnt: 0, dpr_cnt: 2}}"));
+			s.Reply("ChargeActionPoint", new JObject());
+			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_Play");
+			Assert.Equal(Localization.Get("UI.SelectChapter.ErrorMessage.OverTryCount"), Text("SelectChapter/MessageBox(Clone)/label_text"));
+			Player.Program.Command("click SelectChapter/MessageBox(Clone)/button_ok");
+			Assert.Empty(s.Sent("StartStage"));
+
+			Player.Program.Command("click SelectChapter/PopupStage/OnResetChallengeCountClick");
+			Assert.Equal(Localization.Format("Chapter.Reset.History", 2), Text("SelectChapter/PopupStage/resetMsgBox/window/history"));
+			Player.Program.Command("click SelectChapter/PopupStage/resetMsgBox/window/yes");
+			Assert.Equal(new JArray(101), Args(s, "ResetStagePlayCount"));
+			Assert.Equal("[-]10/10", Text("SelectChapter/PopupStage/challenge/Textcount/count"));
+
+			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_CleanUp");
+			Assert.Equal(Localization.Get("UI.SelectChapter.CleanUpInfo"), Text("SelectChapter/MessageBox(Clone)/label_text"));
+			Player.Program.Command("click SelectChapter/MessageBox(Clone)/button_ok");
+
+			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_Play");
+			Assert.Equal(Localization.Get("UI.ChargeActionPoint"), Text("SelectChapter/MessageBox(Clone)/label_text"));
+			Player.Program.Command("click SelectChapter/MessageBox(Clone)/button_yes");
+			Assert.Single(s.Sent("ChargeActionPoint"));
+			Assert.Empty(s.Sent("StartStage"));
+			Assert.Empty(s.Sent("GetStageResult"));
+		}
+
+		// A three-star stage sweeps once, again from the result, then five times as far as 12 action points go (5 each).
+		[Fact]
+		public void AThreeStarStageIsSweptOnceOrAsOftenAsActionPointsAllow()
+		{
+			using Session s = Story("{sid: 101, clr_state: 6, dp_cnt: 0}", ", act_pts: 12");
+			s.Reply("GetStageResult", JObject.Parse("{stage_info: {sid: 101, clr_state: 6, dp_cnt: 1}}"));
+			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_CleanUp");
+			Assert.Equal(new JArray(101, 1), Args(s, "GetStageResult"));
+			Assert.True(Host.Find("SelectChapter/ResultSweep").activeSelf);
+			Assert.Equal(101, SaveData.story.GetLastPlayedStage());
+
+			Player.Program.Command("click SelectChapter/ResultSweep/button_sweep");
+			Assert.Equal(2, s.Sent("GetStageResult").Length);
+
+			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_CleanUp5X");
+			Assert.Equal(new JArray(101, 2), Args(s, "GetStageResult"));
+		}
+	}
+}
