@@ -5,7 +5,11 @@ using System.Reflection;
 using Coma.Data;
 using Coma.Game;
 using Coma.Game.Event;
+using Coma.Game.GUI;
 using Coma.Network;
+using Coma.OutGame;
+using Coma.OutGame.AbyssNest;
+using Coma.OutGame.RoadOfTest;
 using CommonDataClass;
 using Newtonsoft.Json.Linq;
 using Master = Coma.Game.Master;
@@ -23,7 +27,32 @@ namespace Coma.Tests
 				typeof(Singleton<>).MakeGenericType(manager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 
-		public void Dispose() => ForgetManagers();
+		string replies;
+
+		public void Dispose()
+		{
+			ForgetManagers();
+			if (replies != null)
+				File.Delete(replies);
+		}
+
+		// The game-server stand-in answering these replies (JSON, ' for "), the client pointed at it with its pair key.
+		GameServer.Server Serve(string json)
+		{
+			replies = Path.GetTempFileName();
+			File.WriteAllText(replies, json.Replace('\'', '"'));
+			GameServer.Server server = new GameServer.Server(replies) { Log = TextWriter.Null };
+			NetworkManager.Instance.SetGameServer(null);
+			NetworkManager.Instance.SetZoneServer(server.Address);
+			NetworkManager.Instance.clientPairKey = "0123456789abcdef0123456789abcdef";
+			return server;
+		}
+
+		// The result an end request carries, decrypted.
+		static JObject Result(JObject request)
+		{
+			return JObject.Parse(Crypto.AESDecrypt256((string)request["args"][0], NetworkManager.Instance.clientPairKey));
+		}
 
 		internal static void Reset()
 		{
@@ -34,25 +63,31 @@ namespace Coma.Tests
 			GameTable.Instance.Load();
 		}
 
-		// A battle scene as the engine loads it: a SceneManager root holding the mode "0:..." and its config.
-		static T OpenStage<T, C>(Action<T> setUp = null) where T : Stage where C : StageConfig
+		// A battle scene as the engine loads it: a SceneManager root holding the mode "<id>:..." and its config.
+		static T OpenStage<T, C>(Action<T> setUp = null, int id = 0) where T : Stage where C : StageConfig
 		{
 			Reset();
+			// Actor prefabs hold the NetworkView that spawning sets; the HUD draws no health bars.
+			Host.Building = go =>
+			{
+				if (go.GetComponent<Actor>() != null)
+					go.AddComponent<NetworkView>();
+				if (go.GetComponent<Character>() is Character c)
+					c.miniHealthBar = false;
+			};
 			// The HUD scene is engine data: an empty one stands for it.
 			GameObject hud = new GameObject("GameScene");
 			hud.SetActive(false);
-			Coma.Game.GUI.GameScene.Instance = hud.AddComponent<Coma.Game.GUI.GameScene>();
+			GameScene.Instance = hud.AddComponent<GameScene>();
 			GameObject root = new GameObject("Battle");
 			root.SetActive(false);
-			root.AddComponent<Coma.Game.SceneManager>();
-			GameObject mode = new GameObject("0:mode");
+			((Coma.Game.SceneManager)Host.AddComponent(root, typeof(Coma.Game.SceneManager))).attributes.id = id;
+			GameObject mode = new GameObject(id + ":mode");
 			mode.transform.parent = root.transform;
 			T stage = mode.AddComponent<T>();
 			Camera camera = new GameObject("Play").AddComponent<Camera>();
 			stage.modeAttributes = new Stage.ModeAttributes { intro = new Stage.ModeAttributes.Intro { introTime = 0f }, play = new Stage.ModeAttributes.Play { camera = camera } };
-			C config = mode.AddComponent<C>();
-			config.field = new StageConfig.Field();
-			config.master = new StageConfig.Master();
+			Host.AddComponent(mode, typeof(C));
 			setUp?.Invoke(stage);
 			root.SetActive(true);
 			Host.RunFrames(1);
@@ -68,6 +103,27 @@ namespace Coma.Tests
 			c.miniHealthBar = false;
 			Field.instance.RegisterActor(c);
 			return c;
+		}
+
+		// A part that a scene or prefab holds and its code reaches by path: made under the owner where missing, holding T.
+		internal static T Part<T>(GameObject owner, string path) where T : Component
+		{
+			Transform at = owner.transform;
+			foreach (string name in path.Split('/'))
+				at = at.Find(name) ?? new GameObject(name) { transform = { parent = at } }.transform;
+			return at.GetComponent<T>() ?? (T)Host.AddComponent(at.gameObject, typeof(T));
+		}
+
+		// A HUD part as its prefab holds it: its inspector references and the parts at the given paths.
+		static T Hud<T>(params string[] labels) where T : MonoBehaviour
+		{
+			GameObject go = new GameObject(typeof(T).Name);
+			go.SetActive(false);
+			T hud = (T)Host.AddComponent(go, typeof(T));
+			foreach (string path in labels)
+				Part<UILabel>(go, path);
+			go.SetActive(true);
+			return hud;
 		}
 
 		static void Play()
@@ -116,6 +172,147 @@ namespace Coma.Tests
 			Kill(enemy, towers[1]);
 			Assert.True(stage.IsState(Stage.State.Finish));
 			Assert.Equal(UIStageResult.Lose, stage.stageResult);
+		}
+
+		[Fact]
+		public void SurviveStageSpawnsUpToItsCapOnlyWhileSurviving()
+		{
+			SurviveStage stage = OpenStage<SurviveStage, SurviveStageConfig>(e =>
+			{
+				e.surviveAttributes = new SurviveStage.SurviveAttributes { objectives = new Stage.Objective[0], maxEnemies = 2 };
+				FieldActors wave = e.gameObject.AddComponent<FieldActors>();
+				wave.id = "wave";
+				wave.autoSpawn = false;
+				wave.elements = new[] { new FieldActors.Element { actor = new ActorPrefab { uri = "Assets/Resources/Game/Character.prefab" }, level = 1, group = 1 } };
+				GameObject spawn = new GameObject("spawn");
+				spawn.transform.parent = e.transform;
+				spawn.AddComponent<SurviveSpawn>().actorsID = "wave";
+			});
+			Master player = Fighter<Master>(Actor.Camp.Allies);
+			Play();
+			Host.RunFor(5f);
+			Assert.Equal(2, Field.instance.enemies.Count);
+			Kill(player, Field.instance.enemies[0]);
+			Host.RunFor(2f);
+			Assert.Equal(2, Field.instance.enemies.Count);
+
+			stage.DoFinish(UIStageResult.Lose);
+			Kill(player, Field.instance.enemies[0]);
+			Host.RunFor(2f);
+			Assert.Single(Field.instance.enemies);
+		}
+
+		[Fact]
+		public void TreasureStageFeversOnLinkaHitsCapsItsPointsAndEndsAfterTheLinkaDies()
+		{
+			TreasureStage stage = OpenStage<TreasureStage, TreasureStageConfig>(e => { e.startCount = 0; e.feverMax = 2f; });
+			var hud = Hud<Coma.Game.GUI.TreasureHunterUI>("score/Label", "PopupEnd/time");
+			hud.countDown = 1;
+			Master player = Fighter<Master>(Actor.Camp.Allies);
+			Demon linka = Fighter<Demon>(Actor.Camp.Enemies);
+			linka.grade = Actor.Grade.Minion;
+			AcquiredPoint point = ResourceManager.InstantiatePrefab("Game/AcquiredPoint").GetComponent<AcquiredPoint>();
+			point.pointAttributes.point = 7;
+			Play();
+			Assert.True(stage.IsState(Stage.State.Play));
+
+			EventManager.Send(new ActorHit(player, null, linka, new Power()));
+			Assert.False(hud.__UI_GameObject_Fever.activeSelf);
+			EventManager.Send(new ActorHit(player, null, linka, new Power()));
+			Assert.True(hud.__UI_GameObject_Fever.activeSelf && hud.__UI_Slider_Fever2.gameObject.activeSelf);
+			Host.RunFor(1f);
+			Assert.Equal(0f, stage.fever);
+			Assert.True(hud.__UI_Slider_Fever1.gameObject.activeSelf);
+
+			EventManager.Send(new ItemTakenEvent(player, point));
+			EventManager.Send(new ItemTakenEvent(player, point));
+			Assert.Equal("10", hud.transform.Find("score/Label").GetComponent<UILabel>().text);
+
+			UIStageResult? over = null;
+			EventManager.Add<GameOver>(e => over = e.uiStageResult);
+			Kill(player, linka);
+			Assert.True(hud.transform.Find("PopupEnd").gameObject.activeSelf);
+			Host.RunFor(2.5f);
+			Assert.Equal(UIStageResult.Win, over);
+		}
+
+		[Fact]
+		public void UnexpectedStageAddsItsMissionsValueForEachEnemyKilled()
+		{
+			OpenStage<UnexpectedStage, UnexpectedStageConfig>(id: 101);
+			GameObject ui = new GameObject("UI");
+			ui.SetActive(false);
+			ui.AddComponent<UIRoot>();
+			Host.AddComponent(ui, typeof(OtherScene));
+			UILabel gold = Part<UILabel>(ui, "mode/GoldRoom/Label");
+			GameObject candy = Part<Transform>(ui, "mode/CandyRoom").gameObject, masters = Part<Transform>(ui, "MasterList").gameObject;
+			ui.SetActive(true);
+			Master player = Fighter<Master>(Actor.Camp.Allies);
+			Character enemy = Fighter<Character>(Actor.Camp.Enemies);
+			Fighter<Character>(Actor.Camp.Enemies);
+			Play();
+			Assert.Equal("0", gold.text);
+			Assert.False(candy.activeSelf || masters.activeSelf);
+
+			Kill(player, enemy);
+			Assert.Equal("10", gold.text);
+		}
+
+		[Fact]
+		public void RoadOfTestStageReportsACompletedRoundAndGoesOnToTheNextStep()
+		{
+			OpenStage<RoadOfTestStage, RoadOfTestStageConfig>();
+			using var server = Serve("{'EndRoadOfTest': {'gr_reward_delta': [{'type': 3, 'amount': 50}]}}");
+			Fighter<Master>(Actor.Camp.Allies);
+			Fighter<Character>(Actor.Camp.Enemies);
+			Play();
+			string answered = null;
+			EventManager.Add<ServerResponsed>(e => answered = e.message);
+			int step = RoadOfTestGlobals.gameData.getTotalStep();
+
+			EventManager.Send(new StringValue("roadoftest", "round_complete"));
+			Host.RunFor(1f);
+			Assert.Equal("EndRoadOfTest", (string)server.Received[0]["cmd"]);
+			Assert.Equal((int)StageResultType.WIN, (int)Result(server.Received[0])["result"]);
+			Assert.Equal(step, (int)server.Received[0]["args"][1]);
+			Assert.Equal("EndRoadOfTest", answered);
+
+			EventManager.Send(new StringValue("roadoftest", "goto_next"));
+			Assert.Equal(step + 1, RoadOfTestGlobals.gameData.getTotalStep());
+		}
+
+		[Fact]
+		public void AbyssStageReportsEachWaveBeforeTheNextAndSendsInAReserveForADeadMaster()
+		{
+			AbyssStage stage = OpenStage<AbyssStage, AbyssStageConfig>(e =>
+			{
+				// A new run as the abyss nest screen sets it: three masters fight, the fourth waits.
+				DataManager.Instance.masters = new List<DC_CHAR> { new DC_CHAR(0, 1001), new DC_CHAR(0, 1002), new DC_CHAR(0, 1003) };
+				AbyssNestGlobals.selectedDifficultyIndex = 0;
+				AbyssNestGlobals.setAbyssNestInfo(new JObject { ["d1_info"] = "{}", ["d2_info"] = "{}", ["d3_info"] = "{}", ["d4_info"] = "{}" });
+				foreach (int i in new[] { 0, 1, 2, 3 })
+					AbyssNestGlobals.selectedGameInfo.setMaster(i, 1001 + i % 3);
+				e.waves = new List<DefenseStage.WaveInfo> { new DefenseStage.WaveInfo { spawnIndex = "0" }, new DefenseStage.WaveInfo { spawnIndex = "0" } };
+				e.objectives = new Stage.Objective[0];
+			});
+			using var server = Serve("{'EndAbyssNest': {}}");
+			Host.PrefabClasses["Game/Master/Master1001"] = "Master";
+			Master fallen = Fighter<Master>(Actor.Camp.Allies);
+			Host.AddComponent(fallen.gameObject, typeof(Coma.Game.AI.MasterAI));
+			Fighter<Master>(Actor.Camp.Allies);
+			Character enemy = Fighter<Character>(Actor.Camp.Enemies);
+			Play();
+
+			Host.RunFor(4f);
+			Assert.Equal("EndAbyssNest", (string)server.Received[0]["cmd"]);
+			Assert.Equal(0, (int)server.Received[0]["args"][1]);
+			Assert.Equal(1, stage.progress.waveIndex);
+
+			fallen.slotIndex = 1;
+			Kill(enemy, fallen);
+			Host.RunFrames(2);
+			Assert.Equal(2, Field.instance.players.Count);
+			Assert.Equal(1001, GameManager.Instance.masters[fallen.slotIndex].master_sid);
 		}
 
 		[Fact]

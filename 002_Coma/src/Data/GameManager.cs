@@ -147,6 +147,7 @@ namespace Coma.Data
 				return false;
 
 			EventManager.Add<GameOver>(OnGameOver);
+			EventManager.Add<AbyssNest_RequestWaveEndReward>(OnAbyssNestRequestWaveEndReward);
 			return true;
 		}
 
@@ -428,6 +429,19 @@ namespace Coma.Data
 				data.addRewards(result);
 				onSuccess();
 			}, null, EncryptResult(StageResultType.WIN, data.getPlayTime()), data.getTotalStep());
+		}
+
+		/// <summary>
+		/// An abyss nest wave is cleared: it is reported as the road of test's steps are, and the
+		/// stage goes on to the next wave on the reply.
+		/// </summary>
+		private void OnAbyssNestRequestWaveEndReward(AbyssNest_RequestWaveEndReward data)
+		{
+			int time = GameScene.Instance != null ? (int)GameScene.Instance.elapsedTime : 0;
+			NetworkManager.Instance.Request(CMMCMsgType.EndAbyssNest, result =>
+			{
+				EventManager.Send(new AbyssNest_WaveEndRewardReceived());
+			}, null, EncryptResult(StageResultType.WIN, time), data.round);
 		}
 
 		/// <summary>

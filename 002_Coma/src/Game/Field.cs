@@ -44,9 +44,26 @@ namespace Coma.Game
 		public List<Item> items { get { return actors.OfType<Item>().Where(e => e != null).ToList(); } }
 
 		/// <summary>
-		/// The living characters by camp, indexed by Actor.Camp.
+		/// The living characters by camp, indexed by Actor.Camp: the same lists every time, brought up
+		/// to date on each read and each frame, so one that is held sees deaths and spawns.
 		/// </summary>
-		public List<Character>[] characters { get { return new List<Character>[] { neutrals, allies, enemies }; } }
+		public List<Character>[] characters { get { UpdateCamps(); return camps; } }
+
+		readonly List<Character>[] camps = { new List<Character>(), new List<Character>(), new List<Character>() };
+
+		void UpdateCamps()
+		{
+			for (int i = 0; i < camps.Length; ++i)
+			{
+				camps[i].Clear();
+				camps[i].AddRange(living.Where(e => (int)e.camp == i));
+			}
+		}
+
+		void Update()
+		{
+			UpdateCamps();
+		}
 
 		void Awake()
 		{
