@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Coma;
 using Coma.Data;
@@ -46,6 +47,7 @@ namespace Player
 			Host.WriteFolder = Directory.CreateDirectory(writeFolder).FullName;
 			foreach (var (path, cls) in Prefabs)
 				Host.PrefabClasses[path] = cls;
+			Host.SceneClasses["MineJewelEnchant"] = "Mine";
 			Host.Building = Building;
 		}
 
@@ -60,11 +62,15 @@ namespace Player
 			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
+			("Mine", "__UI_childUIs/HourChoice", "Coma.OutGame.Mine.HourChoice"), ("Mine", "__UI_childUIs/HourChoice/__UI_MasterSendTypeArray/1-3", "Coma.OutGame.Mine.HourChoiceItem"),
+			("Mine", "__UI_childUIs/HourChoice/__UI_MasterSendTypeArray/1-3/__UI_RewardSlot/1-3", "RewardSlot"), ("Mine", "line/1-2", ""), ("Mine", "deployMasterPrefab", "Coma.OutGame.Mine.Miner"),
+			("MineInfoPopup", "scrollview/__UI_ItemRenderer/Giveup", "UIButton"), ("MineInfoPopup", "scrollview/__UI_ItemRenderer/Fast", "UIButton"), ("MineResultPopup", "scrollview/__UI_ItemRenderer/0-2", "RewardSlot"),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
 		// UIRoot, and the UIManager prefab comes with it where none runs yet (as SceneManager brings it to a stage);
-		// Splash holds the localization text; the message box's buttons carry the UIEventTrigger it hangs its handlers on.
+		// Splash holds the localization text; the message box's buttons carry the UIEventTrigger it hangs its handlers on;
+		// an inspector array lists the components of the children of an object named after it (Parts adds such objects).
 		static void Building(GameObject go)
 		{
 			if (go.GetComponent<SceneBase>() != null)
@@ -81,13 +87,30 @@ namespace Player
 			foreach (Transform owner in go.GetComponentsInChildren<Transform>(true))
 				foreach (var (name, path, components) in Parts)
 					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name))
+						Add(owner, path.Split('/'), components);
+			foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true))
+				foreach (FieldInfo f in mb.GetType().GetFields())
+					if (f.FieldType.IsArray && typeof(Component).IsAssignableFrom(f.FieldType.GetElementType()) && mb.transform.Find(f.Name) is Transform list)
 					{
-						Transform at = owner;
-						foreach (string part in path.Split('/'))
-							at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
-						foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-							Host.AddComponent(at.gameObject, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
+						Array items = Array.CreateInstance(f.FieldType.GetElementType(), list.childCount);
+						for (int i = 0; i < list.childCount; i++)
+							items.SetValue(list.GetChild(i).GetComponent(f.FieldType.GetElementType()), i);
+						f.SetValue(mb, items);
 					}
+		}
+
+		// Adds the components at the path under an object, making the objects on the way; a part "1-3" stands for "1", "2" and "3".
+		static void Add(Transform at, string[] path, string components)
+		{
+			if (path.Length == 0)
+			{
+				foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+					Host.AddComponent(at.gameObject, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
+				return;
+			}
+			string[] range = path[0].Split('-');
+			foreach (string part in range.Length == 2 && int.TryParse(range[0], out int first) && int.TryParse(range[1], out int last) ? Enumerable.Range(first, last - first + 1).Select(i => i.ToString()) : new[] { path[0] })
+				Add(at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform, path.Skip(1).ToArray(), components);
 		}
 
 		// Runs one typed command; false on quit.

@@ -1,0 +1,129 @@
+using System;
+using System.Text;
+using Coma.Data;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+using static Player.Program;
+
+namespace Coma.Tests
+{
+	// The modes reached from the Lobby's Mine, Pvp and Adventure buttons, as a user plays them.
+	public class ModeTests
+	{
+		// Two masters, and every feature tutorial already seen.
+		static void Account(JObject r)
+		{
+			r["GetCharacterList"] = JObject.Parse("{char_list:[{sid:1001,lv:5,star_grade:1},{sid:1002,lv:3,star_grade:1}]}");
+			r["GetNewcntInfo"] = JObject.Parse("{tutorial_info:{flag0:'18446744073709551615',flag1:'18446744073709551615',flag2:'0'}}");
+		}
+
+		// A mine reply: the masters mining (sid → minute) started at the server's clock, and more.
+		static JObject Mine(string miners, string more = "", int jewel = 0, string account = "")
+		{
+			var info = new JObject();
+			foreach (string sid in miners.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+				info[sid] = new JObject { ["minute"] = 60, ["s_time"] = "2026-01-01T00:00:00Z" };
+			JObject reply = JObject.Parse("{mine_jewel_info:{owner_uid:1,jewel_level:" + jewel + "}" + more
+				+ (account == "" ? "" : ",account_info:{uid:1,n_name:'Aria',lv:1,tut_step:100,max_stage:'{}'," + account + "}") + "}");
+			reply["mine_jewel_info"]["mine_info"] = info.ToString();
+			return reply;
+		}
+
+		static string Text(string path) => Host.Find(path).GetComponent<UILabel>().text;
+
+		[Fact]
+		public void MineSendsTheIdleMastersForTheChosenHoursAndGivesOneUp()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetMineInfo"] = Mine("");
+				r["SendCharToMine"] = Mine("1001 1002");
+				r["GiveupMineChar"] = Mine("1002");
+			});
+			Command("click Lobby/OnMineButton");
+			Command("wait 3");
+			Assert.Equal("MineJewelEnchant", Application.loadedLevelName);
+			Command("click MineJewelEnchant/towerButton");
+			Assert.Equal("01:00:00", Text("MineJewelEnchant/__UI_childUIs/HourChoice/__UI_MasterSendTypeArray/1/__UI_Label_Time"));
+			Command("click MineJewelEnchant/__UI_childUIs/HourChoice/__UI_Button_OK");
+			JArray args = (JArray)s.Sent("SendCharToMine")[0]["args"];
+			Assert.Equal(new[] { 1001, 1002 }, JArray.Parse(Encoding.UTF8.GetString(Convert.FromBase64String((string)args[0]))).ToObject<int[]>());
+			Assert.Equal(60, (int)args[1]);
+			Assert.NotNull(Host.Find("MineJewelEnchant/mastersRoot/1001"));
+
+			// Every master is out: the tower refuses.
+			Command("click MineJewelEnchant/towerButton");
+			Assert.Equal(Localization.Get("UI.Mine.NoMaster1"), Text("MineJewelEnchant/MessageBox(Clone)/label_text"));
+			Command("click MineJewelEnchant/MessageBox(Clone)/button_ok");
+
+			Command("click MineJewelEnchant/mastersRoot/1001/button");
+			Command("click MineJewelEnchant/detailPopup/scrollview/1001/Giveup");
+			Command("click MineJewelEnchant/MessageBox(Clone)/button_yes");
+			Assert.Equal(1001, (int)s.Sent("GiveupMineChar")[0]["args"][0]);
+			Assert.Null(Host.Find("MineJewelEnchant/mastersRoot/1001"));
+			Assert.NotNull(Host.Find("MineJewelEnchant/mastersRoot/1002"));
+		}
+
+		[Fact]
+		public void MineFinishesAMasterForCashAndCollectsTheReward()
+		{
+			const string reward = ",complete_reward_info:[{char_sid:1002,gr_reward_delta:[{type:3,amount:100}]}]";
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetMineInfo"] = Mine("1002");
+				r["QuickCompleteMineChar"] = Mine("", ",complete_char_sids:[1002]" + reward);
+				r["GetMineCompleteReward"] = Mine("", reward);
+			});
+			Command("click Lobby/OnMineButton");
+			Command("wait 3");
+			// Nothing has come back yet: collecting refuses.
+			Command("click MineJewelEnchant/mineButton");
+			Assert.Equal(Localization.Get("UI.Mine.NoMaster2"), Text("MineJewelEnchant/MessageBox(Clone)/label_text"));
+			Command("click MineJewelEnchant/MessageBox(Clone)/button_ok");
+
+			Command("click MineJewelEnchant/mastersRoot/1002/button");
+			Command("click MineJewelEnchant/detailPopup/scrollview/1002/Fast");
+			Command("click MineJewelEnchant/MessageBox(Clone)/button_yes");
+			Assert.Equal(1002, (int)s.Sent("QuickCompleteMineChar")[0]["args"][0]);
+			Assert.Null(Host.Find("MineJewelEnchant/mastersRoot/1002"));
+
+			Command("click MineJewelEnchant/mineButton");
+			Assert.Single(s.Sent("GetMineCompleteReward"));
+			Assert.Equal("100", Text("MineJewelEnchant/rewardPopup/scrollview/__UI_ItemRenderer(Clone)/0/__UI_Label_Count"));
+		}
+	
+		[Fact]
+		public void JewelEnchantBreaksItThenAScrollRecoversItAndItSells()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetMineInfo"] = Mine("");
+				r["GetJewelInfo"] = Mine("", jewel: 1, account: "mj_enchant:500,mj_rcv_scroll:3");
+				r["EnchantJewel"] = Mine("", jewel: -1, account: "mj_enchant:400,mj_rcv_scroll:3");
+				r["RecoverJewel"] = Mine("", jewel: 1, account: "mj_enchant:400,mj_rcv_scroll:2");
+				r["SellJewel"] = Mine("", ",gr_reward_delta:[{type:3,amount:1}]");
+			});
+			Command("click Lobby/OnMineButton");
+			Command("wait 3");
+			Command("click MineJewelEnchant/jewelButton");
+			Assert.Equal("50%", Text("MineJewelEnchant/jewelWindow/chanceLabel"));
+			Assert.Equal("500", Text("MineJewelEnchant/jewelWindow/enchantLabel"));
+
+			Command("click MineJewelEnchant/jewelWindow/enhanceButton");
+			Assert.Equal(-1, DataManager.Instance.mineJewelInfo.jewel_level);
+			Assert.Equal("400", Text("MineJewelEnchant/jewelWindow/enchantLabel"));
+			Command("click MineJewelEnchant/jewelWindow/reviveButton");
+			Command("click MineJewelEnchant/MessageBox(Clone)/button_yes");
+			Assert.Single(s.Sent("RecoverJewel"));
+			Assert.Equal(1, DataManager.Instance.mineJewelInfo.jewel_level);
+			Assert.Equal("2", Text("MineJewelEnchant/jewelWindow/reviveLabel"));
+
+			Command("click MineJewelEnchant/jewelWindow/sellButton");
+			Assert.Single(s.Sent("SellJewel"));
+		}
+	}
+}
