@@ -62,8 +62,17 @@ namespace Player
 			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
+			("SelectGameMode", "GameModeList/scrollview", "UIScrollView"), ("SelectGameMode", "modeItemPrefab", "UIButton"), ("SelectGameMode", "modeItemPrefab/restrictionLevel/label", "UILabel"),
+			("SelectGameMode", "modeItemPrefab/ModeText", "UILabel"), ("SelectGameMode", "modeItemPrefab/ModeDesc", "UILabel"),
 			("Mine", "__UI_childUIs/HourChoice", "Coma.OutGame.Mine.HourChoice"), ("Mine", "__UI_childUIs/HourChoice/__UI_MasterSendTypeArray/1-3", "Coma.OutGame.Mine.HourChoiceItem"),
 			("Mine", "__UI_childUIs/HourChoice/__UI_MasterSendTypeArray/1-3/__UI_RewardSlot/1-3", "RewardSlot"), ("Mine", "line/1-2", ""), ("Mine", "deployMasterPrefab", "Coma.OutGame.Mine.Miner"),
+			("selectMasterPrefab", "", "SelectMasterPopup"), ("selectMasterPrefab", "scrollView/__UI_ItemRenderer", "UIButton"),
+			("WarriorPerform", "Send", "Send"), ("WarriorPerform", "Send/__UI_SendListItem/1-3", "SendListItem"), ("WarriorPerform", "Send/__UI_LockedCash", "UIButton"),
+			("WarriorPerform", "Receive", "Receive"), ("WarriorPerform", "Receive/__UI_ScrollView/__UI_ItemRenderer", "ReceiveListItem"),
+			("WarriorPerform", "__UI_childUIs/FriendSelect", "FriendSelect"), ("WarriorPerform", "__UI_childUIs/FriendSelect/__UI_ScrollView/__UI_ItemRenderer", "FriendSelectListItem"),
+			("WarriorPerform", "__UI_childUIs/HourChoice", "Coma.OutGame.WarriorPerform.HourChoice"),
+			("WarriorPerform", "__UI_childUIs/HourChoice/__UI_MasterSendTypeArray/1-3", "Coma.OutGame.WarriorPerform.HourChoiceItem"),
+			("WarriorPerform", "__UI_childUIs/HourChoice/__UI_MasterSendTypeArray/1-3/__UI_RewardSlot/1-3", "RewardSlot"),
 			("MineInfoPopup", "scrollview/__UI_ItemRenderer/Giveup", "UIButton"), ("MineInfoPopup", "scrollview/__UI_ItemRenderer/Fast", "UIButton"), ("MineResultPopup", "scrollview/__UI_ItemRenderer/0-2", "RewardSlot"),
 		};
 
@@ -81,13 +90,25 @@ namespace Player
 			}
 			if (go.GetComponent<Splash>() is Splash splash)
 				splash.localization = Resources.Load<TextAsset>("Localization");
+			// An overlay scene (a child UI, not a SceneBase, at the root of a scene) is an AdditiveUIRoot whose actual root
+			// holds that UI and lists it to initialize, as the overlay scenes are built.
+			if (!go.activeSelf && go.GetComponent<ZENMETORContainerBase>() is ZENMETORContainerBase overlay && !(overlay is SceneBase))
+			{
+				while (go.transform.childCount > 0)
+					Object.DestroyImmediate(go.transform.GetChild(0).gameObject);
+				Object.DestroyImmediate(overlay);
+				GameObject actual = new GameObject(go.name) { transform = { parent = go.transform } };
+				AdditiveUIActualRoot root = actual.AddComponent<AdditiveUIActualRoot>();
+				root.uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(actual, overlay.GetType()) };
+				go.AddComponent<AdditiveUIRoot>().uiElements.additiveUIActualRoot = root;
+			}
 			if (go.GetComponent<MessageBoxNew>() != null)
 				foreach (UIButton button in go.GetComponentsInChildren<UIButton>(true))
 					button.gameObject.AddComponent<UIEventTrigger>();
 			foreach (Transform owner in go.GetComponentsInChildren<Transform>(true))
 				foreach (var (name, path, components) in Parts)
 					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name))
-						Add(owner, path.Split('/'), components);
+						Add(owner, path.Split('/', StringSplitOptions.RemoveEmptyEntries), components);
 			foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true))
 				foreach (FieldInfo f in mb.GetType().GetFields())
 					if (f.FieldType.IsArray && typeof(Component).IsAssignableFrom(f.FieldType.GetElementType()) && mb.transform.Find(f.Name) is Transform list)

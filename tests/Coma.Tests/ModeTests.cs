@@ -11,9 +11,10 @@ namespace Coma.Tests
 	// The modes reached from the Lobby's Mine, Pvp and Adventure buttons, as a user plays them.
 	public class ModeTests
 	{
-		// Two masters, and every feature tutorial already seen.
+		// Two masters, the first in the team, the first story stage cleared, and every feature tutorial already seen.
 		static void Account(JObject r)
 		{
+			r["GetMyAccountInfo"] = JObject.Parse("{account_info:{uid:1,n_name:'Aria',lv:10,tut_step:100,max_stage:'{\\'1\\':101}',team_slot1:1001}}");
 			r["GetCharacterList"] = JObject.Parse("{char_list:[{sid:1001,lv:5,star_grade:1},{sid:1002,lv:3,star_grade:1}]}");
 			r["GetNewcntInfo"] = JObject.Parse("{tutorial_info:{flag0:'18446744073709551615',flag1:'18446744073709551615',flag2:'0'}}");
 		}
@@ -28,6 +29,15 @@ namespace Coma.Tests
 				+ (account == "" ? "" : ",account_info:{uid:1,n_name:'Aria',lv:1,tut_step:100,max_stage:'{}'," + account + "}") + "}");
 			reply["mine_jewel_info"]["mine_info"] = info.ToString();
 			return reply;
+		}
+
+		// From the Lobby's Pvp button, the mode of this ExtraGameMode id.
+		static void Mode(int id)
+		{
+			Command("click Lobby/OnPvpButton");
+			Command("wait 2");
+			Command("click SelectGameMode/GameModeList/scrollview/" + id);
+			Command("wait 2");
 		}
 
 		static string Text(string path) => Host.Find(path).GetComponent<UILabel>().text;
@@ -124,6 +134,48 @@ namespace Coma.Tests
 
 			Command("click MineJewelEnchant/jewelWindow/sellButton");
 			Assert.Single(s.Sent("SellJewel"));
+		}
+	
+		[Fact]
+		public void WarriorPerformLendsAMasterToAFriendForTheChosenHours()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetFriendInfo"] = JObject.Parse("{recv_friend_req_list:[],sent_friend_req_list:[],friend_list:[{f_uid:7,owner_uid:1}],recommend_friend_list:[]}");
+				r["GetSimpleAccountInfo"] = JObject.Parse("{simple_account_list:[{owner_uid:7,name:'Brann',info:''}]}");
+				r["GetWarriorPerform"] = JObject.Parse("{warrior_perform_info:{owner_uid:1,slot2:-1}}");
+				r["SendWarriorPerform"] = JObject.Parse("{warrior_perform_info:{owner_uid:1,slot1:1001,f1_uid:7,s1_type:1,s1_time:'2026-01-01T00:00:00Z',slot2:-1}}");
+			});
+			Mode(5);
+			Assert.Equal("WarriorPerform", Application.loadedLevelName);
+			const string slot = "WarriorPerform/Send/__UI_SendListItem/1/";
+			Command("click " + slot + "__UI_Button_Friend_NotSelected");
+			Command("click WarriorPerform/__UI_childUIs/FriendSelect/__UI_ScrollView/__UI_ItemRenderer(Clone)");
+			Command("click WarriorPerform/__UI_childUIs/FriendSelect/__UI_Button_OK");
+			Assert.Equal("[url=visit:7]Brann[/url]", Text(slot + "__UI_Label_FriendName"));
+			Command("click " + slot + "__UI_Button_Master_NotSelected");
+			Command("click WarriorPerform/selectMasterPrefab(Clone)/scrollView/__UI_ItemRenderer(Clone)");
+			Assert.Equal(Localization.Get("Master.Name.1001"), Text(slot + "__UI_Label_MasterName"));
+			Command("click " + slot + "Button_Send");
+			Command("click WarriorPerform/__UI_childUIs/HourChoice/__UI_Button_OK");
+			Assert.Equal(new[] { 7, 1001, 1, 1 }, s.Sent("SendWarriorPerform")[0]["args"].ToObject<int[]>());
+			Assert.Equal(Coma.OutGame.WarriorPerform.WarriorPerformSlotStatus.AfterSendAndBeforeCancel, Coma.OutGame.WarriorPerform.WarriorPerformGlobals.GetStatusAt(0));
+		}
+
+		[Fact]
+		public void WarriorPerformTakesBackAMasterWhoseHoursAreOver()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetWarriorPerform"] = JObject.Parse("{warrior_perform_info:{owner_uid:1,slot1:1001,f1_uid:7,s1_type:1,s1_time:'2025-12-31T00:00:00Z',slot2:-1}}");
+				r["GetWarriorPerformReward"] = JObject.Parse("{warrior_perform_info:{owner_uid:1,slot2:-1},char_list:[{sid:1001,lv:6,exp:0}],reward_drop_item:[{item_sid:3,item_amt:10}]}");
+			});
+			Mode(5);
+			Assert.Single(s.Sent("GetWarriorPerformReward"));
+			Assert.Equal(6, DataManager.Instance.FindMaster(1001).lv);
+			Assert.Equal(Localization.Format("Glossary.Common.Level", 6), Text("WarriorPerform/WarriorPerformNotification/__UI_Label_Level"));
 		}
 	}
 }

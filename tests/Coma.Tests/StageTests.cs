@@ -30,6 +30,7 @@ namespace Coma.Tests
 			Host.Reset();
 			EventManager.Clear();
 			ForgetManagers();
+			SaveData.info = new UserInfo();
 			GameTable.Instance.Reset();
 			GameTable.Instance.Load();
 		}
