@@ -46,8 +46,14 @@ namespace Player
 			Host.WriteFolder = Directory.CreateDirectory(writeFolder).FullName;
 			foreach (var (path, cls) in Prefabs)
 				Host.PrefabClasses[path] = cls;
+			foreach (var (scene, _) in AdditiveScenes)
+				Host.SceneClasses[scene] = "AdditiveUIRoot";
 			Host.Building = Building;
 		}
+
+		// Additive UI scenes and their UI's class: the scene's root is an AdditiveUIRoot whose content, an AdditiveUIActualRoot
+		// named after the scene, holds that UI and lists it to be initialized.
+		static readonly (string scene, string cls)[] AdditiveScenes = { ("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup") };
 
 		// Objects that the scenes and prefabs hold and their code reaches by path: the owner (a component's class or a
 		// prefab's name), the path under it, the components there.
@@ -60,6 +66,15 @@ namespace Player
 			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
+			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"),
+			("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
+		};
+
+		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements (children
+		// named after the field and their index, each holding the element's class and these components).
+		static readonly (string owner, string field, int count, string components)[] Arrays =
+		{
+			("Mail", "__UI_RewardSlot", 5, ""),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
@@ -75,6 +90,16 @@ namespace Player
 			}
 			if (go.GetComponent<Splash>() is Splash splash)
 				splash.localization = Resources.Load<TextAsset>("Localization");
+			if (go.GetComponent<AdditiveUIRoot>() is AdditiveUIRoot additive && AdditiveScenes.FirstOrDefault(a => a.scene == go.name).cls is string cls)
+			{
+				AdditiveUIActualRoot content = additive.uiElements.additiveUIActualRoot;
+				content.name = go.name;
+				content.uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(content.gameObject, Class(cls)) };
+			}
+			if (go.GetComponentInChildren<ItemAcquirePopup>(true) is ItemAcquirePopup acquire)
+				Host.AddComponent(acquire.itemAttributes.prefab, typeof(Coma.Game.GUI.RewardSlot));
+			foreach (ChargeVIPPopup vip in go.GetComponentsInChildren<ChargeVIPPopup>(true))
+				vip.attritbues.levelupDuration = 1f;
 			if (go.GetComponent<MessageBoxNew>() != null)
 				foreach (UIButton button in go.GetComponentsInChildren<UIButton>(true))
 					button.gameObject.AddComponent<UIEventTrigger>();
@@ -86,7 +111,31 @@ namespace Player
 						foreach (string part in path.Split('/'))
 							at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
 						foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-							Host.AddComponent(at.gameObject, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
+							Host.AddComponent(at.gameObject, Class(component));
+					}
+			FillArrays(go);
+		}
+
+		static Type Class(string name) => typeof(UILabel).Assembly.GetType(name) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == name);
+
+		static void FillArrays(GameObject go)
+		{
+			foreach (MonoBehaviour owner in go.GetComponentsInChildren<MonoBehaviour>(true))
+				foreach (var (name, field, count, components) in Arrays)
+					if (owner.GetType().Name == name && owner.GetType().GetField(field) is var f && f != null && ((Array)f.GetValue(owner)).Length == 0)
+					{
+						Type type = f.FieldType.GetElementType();
+						Array items = Array.CreateInstance(type, count);
+						for (int i = 0; i < count; i++)
+						{
+							GameObject item = new GameObject(field + i);
+							item.transform.SetParent(owner.transform, false);
+							items.SetValue(type == typeof(GameObject) ? item : Host.AddComponent(item, type), i);
+							foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+								Host.AddComponent(item, Class(component));
+							FillArrays(item);
+						}
+						f.SetValue(owner, items);
 					}
 		}
 

@@ -44,6 +44,8 @@ namespace UnityEngine
 		static readonly object Skip = new object();
 		internal static string loadedLevel = "";
 		static int tick;
+		// Code run between frames (the player's commands) runs as the next frame's input handling does.
+		static bool framing;
 		const int Fixed = 0, Update = 1, EndOfFrame = 2;
 
 		internal class Invocation
@@ -125,6 +127,7 @@ namespace UnityEngine
 			Task.WaitAll(downloads.ToArray());
 			downloads.Clear();
 			Time.frameCount++;
+			framing = true;
 			Time.deltaTime = FrameSeconds * Time.timeScale;
 			Time.now += Time.deltaTime;
 			Time.realNow += FrameSeconds;
@@ -155,6 +158,7 @@ namespace UnityEngine
 			var queued = loads.ToList();
 			loads.Clear();
 			queued.ForEach(l => Load(l.scene, l.additive, l.operation));
+			framing = false;
 		}
 
 		static List<MonoBehaviour> Behaviours() => objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
@@ -323,7 +327,7 @@ namespace UnityEngine
 				return;
 			}
 			object wait = co.routine.Current;
-			co.frame = Time.frameCount;
+			co.frame = framing ? Time.frameCount : Time.frameCount + 1;
 			co.tick = tick;
 			if (wait is WaitForSeconds seconds)
 				co.resumeAt = Time.now + seconds.seconds;
