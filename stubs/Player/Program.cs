@@ -15,6 +15,8 @@ namespace Player
 	{
 		// Prefabs whose component is not named after the path's last part.
 		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup") };
+		// Additive UI scenes and their popup's class: the scene holds an AdditiveUIRoot whose actual root holds the popup.
+		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge") };
 
 		public static int Main(string[] args)
 		{
@@ -46,6 +48,8 @@ namespace Player
 			Host.WriteFolder = Directory.CreateDirectory(writeFolder).FullName;
 			foreach (var (path, cls) in Prefabs)
 				Host.PrefabClasses[path] = cls;
+			foreach (var (scene, _) in AdditiveUIs)
+				Host.SceneClasses[scene] = nameof(AdditiveUIRoot);
 			Host.Building = Building;
 		}
 
@@ -64,7 +68,8 @@ namespace Player
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
 		// UIRoot, and the UIManager prefab comes with it where none runs yet (as SceneManager brings it to a stage);
-		// Splash holds the localization text; the message box's buttons carry the UIEventTrigger it hangs its handlers on.
+		// Splash holds the localization text; an additive UI scene's actual root is its popup; the message box's buttons
+		// carry the UIEventTrigger it hangs its handlers on.
 		static void Building(GameObject go)
 		{
 			if (go.GetComponent<SceneBase>() != null)
@@ -75,6 +80,13 @@ namespace Player
 			}
 			if (go.GetComponent<Splash>() is Splash splash)
 				splash.localization = Resources.Load<TextAsset>("Localization");
+			if (go.GetComponent<AdditiveUIRoot>() is AdditiveUIRoot additive)
+			{
+				AdditiveUIActualRoot actual = additive.uiElements.additiveUIActualRoot;
+				string cls = AdditiveUIs.First(a => a.scene == go.name).cls;
+				actual.name = go.name;
+				actual.uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(actual.gameObject, typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == cls && typeof(ZENMETORContainerBase).IsAssignableFrom(t))) };
+			}
 			if (go.GetComponent<MessageBoxNew>() != null)
 				foreach (UIButton button in go.GetComponentsInChildren<UIButton>(true))
 					button.gameObject.AddComponent<UIEventTrigger>();

@@ -44,6 +44,8 @@ namespace UnityEngine
 		static readonly object Skip = new object();
 		internal static string loadedLevel = "";
 		static int tick;
+		// False between frames, where the player's taps and typing come in: what starts then belongs to the next frame.
+		static bool framing;
 		const int Fixed = 0, Update = 1, EndOfFrame = 2;
 
 		internal class Invocation
@@ -124,6 +126,7 @@ namespace UnityEngine
 			// Downloads finish by the next frame, so runs repeat exactly.
 			Task.WaitAll(downloads.ToArray());
 			downloads.Clear();
+			framing = true;
 			Time.frameCount++;
 			Time.deltaTime = FrameSeconds * Time.timeScale;
 			Time.now += Time.deltaTime;
@@ -155,6 +158,7 @@ namespace UnityEngine
 			var queued = loads.ToList();
 			loads.Clear();
 			queued.ForEach(l => Load(l.scene, l.additive, l.operation));
+			framing = false;
 		}
 
 		static List<MonoBehaviour> Behaviours() => objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
@@ -323,7 +327,7 @@ namespace UnityEngine
 				return;
 			}
 			object wait = co.routine.Current;
-			co.frame = Time.frameCount;
+			co.frame = framing ? Time.frameCount : Time.frameCount + 1;
 			co.tick = tick;
 			if (wait is WaitForSeconds seconds)
 				co.resumeAt = Time.now + seconds.seconds;
