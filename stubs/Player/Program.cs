@@ -15,6 +15,9 @@ namespace Player
 	{
 		// Prefabs whose component is not named after the path's last part.
 		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup") };
+		// Additive UI scenes and their popup's class: the scene holds an AdditiveUIRoot whose actual root holds the popup.
+		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
+			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup") };
 
 		public static int Main(string[] args)
 		{
@@ -46,14 +49,10 @@ namespace Player
 			Host.WriteFolder = Directory.CreateDirectory(writeFolder).FullName;
 			foreach (var (path, cls) in Prefabs)
 				Host.PrefabClasses[path] = cls;
-			foreach (var (scene, _) in AdditiveScenes)
-				Host.SceneClasses[scene] = "AdditiveUIRoot";
+			foreach (var (scene, _) in AdditiveUIs)
+				Host.SceneClasses[scene] = nameof(AdditiveUIRoot);
 			Host.Building = Building;
 		}
-
-		// Additive UI scenes and their UI's class: the scene's root is an AdditiveUIRoot whose content, an AdditiveUIActualRoot
-		// named after the scene, holds that UI and lists it to be initialized.
-		static readonly (string scene, string cls)[] AdditiveScenes = { ("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup") };
 
 		// Objects that the scenes and prefabs hold and their code reaches by path: the owner (a component's class or a
 		// prefab's name), the path under it, the components there.
@@ -66,8 +65,7 @@ namespace Player
 			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
-			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"),
-			("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
+			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"), ("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
 		};
 
 		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements (children
@@ -79,7 +77,8 @@ namespace Player
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
 		// UIRoot, and the UIManager prefab comes with it where none runs yet (as SceneManager brings it to a stage);
-		// Splash holds the localization text; the message box's buttons carry the UIEventTrigger it hangs its handlers on.
+		// Splash holds the localization text; an additive UI scene's actual root is its popup; the message box's buttons
+		// carry the UIEventTrigger it hangs its handlers on.
 		static void Building(GameObject go)
 		{
 			if (go.GetComponent<SceneBase>() != null)
@@ -90,11 +89,12 @@ namespace Player
 			}
 			if (go.GetComponent<Splash>() is Splash splash)
 				splash.localization = Resources.Load<TextAsset>("Localization");
-			if (go.GetComponent<AdditiveUIRoot>() is AdditiveUIRoot additive && AdditiveScenes.FirstOrDefault(a => a.scene == go.name).cls is string cls)
+			if (go.GetComponent<AdditiveUIRoot>() is AdditiveUIRoot additive)
 			{
-				AdditiveUIActualRoot content = additive.uiElements.additiveUIActualRoot;
-				content.name = go.name;
-				content.uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(content.gameObject, Class(cls)) };
+				AdditiveUIActualRoot actual = additive.uiElements.additiveUIActualRoot;
+				string cls = AdditiveUIs.First(a => a.scene == go.name).cls;
+				actual.name = go.name;
+				actual.uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(actual.gameObject, typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == cls && typeof(ZENMETORContainerBase).IsAssignableFrom(t))) };
 			}
 			if (go.GetComponentInChildren<ItemAcquirePopup>(true) is ItemAcquirePopup acquire)
 				Host.AddComponent(acquire.itemAttributes.prefab, typeof(Coma.Game.GUI.RewardSlot));
@@ -111,12 +111,10 @@ namespace Player
 						foreach (string part in path.Split('/'))
 							at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
 						foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-							Host.AddComponent(at.gameObject, Class(component));
+							Host.AddComponent(at.gameObject, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
 					}
 			FillArrays(go);
 		}
-
-		static Type Class(string name) => typeof(UILabel).Assembly.GetType(name) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == name);
 
 		static void FillArrays(GameObject go)
 		{
@@ -132,7 +130,7 @@ namespace Player
 							item.transform.SetParent(owner.transform, false);
 							items.SetValue(type == typeof(GameObject) ? item : Host.AddComponent(item, type), i);
 							foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-								Host.AddComponent(item, Class(component));
+								Host.AddComponent(item, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
 							FillArrays(item);
 						}
 						f.SetValue(owner, items);

@@ -44,7 +44,7 @@ namespace UnityEngine
 		static readonly object Skip = new object();
 		internal static string loadedLevel = "";
 		static int tick;
-		// Code run between frames (the player's commands) runs as the next frame's input handling does.
+		// False between frames, where the player's taps and typing come in: what starts then belongs to the next frame.
 		static bool framing;
 		const int Fixed = 0, Update = 1, EndOfFrame = 2;
 
@@ -126,8 +126,8 @@ namespace UnityEngine
 			// Downloads finish by the next frame, so runs repeat exactly.
 			Task.WaitAll(downloads.ToArray());
 			downloads.Clear();
-			Time.frameCount++;
 			framing = true;
+			Time.frameCount++;
 			Time.deltaTime = FrameSeconds * Time.timeScale;
 			Time.now += Time.deltaTime;
 			Time.realNow += FrameSeconds;
