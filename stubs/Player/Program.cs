@@ -2,7 +2,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using Coma;
 using Coma.Data;
@@ -16,6 +15,9 @@ namespace Player
 	{
 		// Prefabs whose component is not named after the path's last part.
 		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup") };
+		// Additive UI scenes and their popup's class: the scene holds an AdditiveUIRoot whose actual root holds the popup.
+		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
+			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup"), ("WarriorPerformNotification", "WarriorPerformNotification") };
 
 		public static int Main(string[] args)
 		{
@@ -47,6 +49,8 @@ namespace Player
 			Host.WriteFolder = Directory.CreateDirectory(writeFolder).FullName;
 			foreach (var (path, cls) in Prefabs)
 				Host.PrefabClasses[path] = cls;
+			foreach (var (scene, _) in AdditiveUIs)
+				Host.SceneClasses[scene] = nameof(AdditiveUIRoot);
 			Host.SceneClasses["MineJewelEnchant"] = "Mine";
 			Host.Building = Building;
 		}
@@ -62,24 +66,33 @@ namespace Player
 			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
+			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"), ("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
 			("SelectGameMode", "GameModeList/scrollview", "UIScrollView"), ("SelectGameMode", "modeItemPrefab", "UIButton"), ("SelectGameMode", "modeItemPrefab/restrictionLevel/label", "UILabel"),
 			("SelectGameMode", "modeItemPrefab/ModeText", "UILabel"), ("SelectGameMode", "modeItemPrefab/ModeDesc", "UILabel"),
-			("Mine", "__UI_childUIs/HourChoice", "Coma.OutGame.Mine.HourChoice"), ("Mine", "__UI_childUIs/HourChoice/__UI_MasterSendTypeArray/1-3", "Coma.OutGame.Mine.HourChoiceItem"),
-			("Mine", "__UI_childUIs/HourChoice/__UI_MasterSendTypeArray/1-3/__UI_RewardSlot/1-3", "RewardSlot"), ("Mine", "line/1-2", ""), ("Mine", "deployMasterPrefab", "Coma.OutGame.Mine.Miner"),
-			("selectMasterPrefab", "", "SelectMasterPopup"), ("selectMasterPrefab", "scrollView/__UI_ItemRenderer", "UIButton"),
-			("WarriorPerform", "Send", "Send"), ("WarriorPerform", "Send/__UI_SendListItem/1-3", "SendListItem"), ("WarriorPerform", "Send/__UI_LockedCash", "UIButton"),
-			("WarriorPerform", "Receive", "Receive"), ("WarriorPerform", "Receive/__UI_ScrollView/__UI_ItemRenderer", "ReceiveListItem"),
-			("WarriorPerform", "__UI_childUIs/FriendSelect", "FriendSelect"), ("WarriorPerform", "__UI_childUIs/FriendSelect/__UI_ScrollView/__UI_ItemRenderer", "FriendSelectListItem"),
-			("WarriorPerform", "__UI_childUIs/HourChoice", "Coma.OutGame.WarriorPerform.HourChoice"),
-			("WarriorPerform", "__UI_childUIs/HourChoice/__UI_MasterSendTypeArray/1-3", "Coma.OutGame.WarriorPerform.HourChoiceItem"),
-			("WarriorPerform", "__UI_childUIs/HourChoice/__UI_MasterSendTypeArray/1-3/__UI_RewardSlot/1-3", "RewardSlot"),
-			("MineInfoPopup", "scrollview/__UI_ItemRenderer/Giveup", "UIButton"), ("MineInfoPopup", "scrollview/__UI_ItemRenderer/Fast", "UIButton"), ("MineResultPopup", "scrollview/__UI_ItemRenderer/0-2", "RewardSlot"),
+			("Mine", "__UI_childUIs0", "Coma.OutGame.Mine.HourChoice"), ("Mine", "line/1", ""), ("Mine", "line/2", ""), ("Mine", "deployMasterPrefab", "Coma.OutGame.Mine.Miner"),
+			("MineInfoPopup", "scrollview/__UI_ItemRenderer/Giveup", "UIButton"), ("MineInfoPopup", "scrollview/__UI_ItemRenderer/Fast", "UIButton"),
+			("MineResultPopup", "scrollview/__UI_ItemRenderer/0", "RewardSlot"), ("MineResultPopup", "scrollview/__UI_ItemRenderer/1", "RewardSlot"), ("MineResultPopup", "scrollview/__UI_ItemRenderer/2", "RewardSlot"),
+			("WarriorPerform", "__UI_childUIs0", "Send"), ("WarriorPerform", "__UI_childUIs0/__UI_LockedCash", "UIButton"),
+			("WarriorPerform", "__UI_childUIs1", "Receive"), ("WarriorPerform", "__UI_childUIs1/__UI_ScrollView/__UI_ItemRenderer", "ReceiveListItem"),
+			("WarriorPerform", "__UI_childUIs2", "FriendSelect"), ("WarriorPerform", "__UI_childUIs2/__UI_ScrollView/__UI_ItemRenderer", "FriendSelectListItem"),
+			("WarriorPerform", "__UI_childUIs3", "Coma.OutGame.WarriorPerform.HourChoice"),
+			("WarriorPerform", "selectMasterPrefab", "SelectMasterPopup"), ("WarriorPerform", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
+		};
+
+		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements (children
+		// named after the field and their index, each holding the element's class and these components; a child of that
+		// name that Parts adds is the element).
+		static readonly (string owner, string field, int count, string components)[] Arrays =
+		{
+			("Mail", "__UI_RewardSlot", 5, ""),
+			("Mine", "__UI_childUIs", 1, ""), ("HourChoice", "__UI_MasterSendTypeArray", 3, ""), ("HourChoiceItem", "__UI_RewardSlot", 3, ""),
+			("WarriorPerform", "__UI_childUIs", 4, ""), ("Send", "__UI_SendListItem", 3, ""),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
 		// UIRoot, and the UIManager prefab comes with it where none runs yet (as SceneManager brings it to a stage);
-		// Splash holds the localization text; the message box's buttons carry the UIEventTrigger it hangs its handlers on;
-		// an inspector array lists the components of the children of an object named after it (Parts adds such objects).
+		// Splash holds the localization text; an additive UI scene's actual root is its popup; the message box's buttons
+		// carry the UIEventTrigger it hangs its handlers on.
 		static void Building(GameObject go)
 		{
 			if (go.GetComponent<SceneBase>() != null)
@@ -90,48 +103,52 @@ namespace Player
 			}
 			if (go.GetComponent<Splash>() is Splash splash)
 				splash.localization = Resources.Load<TextAsset>("Localization");
-			// An overlay scene (a child UI, not a SceneBase, at the root of a scene) is an AdditiveUIRoot whose actual root
-			// holds that UI and lists it to initialize, as the overlay scenes are built.
-			if (!go.activeSelf && go.GetComponent<ZENMETORContainerBase>() is ZENMETORContainerBase overlay && !(overlay is SceneBase))
+			if (go.GetComponent<AdditiveUIRoot>() is AdditiveUIRoot additive)
 			{
-				while (go.transform.childCount > 0)
-					Object.DestroyImmediate(go.transform.GetChild(0).gameObject);
-				Object.DestroyImmediate(overlay);
-				GameObject actual = new GameObject(go.name) { transform = { parent = go.transform } };
-				AdditiveUIActualRoot root = actual.AddComponent<AdditiveUIActualRoot>();
-				root.uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(actual, overlay.GetType()) };
-				go.AddComponent<AdditiveUIRoot>().uiElements.additiveUIActualRoot = root;
+				AdditiveUIActualRoot actual = additive.uiElements.additiveUIActualRoot;
+				string cls = AdditiveUIs.First(a => a.scene == go.name).cls;
+				actual.name = go.name;
+				actual.uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(actual.gameObject, typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == cls && typeof(ZENMETORContainerBase).IsAssignableFrom(t))) };
 			}
+			if (go.GetComponentInChildren<ItemAcquirePopup>(true) is ItemAcquirePopup acquire)
+				Host.AddComponent(acquire.itemAttributes.prefab, typeof(Coma.Game.GUI.RewardSlot));
+			foreach (ChargeVIPPopup vip in go.GetComponentsInChildren<ChargeVIPPopup>(true))
+				vip.attritbues.levelupDuration = 1f;
 			if (go.GetComponent<MessageBoxNew>() != null)
 				foreach (UIButton button in go.GetComponentsInChildren<UIButton>(true))
 					button.gameObject.AddComponent<UIEventTrigger>();
 			foreach (Transform owner in go.GetComponentsInChildren<Transform>(true))
 				foreach (var (name, path, components) in Parts)
 					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name))
-						Add(owner, path.Split('/', StringSplitOptions.RemoveEmptyEntries), components);
-			foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true))
-				foreach (FieldInfo f in mb.GetType().GetFields())
-					if (f.FieldType.IsArray && typeof(Component).IsAssignableFrom(f.FieldType.GetElementType()) && mb.transform.Find(f.Name) is Transform list)
 					{
-						Array items = Array.CreateInstance(f.FieldType.GetElementType(), list.childCount);
-						for (int i = 0; i < list.childCount; i++)
-							items.SetValue(list.GetChild(i).GetComponent(f.FieldType.GetElementType()), i);
-						f.SetValue(mb, items);
+						Transform at = owner;
+						foreach (string part in path.Split('/'))
+							at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
+						foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+							Host.AddComponent(at.gameObject, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
 					}
+			FillArrays(go);
 		}
 
-		// Adds the components at the path under an object, making the objects on the way; a part "1-3" stands for "1", "2" and "3".
-		static void Add(Transform at, string[] path, string components)
+		static void FillArrays(GameObject go)
 		{
-			if (path.Length == 0)
-			{
-				foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-					Host.AddComponent(at.gameObject, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
-				return;
-			}
-			string[] range = path[0].Split('-');
-			foreach (string part in range.Length == 2 && int.TryParse(range[0], out int first) && int.TryParse(range[1], out int last) ? Enumerable.Range(first, last - first + 1).Select(i => i.ToString()) : new[] { path[0] })
-				Add(at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform, path.Skip(1).ToArray(), components);
+			foreach (MonoBehaviour owner in go.GetComponentsInChildren<MonoBehaviour>(true))
+				foreach (var (name, field, count, components) in Arrays)
+					if (owner.GetType().Name == name && owner.GetType().GetField(field) is var f && f != null && ((Array)f.GetValue(owner)).Length == 0)
+					{
+						Type type = f.FieldType.GetElementType();
+						Array items = Array.CreateInstance(type, count);
+						for (int i = 0; i < count; i++)
+						{
+							GameObject item = owner.transform.Find(field + i)?.gameObject ?? new GameObject(field + i);
+							item.transform.SetParent(owner.transform, false);
+							items.SetValue(type == typeof(GameObject) ? item : item.GetComponent(type) ?? Host.AddComponent(item, type), i);
+							foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+								Host.AddComponent(item, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
+							FillArrays(item);
+						}
+						f.SetValue(owner, items);
+					}
 		}
 
 		// Runs one typed command; false on quit.

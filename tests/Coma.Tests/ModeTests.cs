@@ -56,8 +56,8 @@ namespace Coma.Tests
 			Command("wait 3");
 			Assert.Equal("MineJewelEnchant", Application.loadedLevelName);
 			Command("click MineJewelEnchant/towerButton");
-			Assert.Equal("01:00:00", Text("MineJewelEnchant/__UI_childUIs/HourChoice/__UI_MasterSendTypeArray/1/__UI_Label_Time"));
-			Command("click MineJewelEnchant/__UI_childUIs/HourChoice/__UI_Button_OK");
+			Assert.Equal("01:00:00", Text("MineJewelEnchant/__UI_childUIs0/__UI_MasterSendTypeArray0/__UI_Label_Time"));
+			Command("click MineJewelEnchant/__UI_childUIs0/__UI_Button_OK");
 			JArray args = (JArray)s.Sent("SendCharToMine")[0]["args"];
 			Assert.Equal(new[] { 1001, 1002 }, JArray.Parse(Encoding.UTF8.GetString(Convert.FromBase64String((string)args[0]))).ToObject<int[]>());
 			Assert.Equal(60, (int)args[1]);
@@ -149,16 +149,16 @@ namespace Coma.Tests
 			});
 			Mode(5);
 			Assert.Equal("WarriorPerform", Application.loadedLevelName);
-			const string slot = "WarriorPerform/Send/__UI_SendListItem/1/";
+			const string slot = "WarriorPerform/__UI_childUIs0/__UI_SendListItem0/";
 			Command("click " + slot + "__UI_Button_Friend_NotSelected");
-			Command("click WarriorPerform/__UI_childUIs/FriendSelect/__UI_ScrollView/__UI_ItemRenderer(Clone)");
-			Command("click WarriorPerform/__UI_childUIs/FriendSelect/__UI_Button_OK");
+			Command("click WarriorPerform/__UI_childUIs2/__UI_ScrollView/__UI_ItemRenderer(Clone)");
+			Command("click WarriorPerform/__UI_childUIs2/__UI_Button_OK");
 			Assert.Equal("[url=visit:7]Brann[/url]", Text(slot + "__UI_Label_FriendName"));
 			Command("click " + slot + "__UI_Button_Master_NotSelected");
 			Command("click WarriorPerform/selectMasterPrefab(Clone)/scrollView/__UI_ItemRenderer(Clone)");
 			Assert.Equal(Localization.Get("Master.Name.1001"), Text(slot + "__UI_Label_MasterName"));
 			Command("click " + slot + "Button_Send");
-			Command("click WarriorPerform/__UI_childUIs/HourChoice/__UI_Button_OK");
+			Command("click WarriorPerform/__UI_childUIs3/__UI_Button_OK");
 			Assert.Equal(new[] { 7, 1001, 1, 1 }, s.Sent("SendWarriorPerform")[0]["args"].ToObject<int[]>());
 			Assert.Equal(Coma.OutGame.WarriorPerform.WarriorPerformSlotStatus.AfterSendAndBeforeCancel, Coma.OutGame.WarriorPerform.WarriorPerformGlobals.GetStatusAt(0));
 		}
