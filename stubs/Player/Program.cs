@@ -14,7 +14,16 @@ namespace Player
 	public static class Program
 	{
 		// Prefabs whose component is not named after the path's last part.
-		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup") };
+		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup"), ("Game/Lobby/Master*", "LobbyMaster"), ("UI/Common/CombatPower", "CBPNotification") };
+		// Scenes whose class is not named after them.
+		static readonly (string scene, string cls)[] Scenes = { ("MineJewelEnchant", "Mine") };
+		// Additive scenes: an AdditiveUIRoot whose actual root, named after the scene, holds the pop-up that it lists.
+		static readonly (string scene, string cls)[] Additive =
+		{
+			("Mail", "Mail"), ("Attendance", "Attendance"), ("Event", "EventMain"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
+			("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"), ("ItemAcquire", "ItemAcquirePopup"), ("MasterMemories", "PopupMasterMemories"),
+			("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"),
+		};
 
 		public static int Main(string[] args)
 		{
@@ -39,25 +48,37 @@ namespace Player
 			return 0;
 		}
 
-		// What the player sets before the first scene: the dev server address, where PlayerPrefs are written, the prefab names.
+		// What the player sets before the first scene: the dev server address, where PlayerPrefs are written (and the
+		// saved data and language read from them, as the boot scene reads them), the prefab and scene names.
 		public static void Start(string serverAddress, string writeFolder)
 		{
 			Host.Settings["com.bratabex.cmm.DevDummySDK.GetServerAddress"] = serverAddress;
 			Host.WriteFolder = Directory.CreateDirectory(writeFolder).FullName;
+			SaveData.LoadAll();
+			Localization.language = SaveData.option.language;
 			foreach (var (path, cls) in Prefabs)
 				Host.PrefabClasses[path] = cls;
+			foreach (var (scene, cls) in Scenes)
+				Host.SceneClasses[scene] = cls;
+			foreach (var (scene, _) in Additive)
+				Host.SceneClasses[scene] = "AdditiveUIRoot";
 			Host.Building = Building;
 		}
 
 		// Objects that the scenes and prefabs hold and their code reaches by path: the owner (a component's class or a
-		// prefab's name), the path under it, the components there.
+		// prefab's name), the path under it ("" for itself), the components there.
 		static readonly (string owner, string path, string components)[] Parts =
 		{
 			("Lobby", "TopBar/AccountInfo/GaugeFrame/nickname", "UILabel"),
 			("Lobby", "TopBar/AccountInfo/level", "UILabel"),
 			("Lobby", "BottomBar/GameCenter", "UISprite"),
+			("Lobby", "masterLabelPrefab", "MasterLabel"),
 			("Lobby", "BottomBar/LeftTab/Core", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Property", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Rune", "LevelLimitter"),
-			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
+			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle UIButton"), ("Chat", "", "TweenPosition"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
+			("AccountInfoPopup", "NickName", "UILabel"), ("AccountInfoPopup", "BasicInfo/Level", "UILabel"), ("AccountInfoPopup", "BasicInfo/Exp/gauge", "UISprite"),
+			("AccountInfoPopup", "Wealth/ActionPoint/ChargeTime", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint/ChargeTime", "UILabel"),
+			("AccountInfoPopup", "Wealth/ActionPoint", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint", "UILabel"),
+			("AccountLevelup", "LevelUP", "UILabel"),
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
 		};
@@ -75,6 +96,17 @@ namespace Player
 			}
 			if (go.GetComponent<Splash>() is Splash splash)
 				splash.localization = Resources.Load<TextAsset>("Localization");
+			if (go.GetComponent<AdditiveUIRoot>() is AdditiveUIRoot additive && Additive.Any(a => a.scene == go.name))
+			{
+				AdditiveUIActualRoot actual = additive.uiElements.additiveUIActualRoot;
+				actual.name = go.name;
+				actual.uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(actual.gameObject, Class(Additive.First(a => a.scene == go.name).cls)) };
+			}
+			foreach (AccountInfoPopup info in go.GetComponentsInChildren<AccountInfoPopup>(true))
+			{
+				info.nicknameChangePopup.nicknameChangeConfirm = info.nicknameChangeConfirm;
+				info.nicknameChangeConfirm.nicknameChangePopup = info.nicknameChangePopup;
+			}
 			if (go.GetComponent<MessageBoxNew>() != null)
 				foreach (UIButton button in go.GetComponentsInChildren<UIButton>(true))
 					button.gameObject.AddComponent<UIEventTrigger>();
@@ -83,12 +115,15 @@ namespace Player
 					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name))
 					{
 						Transform at = owner;
-						foreach (string part in path.Split('/'))
+						foreach (string part in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
 							at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
 						foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-							Host.AddComponent(at.gameObject, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
+							Host.AddComponent(at.gameObject, Class(component));
 					}
 		}
+
+		// An NGUI or project class by its short name.
+		static Type Class(string name) => typeof(UILabel).Assembly.GetType(name) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
 
 		// Runs one typed command; false on quit.
 		public static bool Command(string line)

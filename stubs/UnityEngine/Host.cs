@@ -20,7 +20,7 @@ namespace UnityEngine
 		public static float FrameSeconds { get; set; } = 1f / 30f;
 		// Scene name to the short name of the MonoBehaviour class that a loaded scene holds, where they differ.
 		public static readonly Dictionary<string, string> SceneClasses = new Dictionary<string, string> { { "Patch", "PatchScene" } };
-		// Prefab path to the short name of the component its object holds, where it is not the path's last part.
+		// Prefab path (or path prefix ending in '*') to the short name of the component its object holds, where it is not the path's last part.
 		public static readonly Dictionary<string, string> PrefabClasses = new Dictionary<string, string>();
 		// Called with each scene and prefab object as it is built, before it wakes: adds what it holds beyond its class's inspector references.
 		public static Action<GameObject> Building;
@@ -44,6 +44,7 @@ namespace UnityEngine
 		static readonly object Skip = new object();
 		internal static string loadedLevel = "";
 		static int tick;
+		static bool inFrame;
 		const int Fixed = 0, Update = 1, EndOfFrame = 2;
 
 		internal class Invocation
@@ -124,6 +125,7 @@ namespace UnityEngine
 			// Downloads finish by the next frame, so runs repeat exactly.
 			Task.WaitAll(downloads.ToArray());
 			downloads.Clear();
+			inFrame = true;
 			Time.frameCount++;
 			Time.deltaTime = FrameSeconds * Time.timeScale;
 			Time.now += Time.deltaTime;
@@ -155,6 +157,7 @@ namespace UnityEngine
 			var queued = loads.ToList();
 			loads.Clear();
 			queued.ForEach(l => Load(l.scene, l.additive, l.operation));
+			inFrame = false;
 		}
 
 		static List<MonoBehaviour> Behaviours() => objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
@@ -323,7 +326,8 @@ namespace UnityEngine
 				return;
 			}
 			object wait = co.routine.Current;
-			co.frame = Time.frameCount;
+			// What runs between frames (a tap, a typed line) belongs to the next frame.
+			co.frame = Time.frameCount + (inFrame ? 0 : 1);
 			co.tick = tick;
 			if (wait is WaitForSeconds seconds)
 				co.resumeAt = Time.now + seconds.seconds;
@@ -583,7 +587,8 @@ namespace UnityEngine
 				return null;
 			else if (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type))
 			{
-				Type cls = FindClass(PrefabClasses.TryGetValue(path, out string mapped) ? mapped : last);
+				string mapped = PrefabClasses.TryGetValue(path, out string exact) ? exact : PrefabClasses.FirstOrDefault(p => p.Key.EndsWith("*") && path.StartsWith(p.Key.TrimEnd('*'))).Value;
+				Type cls = FindClass(mapped ?? last);
 				GameObject prefab = Build(last, cls, true);
 				asset = type.IsAssignableFrom(typeof(GameObject)) ? prefab : prefab.GetComponent(type);
 			}

@@ -1,0 +1,88 @@
+using System.Linq;
+using Coma.Data;
+using CommonDataClass;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Coma.Tests
+{
+	// The lobby and its always-on services, reached as the user reaches them from the lobby.
+	public class LobbyTests
+	{
+		// An account of level 20 (every slot open) with Kael in the first team slot and Lune owned.
+		static void Heroes(JObject r)
+		{
+			((JObject)r["GetMyAccountInfo"]["account_info"]).Merge(JObject.Parse("{ lv: 20, property: '44400000000000000000', team_slot1: 1001 }"));
+			r["GetCharacterList"] = JObject.Parse("{ char_list: [ { sid: 1001, lv: 1, star_grade: 1 }, { sid: 1002, lv: 5, star_grade: 2 } ] }");
+		}
+
+		static string Label(string path) => Host.Find(path).GetComponent<UILabel>().text;
+
+		[Fact]
+		public void LobbyButtonsOpenTheirScreens()
+		{
+			using var s = new Session(Heroes);
+			Assert.NotNull(Host.Find("Theme1/MyCharacters/1/Master1001"));
+			Assert.Equal("Kael", Label("Lobby/masterLabelPrefab(Clone)/nameLabel"));
+			foreach (string popup in new[] { "Mail", "Attendance", "Event", "EventNDay" })
+			{
+				Player.Program.Command("click Lobby/On" + popup + "Button");
+				Assert.NotNull(Host.Find("Lobby/" + popup));
+			}
+			foreach (var (button, scene) in new[] { ("OnCoreClick", "CoreSystem"), ("OnPropertyButton", "Property"), ("OnRuneButton", "Rune"),
+				("OnMastersButton", "MasterInfo"), ("OnMissionButton", "Mission"), ("OnFriendButton", "Friend"), ("OnStoreButton", "Store"),
+				("OnContentRankingButton", "ContentRanking"), ("OnGuildButton", "Guild"), ("OnMineButton", "MineJewelEnchant"),
+				("OnAdventureButton", "SelectChapter"), ("OnOADButton", "OAD"), ("OnPvpButton", "SelectGameMode") })
+			{
+				Player.Program.Command("click Lobby/" + button);
+				Assert.Equal(scene, Application.loadedLevelName);
+				SceneBase.DoChangeScene("Lobby");
+				Player.Program.Command("wait 1");
+			}
+		}
+
+		// Battles and the hex defence need a deployed hero, the hex defence also its level.
+		[Fact]
+		public void LobbyKeepsBattlesClosedWithoutAHero()
+		{
+			using var s = new Session();
+			foreach (string button in new[] { "OnAdventureButton", "OnOADButton", "OnPvpButton" })
+				Player.Program.Command("click Lobby/" + button);
+			Assert.Equal("Lobby", Application.loadedLevelName);
+		}
+
+		// A reply that raises the level and puts Lune in the team: the level-up pop-up and the combat-power toast.
+		[Fact]
+		public void AccountLevelUpAndCombatPowerShow()
+		{
+			using var s = new Session(r =>
+			{
+				Heroes(r);
+				r["CheckGlobalBaseDatePast"]["account_info"] = JObject.Parse("{ lv: 21, team_slot2: 1002 }");
+			});
+			Assert.Equal("Lv.21", Label("Lobby/AccountLevelUP(Clone)/LevelUP"));
+			Assert.Equal(DataManager.Instance.accountInfo.CalcCombatPower().ToString("N0"), Label("Lobby/CombatPower(Clone)/label"));
+			Player.Program.Command("click Lobby/OnAccountInfoClick");
+			Assert.Equal("21", Label("Lobby/accountInfoPopup/BasicInfo/Level"));
+		}
+
+		// The new name goes base64-encoded; the server's name is shown. A name equal to the current one is refused.
+		[Fact]
+		public void NicknameChangeRenamesTheAccount()
+		{
+			using var s = new Session(r => r["ChangeAccountNickname"] = JObject.Parse("{ new_nickname: 'Brann' }"));
+			string popup = "Lobby/accountInfoPopup/nicknameChangePopup";
+			foreach (string command in new[] { "click Lobby/OnAccountInfoClick", "click Lobby/accountInfoPopup/OnClickNicknameChnage", "type " + popup + "/nicknameInput Aria", "click " + popup + "/OnChangeInput" })
+				Player.Program.Command(command);
+			Assert.False(Host.Find(popup + "/okButton").GetComponent<UIButton>().isEnabled);
+			foreach (string command in new[] { "click " + popup + "/OnClickCancel", "click Lobby/accountInfoPopup/OnClickNicknameChnage",
+				"type " + popup + "/nicknameInput Brann", "click " + popup + "/OnChangeInput", "click " + popup + "/OnClickOK",
+				"click Lobby/accountInfoPopup/nicknameChangeConfirm/OnClickOK" })
+				Player.Program.Command(command);
+			Assert.Equal("QnJhbm4=", (string)s.Sent("ChangeAccountNickname").Single()["args"][0]);
+			Assert.Equal("Brann", Label("Lobby/TopBar/AccountInfo/GaugeFrame/nickname"));
+			Assert.False(Host.Find(popup).activeSelf);
+		}
+	}
+}
