@@ -14,16 +14,14 @@ namespace Player
 	public static class Program
 	{
 		// Prefabs whose component is not named after the path's last part.
-		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup"), ("Game/Lobby/Master*", "LobbyMaster"), ("UI/Common/CombatPower", "CBPNotification") };
+		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup"), ("Game/Lobby/Master*", "LobbyMaster"),
+			("UI/Common/CombatPower", "CBPNotification") };
 		// Scenes whose class is not named after them.
 		static readonly (string scene, string cls)[] Scenes = { ("MineJewelEnchant", "Mine") };
-		// Additive scenes: an AdditiveUIRoot whose actual root, named after the scene, holds the pop-up that it lists.
-		static readonly (string scene, string cls)[] Additive =
-		{
-			("Mail", "Mail"), ("Attendance", "Attendance"), ("Event", "EventMain"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
-			("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"), ("ItemAcquire", "ItemAcquirePopup"), ("MasterMemories", "PopupMasterMemories"),
-			("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"),
-		};
+		// Additive UI scenes and their popup's class: the scene holds an AdditiveUIRoot whose actual root holds the popup.
+		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
+			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup"), ("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"),
+			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide") };
 
 		public static int Main(string[] args)
 		{
@@ -60,8 +58,8 @@ namespace Player
 				Host.PrefabClasses[path] = cls;
 			foreach (var (scene, cls) in Scenes)
 				Host.SceneClasses[scene] = cls;
-			foreach (var (scene, _) in Additive)
-				Host.SceneClasses[scene] = "AdditiveUIRoot";
+			foreach (var (scene, _) in AdditiveUIs)
+				Host.SceneClasses[scene] = nameof(AdditiveUIRoot);
 			Host.Building = Building;
 		}
 
@@ -81,11 +79,20 @@ namespace Player
 			("AccountLevelup", "LevelUP", "UILabel"),
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
+			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"), ("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
+		};
+
+		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements (children
+		// named after the field and their index, each holding the element's class and these components).
+		static readonly (string owner, string field, int count, string components)[] Arrays =
+		{
+			("Mail", "__UI_RewardSlot", 5, ""),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
 		// UIRoot, and the UIManager prefab comes with it where none runs yet (as SceneManager brings it to a stage);
-		// Splash holds the localization text; the message box's buttons carry the UIEventTrigger it hangs its handlers on.
+		// Splash holds the localization text; an additive UI scene's actual root is its popup; the message box's buttons
+		// carry the UIEventTrigger it hangs its handlers on.
 		static void Building(GameObject go)
 		{
 			if (go.GetComponent<SceneBase>() != null)
@@ -96,12 +103,17 @@ namespace Player
 			}
 			if (go.GetComponent<Splash>() is Splash splash)
 				splash.localization = Resources.Load<TextAsset>("Localization");
-			if (go.GetComponent<AdditiveUIRoot>() is AdditiveUIRoot additive && Additive.Any(a => a.scene == go.name))
+			if (go.GetComponent<AdditiveUIRoot>() is AdditiveUIRoot additive)
 			{
 				AdditiveUIActualRoot actual = additive.uiElements.additiveUIActualRoot;
+				string cls = AdditiveUIs.First(a => a.scene == go.name).cls;
 				actual.name = go.name;
-				actual.uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(actual.gameObject, Class(Additive.First(a => a.scene == go.name).cls)) };
+				actual.uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(actual.gameObject, typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == cls && typeof(ZENMETORContainerBase).IsAssignableFrom(t))) };
 			}
+			if (go.GetComponentInChildren<ItemAcquirePopup>(true) is ItemAcquirePopup acquire)
+				Host.AddComponent(acquire.itemAttributes.prefab, typeof(Coma.Game.GUI.RewardSlot));
+			foreach (ChargeVIPPopup vip in go.GetComponentsInChildren<ChargeVIPPopup>(true))
+				vip.attritbues.levelupDuration = 1f;
 			foreach (AccountInfoPopup info in go.GetComponentsInChildren<AccountInfoPopup>(true))
 			{
 				info.nicknameChangePopup.nicknameChangeConfirm = info.nicknameChangeConfirm;
@@ -118,12 +130,31 @@ namespace Player
 						foreach (string part in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
 							at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
 						foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-							Host.AddComponent(at.gameObject, Class(component));
+							Host.AddComponent(at.gameObject, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
 					}
+			FillArrays(go);
 		}
 
-		// An NGUI or project class by its short name.
-		static Type Class(string name) => typeof(UILabel).Assembly.GetType(name) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
+		static void FillArrays(GameObject go)
+		{
+			foreach (MonoBehaviour owner in go.GetComponentsInChildren<MonoBehaviour>(true))
+				foreach (var (name, field, count, components) in Arrays)
+					if (owner.GetType().Name == name && owner.GetType().GetField(field) is var f && f != null && ((Array)f.GetValue(owner)).Length == 0)
+					{
+						Type type = f.FieldType.GetElementType();
+						Array items = Array.CreateInstance(type, count);
+						for (int i = 0; i < count; i++)
+						{
+							GameObject item = new GameObject(field + i);
+							item.transform.SetParent(owner.transform, false);
+							items.SetValue(type == typeof(GameObject) ? item : Host.AddComponent(item, type), i);
+							foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+								Host.AddComponent(item, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
+							FillArrays(item);
+						}
+						f.SetValue(owner, items);
+					}
+		}
 
 		// Runs one typed command; false on quit.
 		public static bool Command(string line)
