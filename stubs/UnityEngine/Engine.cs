@@ -316,7 +316,8 @@ namespace UnityEngine
 
 	public class TooltipAttribute : PropertyAttribute
 	{
-		public TooltipAttribute(string tooltip) { }
+		public readonly string tooltip;
+		public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
 	}
 
 	public class RangeAttribute : PropertyAttribute

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -412,31 +413,26 @@ namespace UnityEngine
 		}
 
 		// Inspector references of GameObject or Component types get new child objects holding that type,
-		// named after the field; arrays and lists are left empty, [Serializable] values are filled in turn.
+		// named after the field; an array of them whose tooltip gives its count ("(5개)") gets that many,
+		// named after the field and index; other arrays and lists are left empty, [Serializable] values are filled in turn.
 		static void Fill(object target, Transform owner, int depth, List<Type> chain)
 		{
 			foreach (FieldInfo f in Fields(target.GetType()))
 			{
 				Type t = f.FieldType;
 				object value = f.GetValue(target);
-				if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && !chain.Contains(t))
+				if (Reference(t, chain))
 				{
 					if (value is not null)
 						continue;
-					GameObject child = new GameObject(f.Name) { asset = owner.gameObject.asset };
-					child.transform.SetParent(owner, false);
-					if (t == typeof(GameObject))
-						value = child;
-					else if (t == typeof(Transform))
-						value = child.transform;
-					else
-					{
-						Component c = child.AddComponent(t);
-						chain.Add(t);
-						Fill(c, child.transform, depth + 1, chain);
-						chain.Remove(t);
-						value = c;
-					}
+					value = Child(f.Name, t, owner, depth, chain);
+				}
+				else if (value is null && t.IsArray && Reference(t.GetElementType(), chain) && Count(f) > 0)
+				{
+					var array = Array.CreateInstance(t.GetElementType(), Count(f));
+					for (int i = 0; i < array.Length; i++)
+						array.SetValue(Child(f.Name + i, t.GetElementType(), owner, depth, chain), i);
+					value = array;
 				}
 				else if (value is null && (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
 					value = t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t);
@@ -451,6 +447,27 @@ namespace UnityEngine
 					continue;
 				f.SetValue(target, value);
 			}
+		}
+
+		// The count an array's tooltip gives ("보상 슬롯 (5개)"; the largest where it names several), else 0.
+		static int Count(FieldInfo f) => Regex.Matches(f.GetCustomAttribute<TooltipAttribute>()?.tooltip ?? "", @"(\d+) *개").Select(m => int.Parse(m.Groups[1].Value)).DefaultIfEmpty(0).Max();
+
+		static bool Reference(Type t, List<Type> chain) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && !chain.Contains(t);
+
+		// A new child object of the owner, named so, for a reference of this type: the object, its transform or a component on it with its own references filled.
+		static object Child(string name, Type t, Transform owner, int depth, List<Type> chain)
+		{
+			GameObject child = new GameObject(name) { asset = owner.gameObject.asset };
+			child.transform.SetParent(owner, false);
+			if (t == typeof(GameObject))
+				return child;
+			if (t == typeof(Transform))
+				return child.transform;
+			Component c = child.AddComponent(t);
+			chain.Add(t);
+			Fill(c, child.transform, depth + 1, chain);
+			chain.Remove(t);
+			return c;
 		}
 
 		static bool Serializable(Type t) => (t.IsDefined(typeof(SerializableAttribute), false) || t == typeof(AnimationCurve)) && !t.IsAbstract && !t.IsGenericType

@@ -30,6 +30,12 @@ namespace Coma.Tests
 			Host.Reset();
 			EventManager.Clear();
 			ForgetManagers();
+			// What a new run starts with: no saved login, no publisher SDK, no event settings or records.
+			SaveData.info = new UserInfo();
+			typeof(PublisherSDK).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			Coma.OutGame.Event.EventGlobals.allEventData = new Coma.OutGame.Event.AllEventData();
+			Coma.OutGame.EventNDay.EventNDayGlobals.data = new Coma.OutGame.EventNDay.EventNDayData();
+			Coma.OutGame.EventFirstCharge.EventFirstChargeGlobals.data = new Coma.OutGame.EventFirstCharge.EventFirstChargeData();
 			GameTable.Instance.Reset();
 			GameTable.Instance.Load();
 		}
