@@ -16,7 +16,8 @@ namespace Player
 		// Prefabs whose component is not named after the path's last part.
 		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup") };
 		// Additive UI scenes and their popup's class: the scene holds an AdditiveUIRoot whose actual root holds the popup.
-		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge") };
+		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
+			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup") };
 
 		public static int Main(string[] args)
 		{
@@ -64,6 +65,14 @@ namespace Player
 			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
+			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"), ("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
+		};
+
+		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements (children
+		// named after the field and their index, each holding the element's class and these components).
+		static readonly (string owner, string field, int count, string components)[] Arrays =
+		{
+			("Mail", "__UI_RewardSlot", 5, ""),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
@@ -87,6 +96,10 @@ namespace Player
 				actual.name = go.name;
 				actual.uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(actual.gameObject, typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == cls && typeof(ZENMETORContainerBase).IsAssignableFrom(t))) };
 			}
+			if (go.GetComponentInChildren<ItemAcquirePopup>(true) is ItemAcquirePopup acquire)
+				Host.AddComponent(acquire.itemAttributes.prefab, typeof(Coma.Game.GUI.RewardSlot));
+			foreach (ChargeVIPPopup vip in go.GetComponentsInChildren<ChargeVIPPopup>(true))
+				vip.attritbues.levelupDuration = 1f;
 			if (go.GetComponent<MessageBoxNew>() != null)
 				foreach (UIButton button in go.GetComponentsInChildren<UIButton>(true))
 					button.gameObject.AddComponent<UIEventTrigger>();
@@ -99,6 +112,28 @@ namespace Player
 							at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
 						foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
 							Host.AddComponent(at.gameObject, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
+					}
+			FillArrays(go);
+		}
+
+		static void FillArrays(GameObject go)
+		{
+			foreach (MonoBehaviour owner in go.GetComponentsInChildren<MonoBehaviour>(true))
+				foreach (var (name, field, count, components) in Arrays)
+					if (owner.GetType().Name == name && owner.GetType().GetField(field) is var f && f != null && ((Array)f.GetValue(owner)).Length == 0)
+					{
+						Type type = f.FieldType.GetElementType();
+						Array items = Array.CreateInstance(type, count);
+						for (int i = 0; i < count; i++)
+						{
+							GameObject item = new GameObject(field + i);
+							item.transform.SetParent(owner.transform, false);
+							items.SetValue(type == typeof(GameObject) ? item : Host.AddComponent(item, type), i);
+							foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+								Host.AddComponent(item, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
+							FillArrays(item);
+						}
+						f.SetValue(owner, items);
 					}
 		}
 
