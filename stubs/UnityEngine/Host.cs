@@ -21,7 +21,7 @@ namespace UnityEngine
 		public static float FrameSeconds { get; set; } = 1f / 30f;
 		// Scene name to the short name of the MonoBehaviour class that a loaded scene holds, where they differ.
 		public static readonly Dictionary<string, string> SceneClasses = new Dictionary<string, string> { { "Patch", "PatchScene" } };
-		// Prefab path to the short name of the component its object holds, where it is not the path's last part.
+		// Prefab path (or path prefix ending in '*') to the short name of the component its object holds, where it is not the path's last part.
 		public static readonly Dictionary<string, string> PrefabClasses = new Dictionary<string, string>();
 		// Called with each scene and prefab object as it is built, before it wakes: adds what it holds beyond its class's inspector references.
 		public static Action<GameObject> Building;
@@ -604,7 +604,8 @@ namespace UnityEngine
 				return null;
 			else if (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type))
 			{
-				Type cls = FindClass(PrefabClasses.TryGetValue(path, out string mapped) ? mapped : last);
+				string mapped = PrefabClasses.TryGetValue(path, out string exact) ? exact : PrefabClasses.FirstOrDefault(p => p.Key.EndsWith("*") && path.StartsWith(p.Key.TrimEnd('*'))).Value;
+				Type cls = FindClass(mapped ?? last);
 				GameObject prefab = Build(last, cls, true);
 				asset = type.IsAssignableFrom(typeof(GameObject)) ? prefab : prefab.GetComponent(type);
 			}
