@@ -14,7 +14,14 @@ namespace Player
 	public static class Program
 	{
 		// Prefabs whose component is not named after the path's last part.
-		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup") };
+		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup"), ("Game/Lobby/Master*", "LobbyMaster"),
+			("UI/Common/CombatPower", "CBPNotification") };
+		// Scenes whose class is not named after them.
+		static readonly (string scene, string cls)[] Scenes = { ("MineJewelEnchant", "Mine") };
+		// Additive UI scenes and their popup's class: the scene holds an AdditiveUIRoot whose actual root holds the popup.
+		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
+			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup"), ("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"),
+			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"), ("WarriorPerformNotification", "WarriorPerformNotification") };
 
 		public static int Main(string[] args)
 		{
@@ -39,32 +46,66 @@ namespace Player
 			return 0;
 		}
 
-		// What the player sets before the first scene: the dev server address, where PlayerPrefs are written, the prefab names.
+		// What the player sets before the first scene: the dev server address, where PlayerPrefs are written (and the
+		// saved data and language read from them, as the boot scene reads them), the prefab and scene names.
 		public static void Start(string serverAddress, string writeFolder)
 		{
 			Host.Settings["com.bratabex.cmm.DevDummySDK.GetServerAddress"] = serverAddress;
 			Host.WriteFolder = Directory.CreateDirectory(writeFolder).FullName;
+			SaveData.LoadAll();
+			Localization.language = SaveData.option.language;
 			foreach (var (path, cls) in Prefabs)
 				Host.PrefabClasses[path] = cls;
+			foreach (var (scene, cls) in Scenes)
+				Host.SceneClasses[scene] = cls;
+			foreach (var (scene, _) in AdditiveUIs)
+				Host.SceneClasses[scene] = nameof(AdditiveUIRoot);
 			Host.Building = Building;
 		}
 
 		// Objects that the scenes and prefabs hold and their code reaches by path: the owner (a component's class or a
-		// prefab's name), the path under it, the components there.
+		// prefab's name), the path under it ("" for itself), the components there.
 		static readonly (string owner, string path, string components)[] Parts =
 		{
 			("Lobby", "TopBar/AccountInfo/GaugeFrame/nickname", "UILabel"),
 			("Lobby", "TopBar/AccountInfo/level", "UILabel"),
 			("Lobby", "BottomBar/GameCenter", "UISprite"),
+			("Lobby", "masterLabelPrefab", "MasterLabel"),
 			("Lobby", "BottomBar/LeftTab/Core", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Property", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Rune", "LevelLimitter"),
-			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
+			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle UIButton"), ("Chat", "", "TweenPosition"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
+			("AccountInfoPopup", "NickName", "UILabel"), ("AccountInfoPopup", "BasicInfo/Level", "UILabel"), ("AccountInfoPopup", "BasicInfo/Exp/gauge", "UISprite"),
+			("AccountInfoPopup", "Wealth/ActionPoint/ChargeTime", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint/ChargeTime", "UILabel"),
+			("AccountInfoPopup", "Wealth/ActionPoint", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint", "UILabel"),
+			("AccountLevelup", "LevelUP", "UILabel"),
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
+			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"), ("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
+			("SelectGameMode", "GameModeList/scrollview", "UIScrollView"), ("SelectGameMode", "modeItemPrefab", "UIButton"), ("SelectGameMode", "modeItemPrefab/restrictionLevel/label", "UILabel"),
+			("SelectGameMode", "modeItemPrefab/ModeText", "UILabel"), ("SelectGameMode", "modeItemPrefab/ModeDesc", "UILabel"),
+			("Mine", "__UI_childUIs0", "Coma.OutGame.Mine.HourChoice"), ("Mine", "line/1", ""), ("Mine", "line/2", ""), ("Mine", "deployMasterPrefab", "Coma.OutGame.Mine.Miner"),
+			("MineInfoPopup", "scrollview/__UI_ItemRenderer/Giveup", "UIButton"), ("MineInfoPopup", "scrollview/__UI_ItemRenderer/Fast", "UIButton"),
+			("MineResultPopup", "scrollview/__UI_ItemRenderer/0", "RewardSlot"), ("MineResultPopup", "scrollview/__UI_ItemRenderer/1", "RewardSlot"), ("MineResultPopup", "scrollview/__UI_ItemRenderer/2", "RewardSlot"),
+			("WarriorPerform", "__UI_childUIs0", "Send"), ("WarriorPerform", "__UI_childUIs0/__UI_LockedCash", "UIButton"),
+			("WarriorPerform", "__UI_childUIs1", "Receive"), ("WarriorPerform", "__UI_childUIs1/__UI_ScrollView/__UI_ItemRenderer", "ReceiveListItem"),
+			("WarriorPerform", "__UI_childUIs2", "FriendSelect"), ("WarriorPerform", "__UI_childUIs2/__UI_ScrollView/__UI_ItemRenderer", "FriendSelectListItem"),
+			("WarriorPerform", "__UI_childUIs3", "Coma.OutGame.WarriorPerform.HourChoice"),
+			("WarriorPerform", "selectMasterPrefab", "SelectMasterPopup"), ("WarriorPerform", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
+		};
+
+		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements (children
+		// named after the field and their index, each holding the element's class and these components; a child of that
+		// name that Parts adds is the element).
+		static readonly (string owner, string field, int count, string components)[] Arrays =
+		{
+			("Mail", "__UI_RewardSlot", 5, ""),
+			("Mine", "__UI_childUIs", 1, ""), ("HourChoice", "__UI_MasterSendTypeArray", 3, ""), ("HourChoiceItem", "__UI_RewardSlot", 3, ""),
+			("WarriorPerform", "__UI_childUIs", 4, ""), ("Send", "__UI_SendListItem", 3, ""),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
 		// UIRoot, and the UIManager prefab comes with it where none runs yet (as SceneManager brings it to a stage);
-		// Splash holds the localization text; the message box's buttons carry the UIEventTrigger it hangs its handlers on.
+		// Splash holds the localization text; an additive UI scene's actual root is its popup; the message box's buttons
+		// carry the UIEventTrigger it hangs its handlers on.
 		static void Building(GameObject go)
 		{
 			if (go.GetComponent<SceneBase>() != null)
@@ -75,6 +116,22 @@ namespace Player
 			}
 			if (go.GetComponent<Splash>() is Splash splash)
 				splash.localization = Resources.Load<TextAsset>("Localization");
+			if (go.GetComponent<AdditiveUIRoot>() is AdditiveUIRoot additive)
+			{
+				AdditiveUIActualRoot actual = additive.uiElements.additiveUIActualRoot;
+				string cls = AdditiveUIs.First(a => a.scene == go.name).cls;
+				actual.name = go.name;
+				actual.uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(actual.gameObject, typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == cls && typeof(ZENMETORContainerBase).IsAssignableFrom(t))) };
+			}
+			if (go.GetComponentInChildren<ItemAcquirePopup>(true) is ItemAcquirePopup acquire)
+				Host.AddComponent(acquire.itemAttributes.prefab, typeof(Coma.Game.GUI.RewardSlot));
+			foreach (ChargeVIPPopup vip in go.GetComponentsInChildren<ChargeVIPPopup>(true))
+				vip.attritbues.levelupDuration = 1f;
+			foreach (AccountInfoPopup info in go.GetComponentsInChildren<AccountInfoPopup>(true))
+			{
+				info.nicknameChangePopup.nicknameChangeConfirm = info.nicknameChangeConfirm;
+				info.nicknameChangeConfirm.nicknameChangePopup = info.nicknameChangePopup;
+			}
 			if (go.GetComponent<MessageBoxNew>() != null)
 				foreach (UIButton button in go.GetComponentsInChildren<UIButton>(true))
 					button.gameObject.AddComponent<UIEventTrigger>();
@@ -83,10 +140,32 @@ namespace Player
 					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name))
 					{
 						Transform at = owner;
-						foreach (string part in path.Split('/'))
+						foreach (string part in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
 							at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
 						foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-							Host.AddComponent(at.gameObject, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
+							Host.AddComponent(at.gameObject, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
+					}
+			FillArrays(go);
+		}
+
+		static void FillArrays(GameObject go)
+		{
+			foreach (MonoBehaviour owner in go.GetComponentsInChildren<MonoBehaviour>(true))
+				foreach (var (name, field, count, components) in Arrays)
+					if (owner.GetType().Name == name && owner.GetType().GetField(field) is var f && f != null && ((Array)f.GetValue(owner)).Length == 0)
+					{
+						Type type = f.FieldType.GetElementType();
+						Array items = Array.CreateInstance(type, count);
+						for (int i = 0; i < count; i++)
+						{
+							GameObject item = owner.transform.Find(field + i)?.gameObject ?? new GameObject(field + i);
+							item.transform.SetParent(owner.transform, false);
+							items.SetValue(type == typeof(GameObject) ? item : item.GetComponent(type) ?? Host.AddComponent(item, type), i);
+							foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+								Host.AddComponent(item, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
+							FillArrays(item);
+						}
+						f.SetValue(owner, items);
 					}
 		}
 

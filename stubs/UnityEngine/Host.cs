@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -20,7 +21,7 @@ namespace UnityEngine
 		public static float FrameSeconds { get; set; } = 1f / 30f;
 		// Scene name to the short name of the MonoBehaviour class that a loaded scene holds, where they differ.
 		public static readonly Dictionary<string, string> SceneClasses = new Dictionary<string, string> { { "Patch", "PatchScene" } };
-		// Prefab path to the short name of the component its object holds, where it is not the path's last part.
+		// Prefab path (or path prefix ending in '*') to the short name of the component its object holds, where it is not the path's last part.
 		public static readonly Dictionary<string, string> PrefabClasses = new Dictionary<string, string>();
 		// Called with each scene and prefab object as it is built, before it wakes: adds what it holds beyond its class's inspector references.
 		public static Action<GameObject> Building;
@@ -44,6 +45,8 @@ namespace UnityEngine
 		static readonly object Skip = new object();
 		internal static string loadedLevel = "";
 		static int tick;
+		// False between frames, where the player's taps and typing come in: what starts then belongs to the next frame.
+		static bool framing;
 		const int Fixed = 0, Update = 1, EndOfFrame = 2;
 
 		internal class Invocation
@@ -124,6 +127,7 @@ namespace UnityEngine
 			// Downloads finish by the next frame, so runs repeat exactly.
 			Task.WaitAll(downloads.ToArray());
 			downloads.Clear();
+			framing = true;
 			Time.frameCount++;
 			Time.deltaTime = FrameSeconds * Time.timeScale;
 			Time.now += Time.deltaTime;
@@ -155,6 +159,7 @@ namespace UnityEngine
 			var queued = loads.ToList();
 			loads.Clear();
 			queued.ForEach(l => Load(l.scene, l.additive, l.operation));
+			framing = false;
 		}
 
 		static List<MonoBehaviour> Behaviours() => objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
@@ -323,7 +328,7 @@ namespace UnityEngine
 				return;
 			}
 			object wait = co.routine.Current;
-			co.frame = Time.frameCount;
+			co.frame = framing ? Time.frameCount : Time.frameCount + 1;
 			co.tick = tick;
 			if (wait is WaitForSeconds seconds)
 				co.resumeAt = Time.now + seconds.seconds;
@@ -408,31 +413,26 @@ namespace UnityEngine
 		}
 
 		// Inspector references of GameObject or Component types get new child objects holding that type,
-		// named after the field; arrays and lists are left empty, [Serializable] values are filled in turn.
+		// named after the field; an array of them whose tooltip gives its count ("(5개)") gets that many,
+		// named after the field and index; other arrays and lists are left empty, [Serializable] values are filled in turn.
 		static void Fill(object target, Transform owner, int depth, List<Type> chain)
 		{
 			foreach (FieldInfo f in Fields(target.GetType()))
 			{
 				Type t = f.FieldType;
 				object value = f.GetValue(target);
-				if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && !chain.Contains(t))
+				if (Reference(t, chain))
 				{
 					if (value is not null)
 						continue;
-					GameObject child = new GameObject(f.Name) { asset = owner.gameObject.asset };
-					child.transform.SetParent(owner, false);
-					if (t == typeof(GameObject))
-						value = child;
-					else if (t == typeof(Transform))
-						value = child.transform;
-					else
-					{
-						Component c = child.AddComponent(t);
-						chain.Add(t);
-						Fill(c, child.transform, depth + 1, chain);
-						chain.Remove(t);
-						value = c;
-					}
+					value = Child(f.Name, t, owner, depth, chain);
+				}
+				else if (value is null && t.IsArray && Reference(t.GetElementType(), chain) && Count(f) > 0)
+				{
+					var array = Array.CreateInstance(t.GetElementType(), Count(f));
+					for (int i = 0; i < array.Length; i++)
+						array.SetValue(Child(f.Name + i, t.GetElementType(), owner, depth, chain), i);
+					value = array;
 				}
 				else if (value is null && (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
 					value = t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t);
@@ -447,6 +447,27 @@ namespace UnityEngine
 					continue;
 				f.SetValue(target, value);
 			}
+		}
+
+		// The count an array's tooltip gives ("보상 슬롯 (5개)"; the largest where it names several), else 0.
+		static int Count(FieldInfo f) => Regex.Matches(f.GetCustomAttribute<TooltipAttribute>()?.tooltip ?? "", @"(\d+) *개").Select(m => int.Parse(m.Groups[1].Value)).DefaultIfEmpty(0).Max();
+
+		static bool Reference(Type t, List<Type> chain) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && !chain.Contains(t);
+
+		// A new child object of the owner, named so, for a reference of this type: the object, its transform or a component on it with its own references filled.
+		static object Child(string name, Type t, Transform owner, int depth, List<Type> chain)
+		{
+			GameObject child = new GameObject(name) { asset = owner.gameObject.asset };
+			child.transform.SetParent(owner, false);
+			if (t == typeof(GameObject))
+				return child;
+			if (t == typeof(Transform))
+				return child.transform;
+			Component c = child.AddComponent(t);
+			chain.Add(t);
+			Fill(c, child.transform, depth + 1, chain);
+			chain.Remove(t);
+			return c;
 		}
 
 		static bool Serializable(Type t) => (t.IsDefined(typeof(SerializableAttribute), false) || t == typeof(AnimationCurve)) && !t.IsAbstract && !t.IsGenericType
@@ -583,7 +604,8 @@ namespace UnityEngine
 				return null;
 			else if (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type))
 			{
-				Type cls = FindClass(PrefabClasses.TryGetValue(path, out string mapped) ? mapped : last);
+				string mapped = PrefabClasses.TryGetValue(path, out string exact) ? exact : PrefabClasses.FirstOrDefault(p => p.Key.EndsWith("*") && path.StartsWith(p.Key.TrimEnd('*'))).Value;
+				Type cls = FindClass(mapped ?? last);
 				GameObject prefab = Build(last, cls, true);
 				asset = type.IsAssignableFrom(typeof(GameObject)) ? prefab : prefab.GetComponent(type);
 			}
