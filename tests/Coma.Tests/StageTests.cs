@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Coma.Data;
+using Coma.Data.Server;
 using Coma.Game;
 using Coma.Game.Event;
 using Coma.Game.GUI;
@@ -49,7 +51,7 @@ namespace Coma.Tests
 		}
 
 		// The result an end request carries, decrypted.
-		static JObject Result(JObject request)
+		static JObject Decrypted(JObject request)
 		{
 			return JObject.Parse(Crypto.AESDecrypt256((string)request["args"][0], NetworkManager.Instance.clientPairKey));
 		}
@@ -58,6 +60,7 @@ namespace Coma.Tests
 		{
 			Host.Reset();
 			EventManager.Clear();
+			SceneBase.recvParam = null;
 			ForgetManagers();
 			// What a new run starts with: no saved login, no publisher SDK, no event settings or records.
 			SaveData.info = new UserInfo();
@@ -90,7 +93,7 @@ namespace Coma.Tests
 			((Coma.Game.SceneManager)Host.AddComponent(root, typeof(Coma.Game.SceneManager))).attributes.id = id;
 			GameObject mode = new GameObject(id + ":mode");
 			mode.transform.parent = root.transform;
-			T stage = mode.AddComponent<T>();
+			T stage = (T)Host.AddComponent(mode, typeof(T));
 			Camera camera = new GameObject("Play").AddComponent<Camera>();
 			stage.modeAttributes = new Stage.ModeAttributes { intro = new Stage.ModeAttributes.Intro { introTime = 0f }, play = new Stage.ModeAttributes.Play { camera = camera } };
 			Host.AddComponent(mode, typeof(C));
@@ -279,7 +282,7 @@ namespace Coma.Tests
 			EventManager.Send(new StringValue("roadoftest", "round_complete"));
 			Host.RunFor(1f);
 			Assert.Equal("EndRoadOfTest", (string)server.Received[0]["cmd"]);
-			Assert.Equal((int)StageResultType.WIN, (int)Result(server.Received[0])["result"]);
+			Assert.Equal((int)StageResultType.WIN, (int)Decrypted(server.Received[0])["result"]);
 			Assert.Equal(step, (int)server.Received[0]["args"][1]);
 			Assert.Equal("EndRoadOfTest", answered);
 
@@ -322,37 +325,185 @@ namespace Coma.Tests
 		}
 
 		[Fact]
+		public void ChaosStageOffersAPaidReviveWhenEveryMasterFallsAndPlaysOnAfterContinueChaosForest()
+		{
+			ChaosStage stage = OpenStage<ChaosStage, ChaosStageConfig>(e => e.startCount = 0, 5001);
+			using var server = Serve("{'ContinueChaosForest': {'clear_reward': {'stage_id': 5001, 'stage_key': 'key-2'}}}");
+			DataManager.Instance.clearReward = new ClearReward { stage_id = 5001, stage_key = "key-1" };
+			DataManager.Instance.accountInfo.c_money = 500;
+			ChaosForestUI hud = Hud<ChaosForestUI>("restartPopup/Area/Text", "restartPopup/Area/Cash");
+			UIButton ok = Part<UIButton>(hud.restartPopup, "OKButton");
+			Master player = Fighter<Master>(Actor.Camp.Allies);
+			player.level = player.group = 1;
+			Character enemy = Fighter<Character>(Actor.Camp.Enemies);
+			Play();
+			Assert.True(stage.IsState(Stage.State.Play));
+
+			Kill(enemy, player);
+			Host.RunFrames(2);
+			Assert.True(hud.restartPopup.activeSelf);
+			Assert.Equal("100", hud.restartPopup.transform.Find("Area/Cash").GetComponent<UILabel>().text);
+			UICamera.Click(ok.gameObject);
+			Host.RunFor(1f);
+			Assert.Equal("ContinueChaosForest", (string)server.Received[0]["cmd"]);
+			Assert.Equal("key-1", (string)Decrypted(server.Received[0])["stk"]);
+			Assert.Equal("key-2", DataManager.Instance.clearReward.stage_key);
+			Assert.False(hud.restartPopup.activeSelf);
+			Assert.True(player.alive && stage.IsState(Stage.State.Play));
+		}
+
+		[Fact]
+		public void PvpStageOpensTheLaneTowerByTowerCountsKillsAndIsWonWithTheEnemyNexus()
+		{
+			Pvp1Stage stage = OpenStage<Pvp1Stage, Pvp1StageConfig>();
+			Master theirs = Fighter<Master>(Actor.Camp.Enemies);
+			theirs.ownerAUID = 2;
+			Master ours = Fighter<Master>(Actor.Camp.Allies);
+			Tower gate = Fighter<Tower>(Actor.Camp.Enemies);
+			Nexus nexus = Fighter<Nexus>(Actor.Camp.Enemies);
+			// The allies' objectives: the towers they break, one lane of them.
+			stage.aTeam.objectives = new[] { new Stage.Objective { towers = new Tower[] { gate, nexus } } };
+			UpdateKillScore score = null;
+			EventManager.Add<UpdateKillScore>(e => score = e);
+			Play();
+			Assert.True(gate.hitAccept && !nexus.hitAccept);
+
+			Kill(ours, theirs);
+			Assert.Equal((1, 0), (score.ateam, score.bteam));
+			Kill(ours, gate);
+			Assert.True(nexus.hitAccept);
+			Kill(ours, nexus);
+			Assert.True(stage.IsState(Stage.State.Finish));
+			Assert.Equal(UIStageResult.Win, stage.stageResult);
+
+			// A peer whose camp is not the server's sees the result the other way round.
+			EventManager.Send(new SetStageResult(UIStageResult.Win, Actor.Camp.Enemies));
+			Assert.Equal(UIStageResult.Lose, stage.stageResult);
+		}
+
+		[Fact]
+		public void RaidStageIsWonWhenItsBossFallsAndLostWhenNoMasterIsLeft()
+		{
+			RaidStage stage = OpenStage<RaidStage, RaidStageConfig>();
+			Master player = Fighter<Master>(Actor.Camp.Allies);
+			Boss boss = Fighter<Boss>(Actor.Camp.Enemies);
+			boss.grade = Actor.Grade.Boss;
+			Character guard = Fighter<Character>(Actor.Camp.Enemies);
+			Play();
+
+			Kill(player, guard);
+			Assert.True(stage.IsState(Stage.State.Play));
+			Kill(player, boss);
+			Assert.Equal(UIStageResult.Win, stage.stageResult);
+
+			stage = OpenStage<RaidStage, RaidStageConfig>();
+			player = Fighter<Master>(Actor.Camp.Allies);
+			boss = Fighter<Boss>(Actor.Camp.Enemies);
+			boss.grade = Actor.Grade.Boss;
+			Play();
+			Kill(boss, player);
+			Assert.Equal(UIStageResult.Lose, stage.stageResult);
+		}
+
+		[Fact]
+		public void ArenaStagePlacesTheMastersByFormationAndEndsWhenASideIsEmpty()
+		{
+			ArenaStage stage = OpenStage<ArenaStage, ArenaStageConfig>(e =>
+				e.aTeam.elements = Enumerable.Range(0, 9).Select(i => new FieldDummies.Element { position = new Vector3(i, 0f, 0f) }).ToArray());
+			// As StartGame leaves them: the player's account and first master in slot 0, the opponent's account.
+			GameManager.Instance.SetAccount(0, DataManager.Instance.accountInfo, null, null, null);
+			GameManager.Instance.SetMaster(0, new DC_CHAR(0, 1001), DataManager.Instance.items, 0);
+			GameManager.Instance.SetAccount(1, new DC_ACCOUNT_INFO { uid = 2 }, null, null, null);
+			Master theirs = Fighter<Master>(Actor.Camp.Enemies);
+			theirs.ownerAUID = 2;
+			Master ours = Fighter<Master>(Actor.Camp.Allies);
+			ours.slotIndex = 0;
+			Play();
+			// The default formation puts master 1 at place 6.
+			Assert.Equal(new Vector3(6f, 0f, 0f), ours.transform.localPosition);
+
+			Kill(ours, theirs);
+			Assert.Equal(UIStageResult.Win, stage.stageResult);
+			Assert.Equal(1, stage.result.teamInfo[0].totalKill);
+		}
+
+		[Fact]
+		public void OadStageLaysOutTheOpponentsMapDropsTheWallsOfEmptyAreasAndIsWonWithTheirMaster()
+		{
+			FieldActors[] groups = null;
+			FieldItems walls = null;
+			OadStage stage = OpenStage<OadStage, OadStageConfig>(e =>
+			{
+				// The opponent as OadBattleStart's reply gives it: a level 4 card 1 at place 0 of area 1, area 2 empty.
+				JObject map = new JObject { ["areaList"] = new JArray(new JObject { ["areaId"] = 0, ["positionInfoList"] = new JArray(new JObject { ["positionIndex"] = 0, ["objectID"] = 1, ["objectType"] = (int)OadMapObjectType.Monster }) }) };
+				DataManager.Instance.oad.opponentInfo.setGameStartResult(new JObject
+				{
+					["dc_account_oad_target"] = new JObject { ["auid"] = 2, ["oadCard"] = "[{'id': 1, 'level': 4}]" },
+					["accountoadmap"] = map,
+					["visit_info"] = new JObject { ["account_info"] = new JObject { ["uid"] = 2, ["lv"] = 7 } },
+				});
+				groups = new[] { "nexus", "area1", "area2" }.Select(id =>
+				{
+					FieldActors group = e.gameObject.AddComponent<FieldActors>();
+					group.id = id;
+					group.elements = new[] { new FieldActors.Element { actor = new ActorPrefab { uri = "Assets/Resources/Game/Demon.prefab" } } };
+					return group;
+				}).ToArray();
+				walls = e.gameObject.AddComponent<FieldItems>();
+				walls.elements = new[] { "area1", "area2" }.Select(id => new FieldItems.Element { fieldID = id, item = new ItemPrefab { uri = "Assets/Resources/Game/Wall.prefab" } }).ToArray();
+			});
+			Assert.Equal(7, groups[0].elements[0].level);
+			Assert.Equal(("Assets/Resources/Game/Oad/Card1.prefab", 4), (groups[1].elements[0].actor.uri, groups[1].elements[0].level));
+			Assert.Equal("", groups[2].elements[0].actor.uri);
+			Assert.Equal(new[] { "Assets/Resources/Game/Wall.prefab", "" }, walls.elements.Select(w => w.item.uri));
+
+			Host.PrefabClasses["Game/Oad/Card1"] = "Demon";
+			Master player = Fighter<Master>(Actor.Camp.Allies), guard = Fighter<Master>(Actor.Camp.Enemies);
+			guard.ownerAUID = 2;
+			Play();
+			Kill(player, guard);
+			Assert.Equal(UIStageResult.Win, stage.stageResult);
+		}
+
+		[Fact]
+		public void TrainingStagePlaysTheChosenMasterAtLevelOneWithFiveStarsAndLeavesTheAccountsRecord()
+		{
+			DC_CHAR owned = new DC_CHAR(0, 1002) { lv = 30, star_grade = 2 };
+			TrainingStage stage = OpenStage<TrainingStage, TrainingStageConfig>(e =>
+			{
+				DataManager.Instance.masters.Add(owned);
+				SceneBase.recvParam = new SceneParam { { "MasterSID", 1002 } };
+				e.gameObject.AddComponent<FieldMasters>().elements = new[] { new FieldMasters.Element { actor = new MasterPrefab { uri = "" } } };
+			});
+			FieldMasters.Element slot = stage.GetComponent<FieldMasters>().elements[0];
+			Assert.Equal(("Assets/Resources/Game/Master/Master1002.prefab", 1, 5), (slot.actor.uri, slot.level, slot.stars));
+			Assert.Equal((1002, 1, 5), (GameManager.Instance.masters[0].master_sid, GameManager.Instance.masters[0].level, GameManager.Instance.masters[0].star_grade));
+			Assert.Equal((30, 2), (owned.lv, owned.star_grade));
+		}
+
+		[Fact]
 		public void StartGameSendsItsModesStartOpensTheStageAndGameOverSendsTheResult()
 		{
-			string replies = Path.GetTempFileName();
-			File.WriteAllText(replies, "{'StartStage': {'clear_reward': {'stage_id': 101, 'stage_key': 'key-101'}}, 'EndStage': {}}".Replace('\'', '"'));
-			using (var server = new GameServer.Server(replies) { Log = TextWriter.Null })
-			{
-				Reset();
-				NetworkManager.Instance.SetGameServer(null);
-				NetworkManager.Instance.SetZoneServer(server.Address);
-				NetworkManager.Instance.clientPairKey = "0123456789abcdef0123456789abcdef";
-				ResourceManager.InstantiatePrefab("UIManager");
-				Host.SceneClasses["Menu"] = "OutGameScene";
-				Host.SceneClasses["Stage_101"] = "SceneManager";
-				Host.LoadScene("Menu");
-				Host.RunFrames(1);
+			Reset();
+			using var server = Serve("{'StartStage': {'clear_reward': {'stage_id': 101, 'stage_key': 'key-101'}}, 'EndStage': {}}");
+			ResourceManager.InstantiatePrefab("UIManager");
+			Host.SceneClasses["Menu"] = "OutGameScene";
+			Host.SceneClasses["Stage_101"] = "SceneManager";
+			Host.LoadScene("Menu");
+			Host.RunFrames(1);
 
-				GameManager.Instance.StartGame(GameModeType.STORY, GameModeSubType.NONE, true, null, null, 101);
-				Host.RunFor(3f);
-				Assert.Equal("StartStage", (string)server.Received[0]["cmd"]);
-				Assert.Equal(new JArray(101), server.Received[0]["args"]);
-				Assert.Equal("Stage_101", Application.loadedLevelName);
+			GameManager.Instance.StartGame(GameModeType.STORY, GameModeSubType.NONE, true, null, null, 101);
+			Host.RunFor(3f);
+			Assert.Equal("StartStage", (string)server.Received[0]["cmd"]);
+			Assert.Equal(new JArray(101), server.Received[0]["args"]);
+			Assert.Equal("Stage_101", Application.loadedLevelName);
 
-				EventManager.Send(new GameOver(UIStageResult.Win));
-				Host.RunFrames(5);
-				JObject end = server.Received[1];
-				Assert.Equal("EndStage", (string)end["cmd"]);
-				JObject result = JObject.Parse(Crypto.AESDecrypt256((string)end["args"][0], NetworkManager.Instance.clientPairKey));
-				Assert.Equal("key-101", (string)result["stk"]);
-				Assert.Equal((int)StageResultType.WIN_1STAR, (int)result["result"]);
-			}
-			File.Delete(replies);
+			EventManager.Send(new GameOver(UIStageResult.Win));
+			Host.RunFrames(5);
+			Assert.Equal("EndStage", (string)server.Received[1]["cmd"]);
+			JObject result = Decrypted(server.Received[1]);
+			Assert.Equal("key-101", (string)result["stk"]);
+			Assert.Equal((int)StageResultType.WIN_1STAR, (int)result["result"]);
 		}
 	}
 }

@@ -240,6 +240,9 @@ namespace Coma.Game
 			for (int i = 0; i < actors.elements.Length; ++i)
 			{
 				FieldActors.Element e = actors.elements[i];
+				// A place left without a prefab (as an OAD area the opponent left empty) spawns nothing.
+				if (string.IsNullOrEmpty(e.actor.uri))
+					continue;
 				LanManager.Instance.RequestSpawnActor(new SpawnCharacter()
 				{
 					prefabPath = e.actor.path, position = e.position, rotation = Angle(e),
@@ -272,6 +275,8 @@ namespace Coma.Game
 			for (int i = 0; i < items.elements.Length; ++i)
 			{
 				FieldItems.Element e = items.elements[i];
+				if (string.IsNullOrEmpty(e.item.uri))
+					continue;
 				LanManager.Instance.RequestSpawnActor(new SpawnActor()
 				{
 					prefabPath = e.item.path, position = e.position, rotation = Angle(e),
