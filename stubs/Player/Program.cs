@@ -90,6 +90,14 @@ namespace Player
 			("WarriorPerform", "__UI_childUIs2", "FriendSelect"), ("WarriorPerform", "__UI_childUIs2/__UI_ScrollView/__UI_ItemRenderer", "FriendSelectListItem"),
 			("WarriorPerform", "__UI_childUIs3", "Coma.OutGame.WarriorPerform.HourChoice"),
 			("WarriorPerform", "selectMasterPrefab", "SelectMasterPopup"), ("WarriorPerform", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
+			("ArenaRank", "ScrollView/__UI_ItemRenderer", "Coma.OutGame.ArenaRank.UserListItem"),
+			("ArenaReady", "Slots/0", "ArenaReadySlot"), ("ArenaReady", "Slots/1", "ArenaReadySlot"), ("ArenaReady", "Slots/2", "ArenaReadySlot"),
+			("ArenaReady", "Slots/3", "ArenaReadySlot"), ("ArenaReady", "Slots/4", "ArenaReadySlot"), ("ArenaReady", "Slots/5", "ArenaReadySlot"),
+			("ArenaReady", "bottom/player0/name", "UILabel"), ("ArenaReady", "bottom/player0/lv", "UILabel"), ("ArenaReady", "bottom/player0/ready", ""),
+			("ArenaReady", "bottom/player1/name", "UILabel"), ("ArenaReady", "bottom/player1/lv", "UILabel"), ("ArenaReady", "bottom/player1/ready", ""),
+			("ArenaReady", "selectMastersPrefab", "SelectMasterPopup"), ("ArenaReady", "selectMastersPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
+			("ArenaResult", "main/TeamA/score", "UILabel"), ("ArenaResult", "main/TeamA/lv", "UILabel"), ("ArenaResult", "main/TeamA/name", "UILabel"), ("ArenaResult", "main/TeamA/1", ""), ("ArenaResult", "main/TeamA/2", ""), ("ArenaResult", "main/TeamA/3", ""),
+			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
 		};
 
 		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements (children
@@ -100,6 +108,8 @@ namespace Player
 			("Mail", "__UI_RewardSlot", 5, ""),
 			("Mine", "__UI_childUIs", 1, ""), ("HourChoice", "__UI_MasterSendTypeArray", 3, ""), ("HourChoiceItem", "__UI_RewardSlot", 3, ""),
 			("WarriorPerform", "__UI_childUIs", 4, ""), ("Send", "__UI_SendListItem", 3, ""),
+			("UserListItem", "__UI_Label_Grade", 5, ""), ("UserListItem", "__UI_GradeSpriteName", 5, ""), ("UserListItem", "__UI_RankingSpriteName", 3, ""),
+			("UserListItem", "__UI_Texture_Master", 3, ""), ("RankingInfo", "__UI_Label_Grade", 5, ""),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
@@ -158,6 +168,11 @@ namespace Player
 						Array items = Array.CreateInstance(type, count);
 						for (int i = 0; i < count; i++)
 						{
+							if (type == typeof(string))
+							{
+								items.SetValue(field + i, i);
+								continue;
+							}
 							GameObject item = owner.transform.Find(field + i)?.gameObject ?? new GameObject(field + i);
 							item.transform.SetParent(owner.transform, false);
 							items.SetValue(type == typeof(GameObject) ? item : item.GetComponent(type) ?? Host.AddComponent(item, type), i);

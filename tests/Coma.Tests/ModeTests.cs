@@ -40,6 +40,24 @@ namespace Coma.Tests
 			Command("wait 2");
 		}
 
+		// The ranking list of GetArenaRankInfo: the accounts in rank order, deflated JSON in base64.
+		static JObject Ranking(string rankingWarInfo, string accounts, string opponentRanks)
+		{
+			var packed = new System.IO.MemoryStream();
+			using (var deflate = new System.IO.Compression.DeflateStream(packed, System.IO.Compression.CompressionLevel.Optimal))
+				deflate.Write(Encoding.UTF8.GetBytes(JArray.Parse(accounts).ToString()));
+			return JObject.Parse("{ranking_war_info:" + rankingWarInfo + ",total_user_count:2,opponent_ranks:" + opponentRanks + ",compressed_data:'" + Convert.ToBase64String(packed.ToArray()) + "'}");
+		}
+
+		// Brann (rank 1) for Aria (rank 2) to challenge, and what the server answers to the challenge.
+		static void Ladder(JObject r)
+		{
+			Account(r);
+			r["GetArenaRankInfo"] = Ranking("{owner_uid:1,rank:2,rank_grade:1}", "[{owner_uid:7,name:'Brann',info:''},{owner_uid:1,name:'Aria',info:''}]", "[1]");
+			r["VisitAccount"] = JObject.Parse("{visit_info:{account_info:{uid:7,n_name:'Brann',lv:9,buff:'{}'},ranking_war_info:{owner_uid:7,rank:1},char_list:[{sid:1002,lv:9,star_grade:2}]}}");
+			r["StartArenaRank"] = JObject.Parse("{clear_reward:{stage_key:'k'}}");
+		}
+
 		static string Text(string path) => Host.Find(path).GetComponent<UILabel>().text;
 
 		[Fact]
@@ -176,6 +194,52 @@ namespace Coma.Tests
 			Assert.Single(s.Sent("GetWarriorPerformReward"));
 			Assert.Equal(6, DataManager.Instance.FindMaster(1001).lv);
 			Assert.Equal(Localization.Format("Glossary.Common.Level", 6), Text("WarriorPerform/WarriorPerformNotification/__UI_Label_Level"));
+		}
+	
+		[Fact]
+		public void RankingArenaChallengesTheOpponentFromItsLobby()
+		{
+			using var s = new Session(Ladder);
+			Mode(4);
+			Assert.Equal("ArenaRank", Application.loadedLevelName);
+			Assert.Equal("[url=visit:7]Brann[/url]", Text("ArenaRank/ScrollView/__UI_ItemRenderer(Clone)/__UI_Label_Name"));
+			Command("click ArenaRank/ScrollView/__UI_ItemRenderer(Clone)/__UI_Button_Battle");
+			Assert.Equal(7, (int)s.Sent("VisitAccount")[0]["args"][0]);
+			Assert.Equal("ArenaReady", Application.loadedLevelName);
+			Assert.Equal("Brann", Text("ArenaReady/bottom/player1/name"));
+			Assert.Equal("Lv.9", Text("ArenaReady/Slots/3/level"));
+
+			// The lobby starts the match by itself: opponent, both ranks, the stage and the team.
+			Command("wait 3");
+			Assert.Equal(new[] { 7, 2, 1, 3004, 1001, 0, 0 }, s.Sent("StartArenaRank")[0]["args"].ToObject<int[]>());
+			Assert.Equal("Arena_01", SceneBase.nextScene);
+		}
+
+		[Fact]
+		public void ArenaResultShowsTheRankedBattlesOutcomeAndTheNewRanks()
+		{
+			using var s = new Session(r =>
+			{
+				Ladder(r);
+				r["EndArenaRank"] = JObject.Parse("{ranking_war_info:{owner_uid:1,rank:1,rank_grade:5},gr_reward_delta:[{type:3,amount:50}],clear_reward:{reward_drop_item:[]}}");
+			});
+			Host.SceneClasses["Arena_01"] = "SceneManager";
+			Mode(4);
+			Command("click ArenaRank/ScrollView/__UI_ItemRenderer(Clone)/__UI_Button_Battle");
+			Command("wait 5");
+			// The battle scene's arena mode and its HUD, as the map holds them, then the end of the match.
+			UnityEngine.Object.FindObjectOfType<Coma.Game.SceneManager>().mode = new GameObject("3004").AddComponent<Coma.Game.ArenaStage>();
+			ResourceManager.LoadLevelAdditive("GameScene");
+			Command("wait 1");
+			EventManager.Send(new Coma.Game.Event.GameOver(UIStageResult.Lose));
+			Command("wait 3");
+			Assert.Single(s.Sent("EndArenaRank"));
+			Assert.Equal("ArenaResult", Application.loadedLevelName);
+			Assert.False(Host.Find("ArenaResult/__UI_GameObject_winFlag").activeSelf);
+			Assert.True(Host.Find("ArenaResult/__UI_GameObject_loseFlag").activeSelf);
+			Assert.Equal("Brann", Text("ArenaResult/main/TeamB/name"));
+			Assert.Equal("RankingDiamond", Host.Find("ArenaResult/__UI_RankingInfo1/__UI_Sprite_Rank").GetComponent<UISprite>().spriteName);
+			Assert.Equal(1, DataManager.Instance.rankingWarInfo.rank);
 		}
 	}
 }

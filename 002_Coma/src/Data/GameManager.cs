@@ -69,6 +69,7 @@ namespace Coma.Data
 			public List<DC_CHAR> relations;
 			public List<BuffTable> guildBuff;
 			public string formation;
+			public DC_RANKING_WAR_INFO rankingWarInfo;
 
 			/// <summary>
 			/// The slot the account's arena formation puts at this place.
@@ -202,7 +203,8 @@ namespace Coma.Data
 		{
 			SetAccount(index, visit.accountInfo.ToObject<DC_ACCOUNT_INFO>(), visit.core, visit.runes, visit.relations);
 			accounts[index].guildBuff = visit.getCurrentBuffList();
-			accounts[index].formation = visit.jo["ranking_war_info"] != null ? visit.rankingWarInfo.formation : null;
+			accounts[index].rankingWarInfo = visit.jo["ranking_war_info"] != null ? visit.rankingWarInfo : null;
+			accounts[index].formation = accounts[index].rankingWarInfo != null ? accounts[index].rankingWarInfo.formation : null;
 		}
 
 		public void SetMaster(int slot, DC_CHAR master, List<DC_ITEM> items, long ownerUID)
@@ -476,8 +478,15 @@ namespace Coma.Data
 
 				if (modeType == GameModeType.ROAD_OF_TEST)
 					RoadOfTestGlobals.gameData.addRewards(result);
+				if (result["ranking_war_info"] != null)
+					DataManager.Instance.SetRankingWarInfo(result["ranking_war_info"]);
 
 				ResultData resultData = MakeResult(stageID, stageResult, result, before);
+				if (resultData is ArenaResultData arena)
+				{
+					arena.uiStageResult = data.uiStageResult;
+					arena.playTime = time;
+				}
 				resultData.firstClear = !cleared && resultData.IsStageComplete();
 				OpenResult(data.uiStageResult, resultData, result);
 			}, null, EncryptResult(stageResult, time));
@@ -549,7 +558,8 @@ namespace Coma.Data
 			case GameModeType.CHAOS_FOREST:
 				break;
 			case GameModeType.ARENA:
-				SceneParam param = new SceneParam() { { "ArenaResult", data }, { "stageID", data.stageID }, { "gameModeSubType", modeSubType } };
+				SceneParam param = new SceneParam() { { "ArenaResult", data }, { "stageID", data.stageID }, { "gameModeSubType", modeSubType },
+					{ "myRankingWarInfo", DataManager.Instance.rankingWarInfo }, { "oppRankingWarInfo", accounts[1] != null ? accounts[1].rankingWarInfo : null } };
 				if (result != null && result["gr_reward_delta"] != null)
 					param.Add("gr_reward_delta", result["gr_reward_delta"]);
 				if (uiScene != null)
