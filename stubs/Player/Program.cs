@@ -66,13 +66,14 @@ namespace Player
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
 			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"), ("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
+			("Mission", "__UI_ScrollView/__UI_ItemRenderer", "MissionListItem"),
 		};
 
 		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements (children
 		// named after the field and their index, each holding the element's class and these components).
 		static readonly (string owner, string field, int count, string components)[] Arrays =
 		{
-			("Mail", "__UI_RewardSlot", 5, ""),
+			("Mail", "__UI_RewardSlot", 5, ""), ("Mission", "__UI_TabButtonArray", 3, "UIToggle"), ("MissionListItem", "__UI_RewardSlot", 3, ""),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's

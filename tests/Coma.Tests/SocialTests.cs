@@ -64,5 +64,43 @@ namespace Coma.Tests
 			Do("click Lobby/ItemAcquire", "wait 2");
 			Assert.Equal("150 / 200", Label("Lobby/Mail/vipPopup/progressLabel"));
 		}
+
+		// Missions: the daily tab lists what the server counts; a completed one is claimed, its reward shown and taken.
+		[Fact]
+		public void MissionsListAndClaim()
+		{
+			using var s = new Session(r =>
+			{
+				r["GetMissionList"] = JObject.Parse("{'mission_info':{'1':-1}}");
+				r["GetMissionReward"] = JObject.Parse("{'mission_info':{'1':-2},'reward_drop_item':[{'item_uid':50,'item_sid':10,'item_amt':1}]}");
+			});
+			Do("click Lobby/OnMissionButton", "wait 2");
+			Assert.Equal("Mission", Application.loadedLevelName);
+			string row = "Mission/__UI_ScrollView/__UI_ItemRenderer(Clone)";
+			Assert.Equal("Mission.Name.1", Label(row + "/__UI_Label_MissionTitle"));
+			Assert.Equal("100", Label(row + "/__UI_RewardSlot0/__UI_Label_Count"));
+
+			Do("click " + row + "/__UI_Button_Reward");
+			Assert.Equal("[1]", Args(s, "GetMissionReward"));
+			Assert.Equal(10, DataManager.Instance.items.Single().sid);
+			Assert.True(Host.Find(row + "/__UI_GameObject_Completed").activeSelf);
+			Assert.False(Host.Find(row + "/__UI_Button_Reward").activeSelf);
+			Assert.Equal("Item.Name.10", Label("Mission/ItemAcquire/name"));
+		}
+
+		static string[] Rows<T>(string list, System.Func<T, UILabel> label) where T : Component =>
+			Host.Find(list).GetComponentsInChildren<T>().Skip(1).Select(i => label(i).text).ToArray();
+
+		// Each tab lists its own missions: claimable first, then those in progress, then the taken ones.
+		[Fact]
+		public void MissionTabsSortByState()
+		{
+			using var s = new Session(r => r["GetMissionList"] = JObject.Parse("{'mission_info':{'1':-3,'2':2,'3':-1}}"));
+			Do("click Lobby/OnMissionButton", "wait 2");
+			Assert.Equal(new[] { "Mission.Name.2", "Mission.Name.1" }, Rows<OutGame.Mission.MissionListItem>("Mission/__UI_ScrollView", i => i.__UI_Label_MissionTitle));
+			Assert.Equal("2/5", Label("Mission/__UI_ScrollView/__UI_ItemRenderer(Clone)/__UI_Label_Progress"));
+			Do("click Mission/__UI_TabButtonArray1");
+			Assert.Equal(new[] { "Mission.Name.3" }, Rows<OutGame.Mission.MissionListItem>("Mission/__UI_ScrollView", i => i.__UI_Label_MissionTitle));
+		}
 	}
 }
