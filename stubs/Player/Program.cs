@@ -67,6 +67,19 @@ namespace Player
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
 			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"), ("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
 			("Mission", "__UI_ScrollView/__UI_ItemRenderer", "MissionListItem"),
+			("ContentFriend", "__UI_ScrollView/__UI_ItemRenderer", "ContentFriendListItem"), ("ContentSent", "__UI_ScrollView/__UI_ItemRenderer", "ContentSentListItem"),
+			("ContentReceived", "__UI_ScrollView/__UI_ItemRenderer", "ContentReceivedListItem"),
+			("Coma.OutGame.Friend.ContentSearch", "__UI_ScrollView/__UI_ItemRenderer", "Coma.OutGame.Friend.ContentSearchListItem"),
+			("ContentKakaoFriend", "ScrollView/__UI_ItemRenderer", "ContentKakaoFriendListItem"),
+		};
+
+		// The friend scene's tabs and their content's class: each tab's button, with its toggle, sits in the tab grid, its
+		// content beside it, both named after the tab.
+		static readonly (Coma.OutGame.Friend.Friend.TabType tab, string cls)[] FriendTabs =
+		{
+			(Coma.OutGame.Friend.Friend.TabType.GameFriend, "ContentFriend"), (Coma.OutGame.Friend.Friend.TabType.InviteSend, "ContentSent"),
+			(Coma.OutGame.Friend.Friend.TabType.InviteReceive, "ContentReceived"), (Coma.OutGame.Friend.Friend.TabType.GameFriendSearch, "ContentSearch"),
+			(Coma.OutGame.Friend.Friend.TabType.KakaoFriend, "ContentKakaoFriend"), (Coma.OutGame.Friend.Friend.TabType.KakaoFriendInvite, "ContentKakaoFriendInvite"),
 		};
 
 		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements (children
@@ -104,18 +117,36 @@ namespace Player
 			if (go.GetComponent<MessageBoxNew>() != null)
 				foreach (UIButton button in go.GetComponentsInChildren<UIButton>(true))
 					button.gameObject.AddComponent<UIEventTrigger>();
+			if (go.GetComponent<Coma.OutGame.Friend.Friend>() is Coma.OutGame.Friend.Friend friend)
+				friend.uiElements.Array_TabData = FriendTabs.Select(t => new Coma.OutGame.Friend.Friend.TabData { tabType = t.tab,
+					tabButton = Part(friend.uiElements.Grid_TabButton.transform, t.tab.ToString(), "UIButton UIToggle").GetComponent<UIButton>(),
+					tabContent = Part(go.transform, t.tab.ToString(), "Coma.OutGame.Friend." + t.cls) }).ToArray();
+			if (go.GetComponentInChildren<Coma.OutGame.Friend.ContentKakaoFriendInvite>(true) is Coma.OutGame.Friend.ContentKakaoFriendInvite invite)
+			{
+				Part(invite.uiElementsReward.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteRewardListItem");
+				Part(invite.uiElementsFriend.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteFriendListItem");
+			}
 			foreach (Transform owner in go.GetComponentsInChildren<Transform>(true))
 				foreach (var (name, path, components) in Parts)
-					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name))
-					{
-						Transform at = owner;
-						foreach (string part in path.Split('/'))
-							at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
-						foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-							Host.AddComponent(at.gameObject, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
-					}
+					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name || c.GetType().FullName == name))
+						Part(owner, path, components);
 			FillArrays(go);
 		}
+
+		// The object at the path under the owner, made where missing, with these components; a child UI among them is
+		// listed in its scene's child UIs, which the scene initializes.
+		static GameObject Part(Transform owner, string path, string components)
+		{
+			Transform at = owner;
+			foreach (string part in path.Split('/'))
+				at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
+			foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+				if (Host.AddComponent(at.gameObject, Class(component)) is ZENMETORContainerBase ui && at.GetComponentInParent<SceneBase>() is SceneBase scene)
+					scene.__UI_childUIs = scene.__UI_childUIs.Append(ui).ToArray();
+			return at.gameObject;
+		}
+
+		static Type Class(string name) => typeof(UILabel).Assembly.GetType(name) ?? typeof(SceneBase).Assembly.GetType(name) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == name);
 
 		static void FillArrays(GameObject go)
 		{
@@ -131,7 +162,7 @@ namespace Player
 							item.transform.SetParent(owner.transform, false);
 							items.SetValue(type == typeof(GameObject) ? item : Host.AddComponent(item, type), i);
 							foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-								Host.AddComponent(item, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
+								Host.AddComponent(item, Class(component));
 							FillArrays(item);
 						}
 						f.SetValue(owner, items);

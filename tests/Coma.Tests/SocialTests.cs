@@ -15,6 +15,13 @@ namespace Coma.Tests
 
 		static string Args(Session s, string request) => s.Sent(request).Last()["args"].ToString(Formatting.None);
 
+		// A tap on an object that no path names alone, as the player's click does.
+		static void Tap(Component c)
+		{
+			UICamera.Click(c.gameObject);
+			Host.RunFor(1f);
+		}
+
 		static void Do(params string[] commands)
 		{
 			foreach (string command in commands)
@@ -101,6 +108,173 @@ namespace Coma.Tests
 			Assert.Equal("2/5", Label("Mission/__UI_ScrollView/__UI_ItemRenderer(Clone)/__UI_Label_Progress"));
 			Do("click Mission/__UI_TabButtonArray1");
 			Assert.Equal(new[] { "Mission.Name.3" }, Rows<OutGame.Mission.MissionListItem>("Mission/__UI_ScrollView", i => i.__UI_Label_MissionTitle));
+		}
+
+		// A player with a friend (20), a received request (30), a sent one (40) and a recommended player (50), their
+		// summaries, and these replies; the friend screens' static caches and messenger lists start afresh, as in a new run.
+		static Session Friends(System.Action<JObject> set)
+		{
+			var s = new Session(r =>
+			{
+				r["GetFriendInfo"] = JObject.Parse("{'recv_friend_req_list':[{'from_uid':30,'from_n_name':'Dara'}],'sent_friend_req_list':[{'t_uid':40,'t_n_name':'Eun'}],'friend_list':[{'f_uid':20,'fp_time':'2025-01-01'}],'recommend_friend_list':[{'owner_uid':50,'name':'Cato'}]}");
+				r["GetSimpleAccountInfo"] = JObject.Parse("{'simple_account_list':[{'owner_uid':20,'name':'Brann','info':'12'},{'owner_uid':30,'name':'Dara'},{'owner_uid':40,'name':'Eun'},{'owner_uid':50,'name':'Cato'}]}");
+				set(r);
+			});
+			var kakao = OutGame.Friend.FriendGlobals.kakaoFriendManager;
+			EventManager.Remove(kakao.registeredFriendManager);
+			EventManager.Remove(kakao.unregisteredFriendManager);
+			foreach (var f in typeof(OutGame.Friend.FriendGlobals).GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static))
+				f.SetValue(null, System.Activator.CreateInstance(f.FieldType, true));
+			return s;
+		}
+
+		const string FriendRow = "Friend/GameFriend/__UI_ScrollView/__UI_ItemRenderer(Clone)";
+
+		// Friends: the list with each friend's summary; a gift of friend points, then a removal after confirming.
+		[Fact]
+		public void FriendsListGiftAndDelete()
+		{
+			using var s = Friends(r =>
+			{
+				r["SendFriendPoint"] = JObject.Parse("{'send_count':1}");
+				r["DeleteFriend"] = JObject.Parse("{'delete_friend_uid':20}");
+			});
+			Do("click Lobby/OnFriendButton", "wait 2");
+			Assert.Equal("Brann", Label(FriendRow + "/__UI_Label_Name"));
+			Assert.Equal("Lv.12", Label(FriendRow + "/__UI_Label_Level"));
+
+			Do("click " + FriendRow + "/__UI_Button_FriendPoint");
+			Assert.Equal("[20]", Args(s, "SendFriendPoint"));
+			Do("click Friend/MessageBox(Clone)/button_ok");
+			Assert.Equal(2, s.Sent("GetFriendInfo").Length - 1);
+
+			Do("click " + FriendRow + "/__UI_Button_Delete", "click Friend/MessageBox(Clone)/button_yes");
+			Assert.Equal("[20]", Args(s, "DeleteFriend"));
+			Assert.False(Host.Find(FriendRow).activeSelf);
+		}
+
+		// A friendly battle fetches the friend's account and opens the arena lobby against it.
+		[Fact]
+		public void FriendBattleOpensTheArenaLobby()
+		{
+			using var s = Friends(r =>
+			{
+				r["VisitAccount"] = JObject.Parse("{'visit_info':{'account_info':{'uid':20,'n_name':'Brann'}}}");
+			});
+			Do("click Lobby/OnFriendButton", "wait 2", "click " + FriendRow + "/__UI_Button_Battle", "wait 3");
+			Assert.Equal("[20]", Args(s, "VisitAccount"));
+			Assert.Equal("ArenaReady", Application.loadedLevelName);
+		}
+
+		// Friend search: the tab lists recommended players not yet asked; a typed name is looked up, and the one found is
+		// asked to be a friend after confirming.
+		[Fact]
+		public void FriendSearchAndAsk()
+		{
+			using var s = Friends(r =>
+			{
+				r["FindFriend"] = JObject.Parse("{'simple_account':{'owner_uid':60,'name':'Fenn'}}");
+				r["AskToBeFriend"] = new JObject();
+			});
+			string row = "Friend/GameFriendSearch/__UI_ScrollView/__UI_ItemRenderer(Clone)";
+			Do("click Lobby/OnFriendButton", "wait 2", "click Friend/Grid_TabButton/GameFriendSearch");
+			Assert.Equal("Cato", Label(row + "/__UI_Label_Name"));
+
+			Do("type Friend/GameFriendSearch/__UI_input_search Fenn ", "click Friend/GameFriendSearch/OnSearch");
+			Assert.Equal("[\"RmVubg==\"]", Args(s, "FindFriend"));
+			Assert.Equal("Fenn", Label(row + "/__UI_Label_Name"));
+			Do("click " + row + "/OnAdd", "click Friend/MessageBox(Clone)/button_yes");
+			Assert.Equal("[60]", Args(s, "AskToBeFriend"));
+		}
+
+		// Requests: a received one is accepted (the lists reload) or rejected (its row goes); a sent one is withdrawn.
+		[Fact]
+		public void FriendRequestsAnsweredAndWithdrawn()
+		{
+			using var s = Friends(r =>
+			{
+				r["AnswerToBeFriend"] = new JArray(JObject.Parse("{'answer':1}"), JObject.Parse("{'answer':0}"));
+				r["DeleteAskToBeFriend"] = new JObject();
+			});
+			string received = "Friend/InviteReceive/__UI_ScrollView/__UI_ItemRenderer(Clone)", sent = "Friend/InviteSend/__UI_ScrollView/__UI_ItemRenderer(Clone)";
+			Do("click Lobby/OnFriendButton", "wait 2", "click Friend/Grid_TabButton/InviteReceive");
+			Assert.Equal("Dara", Label(received + "/__UI_Label_Name"));
+			Do("click " + received + "/OnAccept", "click Friend/MessageBox(Clone)/button_yes");
+			Assert.Equal("[30,1]", Args(s, "AnswerToBeFriend"));
+			Assert.Equal(3, s.Sent("GetFriendInfo").Length);
+			Do("click " + received + "/OnReject", "click Friend/MessageBox(Clone)/button_yes");
+			Assert.Equal("[30,0]", Args(s, "AnswerToBeFriend"));
+			Assert.False(Host.Find(received).activeSelf);
+
+			Do("click Friend/Grid_TabButton/InviteSend", "click " + sent + "/OnCancel", "click Friend/MessageBox(Clone)/button_yes");
+			Assert.Equal("[40]", Args(s, "DeleteAskToBeFriend"));
+			Assert.False(Host.Find(sent).activeSelf);
+		}
+
+		// The messenger tabs, which the dev publisher hides (it logs in no messenger user), run through their own tab
+		// buttons over the publisher's local friend lists.
+		static void KakaoTab(string tab) => EventDelegate.Execute(Host.Find("Friend/Grid_TabButton/" + tab).GetComponent<UIButton>().onClick);
+
+		static string Base64(string text) => "[\"" + System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(text)) + "\"]";
+
+		// Messenger friends: the first page with each friend's game account, points sent to one, all points received.
+		[Fact]
+		public void KakaoFriendsPoints()
+		{
+			var info = JObject.Parse("{'totfpoint':2}");
+			for (int i = 0; i < 10; i++)
+				info[(10000 + i).ToString()] = JObject.Parse("{'nickname':'P" + i + "','lv':3,'sgid':1}");
+			using var s = Friends(r =>
+			{
+				r["Kakaofriendinfo"] = info;
+				r["KakaofriendPointSend"] = JObject.Parse("{'10000':{'nickname':'P0','sgid':1,'fdpointdate':'2026-01-01T00:00:00'}}");
+				r["KakaofriendPointReceive"] = JObject.Parse("{'receivecnt':2}");
+			});
+			string content = "Friend/KakaoFriend", row = content + "/ScrollView/__UI_ItemRenderer(Clone)";
+			Do("click Lobby/OnFriendButton", "wait 2");
+			Assert.False(Host.Find("Friend/Grid_TabButton/KakaoFriend").activeSelf);
+			KakaoTab("KakaoFriend");
+			Do("wait 1");
+			Assert.Equal(Base64("{\"friendlist\":[" + string.Join(",", Enumerable.Range(10000, 10)) + "]}"), Args(s, "Kakaofriendinfo"));
+			Assert.Equal(new[] { "name_0", "P0" }, new[] { Label(row + "/Label_KakaoName"), Label(row + "/Label_GameName") });
+
+			Do("click " + row + "/Button_FriendPoint");
+			Assert.Equal(Base64("{\"friendlist\":[10000]}"), Args(s, "KakaofriendPointSend"));
+			Assert.False(Host.Find(row + "/Button_FriendPoint").activeSelf);
+			Do("click Friend/MessageBox(Clone)/button_ok", "click " + content + "/Button_ReceivePointAll");
+			Assert.Single(s.Sent("KakaofriendPointReceive"));
+			Assert.False(Host.Find(content + "/Button_ReceivePointAll").GetComponent<UIButton>().isEnabled);
+		}
+
+		// Invitations: the invitable friends page; an invite sent through the publisher counts, and its reward is taken.
+		[Fact]
+		public void KakaoFriendInvites()
+		{
+			using var s = Friends(r =>
+			{
+				r["KakaofriendInvitationInfo"] = JObject.Parse("{'finvitationcnt':0,'finvitationreward':'{}'}");
+				r["KakaofriendInvitation"] = JObject.Parse("{'finvitationcnt':1,'finvitationreward':'{}'}");
+				r["KakaofriendInvitationReward"] = JObject.Parse("{'reward_drop_item':[{'item_uid':50,'item_sid':10,'item_amt':1}]}");
+			});
+			Do("click Lobby/OnFriendButton", "wait 2");
+			KakaoTab("KakaoFriendInvite");
+			Do("wait 1");
+			var invite = Host.Find("Friend/KakaoFriendInvite").GetComponent<OutGame.Friend.ContentKakaoFriendInvite>();
+			var friend = invite.uiElementsFriend.ScrollView.GetComponentsInChildren<OutGame.Friend.ContentKakaoFriendInviteFriendListItem>()[1];
+			var reward = invite.uiElementsReward.ScrollView.GetComponentsInChildren<OutGame.Friend.ContentKakaoFriendInviteRewardListItem>()[1];
+			Assert.Equal("name_0", friend.uiElements.Label_Name.text);
+			Assert.False(reward.uiElements.Button_ReceiveReward.isEnabled);
+
+			Tap(friend.uiElements.Button_Invite);
+			Do("click Friend/MessageBox(Clone)/button_yes");
+			Assert.Single(s.Sent("KakaofriendInvitation"));
+			Assert.Equal("1", invite.uiElementsFriend.Label_InviteCount2.text);
+			Assert.False(friend.uiElements.Button_Invite.isEnabled);
+
+			Tap(reward.uiElements.Button_ReceiveReward);
+			Assert.Equal("[1]", Args(s, "KakaofriendInvitationReward"));
+			Assert.True(reward.uiElements.GameObject_RewardReceived.activeSelf);
+			Assert.Equal(10, DataManager.Instance.items.Single().sid);
 		}
 	}
 }
