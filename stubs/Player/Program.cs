@@ -14,10 +14,14 @@ namespace Player
 	public static class Program
 	{
 		// Prefabs whose component is not named after the path's last part.
-		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup") };
+		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup"), ("Game/Lobby/Master*", "LobbyMaster"),
+			("UI/Common/CombatPower", "CBPNotification") };
+		// Scenes whose class is not named after them.
+		static readonly (string scene, string cls)[] Scenes = { ("MineJewelEnchant", "Mine") };
 		// Additive UI scenes and their popup's class: the scene holds an AdditiveUIRoot whose actual root holds the popup.
 		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
-			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup") };
+			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup"), ("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"),
+			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"), ("WarriorPerformNotification", "WarriorPerformNotification") };
 
 		public static int Main(string[] args)
 		{
@@ -42,27 +46,37 @@ namespace Player
 			return 0;
 		}
 
-		// What the player sets before the first scene: the dev server address, where PlayerPrefs are written, the prefab names.
+		// What the player sets before the first scene: the dev server address, where PlayerPrefs are written (and the
+		// saved data and language read from them, as the boot scene reads them), the prefab and scene names.
 		public static void Start(string serverAddress, string writeFolder)
 		{
 			Host.Settings["com.bratabex.cmm.DevDummySDK.GetServerAddress"] = serverAddress;
 			Host.WriteFolder = Directory.CreateDirectory(writeFolder).FullName;
+			SaveData.LoadAll();
+			Localization.language = SaveData.option.language;
 			foreach (var (path, cls) in Prefabs)
 				Host.PrefabClasses[path] = cls;
+			foreach (var (scene, cls) in Scenes)
+				Host.SceneClasses[scene] = cls;
 			foreach (var (scene, _) in AdditiveUIs)
 				Host.SceneClasses[scene] = nameof(AdditiveUIRoot);
 			Host.Building = Building;
 		}
 
 		// Objects that the scenes and prefabs hold and their code reaches by path: the owner (a component's class or a
-		// prefab's name), the path under it, the components there.
+		// prefab's name), the path under it ("" for itself), the components there.
 		static readonly (string owner, string path, string components)[] Parts =
 		{
 			("Lobby", "TopBar/AccountInfo/GaugeFrame/nickname", "UILabel"),
 			("Lobby", "TopBar/AccountInfo/level", "UILabel"),
 			("Lobby", "BottomBar/GameCenter", "UISprite"),
+			("Lobby", "masterLabelPrefab", "MasterLabel"),
 			("Lobby", "BottomBar/LeftTab/Core", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Property", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Rune", "LevelLimitter"),
-			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
+			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle UIButton"), ("Chat", "", "TweenPosition"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
+			("AccountInfoPopup", "NickName", "UILabel"), ("AccountInfoPopup", "BasicInfo/Level", "UILabel"), ("AccountInfoPopup", "BasicInfo/Exp/gauge", "UISprite"),
+			("AccountInfoPopup", "Wealth/ActionPoint/ChargeTime", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint/ChargeTime", "UILabel"),
+			("AccountInfoPopup", "Wealth/ActionPoint", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint", "UILabel"),
+			("AccountLevelup", "LevelUP", "UILabel"),
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
 			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"), ("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
@@ -71,6 +85,16 @@ namespace Player
 			("ContentReceived", "__UI_ScrollView/__UI_ItemRenderer", "ContentReceivedListItem"),
 			("Coma.OutGame.Friend.ContentSearch", "__UI_ScrollView/__UI_ItemRenderer", "Coma.OutGame.Friend.ContentSearchListItem"),
 			("ContentKakaoFriend", "ScrollView/__UI_ItemRenderer", "ContentKakaoFriendListItem"),
+			("SelectGameMode", "GameModeList/scrollview", "UIScrollView"), ("SelectGameMode", "modeItemPrefab", "UIButton"), ("SelectGameMode", "modeItemPrefab/restrictionLevel/label", "UILabel"),
+			("SelectGameMode", "modeItemPrefab/ModeText", "UILabel"), ("SelectGameMode", "modeItemPrefab/ModeDesc", "UILabel"),
+			("Mine", "__UI_childUIs0", "Coma.OutGame.Mine.HourChoice"), ("Mine", "line/1", ""), ("Mine", "line/2", ""), ("Mine", "deployMasterPrefab", "Coma.OutGame.Mine.Miner"),
+			("MineInfoPopup", "scrollview/__UI_ItemRenderer/Giveup", "UIButton"), ("MineInfoPopup", "scrollview/__UI_ItemRenderer/Fast", "UIButton"),
+			("MineResultPopup", "scrollview/__UI_ItemRenderer/0", "RewardSlot"), ("MineResultPopup", "scrollview/__UI_ItemRenderer/1", "RewardSlot"), ("MineResultPopup", "scrollview/__UI_ItemRenderer/2", "RewardSlot"),
+			("WarriorPerform", "__UI_childUIs0", "Send"), ("WarriorPerform", "__UI_childUIs0/__UI_LockedCash", "UIButton"),
+			("WarriorPerform", "__UI_childUIs1", "Receive"), ("WarriorPerform", "__UI_childUIs1/__UI_ScrollView/__UI_ItemRenderer", "ReceiveListItem"),
+			("WarriorPerform", "__UI_childUIs2", "FriendSelect"), ("WarriorPerform", "__UI_childUIs2/__UI_ScrollView/__UI_ItemRenderer", "FriendSelectListItem"),
+			("WarriorPerform", "__UI_childUIs3", "Coma.OutGame.WarriorPerform.HourChoice"),
+			("WarriorPerform", "selectMasterPrefab", "SelectMasterPopup"), ("WarriorPerform", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
 		};
 
 		// The friend scene's tabs and their content's class: each tab's button, with its toggle, sits in the tab grid, its
@@ -83,10 +107,13 @@ namespace Player
 		};
 
 		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements (children
-		// named after the field and their index, each holding the element's class and these components).
+		// named after the field and their index, each holding the element's class and these components; a child of that
+		// name that Parts adds is the element).
 		static readonly (string owner, string field, int count, string components)[] Arrays =
 		{
 			("Mail", "__UI_RewardSlot", 5, ""), ("Mission", "__UI_TabButtonArray", 3, "UIToggle"), ("MissionListItem", "__UI_RewardSlot", 3, ""),
+			("Mine", "__UI_childUIs", 1, ""), ("HourChoice", "__UI_MasterSendTypeArray", 3, ""), ("HourChoiceItem", "__UI_RewardSlot", 3, ""),
+			("WarriorPerform", "__UI_childUIs", 4, ""), ("Send", "__UI_SendListItem", 3, ""),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
@@ -114,13 +141,21 @@ namespace Player
 				Host.AddComponent(acquire.itemAttributes.prefab, typeof(Coma.Game.GUI.RewardSlot));
 			foreach (ChargeVIPPopup vip in go.GetComponentsInChildren<ChargeVIPPopup>(true))
 				vip.attritbues.levelupDuration = 1f;
+			foreach (AccountInfoPopup info in go.GetComponentsInChildren<AccountInfoPopup>(true))
+			{
+				info.nicknameChangePopup.nicknameChangeConfirm = info.nicknameChangeConfirm;
+				info.nicknameChangeConfirm.nicknameChangePopup = info.nicknameChangePopup;
+			}
 			if (go.GetComponent<MessageBoxNew>() != null)
 				foreach (UIButton button in go.GetComponentsInChildren<UIButton>(true))
 					button.gameObject.AddComponent<UIEventTrigger>();
 			if (go.GetComponent<Coma.OutGame.Friend.Friend>() is Coma.OutGame.Friend.Friend friend)
+			{
 				friend.uiElements.Array_TabData = FriendTabs.Select(t => new Coma.OutGame.Friend.Friend.TabData { tabType = t.tab,
 					tabButton = Part(friend.uiElements.Grid_TabButton.transform, t.tab.ToString(), "UIButton UIToggle").GetComponent<UIButton>(),
 					tabContent = Part(go.transform, t.tab.ToString(), "Coma.OutGame.Friend." + t.cls) }).ToArray();
+				friend.__UI_childUIs = friend.uiElements.Array_TabData.Select(t => t.tabContent.GetComponent<ZENMETORContainerBase>()).ToArray();
+			}
 			if (go.GetComponentInChildren<Coma.OutGame.Friend.ContentKakaoFriendInvite>(true) is Coma.OutGame.Friend.ContentKakaoFriendInvite invite)
 			{
 				Part(invite.uiElementsReward.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteRewardListItem");
@@ -133,16 +168,14 @@ namespace Player
 			FillArrays(go);
 		}
 
-		// The object at the path under the owner, made where missing, with these components; a child UI among them is
-		// listed in its scene's child UIs, which the scene initializes.
+		// The object at the path under the owner, made where missing, with these components.
 		static GameObject Part(Transform owner, string path, string components)
 		{
 			Transform at = owner;
-			foreach (string part in path.Split('/'))
+			foreach (string part in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
 				at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
 			foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-				if (Host.AddComponent(at.gameObject, Class(component)) is ZENMETORContainerBase ui && at.GetComponentInParent<SceneBase>() is SceneBase scene)
-					scene.__UI_childUIs = scene.__UI_childUIs.Append(ui).ToArray();
+				Host.AddComponent(at.gameObject, Class(component));
 			return at.gameObject;
 		}
 
@@ -158,9 +191,9 @@ namespace Player
 						Array items = Array.CreateInstance(type, count);
 						for (int i = 0; i < count; i++)
 						{
-							GameObject item = new GameObject(field + i);
+							GameObject item = owner.transform.Find(field + i)?.gameObject ?? new GameObject(field + i);
 							item.transform.SetParent(owner.transform, false);
-							items.SetValue(type == typeof(GameObject) ? item : Host.AddComponent(item, type), i);
+							items.SetValue(type == typeof(GameObject) ? item : item.GetComponent(type) ?? Host.AddComponent(item, type), i);
 							foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
 								Host.AddComponent(item, Class(component));
 							FillArrays(item);
