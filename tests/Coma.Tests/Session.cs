@@ -4,9 +4,6 @@ using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
-// The program's world (engine, managers, event bus) is one per process: test classes take turns.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Coma.Tests
 {
 	// A player at the Lobby, as the program's start brings them there: the README's reply file (with an account that
