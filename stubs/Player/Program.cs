@@ -80,6 +80,11 @@ namespace Player
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
 			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"), ("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
+			("Mission", "__UI_ScrollView/__UI_ItemRenderer", "MissionListItem"),
+			("ContentFriend", "__UI_ScrollView/__UI_ItemRenderer", "ContentFriendListItem"), ("ContentSent", "__UI_ScrollView/__UI_ItemRenderer", "ContentSentListItem"),
+			("ContentReceived", "__UI_ScrollView/__UI_ItemRenderer", "ContentReceivedListItem"),
+			("Coma.OutGame.Friend.ContentSearch", "__UI_ScrollView/__UI_ItemRenderer", "Coma.OutGame.Friend.ContentSearchListItem"),
+			("ContentKakaoFriend", "ScrollView/__UI_ItemRenderer", "ContentKakaoFriendListItem"),
 			("SelectGameMode", "GameModeList/scrollview", "UIScrollView"), ("SelectGameMode", "modeItemPrefab", "UIButton"), ("SelectGameMode", "modeItemPrefab/restrictionLevel/label", "UILabel"),
 			("SelectGameMode", "modeItemPrefab/ModeText", "UILabel"), ("SelectGameMode", "modeItemPrefab/ModeDesc", "UILabel"),
 			("Mine", "__UI_childUIs0", "Coma.OutGame.Mine.HourChoice"), ("Mine", "line/1", ""), ("Mine", "line/2", ""), ("Mine", "deployMasterPrefab", "Coma.OutGame.Mine.Miner"),
@@ -100,12 +105,21 @@ namespace Player
 			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
 		};
 
+		// The friend scene's tabs and their content's class: each tab's button, with its toggle, sits in the tab grid, its
+		// content beside it, both named after the tab.
+		static readonly (Coma.OutGame.Friend.Friend.TabType tab, string cls)[] FriendTabs =
+		{
+			(Coma.OutGame.Friend.Friend.TabType.GameFriend, "ContentFriend"), (Coma.OutGame.Friend.Friend.TabType.InviteSend, "ContentSent"),
+			(Coma.OutGame.Friend.Friend.TabType.InviteReceive, "ContentReceived"), (Coma.OutGame.Friend.Friend.TabType.GameFriendSearch, "ContentSearch"),
+			(Coma.OutGame.Friend.Friend.TabType.KakaoFriend, "ContentKakaoFriend"), (Coma.OutGame.Friend.Friend.TabType.KakaoFriendInvite, "ContentKakaoFriendInvite"),
+		};
+
 		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements (children
 		// named after the field and their index, each holding the element's class and these components; a child of that
 		// name that Parts adds is the element).
 		static readonly (string owner, string field, int count, string components)[] Arrays =
 		{
-			("Mail", "__UI_RewardSlot", 5, ""),
+			("Mail", "__UI_RewardSlot", 5, ""), ("Mission", "__UI_TabButtonArray", 3, "UIToggle"), ("MissionListItem", "__UI_RewardSlot", 3, ""),
 			("Mine", "__UI_childUIs", 1, ""), ("HourChoice", "__UI_MasterSendTypeArray", 3, ""), ("HourChoiceItem", "__UI_RewardSlot", 3, ""),
 			("WarriorPerform", "__UI_childUIs", 4, ""), ("Send", "__UI_SendListItem", 3, ""),
 			("UserListItem", "__UI_Label_Grade", 5, ""), ("UserListItem", "__UI_GradeSpriteName", 5, ""), ("UserListItem", "__UI_RankingSpriteName", 3, ""),
@@ -145,18 +159,37 @@ namespace Player
 			if (go.GetComponent<MessageBoxNew>() != null)
 				foreach (UIButton button in go.GetComponentsInChildren<UIButton>(true))
 					button.gameObject.AddComponent<UIEventTrigger>();
+			if (go.GetComponent<Coma.OutGame.Friend.Friend>() is Coma.OutGame.Friend.Friend friend)
+			{
+				friend.uiElements.Array_TabData = FriendTabs.Select(t => new Coma.OutGame.Friend.Friend.TabData { tabType = t.tab,
+					tabButton = Part(friend.uiElements.Grid_TabButton.transform, t.tab.ToString(), "UIButton UIToggle").GetComponent<UIButton>(),
+					tabContent = Part(go.transform, t.tab.ToString(), "Coma.OutGame.Friend." + t.cls) }).ToArray();
+				friend.__UI_childUIs = friend.uiElements.Array_TabData.Select(t => t.tabContent.GetComponent<ZENMETORContainerBase>()).ToArray();
+			}
+			if (go.GetComponentInChildren<Coma.OutGame.Friend.ContentKakaoFriendInvite>(true) is Coma.OutGame.Friend.ContentKakaoFriendInvite invite)
+			{
+				Part(invite.uiElementsReward.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteRewardListItem");
+				Part(invite.uiElementsFriend.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteFriendListItem");
+			}
 			foreach (Transform owner in go.GetComponentsInChildren<Transform>(true))
 				foreach (var (name, path, components) in Parts)
-					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name))
-					{
-						Transform at = owner;
-						foreach (string part in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
-							at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
-						foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-							Host.AddComponent(at.gameObject, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
-					}
+					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name || c.GetType().FullName == name))
+						Part(owner, path, components);
 			FillArrays(go);
 		}
+
+		// The object at the path under the owner, made where missing, with these components.
+		static GameObject Part(Transform owner, string path, string components)
+		{
+			Transform at = owner;
+			foreach (string part in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
+				at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
+			foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+				Host.AddComponent(at.gameObject, Class(component));
+			return at.gameObject;
+		}
+
+		static Type Class(string name) => typeof(UILabel).Assembly.GetType(name) ?? typeof(SceneBase).Assembly.GetType(name) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == name);
 
 		static void FillArrays(GameObject go)
 		{
@@ -177,7 +210,7 @@ namespace Player
 							item.transform.SetParent(owner.transform, false);
 							items.SetValue(type == typeof(GameObject) ? item : item.GetComponent(type) ?? Host.AddComponent(item, type), i);
 							foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-								Host.AddComponent(item, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
+								Host.AddComponent(item, Class(component));
 							FillArrays(item);
 						}
 						f.SetValue(owner, items);
