@@ -14,14 +14,15 @@ namespace Player
 	public static class Program
 	{
 		// Prefabs whose component is not named after the path's last part.
-		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup") };
-
-		// Overlay scenes loaded additively: their root is an AdditiveUIRoot whose actual root, named after the scene,
-		// holds the overlay's class and lists it as its child UI.
-		static readonly (string scene, string cls)[] Overlays =
-		{
-			("ResultSweep", "ResultSweep"), ("StageReward", "StageReward"), ("MasterMemories", "PopupMasterMemories"), ("Relationship", "RelationshipPopup"), ("ItemCompare", "ItemCompare"),
-		};
+		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup"), ("Game/Lobby/Master*", "LobbyMaster"),
+			("UI/Common/CombatPower", "CBPNotification") };
+		// Scenes whose class is not named after them.
+		static readonly (string scene, string cls)[] Scenes = { ("MineJewelEnchant", "Mine") };
+		// Additive UI scenes and their popup's class: the scene holds an AdditiveUIRoot whose actual root holds the popup.
+		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
+			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup"), ("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"),
+			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"), ("WarriorPerformNotification", "WarriorPerformNotification"),
+			("ResultSweep", "ResultSweep"), ("StageReward", "StageReward"), ("ItemCompare", "ItemCompare") };
 
 		public static int Main(string[] args)
 		{
@@ -46,33 +47,88 @@ namespace Player
 			return 0;
 		}
 
-		// What the player sets before the first scene: the dev server address, where PlayerPrefs are written, the prefab names.
+		// What the player sets before the first scene: the dev server address, where PlayerPrefs are written (and the
+		// saved data and language read from them, as the boot scene reads them), the prefab and scene names.
 		public static void Start(string serverAddress, string writeFolder)
 		{
 			Host.Settings["com.bratabex.cmm.DevDummySDK.GetServerAddress"] = serverAddress;
 			Host.WriteFolder = Directory.CreateDirectory(writeFolder).FullName;
+			SaveData.LoadAll();
+			Localization.language = SaveData.option.language;
 			foreach (var (path, cls) in Prefabs)
 				Host.PrefabClasses[path] = cls;
-			foreach (var (scene, _) in Overlays)
-				Host.SceneClasses[scene] = "AdditiveUIRoot";
+			foreach (var (scene, cls) in Scenes)
+				Host.SceneClasses[scene] = cls;
+			foreach (var (scene, _) in AdditiveUIs)
+				Host.SceneClasses[scene] = nameof(AdditiveUIRoot);
 			Host.Building = Building;
 		}
 
 		// Objects that the scenes and prefabs hold and their code reaches by path: the owner (a component's class or a
-		// prefab's name), the path under it, the components there.
+		// prefab's name), the path under it ("" for itself), the components there.
 		static readonly (string owner, string path, string components)[] Parts =
 		{
 			("Lobby", "TopBar/AccountInfo/GaugeFrame/nickname", "UILabel"),
 			("Lobby", "TopBar/AccountInfo/level", "UILabel"),
 			("Lobby", "BottomBar/GameCenter", "UISprite"),
+			("Lobby", "masterLabelPrefab", "MasterLabel"),
 			("Lobby", "BottomBar/LeftTab/Core", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Property", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Rune", "LevelLimitter"),
-			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
+			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle UIButton"), ("Chat", "", "TweenPosition"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
+			("AccountInfoPopup", "NickName", "UILabel"), ("AccountInfoPopup", "BasicInfo/Level", "UILabel"), ("AccountInfoPopup", "BasicInfo/Exp/gauge", "UISprite"),
+			("AccountInfoPopup", "Wealth/ActionPoint/ChargeTime", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint/ChargeTime", "UILabel"),
+			("AccountInfoPopup", "Wealth/ActionPoint", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint", "UILabel"),
+			("AccountLevelup", "LevelUP", "UILabel"),
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
 			("PopupStage", "stage/cleared", ""), ("PopupStage", "challenge/Textcount/count", "UILabel"),
 			("ResultSweep", "InfoArea/Reward/Item/1", ""), ("ResultSweep", "InfoArea/Reward/Gold/Label", "UILabel"), ("ResultSweep", "InfoArea/UserInfo/LevelBar", "UISlider ResultLevelExp"),
 			("ResultSweep", "InfoArea/MasterInfo", ""), ("ResultSweep", "Win/Stars", ""),
 			("MessageBoxOld", "window/yes", "UIButton BoxCollider"), ("MessageBoxOld", "window/no", "UIButton BoxCollider"), ("MessageBoxOld", "window/label", "UILabel"), ("PopupStage", "resetMsgBox/window/history", "UILabel"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
+			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"), ("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
+			("Mission", "__UI_ScrollView/__UI_ItemRenderer", "MissionListItem"),
+			("ContentFriend", "__UI_ScrollView/__UI_ItemRenderer", "ContentFriendListItem"), ("ContentSent", "__UI_ScrollView/__UI_ItemRenderer", "ContentSentListItem"),
+			("ContentReceived", "__UI_ScrollView/__UI_ItemRenderer", "ContentReceivedListItem"),
+			("Coma.OutGame.Friend.ContentSearch", "__UI_ScrollView/__UI_ItemRenderer", "Coma.OutGame.Friend.ContentSearchListItem"),
+			("ContentKakaoFriend", "ScrollView/__UI_ItemRenderer", "ContentKakaoFriendListItem"),
+			("SelectGameMode", "GameModeList/scrollview", "UIScrollView"), ("SelectGameMode", "modeItemPrefab", "UIButton"), ("SelectGameMode", "modeItemPrefab/restrictionLevel/label", "UILabel"),
+			("SelectGameMode", "modeItemPrefab/ModeText", "UILabel"), ("SelectGameMode", "modeItemPrefab/ModeDesc", "UILabel"),
+			("Mine", "__UI_childUIs0", "Coma.OutGame.Mine.HourChoice"), ("Mine", "line/1", ""), ("Mine", "line/2", ""), ("Mine", "deployMasterPrefab", "Coma.OutGame.Mine.Miner"),
+			("MineInfoPopup", "scrollview/__UI_ItemRenderer/Giveup", "UIButton"), ("MineInfoPopup", "scrollview/__UI_ItemRenderer/Fast", "UIButton"),
+			("MineResultPopup", "scrollview/__UI_ItemRenderer/0", "RewardSlot"), ("MineResultPopup", "scrollview/__UI_ItemRenderer/1", "RewardSlot"), ("MineResultPopup", "scrollview/__UI_ItemRenderer/2", "RewardSlot"),
+			("WarriorPerform", "__UI_childUIs0", "Send"), ("WarriorPerform", "__UI_childUIs0/__UI_LockedCash", "UIButton"),
+			("WarriorPerform", "__UI_childUIs1", "Receive"), ("WarriorPerform", "__UI_childUIs1/__UI_ScrollView/__UI_ItemRenderer", "ReceiveListItem"),
+			("WarriorPerform", "__UI_childUIs2", "FriendSelect"), ("WarriorPerform", "__UI_childUIs2/__UI_ScrollView/__UI_ItemRenderer", "FriendSelectListItem"),
+			("WarriorPerform", "__UI_childUIs3", "Coma.OutGame.WarriorPerform.HourChoice"),
+			("WarriorPerform", "selectMasterPrefab", "SelectMasterPopup"), ("WarriorPerform", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
+			("ArenaRank", "ScrollView/__UI_ItemRenderer", "Coma.OutGame.ArenaRank.UserListItem"),
+			("ArenaReady", "Slots/0", "ArenaReadySlot"), ("ArenaReady", "Slots/1", "ArenaReadySlot"), ("ArenaReady", "Slots/2", "ArenaReadySlot"),
+			("ArenaReady", "Slots/3", "ArenaReadySlot"), ("ArenaReady", "Slots/4", "ArenaReadySlot"), ("ArenaReady", "Slots/5", "ArenaReadySlot"),
+			("ArenaReady", "bottom/player0/name", "UILabel"), ("ArenaReady", "bottom/player0/lv", "UILabel"), ("ArenaReady", "bottom/player0/ready", ""),
+			("ArenaReady", "bottom/player1/name", "UILabel"), ("ArenaReady", "bottom/player1/lv", "UILabel"), ("ArenaReady", "bottom/player1/ready", ""),
+			("ArenaReady", "selectMastersPrefab", "SelectMasterPopup"), ("ArenaReady", "selectMastersPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
+			("ArenaResult", "main/TeamA/score", "UILabel"), ("ArenaResult", "main/TeamA/lv", "UILabel"), ("ArenaResult", "main/TeamA/name", "UILabel"), ("ArenaResult", "main/TeamA/1", ""), ("ArenaResult", "main/TeamA/2", ""), ("ArenaResult", "main/TeamA/3", ""),
+			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
+		};
+
+		// The friend scene's tabs and their content's class: each tab's button, with its toggle, sits in the tab grid, its
+		// content beside it, both named after the tab.
+		static readonly (Coma.OutGame.Friend.Friend.TabType tab, string cls)[] FriendTabs =
+		{
+			(Coma.OutGame.Friend.Friend.TabType.GameFriend, "ContentFriend"), (Coma.OutGame.Friend.Friend.TabType.InviteSend, "ContentSent"),
+			(Coma.OutGame.Friend.Friend.TabType.InviteReceive, "ContentReceived"), (Coma.OutGame.Friend.Friend.TabType.GameFriendSearch, "ContentSearch"),
+			(Coma.OutGame.Friend.Friend.TabType.KakaoFriend, "ContentKakaoFriend"), (Coma.OutGame.Friend.Friend.TabType.KakaoFriendInvite, "ContentKakaoFriendInvite"),
+		};
+
+		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements (children
+		// named after the field and their index, each holding the element's class and these components; a child of that
+		// name that Parts adds is the element).
+		static readonly (string owner, string field, int count, string components)[] Arrays =
+		{
+			("Mail", "__UI_RewardSlot", 5, ""), ("Mission", "__UI_TabButtonArray", 3, "UIToggle"), ("MissionListItem", "__UI_RewardSlot", 3, ""),
+			("Mine", "__UI_childUIs", 1, ""), ("HourChoice", "__UI_MasterSendTypeArray", 3, ""), ("HourChoiceItem", "__UI_RewardSlot", 3, ""),
+			("WarriorPerform", "__UI_childUIs", 4, ""), ("Send", "__UI_SendListItem", 3, ""),
+			("UserListItem", "__UI_Label_Grade", 5, ""), ("UserListItem", "__UI_GradeSpriteName", 5, ""), ("UserListItem", "__UI_RankingSpriteName", 3, ""),
+			("UserListItem", "__UI_Texture_Master", 3, ""), ("RankingInfo", "__UI_Label_Grade", 5, ""),
 		};
 
 		// Inspector fields that the scenes and prefabs fill beyond what the engine gives: the owner class, the field (a
@@ -89,7 +145,8 @@ namespace Player
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
 		// UIRoot, and the UIManager prefab comes with it where none runs yet (as SceneManager brings it to a stage);
-		// Splash holds the localization text; the message box's buttons carry the UIEventTrigger it hangs its handlers on.
+		// Splash holds the localization text; an additive UI scene's actual root is its popup; the message box's buttons
+		// carry the UIEventTrigger it hangs its handlers on.
 		static void Building(GameObject go)
 		{
 			if (go.GetComponent<SceneBase>() != null)
@@ -100,28 +157,58 @@ namespace Player
 			}
 			if (go.GetComponent<Splash>() is Splash splash)
 				splash.localization = Resources.Load<TextAsset>("Localization");
-			if (go.GetComponent<AdditiveUIRoot>() is AdditiveUIRoot overlay)
+			if (go.GetComponent<AdditiveUIRoot>() is AdditiveUIRoot additive)
 			{
-				GameObject actual = overlay.uiElements.additiveUIActualRoot.gameObject;
+				AdditiveUIActualRoot actual = additive.uiElements.additiveUIActualRoot;
+				string cls = AdditiveUIs.First(a => a.scene == go.name).cls;
 				actual.name = go.name;
-				actual.GetComponent<AdditiveUIActualRoot>().uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(actual, Class(Overlays.First(o => o.scene == go.name).cls)) };
+				actual.uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(actual.gameObject, typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == cls && typeof(ZENMETORContainerBase).IsAssignableFrom(t))) };
+			}
+			if (go.GetComponentInChildren<ItemAcquirePopup>(true) is ItemAcquirePopup acquire)
+				Host.AddComponent(acquire.itemAttributes.prefab, typeof(Coma.Game.GUI.RewardSlot));
+			foreach (ChargeVIPPopup vip in go.GetComponentsInChildren<ChargeVIPPopup>(true))
+				vip.attritbues.levelupDuration = 1f;
+			foreach (AccountInfoPopup info in go.GetComponentsInChildren<AccountInfoPopup>(true))
+			{
+				info.nicknameChangePopup.nicknameChangeConfirm = info.nicknameChangeConfirm;
+				info.nicknameChangeConfirm.nicknameChangePopup = info.nicknameChangePopup;
 			}
 			if (go.GetComponent<MessageBoxNew>() != null)
 				foreach (UIButton button in go.GetComponentsInChildren<UIButton>(true))
 					button.gameObject.AddComponent<UIEventTrigger>();
+			if (go.GetComponent<Coma.OutGame.Friend.Friend>() is Coma.OutGame.Friend.Friend friend)
+			{
+				friend.uiElements.Array_TabData = FriendTabs.Select(t => new Coma.OutGame.Friend.Friend.TabData { tabType = t.tab,
+					tabButton = Part(friend.uiElements.Grid_TabButton.transform, t.tab.ToString(), "UIButton UIToggle").GetComponent<UIButton>(),
+					tabContent = Part(go.transform, t.tab.ToString(), "Coma.OutGame.Friend." + t.cls) }).ToArray();
+				friend.__UI_childUIs = friend.uiElements.Array_TabData.Select(t => t.tabContent.GetComponent<ZENMETORContainerBase>()).ToArray();
+			}
+			if (go.GetComponentInChildren<Coma.OutGame.Friend.ContentKakaoFriendInvite>(true) is Coma.OutGame.Friend.ContentKakaoFriendInvite invite)
+			{
+				Part(invite.uiElementsReward.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteRewardListItem");
+				Part(invite.uiElementsFriend.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteFriendListItem");
+			}
 			foreach (MonoBehaviour owner in go.GetComponentsInChildren<MonoBehaviour>(true))
 				FillFields(owner);
 			foreach (Transform owner in go.GetComponentsInChildren<Transform>(true))
 				foreach (var (name, path, components) in Parts)
-					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name))
-					{
-						Transform at = owner;
-						foreach (string part in path.Split('/'))
-							at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
-						foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-							Host.AddComponent(at.gameObject, Class(component));
-					}
+					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name || c.GetType().FullName == name))
+						Part(owner, path, components);
+			FillArrays(go);
 		}
+
+		// The object at the path under the owner, made where missing, with these components.
+		static GameObject Part(Transform owner, string path, string components)
+		{
+			Transform at = owner;
+			foreach (string part in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
+				at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
+			foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+				Host.AddComponent(at.gameObject, Class(component));
+			return at.gameObject;
+		}
+
+		static Type Class(string name) => typeof(UILabel).Assembly.GetType(name) ?? typeof(Component).Assembly.GetType("UnityEngine." + name) ?? typeof(SceneBase).Assembly.GetType(name) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == name);
 
 		static void FillFields(Component owner)
 		{
@@ -148,15 +235,38 @@ namespace Player
 			return array;
 		}
 
-		// A component class by its short name: NGUI's, the engine's or the project's.
-		static Type Class(string name) => typeof(UILabel).Assembly.GetType(name) ?? typeof(Component).Assembly.GetType("UnityEngine." + name) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == name);
-
 		// Sets a field through a path of fields, boxed structs written back on the way out.
 		static object SetField(object target, string[] path, int at, Func<Type, object, object> value)
 		{
 			var f = target.GetType().GetField(path[at], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
 			f.SetValue(target, at == path.Length - 1 ? value(f.FieldType, f.GetValue(target)) : SetField(f.GetValue(target), path, at + 1, value));
 			return target;
+		}
+
+		static void FillArrays(GameObject go)
+		{
+			foreach (MonoBehaviour owner in go.GetComponentsInChildren<MonoBehaviour>(true))
+				foreach (var (name, field, count, components) in Arrays)
+					if (owner.GetType().Name == name && owner.GetType().GetField(field) is var f && f != null && ((Array)f.GetValue(owner)).Length == 0)
+					{
+						Type type = f.FieldType.GetElementType();
+						Array items = Array.CreateInstance(type, count);
+						for (int i = 0; i < count; i++)
+						{
+							if (type == typeof(string))
+							{
+								items.SetValue(field + i, i);
+								continue;
+							}
+							GameObject item = owner.transform.Find(field + i)?.gameObject ?? new GameObject(field + i);
+							item.transform.SetParent(owner.transform, false);
+							items.SetValue(type == typeof(GameObject) ? item : item.GetComponent(type) ?? Host.AddComponent(item, type), i);
+							foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+								Host.AddComponent(item, Class(component));
+							FillArrays(item);
+						}
+						f.SetValue(owner, items);
+					}
 		}
 
 		// Runs one typed command; false on quit.

@@ -44,9 +44,26 @@ namespace Coma.Game
 		public List<Item> items { get { return actors.OfType<Item>().Where(e => e != null).ToList(); } }
 
 		/// <summary>
-		/// The living characters by camp, indexed by Actor.Camp.
+		/// The living characters by camp, indexed by Actor.Camp: the same lists every time, brought up
+		/// to date on each read and each frame, so one that is held sees deaths and spawns.
 		/// </summary>
-		public List<Character>[] characters { get { return new List<Character>[] { neutrals, allies, enemies }; } }
+		public List<Character>[] characters { get { UpdateCamps(); return camps; } }
+
+		readonly List<Character>[] camps = { new List<Character>(), new List<Character>(), new List<Character>() };
+
+		void UpdateCamps()
+		{
+			for (int i = 0; i < camps.Length; ++i)
+			{
+				camps[i].Clear();
+				camps[i].AddRange(living.Where(e => (int)e.camp == i));
+			}
+		}
+
+		void Update()
+		{
+			UpdateCamps();
+		}
 
 		void Awake()
 		{
@@ -223,6 +240,9 @@ namespace Coma.Game
 			for (int i = 0; i < actors.elements.Length; ++i)
 			{
 				FieldActors.Element e = actors.elements[i];
+				// A place left without a prefab (as an OAD area the opponent left empty) spawns nothing.
+				if (string.IsNullOrEmpty(e.actor.uri))
+					continue;
 				LanManager.Instance.RequestSpawnActor(new SpawnCharacter()
 				{
 					prefabPath = e.actor.path, position = e.position, rotation = Angle(e),
@@ -255,6 +275,8 @@ namespace Coma.Game
 			for (int i = 0; i < items.elements.Length; ++i)
 			{
 				FieldItems.Element e = items.elements[i];
+				if (string.IsNullOrEmpty(e.item.uri))
+					continue;
 				LanManager.Instance.RequestSpawnActor(new SpawnActor()
 				{
 					prefabPath = e.item.path, position = e.position, rotation = Angle(e),
