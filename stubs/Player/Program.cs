@@ -110,6 +110,7 @@ namespace Player
 			("WarriorPerform", "__UI_childUIs", 4, ""), ("Send", "__UI_SendListItem", 3, ""),
 			("UserListItem", "__UI_Label_Grade", 5, ""), ("UserListItem", "__UI_GradeSpriteName", 5, ""), ("UserListItem", "__UI_RankingSpriteName", 3, ""),
 			("UserListItem", "__UI_Texture_Master", 3, ""), ("RankingInfo", "__UI_Label_Grade", 5, ""),
+			("ArenaNormal", "__UI_UserListItemArray", 4, ""),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's

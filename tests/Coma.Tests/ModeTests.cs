@@ -241,5 +241,25 @@ namespace Coma.Tests
 			Assert.Equal("RankingDiamond", Host.Find("ArenaResult/__UI_RankingInfo1/__UI_Sprite_Rank").GetComponent<UISprite>().spriteName);
 			Assert.Equal(1, DataManager.Instance.rankingWarInfo.rank);
 		}
+	
+		[Fact]
+		public void NormalArenaFindsOpponentsAndFightsOneThroughTheArenaLobby()
+		{
+			using var s = new Session(r =>
+			{
+				Ladder(r);
+				r["FindArenaNormalUser"] = JObject.Parse("{my_account_info:{uid:1,n_name:'Aria',lv:10,tut_step:100,max_stage:'{}',team_slot1:1001,pvp_pts:3},user_list:[{owner_uid:7,name:'Brann',info:''}]}");
+				r["StartArenaNormal"] = JObject.Parse("{clear_reward:{stage_key:'k'}}");
+			});
+			Mode(1);
+			Assert.Equal(3001, (int)s.Sent("FindArenaNormalUser")[0]["args"][0]);
+			Assert.Equal("[url=visit:7]Brann[/url]", Text("ArenaNormal/__UI_UserListItemArray0/Label_UserName"));
+			Assert.Equal("100", Text("ArenaNormal/__UI_UserListItemArray0/RewardSlot/__UI_Label_Count"));
+			Assert.False(Host.Find("ArenaNormal/__UI_UserListItemArray1/Button_Battle").GetComponent<UIButton>().isEnabled);
+			Command("click ArenaNormal/__UI_UserListItemArray0/Button_Battle");
+			Assert.Equal("ArenaReady", Application.loadedLevelName);
+			Command("wait 3");
+			Assert.Equal(new[] { 7, 3001, 1001, 0, 0 }, s.Sent("StartArenaNormal")[0]["args"].ToObject<int[]>());
+		}
 	}
 }
