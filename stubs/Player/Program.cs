@@ -96,21 +96,22 @@ namespace Player
 			("ArenaReady", "bottom/player0/name", "UILabel"), ("ArenaReady", "bottom/player0/lv", "UILabel"), ("ArenaReady", "bottom/player0/ready", ""),
 			("ArenaReady", "bottom/player1/name", "UILabel"), ("ArenaReady", "bottom/player1/lv", "UILabel"), ("ArenaReady", "bottom/player1/ready", ""),
 			("ArenaReady", "selectMastersPrefab", "SelectMasterPopup"), ("ArenaReady", "selectMastersPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
+			("AbyssNest", "selectMasterPrefab", "SelectMasterPopup"), ("AbyssNest", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
 			("ArenaResult", "main/TeamA/score", "UILabel"), ("ArenaResult", "main/TeamA/lv", "UILabel"), ("ArenaResult", "main/TeamA/name", "UILabel"), ("ArenaResult", "main/TeamA/1", ""), ("ArenaResult", "main/TeamA/2", ""), ("ArenaResult", "main/TeamA/3", ""),
 			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
 		};
 
 		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements (children
 		// named after the field and their index, each holding the element's class and these components; a child of that
-		// name that Parts adds is the element).
+		// name that Parts adds is the element; where the engine has filled the array, its elements get these components).
 		static readonly (string owner, string field, int count, string components)[] Arrays =
 		{
 			("Mail", "__UI_RewardSlot", 5, ""),
-			("Mine", "__UI_childUIs", 1, ""), ("HourChoice", "__UI_MasterSendTypeArray", 3, ""), ("HourChoiceItem", "__UI_RewardSlot", 3, ""),
-			("WarriorPerform", "__UI_childUIs", 4, ""), ("Send", "__UI_SendListItem", 3, ""),
+			("Mine", "__UI_childUIs", 1, ""), ("WarriorPerform", "__UI_childUIs", 4, ""),
 			("UserListItem", "__UI_Label_Grade", 5, ""), ("UserListItem", "__UI_GradeSpriteName", 5, ""), ("UserListItem", "__UI_RankingSpriteName", 3, ""),
 			("UserListItem", "__UI_Texture_Master", 3, ""), ("RankingInfo", "__UI_Label_Grade", 5, ""),
 			("ArenaNormal", "__UI_UserListItemArray", 4, ""),
+			("AbyssNest", "__UI_DifficultyButtonArray", 4, "UIButton"), ("AbyssNest", "__UI_MasterSlotArray", 6, "UIButton"),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
@@ -163,9 +164,16 @@ namespace Player
 		{
 			foreach (MonoBehaviour owner in go.GetComponentsInChildren<MonoBehaviour>(true))
 				foreach (var (name, field, count, components) in Arrays)
-					if (owner.GetType().Name == name && owner.GetType().GetField(field) is var f && f != null && ((Array)f.GetValue(owner)).Length == 0)
+					if (owner.GetType().Name == name && owner.GetType().GetField(field) is var f && f != null)
 					{
 						Type type = f.FieldType.GetElementType();
+						if (((Array)f.GetValue(owner)).Length > 0)
+						{
+							foreach (Component element in (Array)f.GetValue(owner))
+								foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+									Host.AddComponent(element.gameObject, typeof(UILabel).Assembly.GetType(component));
+							continue;
+						}
 						Array items = Array.CreateInstance(type, count);
 						for (int i = 0; i < count; i++)
 						{
@@ -184,6 +192,7 @@ namespace Player
 						f.SetValue(owner, items);
 					}
 		}
+
 
 		// Runs one typed command; false on quit.
 		public static bool Command(string line)
