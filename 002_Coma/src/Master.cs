@@ -142,6 +142,11 @@ namespace Coma
 				ref AmmoOrder.Reaction reaction, ref StatusOrder[] statuses)
 			{
 				base.Hit(sender, ammo, ref power, ref reaction, ref statuses);
+				// The AI of the master's own team hears of it.
+				if (camp == Camp.Allies)
+					EventManager.Send(new Event.ATeamMasterHit(sender, this, power));
+				else
+					EventManager.Send(new Event.BTeamMasterHit(sender, this, power));
 				// Health is sent as a ratio of life to maximum health, so a hero with 50 of 200
 				// life reports 0.25.
 				EventManager.Send<Event.UpdateMasterHealth>(new Event.UpdateMasterHealth(this, life / abilities.body.health));

@@ -212,6 +212,26 @@ namespace Coma.Tests
 		}
 
 		[Fact]
+		public void AHitCostsItsTargetLifeAndAHitMasterTurnsItsTeamsTowersOnTheAttacker()
+		{
+			OpenStage<NormalStage, NormalStageConfig>();
+			Master ours = Fighter<Master>(Actor.Camp.Allies), theirs = Fighter<Master>(Actor.Camp.Enemies);
+			theirs.ownerAUID = 2;
+			theirs.grade = Actor.Grade.Master;
+			Tower tower = Fighter<Tower>(Actor.Camp.Allies);
+			Host.AddComponent(tower.gameObject, typeof(Coma.Game.AI.TowerAI));
+			Fighter<Character>(Actor.Camp.Enemies);
+			Play();
+			float hitted = 0f;
+			EventManager.Add<ActorHitted>(e => hitted = e.power.value);
+
+			EventManager.Send(new ActorHit(theirs, null, ours, new Power { value = 30f }));
+			Assert.Equal(70f, ours.life);
+			Assert.Equal(30f, hitted);
+			Assert.Same(theirs, tower.target);
+		}
+
+		[Fact]
 		public void TreasureStageFeversOnLinkaHitsCapsItsPointsAndEndsAfterTheLinkaDies()
 		{
 			TreasureStage stage = OpenStage<TreasureStage, TreasureStageConfig>(e => { e.startCount = 0; e.feverMax = 2f; });

@@ -76,6 +76,7 @@ namespace Coma.Game
 			EventManager.Add<CreateEffect>(OnCreateEffect);
 			EventManager.Add<CreateEffect2>(OnCreateEffect2);
 			EventManager.Add<CreateItem>(OnCreateItem);
+			EventManager.Add<ActorHit>(OnActorHit);
 		}
 
 		void OnDestroy()
@@ -109,6 +110,20 @@ namespace Coma.Game
 		public void UnregisterActor(Actor actor)
 		{
 			actors.Remove(actor);
+		}
+
+		/// <summary>
+		/// A hit (of a shot, a tick, a reflection or a node) lands on the character it targets,
+		/// and what it did is told as ActorHitted.
+		/// </summary>
+		void OnActorHit(ActorHit data)
+		{
+			Character target = data.target.instance as Character;
+			if (target == null)
+				return;
+
+			target.Hit(data.sender.instance as Character, data.ammo.instance, ref data.power, ref data.reaction, ref data.statuses);
+			EventManager.Send(new ActorHitted(data.sender.instance, data.ammo.instance, target, data.power));
 		}
 
 		public int GetCountOfGroupActors(string groupID)
