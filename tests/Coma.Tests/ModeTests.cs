@@ -261,5 +261,35 @@ namespace Coma.Tests
 			Command("wait 3");
 			Assert.Equal(new[] { 7, 3001, 1001, 0, 0 }, s.Sent("StartArenaNormal")[0]["args"].ToObject<int[]>());
 		}
+
+		[Fact]
+		public void AbyssNestStartsTheEasyTierWithTheTeamAndKeepsTodaysFailedTierClosed()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetAbyssNestInfo"] = JObject.Parse("{abyss_nest_info:{d1_info:'{}',d2_info:\"{state:2,cur_rnd:1,utime:'2026-01-01T00:00:00Z',s1:1002}\",d3_info:'{}',d4_info:'{}'}}");
+				r["StartAbyssNest"] = JObject.Parse("{clear_reward:{stage_key:'k'}}");
+			});
+			Mode(6);
+			Assert.Equal("AbyssNest", Application.loadedLevelName);
+			// The second tier failed today: its team stays, dead, and cannot change.
+			Command("click AbyssNest/__UI_DifficultyButtonArray1");
+			Assert.True(Host.Find("AbyssNest/__UI_GameObject_Fail").activeSelf);
+			Assert.True(Host.Find("AbyssNest/__UI_MasterSlotArray0/__UI_GameObject_Death").activeSelf);
+			Assert.Equal("master1002", Host.Find("AbyssNest/__UI_MasterSlotArray0/__UI_Texture_Master").GetComponent<UISprite>().spriteName);
+			Command("click AbyssNest/__UI_MasterSlotArray0");
+			Assert.Equal(Localization.Get("UI.AbyssNest.CannotToChangeMaster.Completed"), Text("AbyssNest/MessageBox(Clone)/label_text"));
+			Command("click AbyssNest/MessageBox(Clone)/button_ok");
+
+			// The first tier starts with the team's master, then the second one picked.
+			Command("click AbyssNest/__UI_DifficultyButtonArray0");
+			Command("click AbyssNest/__UI_MasterSlotArray1");
+			// The team's master is placed already: the second row is the one to tap.
+			EventDelegate.Execute(Host.Find("AbyssNest/selectMasterPrefab(Clone)/scrollView").transform.GetChild(2).GetComponent<UIButton>().onClick);
+			Command("click AbyssNest/__UI_Button_Start");
+			Assert.Equal(new[] { 4001, 1001, 1002, 0, 0, 0, 0 }, s.Sent("StartAbyssNest")[0]["args"].ToObject<int[]>());
+			Assert.Equal("Abyss_01", SceneBase.nextScene);
+		}
 	}
 }
