@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Coma;
 using Coma.Data;
@@ -15,7 +16,9 @@ namespace Player
 	{
 		// Prefabs whose component is not named after the path's last part.
 		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup"), ("Game/Lobby/Master*", "LobbyMaster"),
-			("UI/Common/CombatPower", "CBPNotification") };
+			("UI/Common/CombatPower", "CBPNotification"), ("UI/Common/Highlight", "TutorialHighlight") };
+		// Additive UI scenes whose actual root is not named after them.
+		static readonly (string scene, string root)[] AdditiveRoots = { ("ContentsGuide", "PopupGuide") };
 		// Scenes whose class is not named after them.
 		static readonly (string scene, string cls)[] Scenes = { ("MineJewelEnchant", "Mine") };
 		// Additive UI scenes and their popup's class: the scene holds an AdditiveUIRoot whose actual root holds the popup.
@@ -66,6 +69,7 @@ namespace Player
 		// Objects that the scenes and prefabs hold and their code reaches by path: the owner (a component's class or a
 		// prefab's name), the path under it ("" for itself), the components there.
 		static readonly (string owner, string path, string components)[] Parts =
+		new[]
 		{
 			("Lobby", "TopBar/AccountInfo/GaugeFrame/nickname", "UILabel"),
 			("Lobby", "TopBar/AccountInfo/level", "UILabel"),
@@ -76,10 +80,14 @@ namespace Player
 			("AccountInfoPopup", "NickName", "UILabel"), ("AccountInfoPopup", "BasicInfo/Level", "UILabel"), ("AccountInfoPopup", "BasicInfo/Exp/gauge", "UISprite"),
 			("AccountInfoPopup", "Wealth/ActionPoint/ChargeTime", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint/ChargeTime", "UILabel"),
 			("AccountInfoPopup", "Wealth/ActionPoint", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint", "UILabel"),
-			("AccountLevelup", "LevelUP", "UILabel"),
+			("AccountLevelup", "LevelUP", "UILabel"), ("PickMaster", "guideLabel", "TypewriterEffect"),
+			("MissionNotification", "window", "UISprite TweenScale"), ("MissionNotification", "window/Title", "UILabel"), ("MissionNotification", "window/Description", "UILabel"),
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
 			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"), ("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
+			("RewardSlot", "grade", "GradeStars"),
+			("ContentsGuide", "__UI_ItemRenderer/Icon", "UISprite"), ("ContentsGuide", "__UI_ItemRenderer/Label", "UILabel"),
+			("ContentsGuide", "__UI_ItemRenderer/Button", "UIButton"), ("ContentsGuide", "__UI_ItemRenderer/Button/Label", "UILabel"),
 			("Mission", "__UI_ScrollView/__UI_ItemRenderer", "MissionListItem"),
 			("ContentFriend", "__UI_ScrollView/__UI_ItemRenderer", "ContentFriendListItem"), ("ContentSent", "__UI_ScrollView/__UI_ItemRenderer", "ContentSentListItem"),
 			("ContentReceived", "__UI_ScrollView/__UI_ItemRenderer", "ContentReceivedListItem"),
@@ -103,7 +111,7 @@ namespace Player
 			("ArenaReady", "selectMastersPrefab", "SelectMasterPopup"), ("ArenaReady", "selectMastersPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
 			("ArenaResult", "main/TeamA/score", "UILabel"), ("ArenaResult", "main/TeamA/lv", "UILabel"), ("ArenaResult", "main/TeamA/name", "UILabel"), ("ArenaResult", "main/TeamA/1", ""), ("ArenaResult", "main/TeamA/2", ""), ("ArenaResult", "main/TeamA/3", ""),
 			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
-		};
+		}.Concat(Enumerable.Range(0, 10).Select(i => ("ItemAcquirePopup", "slots/" + i, ""))).ToArray();
 
 		// The friend scene's tabs and their content's class: each tab's button, with its toggle, sits in the tab grid, its
 		// content beside it, both named after the tab.
@@ -114,12 +122,13 @@ namespace Player
 			(Coma.OutGame.Friend.Friend.TabType.KakaoFriend, "ContentKakaoFriend"), (Coma.OutGame.Friend.Friend.TabType.KakaoFriendInvite, "ContentKakaoFriendInvite"),
 		};
 
-		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements (children
+		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field (a path through nested
+		// values), how many elements (children
 		// named after the field and their index, each holding the element's class and these components; a child of that
 		// name that Parts adds is the element).
 		static readonly (string owner, string field, int count, string components)[] Arrays =
 		{
-			("Mail", "__UI_RewardSlot", 5, ""), ("Mission", "__UI_TabButtonArray", 3, "UIToggle"), ("MissionListItem", "__UI_RewardSlot", 3, ""),
+			("Mail", "__UI_RewardSlot", 5, ""), ("GameSetting", "uiElements.coupon.UIInput_Text", 4, ""), ("Mission", "__UI_TabButtonArray", 3, "UIToggle"), ("MissionListItem", "__UI_RewardSlot", 3, ""),
 			("Mine", "__UI_childUIs", 1, ""), ("HourChoice", "__UI_MasterSendTypeArray", 3, ""), ("HourChoiceItem", "__UI_RewardSlot", 3, ""),
 			("WarriorPerform", "__UI_childUIs", 4, ""), ("Send", "__UI_SendListItem", 3, ""),
 			("UserListItem", "__UI_Label_Grade", 5, ""), ("UserListItem", "__UI_GradeSpriteName", 5, ""), ("UserListItem", "__UI_RankingSpriteName", 3, ""),
@@ -144,13 +153,23 @@ namespace Player
 			{
 				AdditiveUIActualRoot actual = additive.uiElements.additiveUIActualRoot;
 				string cls = AdditiveUIs.First(a => a.scene == go.name).cls;
-				actual.name = go.name;
+				actual.name = AdditiveRoots.FirstOrDefault(a => a.scene == go.name).root ?? go.name;
 				actual.uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(actual.gameObject, typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == cls && typeof(ZENMETORContainerBase).IsAssignableFrom(t))) };
 			}
 			if (go.GetComponentInChildren<ItemAcquirePopup>(true) is ItemAcquirePopup acquire)
 				Host.AddComponent(acquire.itemAttributes.prefab, typeof(Coma.Game.GUI.RewardSlot));
 			foreach (ChargeVIPPopup vip in go.GetComponentsInChildren<ChargeVIPPopup>(true))
 				vip.attritbues.levelupDuration = 1f;
+			foreach (ContentsGuide guide in go.GetComponentsInChildren<ContentsGuide>(true))
+			{
+				// The row that the guide's list copies is not one of its rows, which the guide drops as it wakes.
+				guide.scrollView.__UI_ItemRenderer.transform.SetParent(guide.transform, false);
+				guide.scrollView.__UI_ItemRenderer.SetActive(false);
+			}
+			if (go.GetComponent<PickMaster>() is PickMaster pick)
+				Prologue(pick);
+			if (go.GetComponent<Lobby>() is Lobby lobby)
+				lobby.uiElements.fixedChargeAlarm.attributes.type = FixedChargeAlarm.Type.Monthly;
 			foreach (AccountInfoPopup info in go.GetComponentsInChildren<AccountInfoPopup>(true))
 			{
 				info.nicknameChangePopup.nicknameChangeConfirm = info.nicknameChangeConfirm;
@@ -194,10 +213,11 @@ namespace Player
 		static void FillArrays(GameObject go)
 		{
 			foreach (MonoBehaviour owner in go.GetComponentsInChildren<MonoBehaviour>(true))
-				foreach (var (name, field, count, components) in Arrays)
-					if (owner.GetType().Name == name && owner.GetType().GetField(field) is var f && f != null && ((Array)f.GetValue(owner)).Length == 0)
+				foreach (var (name, path, count, components) in Arrays)
+					if (owner.GetType().Name == name && Value(owner, path) is Array { Length: 0 } empty)
 					{
-						Type type = f.FieldType.GetElementType();
+						Type type = empty.GetType().GetElementType();
+						string field = path.Split('.').Last();
 						Array items = Array.CreateInstance(type, count);
 						for (int i = 0; i < count; i++)
 						{
@@ -213,8 +233,49 @@ namespace Player
 								Host.AddComponent(item, Class(component));
 							FillArrays(item);
 						}
-						f.SetValue(owner, items);
+						SetValue(owner, path, items);
 					}
+		}
+
+		// The prologue's scene: the village it shows, the two slot buttons (named after their slot), the candidates (named
+		// after their master), and the camera with its path (overview, then a point a slot).
+		static void Prologue(PickMaster pick)
+		{
+			pick.theme = "Game/Lobby/Theme1";
+			pick.slots = new[] { "1", "2" }.Select(slot => Child<UIButton>(pick.transform, slot, "")).ToArray();
+			PickMaster.InfoAttributes info = pick.infoAttribute;
+			info.candidates = new[] { "1001", "1002", "1003" }.Select(sid => Child<UIButton>(pick.transform, sid, "UIToggle", "Texture UITexture", "MasterName UILabel")).ToArray();
+			pick.infoAttribute = info;
+			Child<Camera>(pick.transform, "Main Camera", "").gameObject.tag = "MainCamera";
+			iTweenPath path = Child<iTweenPath>(pick.transform, "CameraPath", "");
+			path.pathName = "CameraPath";
+			path.nodes.AddRange(new[] { Vector3.zero, -Vector3.right, Vector3.up, Vector3.right });
+		}
+
+		// A child holding T and these components, and grandchildren ("name component...") holding theirs.
+		static T Child<T>(Transform parent, string name, string components, params string[] children) where T : Component
+		{
+			GameObject go = Part(parent, name, components);
+			foreach (string child in children)
+				Part(go.transform, child.Split(' ')[0], string.Join(" ", child.Split(' ').Skip(1)));
+			return go.GetComponent<T>() ?? (T)Host.AddComponent(go, typeof(T));
+		}
+
+		static object Value(object owner, string path) => path.Split('.').Aggregate(owner, (o, f) => o?.GetType().GetField(f)?.GetValue(o));
+
+		// Sets a field through nested values, writing each struct back into its holder.
+		static void SetValue(object owner, string path, object value)
+		{
+			int dot = path.IndexOf('.');
+			FieldInfo f = owner.GetType().GetField(dot < 0 ? path : path.Substring(0, dot));
+			if (dot < 0)
+				f.SetValue(owner, value);
+			else
+			{
+				object inner = f.GetValue(owner);
+				SetValue(inner, path.Substring(dot + 1), value);
+				f.SetValue(owner, inner);
+			}
 		}
 
 		// Runs one typed command; false on quit.

@@ -171,7 +171,7 @@ namespace Coma.Tests
 			Command("click " + slot + "__UI_Button_Friend_NotSelected");
 			Command("click WarriorPerform/__UI_childUIs2/__UI_ScrollView/__UI_ItemRenderer(Clone)");
 			Command("click WarriorPerform/__UI_childUIs2/__UI_Button_OK");
-			Assert.Equal("[url=visit:7]Brann[/url]", Text(slot + "__UI_Label_FriendName"));
+			Assert.Equal("[url=account:7]Brann[/url]", Text(slot + "__UI_Label_FriendName"));
 			Command("click " + slot + "__UI_Button_Master_NotSelected");
 			Command("click WarriorPerform/selectMasterPrefab(Clone)/scrollView/__UI_ItemRenderer(Clone)");
 			Assert.Equal(Localization.Get("Master.Name.1001"), Text(slot + "__UI_Label_MasterName"));
@@ -202,7 +202,7 @@ namespace Coma.Tests
 			using var s = new Session(Ladder);
 			Mode(4);
 			Assert.Equal("ArenaRank", Application.loadedLevelName);
-			Assert.Equal("[url=visit:7]Brann[/url]", Text("ArenaRank/ScrollView/__UI_ItemRenderer(Clone)/__UI_Label_Name"));
+			Assert.Equal("[url=account:7]Brann[/url]", Text("ArenaRank/ScrollView/__UI_ItemRenderer(Clone)/__UI_Label_Name"));
 			Command("click ArenaRank/ScrollView/__UI_ItemRenderer(Clone)/__UI_Button_Battle");
 			Assert.Equal(7, (int)s.Sent("VisitAccount")[0]["args"][0]);
 			Assert.Equal("ArenaReady", Application.loadedLevelName);
