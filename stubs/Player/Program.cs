@@ -102,6 +102,8 @@ namespace Player
 			("ArenaReady", "bottom/player1/name", "UILabel"), ("ArenaReady", "bottom/player1/lv", "UILabel"), ("ArenaReady", "bottom/player1/ready", ""),
 			("ArenaReady", "selectMastersPrefab", "SelectMasterPopup"), ("ArenaReady", "selectMastersPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
 			("AbyssNest", "selectMasterPrefab", "SelectMasterPopup"), ("AbyssNest", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
+			("RoadOfTest", "selectMasterPrefab", "SelectMasterPopup"), ("RoadOfTest", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
+			("RoadOfTest", "ScrollView/__UI_ItemRenderer", "Coma.OutGame.RoadOfTest.ListItem"),
 			("ArenaResult", "main/TeamA/score", "UILabel"), ("ArenaResult", "main/TeamA/lv", "UILabel"), ("ArenaResult", "main/TeamA/name", "UILabel"), ("ArenaResult", "main/TeamA/1", ""), ("ArenaResult", "main/TeamA/2", ""), ("ArenaResult", "main/TeamA/3", ""),
 			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
 		};

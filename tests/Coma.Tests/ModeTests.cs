@@ -291,5 +291,41 @@ namespace Coma.Tests
 			Assert.Equal(new[] { 4001, 1001, 1002, 0, 0, 0, 0 }, s.Sent("StartAbyssNest")[0]["args"].ToObject<int[]>());
 			Assert.Equal("Abyss_01", SceneBase.nextScene);
 		}
+
+		[Fact]
+		public void RoadOfTestStartsTheFirstStageWithTheTeamAndAPickedMaster()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetRoadOfTestInfo"] = JObject.Parse("{road_of_test_info:{a_uid:1,play_cnt:1,ptime:'2026-01-01T00:00:00Z'}}");
+				r["StartRoadOfTest"] = JObject.Parse("{clear_reward:{stage_key:'k'}}");
+			});
+			Mode(9);
+			Assert.Equal("RoadOfTest", Application.loadedLevelName);
+			Assert.True(Host.Find("RoadOfTest/ScrollView/__UI_ItemRenderer(Clone)/GameObject_Selection").activeSelf);
+			Command("click RoadOfTest/MasterSlotArray1/UIButton_Select");
+			EventDelegate.Execute(Host.Find("RoadOfTest/selectMasterPrefab(Clone)/scrollView").transform.GetChild(2).GetComponent<UIButton>().onClick);
+			Command("click RoadOfTest/Button_Start");
+			Assert.Equal(new[] { 10001, 1001, 1002, 0, 0, 0, 0 }, s.Sent("StartRoadOfTest")[0]["args"].ToObject<int[]>());
+			Assert.Equal("RoadOfTest_01", SceneBase.nextScene);
+		}
+
+		[Fact]
+		public void RoadOfTestRefusesTheTeamAndTheStartOnceTodaysPlaysAreUsed()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetRoadOfTestInfo"] = JObject.Parse("{road_of_test_info:{a_uid:1,play_cnt:3,ptime:'2026-01-01T00:00:00Z'}}");
+			});
+			Mode(9);
+			Command("click RoadOfTest/MasterSlotArray1/UIButton_Select");
+			Assert.Equal(Localization.Get("UI.RoadOfTest.Error.PlayCountOver"), Text("RoadOfTest/MessageBox(Clone)/label_text"));
+			Command("click RoadOfTest/MessageBox(Clone)/button_ok");
+			Command("click RoadOfTest/Button_Start");
+			Assert.NotNull(Host.Find("RoadOfTest/MessageBox(Clone)"));
+			Assert.Empty(s.Sent("StartRoadOfTest"));
+		}
 	}
 }
