@@ -85,6 +85,15 @@ namespace Player
 			("ContentReceived", "__UI_ScrollView/__UI_ItemRenderer", "ContentReceivedListItem"),
 			("Coma.OutGame.Friend.ContentSearch", "__UI_ScrollView/__UI_ItemRenderer", "Coma.OutGame.Friend.ContentSearchListItem"),
 			("ContentKakaoFriend", "ScrollView/__UI_ItemRenderer", "ContentKakaoFriendListItem"),
+			("Guild", "TabButton_Search", "UIToggle"), ("Guild", "TabButton_Create", "UIToggle"), ("Guild", "TabButton_Guild", "UIToggle"), ("Guild", "TabButton_Log", "UIToggle"), ("Guild", "TabButton_Config", "UIToggle"),
+			("Coma.OutGame.Guild.ContentSearch", "UIInput_SearchText", "UILabel"), ("ContentCreate", "UIInput_GuildName", "UILabel"), ("ContentConfig", "UIInput_SearchText", "UILabel"),
+			("Coma.OutGame.Guild.ContentSearch", "SBBUIScrollView_Guild/__UI_ItemRenderer", "Coma.OutGame.Guild.ContentSearchListItem"),
+			("Coma.OutGame.Guild.ContentSearch", "SBBUIScrollView_Join/__UI_ItemRenderer", "ContentSearchJoinListItem"),
+			("ContentGuild", "UIButton_TabComment", "UIToggle"), ("ContentGuild", "UIButton_TabIntroduction", "UIToggle"), ("ContentGuild", "SBBUIScrollView_Member/__UI_ItemRenderer", "ContentGuildMemberListItem"),
+			("ContentLog", "SBBUIScrollView_Log/__UI_ItemRenderer", "ContentLogListItem"),
+			("ContentConfig", "SBBUIScrollView_GuildMember/__UI_ItemRenderer", "ContentConfigMemberListItem"), ("ContentConfig", "SBBUIScrollView_GuildJoin/__UI_ItemRenderer", "ContentConfigJoinListItem"),
+			("ContentConfigMemberMenu", "UIButton_Master", "UISprite"), ("PopUpGuildInfo", "SBBUIScrollView_Member/__UI_ItemRenderer", "PopUpGuildInfoMemberListItem"),
+			("PopUpItemSell", "SBBUIScrollView_ItemsMine/__UI_ItemRenderer", "PopUpItemSellMyListItem"), ("PopUpItemSell", "SBBUIScrollView_ItemsToSell/__UI_ItemRenderer", "PopUpItemSellSellListItem"),
 			("SelectGameMode", "GameModeList/scrollview", "UIScrollView"), ("SelectGameMode", "modeItemPrefab", "UIButton"), ("SelectGameMode", "modeItemPrefab/restrictionLevel/label", "UILabel"),
 			("SelectGameMode", "modeItemPrefab/ModeText", "UILabel"), ("SelectGameMode", "modeItemPrefab/ModeDesc", "UILabel"),
 			("Mine", "__UI_childUIs0", "Coma.OutGame.Mine.HourChoice"), ("Mine", "line/1", ""), ("Mine", "line/2", ""), ("Mine", "deployMasterPrefab", "Coma.OutGame.Mine.Miner"),
@@ -105,16 +114,19 @@ namespace Player
 			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
 		};
 
-		// The friend scene's tabs and their content's class: each tab's button, with its toggle, sits in the tab grid, its
-		// content beside it, both named after the tab.
-		static readonly (Coma.OutGame.Friend.Friend.TabType tab, string cls)[] FriendTabs =
+		// The child UIs that a scene lists to be initialized (SceneBase.__UI_childUIs), in order: the scene, the path under
+		// it, the UI's class. The friend scene's tab contents are named after their tab.
+		static readonly (string scene, string path, string cls)[] ChildUIs =
 		{
-			(Coma.OutGame.Friend.Friend.TabType.GameFriend, "ContentFriend"), (Coma.OutGame.Friend.Friend.TabType.InviteSend, "ContentSent"),
-			(Coma.OutGame.Friend.Friend.TabType.InviteReceive, "ContentReceived"), (Coma.OutGame.Friend.Friend.TabType.GameFriendSearch, "ContentSearch"),
-			(Coma.OutGame.Friend.Friend.TabType.KakaoFriend, "ContentKakaoFriend"), (Coma.OutGame.Friend.Friend.TabType.KakaoFriendInvite, "ContentKakaoFriendInvite"),
+			("Friend", "GameFriend", "ContentFriend"), ("Friend", "InviteSend", "ContentSent"), ("Friend", "InviteReceive", "ContentReceived"),
+			("Friend", "GameFriendSearch", "Coma.OutGame.Friend.ContentSearch"), ("Friend", "KakaoFriend", "ContentKakaoFriend"), ("Friend", "KakaoFriendInvite", "ContentKakaoFriendInvite"),
+			("Guild", "GameObject_Search", "Coma.OutGame.Guild.ContentSearch"), ("Guild", "GameObject_Create", "ContentCreate"), ("Guild", "GameObject_Guild", "ContentGuild"),
+			("Guild", "GameObject_Guild/MyBuff", "ContentGuildMyBuff"), ("Guild", "GameObject_Log", "ContentLog"), ("Guild", "GameObject_Config", "ContentConfig"),
+			("Guild", "GuildInfo", "PopUpGuildInfo"), ("Guild", "TextEdit", "PopUpGuildTextEdit"), ("Guild", "MemberMenu", "ContentConfigMemberMenu"),
+			("Guild", "ItemSell", "PopUpItemSell"), ("Guild", "ManyItemsSelector", "PopUpManyItemsSelector"),
 		};
 
-		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements (children
+		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field ("a.b" in a struct field), how many elements (children
 		// named after the field and their index, each holding the element's class and these components; a child of that
 		// name that Parts adds is the element).
 		static readonly (string owner, string field, int count, string components)[] Arrays =
@@ -122,6 +134,7 @@ namespace Player
 			("Mail", "__UI_RewardSlot", 5, ""), ("Mission", "__UI_TabButtonArray", 3, "UIToggle"), ("MissionListItem", "__UI_RewardSlot", 3, ""),
 			("Mine", "__UI_childUIs", 1, ""), ("HourChoice", "__UI_MasterSendTypeArray", 3, ""), ("HourChoiceItem", "__UI_RewardSlot", 3, ""),
 			("WarriorPerform", "__UI_childUIs", 4, ""), ("Send", "__UI_SendListItem", 3, ""),
+			("ContentGuildMyBuff", "uiElements.buffSlotList", 5, ""), ("PopUpManyItemsSelector", "uiElements.Array_Buttons", 7, ""),
 			("UserListItem", "__UI_Label_Grade", 5, ""), ("UserListItem", "__UI_GradeSpriteName", 5, ""), ("UserListItem", "__UI_RankingSpriteName", 3, ""),
 			("UserListItem", "__UI_Texture_Master", 3, ""), ("RankingInfo", "__UI_Label_Grade", 5, ""),
 		};
@@ -159,13 +172,12 @@ namespace Player
 			if (go.GetComponent<MessageBoxNew>() != null)
 				foreach (UIButton button in go.GetComponentsInChildren<UIButton>(true))
 					button.gameObject.AddComponent<UIEventTrigger>();
+			if (go.GetComponent<SceneBase>() is SceneBase scene && ChildUIs.Any(c => c.scene == go.name))
+				scene.__UI_childUIs = ChildUIs.Where(c => c.scene == go.name).Select(c => Part(go.transform, c.path, c.cls).GetComponent<ZENMETORContainerBase>()).ToArray();
+			// The friend scene's tabs: each button, with its toggle, in the tab grid, named after the tab as its content is.
 			if (go.GetComponent<Coma.OutGame.Friend.Friend>() is Coma.OutGame.Friend.Friend friend)
-			{
-				friend.uiElements.Array_TabData = FriendTabs.Select(t => new Coma.OutGame.Friend.Friend.TabData { tabType = t.tab,
-					tabButton = Part(friend.uiElements.Grid_TabButton.transform, t.tab.ToString(), "UIButton UIToggle").GetComponent<UIButton>(),
-					tabContent = Part(go.transform, t.tab.ToString(), "Coma.OutGame.Friend." + t.cls) }).ToArray();
-				friend.__UI_childUIs = friend.uiElements.Array_TabData.Select(t => t.tabContent.GetComponent<ZENMETORContainerBase>()).ToArray();
-			}
+				friend.uiElements.Array_TabData = Enum.GetValues<Coma.OutGame.Friend.Friend.TabType>().Skip(1).Select(t => new Coma.OutGame.Friend.Friend.TabData { tabType = t,
+					tabButton = Part(friend.uiElements.Grid_TabButton.transform, t.ToString(), "UIButton UIToggle").GetComponent<UIButton>(), tabContent = go.transform.Find(t.ToString()).gameObject }).ToArray();
 			if (go.GetComponentInChildren<Coma.OutGame.Friend.ContentKakaoFriendInvite>(true) is Coma.OutGame.Friend.ContentKakaoFriendInvite invite)
 			{
 				Part(invite.uiElementsReward.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteRewardListItem");
@@ -194,9 +206,11 @@ namespace Player
 		static void FillArrays(GameObject go)
 		{
 			foreach (MonoBehaviour owner in go.GetComponentsInChildren<MonoBehaviour>(true))
-				foreach (var (name, field, count, components) in Arrays)
-					if (owner.GetType().Name == name && owner.GetType().GetField(field) is var f && f != null && ((Array)f.GetValue(owner)).Length == 0)
+				foreach (var (name, path, count, components) in Arrays)
+					if (owner.GetType().Name == name && path.Split('.') is var fields && owner.GetType().GetField(fields[0]) is var outer && outer != null
+						&& (fields.Length == 1 ? owner : outer.GetValue(owner)) is var holder && holder.GetType().GetField(fields[^1]) is var f && ((Array)f.GetValue(holder)).Length == 0)
 					{
+						string field = fields[^1];
 						Type type = f.FieldType.GetElementType();
 						Array items = Array.CreateInstance(type, count);
 						for (int i = 0; i < count; i++)
@@ -213,7 +227,9 @@ namespace Player
 								Host.AddComponent(item, Class(component));
 							FillArrays(item);
 						}
-						f.SetValue(owner, items);
+						f.SetValue(holder, items);
+						if (fields.Length > 1)
+							outer.SetValue(owner, holder);
 					}
 		}
 

@@ -276,5 +276,45 @@ namespace Coma.Tests
 			Assert.True(reward.uiElements.GameObject_RewardReceived.activeSelf);
 			Assert.Equal(10, DataManager.Instance.items.Single().sid);
 		}
-	}
+	
+		// A player with no guild, one recommended guild (5) and this reply set.
+		static Session Guilds(System.Action<JObject> set)
+		{
+			return new Session(r =>
+			{
+				r["AccountGuildInfo"] = JObject.Parse("{'accguildinfo':{'guilduid':0},'joinreqlist':[]}");
+				r["GuildLogInfo"] = JObject.Parse("{'guildlog':[]}");
+				r["GuildRecommend"] = JObject.Parse("{'guildrecommend':[{'key':5,'name':'Alpha','level':1,'masternickname':'Kim','joinpermit':1}]}");
+				set(r);
+			});
+		}
+
+		// Guild search: the recommended guilds; one's details are fetched by name, a join request from them waits, and is
+		// withdrawn from the waiting list.
+		[Fact]
+		public void GuildSearchJoinAndCancel()
+		{
+			using var s = Guilds(r =>
+			{
+				r["GuildJoin"] = JObject.Parse("{'msg_type':'ResultGuildJoinWaiting','accountjoinreqlist':[{'guilduid':5,'guildname':'Alpha'}]}");
+				r["GuildJoinWaitingCancel"] = new JObject();
+				r["GuildInfo"] = JObject.Parse("{'guildinfo':{'key':5,'name':'Alpha','level':1,'introduce':'Hi'},'memberlist':[{'auid':9,'level':1}],'sa':[{'owner_uid':9,'name':'Kim'}]}");
+			});
+			string search = "Guild/GameObject_Search", row = search + "/SBBUIScrollView_Guild/__UI_ItemRenderer(Clone)", join = search + "/SBBUIScrollView_Join/__UI_ItemRenderer(Clone)";
+			Do("click Lobby/OnGuildButton", "wait 2");
+			Assert.Equal("Alpha", Label(row + "/UILabel_GuildName"));
+			Do("click " + row + "/UIButton_Info");
+			Assert.Equal("[\"QWxwaGE=\",\"1\"]", Args(s, "GuildInfo"));
+			Assert.Equal("Hi", Label("Guild/GuildInfo/UILabel_GuildIntroduction"));
+			Do("click Guild/GuildInfo/UIButton_Join");
+			Assert.False(Host.Find("Guild/GuildInfo").activeSelf);
+			Assert.Equal("[5]", Args(s, "GuildJoin"));
+			Assert.Equal("1/5", Label(search + "/UILabel_JoinCount"));
+			Assert.Equal("Alpha", Label(join + "/UILabel_GuildName"));
+			Assert.False(Host.Find(row + "/UIButton_Join").GetComponent<UIButton>().isEnabled);
+			Do("click " + join + "/UIButton_Cancel");
+			Assert.Equal("[5]", Args(s, "GuildJoinWaitingCancel"));
+			Assert.Equal("0/5", Label(search + "/UILabel_JoinCount"));
+		}
+}
 }
