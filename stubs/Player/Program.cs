@@ -21,7 +21,8 @@ namespace Player
 		// Additive UI scenes and their popup's class: the scene holds an AdditiveUIRoot whose actual root holds the popup.
 		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
 			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup"), ("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"),
-			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"), ("WarriorPerformNotification", "WarriorPerformNotification") };
+			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"), ("WarriorPerformNotification", "WarriorPerformNotification"),
+			("Result", "Result") };
 
 		public static int Main(string[] args)
 		{
@@ -103,6 +104,8 @@ namespace Player
 			("ArenaReady", "selectMastersPrefab", "SelectMasterPopup"), ("ArenaReady", "selectMastersPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
 			("AbyssNest", "selectMasterPrefab", "SelectMasterPopup"), ("AbyssNest", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
 			("ArenaResult", "main/TeamA/score", "UILabel"), ("ArenaResult", "main/TeamA/lv", "UILabel"), ("ArenaResult", "main/TeamA/name", "UILabel"), ("ArenaResult", "main/TeamA/1", ""), ("ArenaResult", "main/TeamA/2", ""), ("ArenaResult", "main/TeamA/3", ""),
+			("GameScene", "Ingame/HUDPanel", "HUDPanel"), ("GameScene", "Ingame/UIJoystick", "Joystick"),
+			("Result", "Lose", "UIPlaySound"), ("Result", "ContentsGuide/Info/Core", "LevelLimitter"), ("Result", "ContentsGuide/Info/Property", "LevelLimitter"), ("Result", "ContentsGuide/Info/Rune", "LevelLimitter"),
 			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
 		};
 

@@ -230,6 +230,8 @@ namespace UnityEngine
 		// Sends Awake/OnEnable or OnDisable through the part of the tree whose own active flags are set.
 		static void Switch(GameObject go, bool on)
 		{
+			// The children as they were: one that a parent's Awake moves elsewhere is still woken.
+			List<Transform> children = go.transform.children.ToList();
 			foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
 			{
 				if (mb.destroyed)
@@ -243,8 +245,8 @@ namespace UnityEngine
 					StopCoroutines(c => c.owner == mb);
 				}
 			}
-			foreach (Transform child in go.transform.children.ToList())
-				if (child.gameObject.active)
+			foreach (Transform child in children)
+				if (child.gameObject.active && child.gameObject.activeInHierarchy == on)
 					Switch(child.gameObject, on);
 		}
 

@@ -502,28 +502,33 @@ namespace Coma.Tests
 		}
 
 		[Fact]
-		public void StartGameSendsItsModesStartOpensTheStageAndGameOverSendsTheResult()
+		public void StartGameOpensTheStageAndItsResultWhoseButtonsRetryAndGoBackToTheChapters()
 		{
-			Reset();
-			using var server = Serve("{'StartStage': {'clear_reward': {'stage_id': 101, 'stage_key': 'key-101'}}, 'EndStage': {}}");
-			ResourceManager.InstantiatePrefab("UIManager");
-			Host.SceneClasses["Menu"] = "OutGameScene";
+			using var s = new Session(r => { r["StartStage"] = JObject.Parse("{'clear_reward': {'stage_id': 101, 'stage_key': 'key-101'}}"); r["EndStage"] = new JObject(); });
 			Host.SceneClasses["Stage_101"] = "SceneManager";
-			Host.LoadScene("Menu");
-			Host.RunFrames(1);
-
+			// As the stage's start button does; the stage's mode brings its HUD scene, and the stage ends lost.
+			void playAndLose()
+			{
+				Host.RunFor(3f);
+				Assert.Equal("Stage_101", Application.loadedLevelName);
+				ResourceManager.LoadLevelAdditive("GameScene");
+				Host.RunFrames(1);
+				EventManager.Send(new GameOver(UIStageResult.Lose));
+				Host.RunFor(1f);
+			}
 			GameManager.Instance.StartGame(GameModeType.STORY, GameModeSubType.NONE, true, null, null, 101);
-			Host.RunFor(3f);
-			Assert.Equal("StartStage", (string)server.Received[0]["cmd"]);
-			Assert.Equal(new JArray(101), server.Received[0]["args"]);
-			Assert.Equal("Stage_101", Application.loadedLevelName);
+			playAndLose();
+			Assert.Equal(new JArray(101), s.Sent("StartStage")[0]["args"]);
+			JObject result = Decrypted(s.Sent("EndStage")[0]);
+			Assert.Equal(("key-101", (int)StageResultType.LOSE), ((string)result["stk"], (int)result["result"]));
+			Assert.True(Host.Find("GameScene/Result/Lose").activeSelf && Host.Find("GameScene/Result/ContentsGuide").activeSelf);
 
-			EventManager.Send(new GameOver(UIStageResult.Win));
-			Host.RunFrames(5);
-			Assert.Equal("EndStage", (string)server.Received[1]["cmd"]);
-			JObject result = Decrypted(server.Received[1]);
-			Assert.Equal("key-101", (string)result["stk"]);
-			Assert.Equal((int)StageResultType.WIN_1STAR, (int)result["result"]);
+			UICamera.Click(Host.Find("GameScene/Result/UIButton_Retry"));
+			playAndLose();
+			Assert.Equal(2, s.Sent("StartStage").Length);
+			UICamera.Click(Host.Find("GameScene/Result/UIButton_Close"));
+			Host.RunFor(3f);
+			Assert.Equal("SelectChapter", Application.loadedLevelName);
 		}
 	}
 }
