@@ -171,7 +171,7 @@ namespace Coma.Tests
 			Command("click " + slot + "__UI_Button_Friend_NotSelected");
 			Command("click WarriorPerform/__UI_childUIs2/__UI_ScrollView/__UI_ItemRenderer(Clone)");
 			Command("click WarriorPerform/__UI_childUIs2/__UI_Button_OK");
-			Assert.Equal("[url=visit:7]Brann[/url]", Text(slot + "__UI_Label_FriendName"));
+			Assert.Equal("[url=account:7]Brann[/url]", Text(slot + "__UI_Label_FriendName"));
 			Command("click " + slot + "__UI_Button_Master_NotSelected");
 			Command("click WarriorPerform/selectMasterPrefab(Clone)/scrollView/__UI_ItemRenderer(Clone)");
 			Assert.Equal(Localization.Get("Master.Name.1001"), Text(slot + "__UI_Label_MasterName"));
@@ -202,7 +202,7 @@ namespace Coma.Tests
 			using var s = new Session(Ladder);
 			Mode(4);
 			Assert.Equal("ArenaRank", Application.loadedLevelName);
-			Assert.Equal("[url=visit:7]Brann[/url]", Text("ArenaRank/ScrollView/__UI_ItemRenderer(Clone)/__UI_Label_Name"));
+			Assert.Equal("[url=account:7]Brann[/url]", Text("ArenaRank/ScrollView/__UI_ItemRenderer(Clone)/__UI_Label_Name"));
 			Command("click ArenaRank/ScrollView/__UI_ItemRenderer(Clone)/__UI_Button_Battle");
 			Assert.Equal(7, (int)s.Sent("VisitAccount")[0]["args"][0]);
 			Assert.Equal("ArenaReady", Application.loadedLevelName);
@@ -253,13 +253,79 @@ namespace Coma.Tests
 			});
 			Mode(1);
 			Assert.Equal(3001, (int)s.Sent("FindArenaNormalUser")[0]["args"][0]);
-			Assert.Equal("[url=visit:7]Brann[/url]", Text("ArenaNormal/__UI_UserListItemArray0/Label_UserName"));
+			Assert.Equal("[url=account:7]Brann[/url]", Text("ArenaNormal/__UI_UserListItemArray0/Label_UserName"));
 			Assert.Equal("100", Text("ArenaNormal/__UI_UserListItemArray0/RewardSlot/__UI_Label_Count"));
 			Assert.False(Host.Find("ArenaNormal/__UI_UserListItemArray1/Button_Battle").GetComponent<UIButton>().isEnabled);
 			Command("click ArenaNormal/__UI_UserListItemArray0/Button_Battle");
 			Assert.Equal("ArenaReady", Application.loadedLevelName);
 			Command("wait 3");
 			Assert.Equal(new[] { 7, 3001, 1001, 0, 0 }, s.Sent("StartArenaNormal")[0]["args"].ToObject<int[]>());
+		}
+
+		[Fact]
+		public void AbyssNestStartsTheEasyTierWithTheTeamAndKeepsTodaysFailedTierClosed()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetAbyssNestInfo"] = JObject.Parse("{abyss_nest_info:{d1_info:'{}',d2_info:\"{state:2,cur_rnd:1,utime:'2026-01-01T00:00:00Z',s1:1002}\",d3_info:'{}',d4_info:'{}'}}");
+				r["StartAbyssNest"] = JObject.Parse("{clear_reward:{stage_key:'k'}}");
+			});
+			Mode(6);
+			Assert.Equal("AbyssNest", Application.loadedLevelName);
+			// The second tier failed today: its team stays, dead, and cannot change.
+			Command("click AbyssNest/__UI_DifficultyButtonArray1");
+			Assert.True(Host.Find("AbyssNest/__UI_GameObject_Fail").activeSelf);
+			Assert.True(Host.Find("AbyssNest/__UI_MasterSlotArray0/__UI_GameObject_Death").activeSelf);
+			Assert.Equal("master1002", Host.Find("AbyssNest/__UI_MasterSlotArray0/__UI_Texture_Master").GetComponent<UISprite>().spriteName);
+			Command("click AbyssNest/__UI_MasterSlotArray0");
+			Assert.Equal(Localization.Get("UI.AbyssNest.CannotToChangeMaster.Completed"), Text("AbyssNest/MessageBox(Clone)/label_text"));
+			Command("click AbyssNest/MessageBox(Clone)/button_ok");
+
+			// The first tier starts with the team's master, then the second one picked.
+			Command("click AbyssNest/__UI_DifficultyButtonArray0");
+			Command("click AbyssNest/__UI_MasterSlotArray1");
+			// The team's master is placed already: the second row is the one to tap.
+			EventDelegate.Execute(Host.Find("AbyssNest/selectMasterPrefab(Clone)/scrollView").transform.GetChild(2).GetComponent<UIButton>().onClick);
+			Command("click AbyssNest/__UI_Button_Start");
+			Assert.Equal(new[] { 4001, 1001, 1002, 0, 0, 0, 0 }, s.Sent("StartAbyssNest")[0]["args"].ToObject<int[]>());
+			Assert.Equal("Abyss_01", SceneBase.nextScene);
+		}
+
+		[Fact]
+		public void RoadOfTestStartsTheFirstStageWithTheTeamAndAPickedMaster()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetRoadOfTestInfo"] = JObject.Parse("{road_of_test_info:{a_uid:1,play_cnt:1,ptime:'2026-01-01T00:00:00Z'}}");
+				r["StartRoadOfTest"] = JObject.Parse("{clear_reward:{stage_key:'k'}}");
+			});
+			Mode(9);
+			Assert.Equal("RoadOfTest", Application.loadedLevelName);
+			Assert.True(Host.Find("RoadOfTest/ScrollView/__UI_ItemRenderer(Clone)/GameObject_Selection").activeSelf);
+			Command("click RoadOfTest/MasterSlotArray1/UIButton_Select");
+			EventDelegate.Execute(Host.Find("RoadOfTest/selectMasterPrefab(Clone)/scrollView").transform.GetChild(2).GetComponent<UIButton>().onClick);
+			Command("click RoadOfTest/Button_Start");
+			Assert.Equal(new[] { 10001, 1001, 1002, 0, 0, 0, 0 }, s.Sent("StartRoadOfTest")[0]["args"].ToObject<int[]>());
+			Assert.Equal("RoadOfTest_01", SceneBase.nextScene);
+		}
+
+		[Fact]
+		public void RoadOfTestRefusesTheTeamAndTheStartOnceTodaysPlaysAreUsed()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetRoadOfTestInfo"] = JObject.Parse("{road_of_test_info:{a_uid:1,play_cnt:3,ptime:'2026-01-01T00:00:00Z'}}");
+			});
+			Mode(9);
+			Command("click RoadOfTest/MasterSlotArray1/UIButton_Select");
+			Assert.Equal(Localization.Get("UI.RoadOfTest.Error.PlayCountOver"), Text("RoadOfTest/MessageBox(Clone)/label_text"));
+			Command("click RoadOfTest/MessageBox(Clone)/button_ok");
+			Command("click RoadOfTest/Button_Start");
+			Assert.NotNull(Host.Find("RoadOfTest/MessageBox(Clone)"));
+			Assert.Empty(s.Sent("StartRoadOfTest"));
 		}
 	}
 }
