@@ -227,10 +227,10 @@ namespace UnityEngine
 				Switch(go, !was);
 		}
 
-		// Sends Awake/OnEnable or OnDisable through the part of the tree whose own active flags are set; a child that a
-		// message moves elsewhere is still reached, as Unity wakes every object of a scene it loads.
+		// Sends Awake/OnEnable or OnDisable through the part of the tree whose own active flags are set.
 		static void Switch(GameObject go, bool on)
 		{
+			// The children as they were: one that a parent's Awake moves elsewhere is still woken.
 			List<Transform> children = go.transform.children.ToList();
 			foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
 			{
