@@ -1,5 +1,6 @@
 using System.Linq;
 using Coma.Data;
+using Coma.OutGame;
 using CommonDataClass;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -83,6 +84,52 @@ namespace Coma.Tests
 			Assert.Equal("QnJhbm4=", (string)s.Sent("ChangeAccountNickname").Single()["args"][0]);
 			Assert.Equal("Brann", Label("Lobby/TopBar/AccountInfo/GaugeFrame/nickname"));
 			Assert.False(Host.Find(popup).activeSelf);
+		}
+
+		// An account at tutorial step 1 picks its two other masters after the prologue's; the finish sends all three.
+		[Fact]
+		public void FirstMasterPickSendsTheTeamAndOpensTheLobby()
+		{
+			using var s = new Session(r =>
+			{
+				r["GetMyAccountInfo"]["account_info"]["tut_step"] = 1;
+				r["SelectMasterOnProlog"] = JObject.Parse("{ team_slot_char_info: [ { sid: 36, lv: 1, star_grade: 1 }, { sid: 1002, lv: 1, star_grade: 1 }, { sid: 1003, lv: 1, star_grade: 1 } ], account_info: { team_slot1: 36, team_slot2: 1002, team_slot3: 1003 } }");
+				r["SetStageMaster"] = JObject.Parse("{ master_slot_info: { slot1: 36, slot2: 1002, slot3: 1003 } }");
+			});
+			Assert.Equal("PickMaster", Application.loadedLevelName);
+			foreach (string command in new[] { "click PickMaster/1", "click PickMaster/1002", "click PickMaster/selectButton" })
+				Player.Program.Command(command);
+			Assert.Equal("UI.PickMaster.Desc2", Label("PickMaster/guideLabel"));
+			Assert.False(Host.Find("PickMaster/finishButton").GetComponent<UIButton>().isEnabled);
+			foreach (string command in new[] { "click PickMaster/2", "click PickMaster/1003", "click PickMaster/selectButton", "click PickMaster/finishButton" })
+				Player.Program.Command(command);
+			Assert.Equal("[36,1002,1003]", s.Sent("SelectMasterOnProlog").Single()["args"].ToString(Newtonsoft.Json.Formatting.None));
+			Assert.Equal("Lobby", Application.loadedLevelName);
+			Assert.NotNull(Host.Find("Theme1/MyCharacters/3/Master1003"));
+		}
+
+		static void Settings(string button)
+		{
+			SceneBase.LoadAdditiveScene("GameSetting", () => EventManager.Send(new Coma.OutGame.UILogicEvent.GameSettingEvent_Open()));
+			Player.Program.Command("wait 1");
+			Player.Program.Command("click Lobby/GameSetting/" + button);
+		}
+
+		// The settings pop-up as the Login screen opens it: the voice chosen is kept as it closes; logging out asks, then
+		// goes back through Patch to the Login screen with the account forgotten.
+		[Fact]
+		public void SettingsSaveOptionsAndLogOut()
+		{
+			using var s = new Session(r => r["Logout"] = new JObject());
+			Settings("voRight");
+			Player.Program.Command("click Lobby/GameSetting/Close");
+			Assert.Equal("kr", SaveData.option.voice);
+			Assert.False(Host.Find("Lobby/GameSetting").activeSelf);
+			Settings("logOutButton");
+			Player.Program.Command("click Lobby/MessageBox(Clone)/button_yes");
+			Assert.Single(s.Sent("Logout"));
+			Assert.Equal("Login", Application.loadedLevelName);
+			Assert.False(DataManager.Instance.IsLogin);
 		}
 	}
 }
