@@ -24,7 +24,8 @@ namespace Player
 		// Additive UI scenes and their popup's class: the scene holds an AdditiveUIRoot whose actual root holds the popup.
 		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
 			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup"), ("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"),
-			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"), ("WarriorPerformNotification", "WarriorPerformNotification") };
+			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"), ("WarriorPerformNotification", "WarriorPerformNotification"),
+			("Result", "Result") };
 
 		public static int Main(string[] args)
 		{
@@ -93,6 +94,15 @@ namespace Player
 			("ContentReceived", "__UI_ScrollView/__UI_ItemRenderer", "ContentReceivedListItem"),
 			("Coma.OutGame.Friend.ContentSearch", "__UI_ScrollView/__UI_ItemRenderer", "Coma.OutGame.Friend.ContentSearchListItem"),
 			("ContentKakaoFriend", "ScrollView/__UI_ItemRenderer", "ContentKakaoFriendListItem"),
+			("Guild", "TabButton_Search", "UIToggle"), ("Guild", "TabButton_Create", "UIToggle"), ("Guild", "TabButton_Guild", "UIToggle"), ("Guild", "TabButton_Log", "UIToggle"), ("Guild", "TabButton_Config", "UIToggle"),
+			("Coma.OutGame.Guild.ContentSearch", "UIInput_SearchText", "UILabel"), ("ContentCreate", "UIInput_GuildName", "UILabel"), ("ContentConfig", "UIInput_SearchText", "UILabel"),
+			("Coma.OutGame.Guild.ContentSearch", "SBBUIScrollView_Guild/__UI_ItemRenderer", "Coma.OutGame.Guild.ContentSearchListItem"),
+			("Coma.OutGame.Guild.ContentSearch", "SBBUIScrollView_Join/__UI_ItemRenderer", "ContentSearchJoinListItem"),
+			("ContentGuild", "UIButton_TabComment", "UIToggle"), ("ContentGuild", "UIButton_TabIntroduction", "UIToggle"), ("ContentGuild", "SBBUIScrollView_Member/__UI_ItemRenderer", "ContentGuildMemberListItem"),
+			("ContentLog", "SBBUIScrollView_Log/__UI_ItemRenderer", "ContentLogListItem"),
+			("ContentConfig", "SBBUIScrollView_GuildMember/__UI_ItemRenderer", "ContentConfigMemberListItem"), ("ContentConfig", "SBBUIScrollView_GuildJoin/__UI_ItemRenderer", "ContentConfigJoinListItem"),
+			("ContentConfigMemberMenu", "UIButton_Master", "UISprite"), ("PopUpGuildInfo", "SBBUIScrollView_Member/__UI_ItemRenderer", "PopUpGuildInfoMemberListItem"),
+			("PopUpItemSell", "SBBUIScrollView_ItemsMine/__UI_ItemRenderer", "PopUpItemSellMyListItem"), ("PopUpItemSell", "SBBUIScrollView_ItemsToSell/__UI_ItemRenderer", "PopUpItemSellSellListItem"),
 			("SelectGameMode", "GameModeList/scrollview", "UIScrollView"), ("SelectGameMode", "modeItemPrefab", "UIButton"), ("SelectGameMode", "modeItemPrefab/restrictionLevel/label", "UILabel"),
 			("SelectGameMode", "modeItemPrefab/ModeText", "UILabel"), ("SelectGameMode", "modeItemPrefab/ModeDesc", "UILabel"),
 			("Mine", "__UI_childUIs0", "Coma.OutGame.Mine.HourChoice"), ("Mine", "line/1", ""), ("Mine", "line/2", ""), ("Mine", "deployMasterPrefab", "Coma.OutGame.Mine.Miner"),
@@ -110,17 +120,24 @@ namespace Player
 			("ArenaReady", "bottom/player1/name", "UILabel"), ("ArenaReady", "bottom/player1/lv", "UILabel"), ("ArenaReady", "bottom/player1/ready", ""),
 			("ArenaReady", "selectMastersPrefab", "SelectMasterPopup"), ("ArenaReady", "selectMastersPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
 			("AbyssNest", "selectMasterPrefab", "SelectMasterPopup"), ("AbyssNest", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
+			("RoadOfTest", "selectMasterPrefab", "SelectMasterPopup"), ("RoadOfTest", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
+			("RoadOfTest", "ScrollView/__UI_ItemRenderer", "Coma.OutGame.RoadOfTest.ListItem"),
 			("ArenaResult", "main/TeamA/score", "UILabel"), ("ArenaResult", "main/TeamA/lv", "UILabel"), ("ArenaResult", "main/TeamA/name", "UILabel"), ("ArenaResult", "main/TeamA/1", ""), ("ArenaResult", "main/TeamA/2", ""), ("ArenaResult", "main/TeamA/3", ""),
+			("GameScene", "Ingame/HUDPanel", "HUDPanel"), ("GameScene", "Ingame/UIJoystick", "Joystick"),
+			("Result", "Lose", "UIPlaySound"), ("Result", "ContentsGuide/Info/Core", "LevelLimitter"), ("Result", "ContentsGuide/Info/Property", "LevelLimitter"), ("Result", "ContentsGuide/Info/Rune", "LevelLimitter"),
 			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
 		}.Concat(Enumerable.Range(0, 10).Select(i => ("ItemAcquirePopup", "slots/" + i, ""))).ToArray();
 
-		// The friend scene's tabs and their content's class: each tab's button, with its toggle, sits in the tab grid, its
-		// content beside it, both named after the tab.
-		static readonly (Coma.OutGame.Friend.Friend.TabType tab, string cls)[] FriendTabs =
+		// The child UIs that a scene lists to be initialized (SceneBase.__UI_childUIs), in order: the scene, the path under
+		// it, the UI's class. The friend scene's tab contents are named after their tab.
+		static readonly (string scene, string path, string cls)[] ChildUIs =
 		{
-			(Coma.OutGame.Friend.Friend.TabType.GameFriend, "ContentFriend"), (Coma.OutGame.Friend.Friend.TabType.InviteSend, "ContentSent"),
-			(Coma.OutGame.Friend.Friend.TabType.InviteReceive, "ContentReceived"), (Coma.OutGame.Friend.Friend.TabType.GameFriendSearch, "ContentSearch"),
-			(Coma.OutGame.Friend.Friend.TabType.KakaoFriend, "ContentKakaoFriend"), (Coma.OutGame.Friend.Friend.TabType.KakaoFriendInvite, "ContentKakaoFriendInvite"),
+			("Friend", "GameFriend", "ContentFriend"), ("Friend", "InviteSend", "ContentSent"), ("Friend", "InviteReceive", "ContentReceived"),
+			("Friend", "GameFriendSearch", "Coma.OutGame.Friend.ContentSearch"), ("Friend", "KakaoFriend", "ContentKakaoFriend"), ("Friend", "KakaoFriendInvite", "ContentKakaoFriendInvite"),
+			("Guild", "GameObject_Search", "Coma.OutGame.Guild.ContentSearch"), ("Guild", "GameObject_Create", "ContentCreate"), ("Guild", "GameObject_Guild", "ContentGuild"),
+			("Guild", "GameObject_Guild/MyBuff", "ContentGuildMyBuff"), ("Guild", "GameObject_Log", "ContentLog"), ("Guild", "GameObject_Config", "ContentConfig"),
+			("Guild", "GuildInfo", "PopUpGuildInfo"), ("Guild", "TextEdit", "PopUpGuildTextEdit"), ("Guild", "MemberMenu", "ContentConfigMemberMenu"),
+			("Guild", "ItemSell", "PopUpItemSell"), ("Guild", "ManyItemsSelector", "PopUpManyItemsSelector"),
 		};
 
 		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field (a path through nested
@@ -131,6 +148,7 @@ namespace Player
 		{
 			("Mail", "__UI_RewardSlot", 5, ""), ("GameSetting", "uiElements.coupon.UIInput_Text", 4, ""), ("Mission", "__UI_TabButtonArray", 3, "UIToggle"), ("MissionListItem", "__UI_RewardSlot", 3, ""),
 			("Mine", "__UI_childUIs", 1, ""), ("WarriorPerform", "__UI_childUIs", 4, ""),
+			("ContentGuildMyBuff", "uiElements.buffSlotList", 5, ""), ("PopUpManyItemsSelector", "uiElements.Array_Buttons", 7, ""),
 			("UserListItem", "__UI_Label_Grade", 5, ""), ("UserListItem", "__UI_GradeSpriteName", 5, ""), ("UserListItem", "__UI_RankingSpriteName", 3, ""),
 			("UserListItem", "__UI_Texture_Master", 3, ""), ("RankingInfo", "__UI_Label_Grade", 5, ""),
 			("ArenaNormal", "__UI_UserListItemArray", 4, ""),
@@ -180,13 +198,12 @@ namespace Player
 			if (go.GetComponent<MessageBoxNew>() != null)
 				foreach (UIButton button in go.GetComponentsInChildren<UIButton>(true))
 					button.gameObject.AddComponent<UIEventTrigger>();
+			if (go.GetComponent<SceneBase>() is SceneBase scene && ChildUIs.Any(c => c.scene == go.name))
+				scene.__UI_childUIs = ChildUIs.Where(c => c.scene == go.name).Select(c => Part(go.transform, c.path, c.cls).GetComponent<ZENMETORContainerBase>()).ToArray();
+			// The friend scene's tabs: each button, with its toggle, in the tab grid, named after the tab as its content is.
 			if (go.GetComponent<Coma.OutGame.Friend.Friend>() is Coma.OutGame.Friend.Friend friend)
-			{
-				friend.uiElements.Array_TabData = FriendTabs.Select(t => new Coma.OutGame.Friend.Friend.TabData { tabType = t.tab,
-					tabButton = Part(friend.uiElements.Grid_TabButton.transform, t.tab.ToString(), "UIButton UIToggle").GetComponent<UIButton>(),
-					tabContent = Part(go.transform, t.tab.ToString(), "Coma.OutGame.Friend." + t.cls) }).ToArray();
-				friend.__UI_childUIs = friend.uiElements.Array_TabData.Select(t => t.tabContent.GetComponent<ZENMETORContainerBase>()).ToArray();
-			}
+				friend.uiElements.Array_TabData = Enum.GetValues<Coma.OutGame.Friend.Friend.TabType>().Skip(1).Select(t => new Coma.OutGame.Friend.Friend.TabData { tabType = t,
+					tabButton = Part(friend.uiElements.Grid_TabButton.transform, t.ToString(), "UIButton UIToggle").GetComponent<UIButton>(), tabContent = go.transform.Find(t.ToString()).gameObject }).ToArray();
 			if (go.GetComponentInChildren<Coma.OutGame.Friend.ContentKakaoFriendInvite>(true) is Coma.OutGame.Friend.ContentKakaoFriendInvite invite)
 			{
 				Part(invite.uiElementsReward.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteRewardListItem");
