@@ -15,11 +15,14 @@ namespace Player
 	{
 		// Prefabs whose component is not named after the path's last part.
 		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup"), ("Game/Lobby/Master*", "LobbyMaster"),
-			("UI/Common/CombatPower", "CBPNotification") };
+			("UI/Common/CombatPower", "CBPNotification"), ("LobbyMaster/*", "LobbyMaster") };
 		// Scenes whose class is not named after them.
 		static readonly (string scene, string cls)[] Scenes = { ("MineJewelEnchant", "Mine") };
-		// Additive UI scenes and their popup's class: the scene holds an AdditiveUIRoot whose actual root holds the popup.
-		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
+		// Scenes and the classes of the child UIs that they initialize (SceneBase.__UI_childUIs), each on a child named after it.
+		static readonly (string scene, string cls)[] ChildUIs = { ("Rune", "RuneEquipped RuneLarge RuneDetail RuneEnchant RuneEnchantSuccess RuneEnchantFail RuneDisassemble RuneDisassembleResult RuneSlotBuy RuneEffect") };
+		// Additive UI scenes and their popups' classes: the scene holds an AdditiveUIRoot whose actual root is the first popup
+		// and holds the others.
+		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain PopUpLottery"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
 			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup"), ("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"),
 			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide") };
 
@@ -80,23 +83,36 @@ namespace Player
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
 			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"), ("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
+			("EventMain", "__UI_ScrollView/__UI_ItemRenderer", "UIButton EventMenuListItem"), ("ContentLevelUp", "__UI_ScrollView/__UI_ItemRenderer", "ContentLevelUpListItem"),
+			("ContentServerOpenFund", "scrollView/__UI_ItemRenderer", "ContentServerOpenFundListItem"), ("ContentServerOpenFund", "button_serverOpenFund", "UIToggle"), ("ContentServerOpenFund", "button_wholeGift", "UIToggle"),
+			("ContentNConnect", "scrollView/__UI_ItemRenderer", "UIButton ContentNConnectListItem"), ("ContentKeepConnect", "scrollView/__UI_ItemRenderer", "ContentKeepConnectListItem"),
+			("ContentVIPPackageDisposable", "scrollView/__UI_ItemRenderer", "ContentVIPPackageDisposableListItem"), ("ContentVIPPackageRepeatable", "scrollView/__UI_ItemRenderer", "ContentVIPPackageRepeatableListItem"),
+			("ContentHotSale", "scrollView/__UI_ItemRenderer", "ContentHotSaleListItem"), ("ContentCashCharge", "scrollView/__UI_ItemRenderer", "ContentCashChargeListItem"),
+			("ContentCashConsume", "scrollView/__UI_ItemRenderer", "ContentCashConsumeListItem"),
+			("RuneLarge", "__UI_RuneSlotLargeContainer/1", "UIButton RuneSlotLarge"),
+			("EventNDay", "ScrollView_Day/__UI_ItemRenderer", "UIButton DayListItem"), ("EventNDay", "ScrollView_Reward/__UI_ItemRenderer", "RewardListItem"),
 		};
 
-		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements (children
-		// named after the field and their index, each holding the element's class and these components).
+		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements where the
+		// engine made none (children named after the field and their index, holding the element's class), and the components
+		// each element holds beyond it.
 		static readonly (string owner, string field, int count, string components)[] Arrays =
 		{
 			("Mail", "__UI_RewardSlot", 5, ""),
+			("RuneEquipped", "__UI_RuneSlot1_Array", 7, "UIButton"), ("RuneDetail", "__UI_RuneSlot_Array", 6, "UIButton"),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
-		// UIRoot, and the UIManager prefab comes with it where none runs yet (as SceneManager brings it to a stage);
-		// Splash holds the localization text; an additive UI scene's actual root is its popup; the message box's buttons
-		// carry the UIEventTrigger it hangs its handlers on.
+		// UIRoot holding its child UIs, and the UIManager prefab comes with it where none runs yet (as SceneManager brings it to a stage);
+		// Splash holds the localization text; an additive UI scene's actual root is its popup; the Event scene's menu has
+		// an entry a kind of event, its content the panel named after it; the message box's buttons carry the UIEventTrigger
+		// it hangs its handlers on.
 		static void Building(GameObject go)
 		{
-			if (go.GetComponent<SceneBase>() != null)
+			if (go.GetComponent<SceneBase>() is SceneBase scene)
 			{
+				scene.__UI_childUIs = ChildUIs.Where(c => c.scene == go.name).SelectMany(c => c.cls.Split(' ')).Select(cls => (ZENMETORContainerBase)Host.AddComponent(
+					new GameObject(cls) { transform = { parent = go.transform } }, typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == cls && typeof(ZENMETORContainerBase).IsAssignableFrom(t)))).ToArray();
 				go.AddComponent<UIRoot>();
 				if (Object.FindObjectOfType<UIManager>() == null)
 					Object.Instantiate(Resources.Load("UIManager"));
@@ -106,10 +122,13 @@ namespace Player
 			if (go.GetComponent<AdditiveUIRoot>() is AdditiveUIRoot additive)
 			{
 				AdditiveUIActualRoot actual = additive.uiElements.additiveUIActualRoot;
-				string cls = AdditiveUIs.First(a => a.scene == go.name).cls;
 				actual.name = go.name;
-				actual.uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(actual.gameObject, typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == cls && typeof(ZENMETORContainerBase).IsAssignableFrom(t))) };
+				actual.uiElements.Array_childUIList = AdditiveUIs.First(a => a.scene == go.name).cls.Split(' ').Select((cls, i) => (ZENMETORContainerBase)Host.AddComponent(i == 0 ? actual.gameObject
+					: new GameObject(cls) { transform = { parent = actual.transform } }, typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == cls && typeof(ZENMETORContainerBase).IsAssignableFrom(t)))).ToArray();
 			}
+			foreach (Coma.OutGame.Event.EventMain events in go.GetComponentsInChildren<Coma.OutGame.Event.EventMain>(true))
+				events.__UI_MenuDataArray = Enum.GetValues<Coma.OutGame.Event.EventMenuType>().Where(type => type >= 0).Select(type => new Coma.OutGame.Event.MenuData { type = type, icon = type.ToString(), content = Host.AddComponent(
+					new GameObject(type.ToString()) { transform = { parent = events.transform } }, typeof(SceneBase).Assembly.GetType("Coma.OutGame.Event.Content" + type)).gameObject }).ToArray();
 			if (go.GetComponentInChildren<ItemAcquirePopup>(true) is ItemAcquirePopup acquire)
 				Host.AddComponent(acquire.itemAttributes.prefab, typeof(Coma.Game.GUI.RewardSlot));
 			foreach (ChargeVIPPopup vip in go.GetComponentsInChildren<ChargeVIPPopup>(true))
@@ -139,15 +158,21 @@ namespace Player
 		{
 			foreach (MonoBehaviour owner in go.GetComponentsInChildren<MonoBehaviour>(true))
 				foreach (var (name, field, count, components) in Arrays)
-					if (owner.GetType().Name == name && owner.GetType().GetField(field) is var f && f != null && ((Array)f.GetValue(owner)).Length == 0)
+					if (owner.GetType().Name == name && owner.GetType().GetField(field) is var f && f != null)
 					{
 						Type type = f.FieldType.GetElementType();
-						Array items = Array.CreateInstance(type, count);
-						for (int i = 0; i < count; i++)
+						Array items = (Array)f.GetValue(owner);
+						if (items.Length == 0)
+							items = Array.CreateInstance(type, count);
+						for (int i = 0; i < items.Length; i++)
 						{
-							GameObject item = new GameObject(field + i);
-							item.transform.SetParent(owner.transform, false);
-							items.SetValue(type == typeof(GameObject) ? item : Host.AddComponent(item, type), i);
+							GameObject item = (items.GetValue(i) as Component)?.gameObject ?? items.GetValue(i) as GameObject;
+							if (item == null)
+							{
+								item = new GameObject(field + i);
+								item.transform.SetParent(owner.transform, false);
+								items.SetValue(type == typeof(GameObject) ? item : Host.AddComponent(item, type), i);
+							}
 							foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
 								Host.AddComponent(item, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
 							FillArrays(item);

@@ -17,7 +17,8 @@ namespace Coma.Network
 	/// time in the order they were made, and their callbacks run in Update on the frame loop. A
 	/// reply whose err_type is not NONE is an error: it is kept in lastError and goes to onFail, or
 	/// is shown as the message Error.&lt;ErrorType&gt; when there is no onFail. A reply that
-	/// carries account_info updates the account, and one that carries newcnt_info its red dots.
+	/// carries account_info updates the account, one that carries newcnt_info its red dots, and one
+	/// that carries event_record (a DC_EVENT_RECORD row) the events' records.
 	/// </summary>
 	public class NetworkManager : Singleton<NetworkManager>
 	{
@@ -253,6 +254,7 @@ namespace Coma.Network
 				DataManager.Instance.SetAccountInfo(result["account_info"]);
 			if (result["newcnt_info"] != null)
 				DataManager.Instance.SetNewCntInfo(result["newcnt_info"]);
+			Coma.OutGame.Event.EventUILogic.setEventRecord(result["event_record"]);
 			if (packet.onSuccess != null)
 				packet.onSuccess(result);
 		}
