@@ -24,7 +24,7 @@ namespace Player
 		// and holds the others.
 		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain PopUpLottery"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
 			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup"), ("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"),
-			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide") };
+			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"), ("WarriorPerformNotification", "WarriorPerformNotification") };
 
 		public static int Main(string[] args)
 		{
@@ -91,14 +91,52 @@ namespace Player
 			("ContentCashConsume", "scrollView/__UI_ItemRenderer", "ContentCashConsumeListItem"),
 			("RuneLarge", "__UI_RuneSlotLargeContainer/1", "UIButton RuneSlotLarge"),
 			("EventNDay", "ScrollView_Day/__UI_ItemRenderer", "UIButton DayListItem"), ("EventNDay", "ScrollView_Reward/__UI_ItemRenderer", "RewardListItem"),
+			("Mission", "__UI_ScrollView/__UI_ItemRenderer", "MissionListItem"),
+			("ContentFriend", "__UI_ScrollView/__UI_ItemRenderer", "ContentFriendListItem"), ("ContentSent", "__UI_ScrollView/__UI_ItemRenderer", "ContentSentListItem"),
+			("ContentReceived", "__UI_ScrollView/__UI_ItemRenderer", "ContentReceivedListItem"),
+			("Coma.OutGame.Friend.ContentSearch", "__UI_ScrollView/__UI_ItemRenderer", "Coma.OutGame.Friend.ContentSearchListItem"),
+			("ContentKakaoFriend", "ScrollView/__UI_ItemRenderer", "ContentKakaoFriendListItem"),
+			("SelectGameMode", "GameModeList/scrollview", "UIScrollView"), ("SelectGameMode", "modeItemPrefab", "UIButton"), ("SelectGameMode", "modeItemPrefab/restrictionLevel/label", "UILabel"),
+			("SelectGameMode", "modeItemPrefab/ModeText", "UILabel"), ("SelectGameMode", "modeItemPrefab/ModeDesc", "UILabel"),
+			("Mine", "__UI_childUIs0", "Coma.OutGame.Mine.HourChoice"), ("Mine", "line/1", ""), ("Mine", "line/2", ""), ("Mine", "deployMasterPrefab", "Coma.OutGame.Mine.Miner"),
+			("MineInfoPopup", "scrollview/__UI_ItemRenderer/Giveup", "UIButton"), ("MineInfoPopup", "scrollview/__UI_ItemRenderer/Fast", "UIButton"),
+			("MineResultPopup", "scrollview/__UI_ItemRenderer/0", "RewardSlot"), ("MineResultPopup", "scrollview/__UI_ItemRenderer/1", "RewardSlot"), ("MineResultPopup", "scrollview/__UI_ItemRenderer/2", "RewardSlot"),
+			("WarriorPerform", "__UI_childUIs0", "Send"), ("WarriorPerform", "__UI_childUIs0/__UI_LockedCash", "UIButton"),
+			("WarriorPerform", "__UI_childUIs1", "Receive"), ("WarriorPerform", "__UI_childUIs1/__UI_ScrollView/__UI_ItemRenderer", "ReceiveListItem"),
+			("WarriorPerform", "__UI_childUIs2", "FriendSelect"), ("WarriorPerform", "__UI_childUIs2/__UI_ScrollView/__UI_ItemRenderer", "FriendSelectListItem"),
+			("WarriorPerform", "__UI_childUIs3", "Coma.OutGame.WarriorPerform.HourChoice"),
+			("WarriorPerform", "selectMasterPrefab", "SelectMasterPopup"), ("WarriorPerform", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
+			("ArenaRank", "ScrollView/__UI_ItemRenderer", "Coma.OutGame.ArenaRank.UserListItem"),
+			("ArenaReady", "Slots/0", "ArenaReadySlot"), ("ArenaReady", "Slots/1", "ArenaReadySlot"), ("ArenaReady", "Slots/2", "ArenaReadySlot"),
+			("ArenaReady", "Slots/3", "ArenaReadySlot"), ("ArenaReady", "Slots/4", "ArenaReadySlot"), ("ArenaReady", "Slots/5", "ArenaReadySlot"),
+			("ArenaReady", "bottom/player0/name", "UILabel"), ("ArenaReady", "bottom/player0/lv", "UILabel"), ("ArenaReady", "bottom/player0/ready", ""),
+			("ArenaReady", "bottom/player1/name", "UILabel"), ("ArenaReady", "bottom/player1/lv", "UILabel"), ("ArenaReady", "bottom/player1/ready", ""),
+			("ArenaReady", "selectMastersPrefab", "SelectMasterPopup"), ("ArenaReady", "selectMastersPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
+			("AbyssNest", "selectMasterPrefab", "SelectMasterPopup"), ("AbyssNest", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
+			("ArenaResult", "main/TeamA/score", "UILabel"), ("ArenaResult", "main/TeamA/lv", "UILabel"), ("ArenaResult", "main/TeamA/name", "UILabel"), ("ArenaResult", "main/TeamA/1", ""), ("ArenaResult", "main/TeamA/2", ""), ("ArenaResult", "main/TeamA/3", ""),
+			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
 		};
 
-		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements where the
-		// engine made none (children named after the field and their index, holding the element's class), and the components
-		// each element holds beyond it.
+		// The friend scene's tabs and their content's class: each tab's button, with its toggle, sits in the tab grid, its
+		// content beside it, both named after the tab.
+		static readonly (Coma.OutGame.Friend.Friend.TabType tab, string cls)[] FriendTabs =
+		{
+			(Coma.OutGame.Friend.Friend.TabType.GameFriend, "ContentFriend"), (Coma.OutGame.Friend.Friend.TabType.InviteSend, "ContentSent"),
+			(Coma.OutGame.Friend.Friend.TabType.InviteReceive, "ContentReceived"), (Coma.OutGame.Friend.Friend.TabType.GameFriendSearch, "ContentSearch"),
+			(Coma.OutGame.Friend.Friend.TabType.KakaoFriend, "ContentKakaoFriend"), (Coma.OutGame.Friend.Friend.TabType.KakaoFriendInvite, "ContentKakaoFriendInvite"),
+		};
+
+		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field, how many elements (children
+		// named after the field and their index, each holding the element's class and these components; a child of that
+		// name that Parts adds is the element; where the engine has filled the array, its elements get these components).
 		static readonly (string owner, string field, int count, string components)[] Arrays =
 		{
-			("Mail", "__UI_RewardSlot", 5, ""),
+			("Mail", "__UI_RewardSlot", 5, ""), ("Mission", "__UI_TabButtonArray", 3, "UIToggle"), ("MissionListItem", "__UI_RewardSlot", 3, ""),
+			("Mine", "__UI_childUIs", 1, ""), ("WarriorPerform", "__UI_childUIs", 4, ""),
+			("UserListItem", "__UI_Label_Grade", 5, ""), ("UserListItem", "__UI_GradeSpriteName", 5, ""), ("UserListItem", "__UI_RankingSpriteName", 3, ""),
+			("UserListItem", "__UI_Texture_Master", 3, ""), ("RankingInfo", "__UI_Label_Grade", 5, ""),
+			("ArenaNormal", "__UI_UserListItemArray", 4, ""),
+			("AbyssNest", "__UI_DifficultyButtonArray", 4, "UIButton"), ("AbyssNest", "__UI_MasterSlotArray", 6, "UIButton"),
 			("RuneEquipped", "__UI_RuneSlot1_Array", 7, "UIButton"), ("RuneDetail", "__UI_RuneSlot_Array", 6, "UIButton"),
 		};
 
@@ -141,18 +179,37 @@ namespace Player
 			if (go.GetComponent<MessageBoxNew>() != null)
 				foreach (UIButton button in go.GetComponentsInChildren<UIButton>(true))
 					button.gameObject.AddComponent<UIEventTrigger>();
+			if (go.GetComponent<Coma.OutGame.Friend.Friend>() is Coma.OutGame.Friend.Friend friend)
+			{
+				friend.uiElements.Array_TabData = FriendTabs.Select(t => new Coma.OutGame.Friend.Friend.TabData { tabType = t.tab,
+					tabButton = Part(friend.uiElements.Grid_TabButton.transform, t.tab.ToString(), "UIButton UIToggle").GetComponent<UIButton>(),
+					tabContent = Part(go.transform, t.tab.ToString(), "Coma.OutGame.Friend." + t.cls) }).ToArray();
+				friend.__UI_childUIs = friend.uiElements.Array_TabData.Select(t => t.tabContent.GetComponent<ZENMETORContainerBase>()).ToArray();
+			}
+			if (go.GetComponentInChildren<Coma.OutGame.Friend.ContentKakaoFriendInvite>(true) is Coma.OutGame.Friend.ContentKakaoFriendInvite invite)
+			{
+				Part(invite.uiElementsReward.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteRewardListItem");
+				Part(invite.uiElementsFriend.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteFriendListItem");
+			}
 			foreach (Transform owner in go.GetComponentsInChildren<Transform>(true))
 				foreach (var (name, path, components) in Parts)
-					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name))
-					{
-						Transform at = owner;
-						foreach (string part in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
-							at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
-						foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-							Host.AddComponent(at.gameObject, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
-					}
+					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name || c.GetType().FullName == name))
+						Part(owner, path, components);
 			FillArrays(go);
 		}
+
+		// The object at the path under the owner, made where missing, with these components.
+		static GameObject Part(Transform owner, string path, string components)
+		{
+			Transform at = owner;
+			foreach (string part in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
+				at = at.Find(part) ?? new GameObject(part) { transform = { parent = at } }.transform;
+			foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+				Host.AddComponent(at.gameObject, Class(component));
+			return at.gameObject;
+		}
+
+		static Type Class(string name) => typeof(UILabel).Assembly.GetType(name) ?? typeof(SceneBase).Assembly.GetType(name) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == name);
 
 		static void FillArrays(GameObject go)
 		{
@@ -161,25 +218,32 @@ namespace Player
 					if (owner.GetType().Name == name && owner.GetType().GetField(field) is var f && f != null)
 					{
 						Type type = f.FieldType.GetElementType();
-						Array items = (Array)f.GetValue(owner);
-						if (items.Length == 0)
-							items = Array.CreateInstance(type, count);
-						for (int i = 0; i < items.Length; i++)
+						if (((Array)f.GetValue(owner)).Length > 0)
 						{
-							GameObject item = (items.GetValue(i) as Component)?.gameObject ?? items.GetValue(i) as GameObject;
-							if (item == null)
+							foreach (Component element in (Array)f.GetValue(owner))
+								foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+									Host.AddComponent(element.gameObject, Class(component));
+							continue;
+						}
+						Array items = Array.CreateInstance(type, count);
+						for (int i = 0; i < count; i++)
+						{
+							if (type == typeof(string))
 							{
-								item = new GameObject(field + i);
-								item.transform.SetParent(owner.transform, false);
-								items.SetValue(type == typeof(GameObject) ? item : Host.AddComponent(item, type), i);
+								items.SetValue(field + i, i);
+								continue;
 							}
+							GameObject item = owner.transform.Find(field + i)?.gameObject ?? new GameObject(field + i);
+							item.transform.SetParent(owner.transform, false);
+							items.SetValue(type == typeof(GameObject) ? item : item.GetComponent(type) ?? Host.AddComponent(item, type), i);
 							foreach (string component in components.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-								Host.AddComponent(item, typeof(UILabel).Assembly.GetType(component) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == component));
+								Host.AddComponent(item, Class(component));
 							FillArrays(item);
 						}
 						f.SetValue(owner, items);
 					}
 		}
+
 
 		// Runs one typed command; false on quit.
 		public static bool Command(string line)
