@@ -21,8 +21,6 @@ namespace Player
 		static readonly (string scene, string root)[] AdditiveRoots = { ("ContentsGuide", "PopupGuide") };
 		// Scenes whose class is not named after them.
 		static readonly (string scene, string cls)[] Scenes = { ("MineJewelEnchant", "Mine") };
-		// Scenes and the classes of the child UIs that they initialize (SceneBase.__UI_childUIs), each on a child named after it.
-		static readonly (string scene, string cls)[] ChildUIs = { ("Rune", "RuneEquipped RuneLarge RuneDetail RuneEnchant RuneEnchantSuccess RuneEnchantFail RuneDisassemble RuneDisassembleResult RuneSlotBuy RuneEffect") };
 		// Additive UI scenes and their popups' classes: the scene holds an AdditiveUIRoot whose actual root is the first popup
 		// and holds the others.
 		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain PopUpLottery"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
@@ -146,6 +144,8 @@ namespace Player
 			("Guild", "GameObject_Guild/MyBuff", "ContentGuildMyBuff"), ("Guild", "GameObject_Log", "ContentLog"), ("Guild", "GameObject_Config", "ContentConfig"),
 			("Guild", "GuildInfo", "PopUpGuildInfo"), ("Guild", "TextEdit", "PopUpGuildTextEdit"), ("Guild", "MemberMenu", "ContentConfigMemberMenu"),
 			("Guild", "ItemSell", "PopUpItemSell"), ("Guild", "ManyItemsSelector", "PopUpManyItemsSelector"),
+			("Rune", "RuneEquipped", "RuneEquipped"), ("Rune", "RuneLarge", "RuneLarge"), ("Rune", "RuneDetail", "RuneDetail"), ("Rune", "RuneEnchant", "RuneEnchant"), ("Rune", "RuneEnchantSuccess", "RuneEnchantSuccess"),
+			("Rune", "RuneEnchantFail", "RuneEnchantFail"), ("Rune", "RuneDisassemble", "RuneDisassemble"), ("Rune", "RuneDisassembleResult", "RuneDisassembleResult"), ("Rune", "RuneSlotBuy", "RuneSlotBuy"), ("Rune", "RuneEffect", "RuneEffect"),
 		};
 
 		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field (a path through nested
@@ -165,16 +165,14 @@ namespace Player
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
-		// UIRoot holding its child UIs, and the UIManager prefab comes with it where none runs yet (as SceneManager brings it to a stage);
+		// UIRoot, and the UIManager prefab comes with it where none runs yet (as SceneManager brings it to a stage);
 		// Splash holds the localization text; an additive UI scene's actual root is its popup; the Event scene's menu has
 		// an entry a kind of event, its content the panel named after it; the message box's buttons carry the UIEventTrigger
 		// it hangs its handlers on.
 		static void Building(GameObject go)
 		{
-			if (go.GetComponent<SceneBase>() is SceneBase scene)
+			if (go.GetComponent<SceneBase>() != null)
 			{
-				scene.__UI_childUIs = ChildUIs.Where(c => c.scene == go.name).SelectMany(c => c.cls.Split(' ')).Select(cls => (ZENMETORContainerBase)Host.AddComponent(
-					new GameObject(cls) { transform = { parent = go.transform } }, typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == cls && typeof(ZENMETORContainerBase).IsAssignableFrom(t)))).ToArray();
 				go.AddComponent<UIRoot>();
 				if (Object.FindObjectOfType<UIManager>() == null)
 					Object.Instantiate(Resources.Load("UIManager"));
