@@ -16,13 +16,14 @@ namespace Player
 	{
 		// Prefabs whose component is not named after the path's last part.
 		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup"), ("Game/Lobby/Master*", "LobbyMaster"),
-			("UI/Common/CombatPower", "CBPNotification"), ("UI/Common/Highlight", "TutorialHighlight") };
+			("UI/Common/CombatPower", "CBPNotification"), ("UI/Common/Highlight", "TutorialHighlight"), ("LobbyMaster/*", "LobbyMaster") };
 		// Additive UI scenes whose actual root is not named after them.
 		static readonly (string scene, string root)[] AdditiveRoots = { ("ContentsGuide", "PopupGuide") };
 		// Scenes whose class is not named after them.
 		static readonly (string scene, string cls)[] Scenes = { ("MineJewelEnchant", "Mine") };
-		// Additive UI scenes and their popup's class: the scene holds an AdditiveUIRoot whose actual root holds the popup.
-		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
+		// Additive UI scenes and their popups' classes: the scene holds an AdditiveUIRoot whose actual root is the first popup
+		// and holds the others.
+		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain PopUpLottery"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
 			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup"), ("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"),
 			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"), ("WarriorPerformNotification", "WarriorPerformNotification"),
 			("Result", "Result"), ("ResultSweep", "ResultSweep"), ("StageReward", "StageReward"), ("ItemCompare", "ItemCompare") };
@@ -90,6 +91,14 @@ namespace Player
 			("MessageBoxOld", "window/yes", "UIButton BoxCollider"), ("MessageBoxOld", "window/no", "UIButton BoxCollider"), ("MessageBoxOld", "window/label", "UILabel"), ("PopupStage", "resetMsgBox/window/history", "UILabel"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
 			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"), ("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
+			("EventMain", "__UI_ScrollView/__UI_ItemRenderer", "UIButton EventMenuListItem"), ("ContentLevelUp", "__UI_ScrollView/__UI_ItemRenderer", "ContentLevelUpListItem"),
+			("ContentServerOpenFund", "scrollView/__UI_ItemRenderer", "ContentServerOpenFundListItem"), ("ContentServerOpenFund", "button_serverOpenFund", "UIToggle"), ("ContentServerOpenFund", "button_wholeGift", "UIToggle"),
+			("ContentNConnect", "scrollView/__UI_ItemRenderer", "UIButton ContentNConnectListItem"), ("ContentKeepConnect", "scrollView/__UI_ItemRenderer", "ContentKeepConnectListItem"),
+			("ContentVIPPackageDisposable", "scrollView/__UI_ItemRenderer", "ContentVIPPackageDisposableListItem"), ("ContentVIPPackageRepeatable", "scrollView/__UI_ItemRenderer", "ContentVIPPackageRepeatableListItem"),
+			("ContentHotSale", "scrollView/__UI_ItemRenderer", "ContentHotSaleListItem"), ("ContentCashCharge", "scrollView/__UI_ItemRenderer", "ContentCashChargeListItem"),
+			("ContentCashConsume", "scrollView/__UI_ItemRenderer", "ContentCashConsumeListItem"),
+			("RuneLarge", "__UI_RuneSlotLargeContainer/1", "UIButton RuneSlotLarge"),
+			("EventNDay", "ScrollView_Day/__UI_ItemRenderer", "UIButton DayListItem"), ("EventNDay", "ScrollView_Reward/__UI_ItemRenderer", "RewardListItem"),
 			("RewardSlot", "grade", "GradeStars"),
 			("ContentsGuide", "__UI_ItemRenderer/Icon", "UISprite"), ("ContentsGuide", "__UI_ItemRenderer/Label", "UILabel"),
 			("ContentsGuide", "__UI_ItemRenderer/Button", "UIButton"), ("ContentsGuide", "__UI_ItemRenderer/Button/Label", "UILabel"),
@@ -142,6 +151,8 @@ namespace Player
 			("Guild", "GameObject_Guild/MyBuff", "ContentGuildMyBuff"), ("Guild", "GameObject_Log", "ContentLog"), ("Guild", "GameObject_Config", "ContentConfig"),
 			("Guild", "GuildInfo", "PopUpGuildInfo"), ("Guild", "TextEdit", "PopUpGuildTextEdit"), ("Guild", "MemberMenu", "ContentConfigMemberMenu"),
 			("Guild", "ItemSell", "PopUpItemSell"), ("Guild", "ManyItemsSelector", "PopUpManyItemsSelector"),
+			("Rune", "RuneEquipped", "RuneEquipped"), ("Rune", "RuneLarge", "RuneLarge"), ("Rune", "RuneDetail", "RuneDetail"), ("Rune", "RuneEnchant", "RuneEnchant"), ("Rune", "RuneEnchantSuccess", "RuneEnchantSuccess"),
+			("Rune", "RuneEnchantFail", "RuneEnchantFail"), ("Rune", "RuneDisassemble", "RuneDisassemble"), ("Rune", "RuneDisassembleResult", "RuneDisassembleResult"), ("Rune", "RuneSlotBuy", "RuneSlotBuy"), ("Rune", "RuneEffect", "RuneEffect"),
 		};
 
 		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field (a path through nested
@@ -157,6 +168,7 @@ namespace Player
 			("UserListItem", "__UI_Texture_Master", 3, ""), ("RankingInfo", "__UI_Label_Grade", 5, ""),
 			("ArenaNormal", "__UI_UserListItemArray", 4, ""),
 			("AbyssNest", "__UI_DifficultyButtonArray", 4, "UIButton"), ("AbyssNest", "__UI_MasterSlotArray", 6, "UIButton"),
+			("RuneEquipped", "__UI_RuneSlot1_Array", 7, "UIButton"), ("RuneDetail", "__UI_RuneSlot_Array", 6, "UIButton"),
 		};
 
 		// Inspector fields that the scenes and prefabs fill beyond what the engine gives: the owner class, the field (a
@@ -173,8 +185,9 @@ namespace Player
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
 		// UIRoot, and the UIManager prefab comes with it where none runs yet (as SceneManager brings it to a stage);
-		// Splash holds the localization text; an additive UI scene's actual root is its popup; the message box's buttons
-		// carry the UIEventTrigger it hangs its handlers on.
+		// Splash holds the localization text; an additive UI scene's actual root is its popup; the Event scene's menu has
+		// an entry a kind of event, its content the panel named after it; the message box's buttons carry the UIEventTrigger
+		// it hangs its handlers on.
 		static void Building(GameObject go)
 		{
 			if (go.GetComponent<SceneBase>() != null)
@@ -188,10 +201,13 @@ namespace Player
 			if (go.GetComponent<AdditiveUIRoot>() is AdditiveUIRoot additive)
 			{
 				AdditiveUIActualRoot actual = additive.uiElements.additiveUIActualRoot;
-				string cls = AdditiveUIs.First(a => a.scene == go.name).cls;
 				actual.name = AdditiveRoots.FirstOrDefault(a => a.scene == go.name).root ?? go.name;
-				actual.uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(actual.gameObject, typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == cls && typeof(ZENMETORContainerBase).IsAssignableFrom(t))) };
+				actual.uiElements.Array_childUIList = AdditiveUIs.First(a => a.scene == go.name).cls.Split(' ').Select((cls, i) => (ZENMETORContainerBase)Host.AddComponent(i == 0 ? actual.gameObject
+					: new GameObject(cls) { transform = { parent = actual.transform } }, typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == cls && typeof(ZENMETORContainerBase).IsAssignableFrom(t)))).ToArray();
 			}
+			foreach (Coma.OutGame.Event.EventMain events in go.GetComponentsInChildren<Coma.OutGame.Event.EventMain>(true))
+				events.__UI_MenuDataArray = Enum.GetValues<Coma.OutGame.Event.EventMenuType>().Where(type => type >= 0).Select(type => new Coma.OutGame.Event.MenuData { type = type, icon = type.ToString(), content = Host.AddComponent(
+					new GameObject(type.ToString()) { transform = { parent = events.transform } }, typeof(SceneBase).Assembly.GetType("Coma.OutGame.Event.Content" + type)).gameObject }).ToArray();
 			if (go.GetComponentInChildren<ItemAcquirePopup>(true) is ItemAcquirePopup acquire)
 				Host.AddComponent(acquire.itemAttributes.prefab, typeof(Coma.Game.GUI.RewardSlot));
 			foreach (ChargeVIPPopup vip in go.GetComponentsInChildren<ChargeVIPPopup>(true))
