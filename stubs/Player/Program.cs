@@ -89,6 +89,7 @@ namespace Player
 			("ResultSweep", "InfoArea/Reward/Item/1", ""), ("ResultSweep", "InfoArea/Reward/Gold/Label", "UILabel"), ("ResultSweep", "InfoArea/UserInfo/LevelBar", "UISlider ResultLevelExp"),
 			("ResultSweep", "InfoArea/MasterInfo", ""), ("ResultSweep", "Win/Stars", ""),
 			("MessageBoxOld", "window/yes", "UIButton BoxCollider"), ("MessageBoxOld", "window/no", "UIButton BoxCollider"), ("MessageBoxOld", "window/label", "UILabel"), ("PopupStage", "resetMsgBox/window/history", "UILabel"),
+			("SelectMasterPopup", "scrollView/__UI_ItemRenderer", "UIButton"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
 			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"), ("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
 			("EventMain", "__UI_ScrollView/__UI_ItemRenderer", "UIButton EventMenuListItem"), ("ContentLevelUp", "__UI_ScrollView/__UI_ItemRenderer", "ContentLevelUpListItem"),
@@ -179,8 +180,7 @@ namespace Player
 		{
 			("SelectChapter", "__UI_childUIs", "PopupStage MasterSelect"), ("SelectChapter", "uiElements.Array_ColorByDifficulty", "1"),
 			("StageItemGroup", "uiElements.stageItemList", "StageItem*6"), ("StageItemGroup", "uiElements.stageItemLinkerList", "StageItemLinker*5"),
-			("StageButtonNormal", "uiElements2.spriteNames", "7"), ("MasterSelect", "uiElements.Array_MasterSelectSlot", "MasterSelectSlot*3"),
-			("PopupStage", "resetMsgBox", "MessageBoxOld"),
+			("StageButtonNormal", "uiElements2.spriteNames", "7"), ("PopupStage", "resetMsgBox", "MessageBoxOld"), ("MasterSelect", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
@@ -267,19 +267,34 @@ namespace Player
 		{
 			foreach (var (name, field, elements) in Fields)
 				if (owner.GetType().Name == name)
-					SetField(owner, field.Split('.'), 0, (type, old) => int.TryParse(elements, out int count) ? Array.CreateInstance(type.GetElementType(), count)
-						: type.IsArray ? Elements(owner.transform, type.GetElementType(), elements) : Elements(owner.transform, type, elements, old as Component).GetValue(0));
+					SetField(owner, field.Split('.'), 0, (type, old) => Value(owner.transform, type, elements, old as Object));
 		}
 
-		static Array Elements(Transform owner, Type type, string elements, Component old = null)
+		static object Value(Transform owner, Type type, string elements, Object old)
+		{
+			if (int.TryParse(elements, out int count))
+				return Array.CreateInstance(type.GetElementType(), count);
+			if (type.IsArray)
+				return Elements(owner, type.GetElementType(), elements);
+			GameObject was = old as GameObject ?? (old as Component)?.gameObject;
+			string name = was?.name;
+			if (was != null)
+				Object.DestroyImmediate(was);
+			// A prefab reference is the prefab that Resources holds for that class.
+			if (type == typeof(GameObject))
+				return Resources.Load<GameObject>(elements);
+			Component c = (Component)Elements(owner, type, elements).GetValue(0);
+			c.gameObject.name = name ?? c.gameObject.name;
+			return c;
+		}
+
+		static Array Elements(Transform owner, Type type, string elements)
 		{
 			var list = elements.Split(' ').SelectMany(e => e.Split('*') is [string c, string n] ? Enumerable.Range(1, int.Parse(n)).Select(i => (c, c + i)) : new[] { (e, e) }).ToArray();
 			Array array = Array.CreateInstance(type, list.Length);
 			for (int i = 0; i < list.Length; i++)
 			{
-				GameObject child = new GameObject(old != null ? old.name : list[i].Item2) { transform = { parent = owner } };
-				if (old != null)
-					Object.DestroyImmediate(old.gameObject);
+				GameObject child = new GameObject(list[i].Item2) { transform = { parent = owner } };
 				Component c = Host.AddComponent(child, Class(list[i].Item1));
 				foreach (MonoBehaviour inner in child.GetComponentsInChildren<MonoBehaviour>(true))
 					FillFields(inner);

@@ -101,5 +101,33 @@ namespace Coma.Tests
 			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_CleanUp5X");
 			Assert.Equal(new JArray(101, 2), Args(s, "GetStageResult"));
 		}
+
+		// A team slot's button lists the masters; the one picked goes to the server in the whole slot set (base64 JSON)
+		// and, once answered, shows in that slot.
+		[Fact]
+		public void AStoryMasterIsPickedForASlot()
+		{
+			using Session s = Story("{sid: 101, clr_state: 0}");
+			s.Reply("SetStageMaster", JObject.Parse("{master_slot_info: {owner_uid: 1, slot2: 1001}}"));
+			Player.Program.Command("click SelectChapter/MasterSelect/Array_MasterSelectSlot1/UIButton_select");
+			Player.Program.Command("click SelectChapter/SelectMasterPopup(Clone)/scrollView/__UI_ItemRenderer(Clone)");
+			Assert.Equal(1001, (int)JObject.Parse(System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String((string)Args(s, "SetStageMaster")[0])))["slot2"]);
+			Assert.Equal(1001, DataManager.Instance.stageMasterSlotInfo.slot2);
+			Assert.Equal("master_1001", Host.Find("SelectChapter/MasterSelect/Array_MasterSelectSlot1/UISprite_Image").GetComponent<UISprite>().spriteName);
+		}
+
+		// Six stars on the chapter open its second reward tier, not its third; the claim marks it received.
+		[Fact]
+		public void AChapterRewardIsClaimedOnceItsStarsAreGained()
+		{
+			using Session s = Story("{sid: 101, clr_state: 6}, {sid: 102, clr_state: 6}", ", max_stage: '{\\'1\\':102}'");
+			s.Reply("GetChapterCompleteReward", JObject.Parse("{reward_drop_item: [{item_sid: 0, item_amt: 100}]}"));
+			Player.Program.Command("click SelectChapter/Button_Reward");
+			Assert.False(Host.Find("SelectChapter/StageReward/rewardSlotArray2/button_getReward").GetComponent<UIButton>().isEnabled);
+			Player.Program.Command("click SelectChapter/StageReward/rewardSlotArray1/button_getReward");
+			Assert.Equal(new JArray(1, 2), Args(s, "GetChapterCompleteReward"));
+			Assert.True(DataManager.Instance.IsReceivedChapterCompleteReward(1, 1));
+			Assert.True(Host.Find("SelectChapter/StageReward/rewardSlotArray1/gameObject_completed").activeSelf);
+		}
 	}
 }

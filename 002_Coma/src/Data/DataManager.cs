@@ -178,6 +178,7 @@ namespace Coma.Data
 		public void SetStageMasterSlotInfo(JToken token)
 		{
 			stageMasterSlotInfo = Read(token, stageMasterSlotInfo);
+			EventManager.Send(new OutGame.UILogicEvent.SelectChapter_MasterChanged());
 		}
 
 		public void SetHistoryInfo(JToken token)
