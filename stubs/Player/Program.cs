@@ -16,7 +16,8 @@ namespace Player
 	{
 		// Prefabs whose component is not named after the path's last part.
 		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup"), ("Game/Lobby/Master*", "LobbyMaster"),
-			("UI/Common/CombatPower", "CBPNotification"), ("UI/Common/Highlight", "TutorialHighlight") };
+			("UI/Common/CombatPower", "CBPNotification"), ("UI/Common/Highlight", "TutorialHighlight"),
+			("Game/Oad/Map*", "Map") };
 		// Additive UI scenes whose actual root is not named after them.
 		static readonly (string scene, string root)[] AdditiveRoots = { ("ContentsGuide", "PopupGuide") };
 		// Scenes whose class is not named after them.
@@ -112,6 +113,8 @@ namespace Player
 			("AbyssNest", "selectMasterPrefab", "SelectMasterPopup"), ("AbyssNest", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
 			("RoadOfTest", "selectMasterPrefab", "SelectMasterPopup"), ("RoadOfTest", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
 			("RoadOfTest", "ScrollView/__UI_ItemRenderer", "Coma.OutGame.RoadOfTest.ListItem"),
+			("OAD", "__UI_childUIs0", "Coma.OutGame.OAD.MainUI"), ("OAD", "__UI_childUIs1", "MapContainer"), ("OAD", "__UI_childUIs2", "CardList"),
+			("OAD", "__UI_childUIs3", "CardPlacementStatus"), ("OAD", "GameObject_MapSpawnPointPrefab", "MapSpawnPoint"),
 			("ArenaResult", "main/TeamA/score", "UILabel"), ("ArenaResult", "main/TeamA/lv", "UILabel"), ("ArenaResult", "main/TeamA/name", "UILabel"), ("ArenaResult", "main/TeamA/1", ""), ("ArenaResult", "main/TeamA/2", ""), ("ArenaResult", "main/TeamA/3", ""),
 			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
 		}.Concat(Enumerable.Range(0, 10).Select(i => ("ItemAcquirePopup", "slots/" + i, ""))).ToArray();
@@ -137,6 +140,7 @@ namespace Player
 			("UserListItem", "__UI_Texture_Master", 3, ""), ("RankingInfo", "__UI_Label_Grade", 5, ""),
 			("ArenaNormal", "__UI_UserListItemArray", 4, ""),
 			("AbyssNest", "__UI_DifficultyButtonArray", 4, "UIButton"), ("AbyssNest", "__UI_MasterSlotArray", 6, "UIButton"),
+			("OAD", "__UI_childUIs", 4, ""),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
@@ -198,6 +202,13 @@ namespace Player
 				foreach (var (name, path, components) in Parts)
 					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name || c.GetType().FullName == name))
 						Part(owner, path, components);
+			// The OAD map areas' spawn point places, and the card list's tab per placement type.
+			foreach (Coma.OutGame.OAD.MapArea area in go.GetComponentsInChildren<Coma.OutGame.OAD.MapArea>(true))
+				area.uiElements.Array_SpawnPoint = Enumerable.Range(0, 4).Select(i => Part(area.transform, "SpawnPoint" + i, "")).ToArray();
+			if (go.GetComponentInChildren<Coma.OutGame.OAD.CardList>(true) is Coma.OutGame.OAD.CardList cards)
+				cards.uiElements.Array_UITabContent = Enum.GetValues<Coma.OutGame.OAD.PlacementType>().Select(t => new Coma.OutGame.OAD.CardList.UITabContent { placementType = t,
+					TabButton = Part(cards.transform, t + "Tab", "UIButton UIToggle").GetComponent<UIButton>(), GameObject_ContentRoot = Part(cards.transform, t.ToString(), ""),
+					ScrollView = Part(Part(cards.transform, t + "/ScrollView", "SBBUIScrollView").transform, "__UI_ItemRenderer", "CardListItem" + t).GetComponentInParent<Coma.UI.Component.SBBUIScrollView>() }).ToArray();
 			FillArrays(go);
 		}
 

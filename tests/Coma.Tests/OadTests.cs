@@ -1,0 +1,55 @@
+using System;
+using System.Text;
+using Coma.Data;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+using static Player.Program;
+
+namespace Coma.Tests
+{
+	// The attack-and-defend base mode, reached from the Lobby's OAD button, as a user plays it.
+	public class OadTests
+	{
+		const string Map = "OAD/__UI_childUIs1/GameObject_MapLoadArea/Map1(Clone)/";
+
+		// A level 20 account with two masters, every tutorial seen, and Kael (1001) guarding the first area of map 1.
+		static void Account(JObject r)
+		{
+			r["GetMyAccountInfo"] = JObject.Parse("{account_info:{uid:1,n_name:'Aria',lv:20,tut_step:100,max_stage:'{\\'1\\':101}',team_slot1:1001}}");
+			r["GetCharacterList"] = JObject.Parse("{char_list:[{sid:1001,lv:5,star_grade:1},{sid:1002,lv:3,star_grade:1}]}");
+			r["GetNewcntInfo"] = JObject.Parse("{tutorial_info:{flag0:'18446744073709551615',flag1:'18446744073709551615',flag2:'0'}}");
+			r["AccountOad"] = JObject.Parse("{dc_account_oad:{a_uid:1}}");
+			r["AccountOadPlacement"] = JObject.Parse("{dc_account_oad_placement:{a_uid:1,currentMapId:1,map:'[{mapID:1,areaList:[{areaId:0,positionInfoList:[{positionIndex:0,objectID:1001,objectType:1}]}]}]'}}");
+		}
+
+		static string Text(string path) => Host.Find(path).GetComponent<UILabel>().text;
+
+		[Fact]
+		public void OadPlacesAMasterInAnAreaAndSavesTheArea()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["AccountOadSetAreaPlacement"] = new JObject();
+			});
+			Command("click Lobby/OnOADButton");
+			Command("wait 3");
+			Assert.Equal("OAD", Application.loadedLevelName);
+			Assert.Single(s.Sent("AccountOadPlacement"));
+			Assert.Equal("1/3", Text("OAD/__UI_childUIs0/UILabel_MasterValue"));
+
+			// The second area: Lune (the free master, listed first) goes on its first place.
+			Command("click " + Map + "Array_MapArea1/oad_map_area_1");
+			Command("click OAD/__UI_childUIs2/Master/ScrollView/__UI_ItemRenderer(Clone)/oad_card_list_master_0");
+			Command("click " + Map + "Array_MapArea1/GameObject_MapSpawnPointPrefab(Clone)/oad_map_spawn_point_1_0");
+			Assert.Equal("1/1", Text("OAD/__UI_childUIs3/UILabel_MasterValue"));
+			Command("click OAD/__UI_childUIs2/UIButton_OK");
+			JArray args = (JArray)s.Sent("AccountOadSetAreaPlacement")[0]["args"];
+			Assert.Equal(1, (int)args[0]);
+			Assert.Equal("{\"areaId\":1,\"positionInfoList\":[{\"positionIndex\":0,\"objectID\":1002,\"objectType\":1}]}", Encoding.UTF8.GetString(Convert.FromBase64String((string)args[1])));
+			Assert.Equal("2/3", Text("OAD/__UI_childUIs0/UILabel_MasterValue"));
+			Assert.Equal("master_1002", Host.Find(Map + "Array_MapArea1/GameObject_MapSpawnPointPrefab(Clone)/cardItemSprite").GetComponent<UISprite>().spriteName);
+		}
+	}
+}
