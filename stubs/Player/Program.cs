@@ -27,7 +27,7 @@ namespace Player
 		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain PopUpLottery"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
 			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup"), ("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"),
 			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"), ("WarriorPerformNotification", "WarriorPerformNotification"),
-			("Result", "Result") };
+			("Result", "Result"), ("ResultSweep", "ResultSweep"), ("StageReward", "StageReward"), ("ItemCompare", "ItemCompare") };
 
 		public static int Main(string[] args)
 		{
@@ -86,6 +86,10 @@ namespace Player
 			("AccountLevelup", "LevelUP", "UILabel"), ("PickMaster", "guideLabel", "TypewriterEffect"),
 			("MissionNotification", "window", "UISprite TweenScale"), ("MissionNotification", "window/Title", "UILabel"), ("MissionNotification", "window/Description", "UILabel"),
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
+			("PopupStage", "stage/cleared", ""), ("PopupStage", "challenge/Textcount/count", "UILabel"),
+			("ResultSweep", "InfoArea/Reward/Item/1", ""), ("ResultSweep", "InfoArea/Reward/Gold/Label", "UILabel"), ("ResultSweep", "InfoArea/UserInfo/LevelBar", "UISlider ResultLevelExp"),
+			("ResultSweep", "InfoArea/MasterInfo", ""), ("ResultSweep", "Win/Stars", ""),
+			("MessageBoxOld", "window/yes", "UIButton BoxCollider"), ("MessageBoxOld", "window/no", "UIButton BoxCollider"), ("MessageBoxOld", "window/label", "UILabel"), ("PopupStage", "resetMsgBox/window/history", "UILabel"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
 			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"), ("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
 			("EventMain", "__UI_ScrollView/__UI_ItemRenderer", "UIButton EventMenuListItem"), ("ContentLevelUp", "__UI_ScrollView/__UI_ItemRenderer", "ContentLevelUpListItem"),
@@ -171,6 +175,18 @@ namespace Player
 			("RuneEquipped", "__UI_RuneSlot1_Array", 7, "UIButton"), ("RuneDetail", "__UI_RuneSlot_Array", 6, "UIButton"),
 		};
 
+		// Inspector fields that the scenes and prefabs fill beyond what the engine gives: the owner class, the field (a
+		// path through [Serializable] values), and for an array its elements: component classes, each on a new child
+		// named after it (Class*n: n of them, numbered from 1), or a count of plain values; for a reference, the
+		// subclass that the object named after the field holds in its place.
+		static readonly (string owner, string field, string elements)[] Fields =
+		{
+			("SelectChapter", "__UI_childUIs", "PopupStage MasterSelect"), ("SelectChapter", "uiElements.Array_ColorByDifficulty", "1"),
+			("StageItemGroup", "uiElements.stageItemList", "StageItem*6"), ("StageItemGroup", "uiElements.stageItemLinkerList", "StageItemLinker*5"),
+			("StageButtonNormal", "uiElements2.spriteNames", "7"), ("MasterSelect", "uiElements.Array_MasterSelectSlot", "MasterSelectSlot*3"),
+			("PopupStage", "resetMsgBox", "MessageBoxOld"),
+		};
+
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
 		// UIRoot, and the UIManager prefab comes with it where none runs yet (as SceneManager brings it to a stage);
 		// Splash holds the localization text; an additive UI scene's actual root is its popup; the Event scene's menu has
@@ -229,6 +245,8 @@ namespace Player
 				Part(invite.uiElementsReward.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteRewardListItem");
 				Part(invite.uiElementsFriend.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteFriendListItem");
 			}
+			foreach (MonoBehaviour owner in go.GetComponentsInChildren<MonoBehaviour>(true))
+				FillFields(owner);
 			foreach (Transform owner in go.GetComponentsInChildren<Transform>(true))
 				foreach (var (name, path, components) in Parts)
 					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name || c.GetType().FullName == name))
@@ -254,7 +272,40 @@ namespace Player
 			return at.gameObject;
 		}
 
-		static Type Class(string name) => typeof(UILabel).Assembly.GetType(name) ?? typeof(SceneBase).Assembly.GetType(name) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == name);
+		static Type Class(string name) => typeof(UILabel).Assembly.GetType(name) ?? typeof(Component).Assembly.GetType("UnityEngine." + name) ?? typeof(SceneBase).Assembly.GetType(name) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == name);
+
+		static void FillFields(Component owner)
+		{
+			foreach (var (name, field, elements) in Fields)
+				if (owner.GetType().Name == name)
+					SetField(owner, field.Split('.'), 0, (type, old) => int.TryParse(elements, out int count) ? Array.CreateInstance(type.GetElementType(), count)
+						: type.IsArray ? Elements(owner.transform, type.GetElementType(), elements) : Elements(owner.transform, type, elements, old as Component).GetValue(0));
+		}
+
+		static Array Elements(Transform owner, Type type, string elements, Component old = null)
+		{
+			var list = elements.Split(' ').SelectMany(e => e.Split('*') is [string c, string n] ? Enumerable.Range(1, int.Parse(n)).Select(i => (c, c + i)) : new[] { (e, e) }).ToArray();
+			Array array = Array.CreateInstance(type, list.Length);
+			for (int i = 0; i < list.Length; i++)
+			{
+				GameObject child = new GameObject(old != null ? old.name : list[i].Item2) { transform = { parent = owner } };
+				if (old != null)
+					Object.DestroyImmediate(old.gameObject);
+				Component c = Host.AddComponent(child, Class(list[i].Item1));
+				foreach (MonoBehaviour inner in child.GetComponentsInChildren<MonoBehaviour>(true))
+					FillFields(inner);
+				array.SetValue(c, i);
+			}
+			return array;
+		}
+
+		// Sets a field through a path of fields, boxed structs written back on the way out.
+		static object SetField(object target, string[] path, int at, Func<Type, object, object> value)
+		{
+			var f = target.GetType().GetField(path[at], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+			f.SetValue(target, at == path.Length - 1 ? value(f.FieldType, f.GetValue(target)) : SetField(f.GetValue(target), path, at + 1, value));
+			return target;
+		}
 
 		static void FillArrays(GameObject go)
 		{
