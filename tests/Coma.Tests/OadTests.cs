@@ -19,7 +19,7 @@ namespace Coma.Tests
 			r["GetMyAccountInfo"] = JObject.Parse("{account_info:{uid:1,n_name:'Aria',lv:20,tut_step:100,max_stage:'{\\'1\\':101}',team_slot1:1001}}");
 			r["GetCharacterList"] = JObject.Parse("{char_list:[{sid:1001,lv:5,star_grade:1},{sid:1002,lv:3,star_grade:1}]}");
 			r["GetNewcntInfo"] = JObject.Parse("{tutorial_info:{flag0:'18446744073709551615',flag1:'18446744073709551615',flag2:'0'}}");
-			r["AccountOad"] = JObject.Parse("{dc_account_oad:{a_uid:1}}");
+			r["AccountOad"] = JObject.Parse("{dc_account_oad:{a_uid:1,oadBattle:\"{currentBattleKey:'bk'}\"}}");
 			r["AccountOadPlacement"] = JObject.Parse("{dc_account_oad_placement:{a_uid:1,currentMapId:1,map:'[{mapID:1,areaList:[{areaId:0,positionInfoList:[{positionIndex:0,objectID:1001,objectType:1}]}]}]'}}");
 		}
 
@@ -50,6 +50,35 @@ namespace Coma.Tests
 			Assert.Equal("{\"areaId\":1,\"positionInfoList\":[{\"positionIndex\":0,\"objectID\":1002,\"objectType\":1}]}", Encoding.UTF8.GetString(Convert.FromBase64String((string)args[1])));
 			Assert.Equal("2/3", Text("OAD/__UI_childUIs0/UILabel_MasterValue"));
 			Assert.Equal("master_1002", Host.Find(Map + "Array_MapArea1/GameObject_MapSpawnPointPrefab(Clone)/cardItemSprite").GetComponent<UISprite>().spriteName);
+		}
+
+		[Fact]
+		public void OadMatchingTriesAgainUntilAnOpponentIsFoundThenBattlesOnTheirMap()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["OadMatchingRequest"] = JObject.Parse("{RequestMatchingInfo:[]}");
+				r["OadRequestMatchingDetail"] = JObject.Parse("{dc_account_oad_target:{a_uid:7},accountoadmap:{mapID:1,areaList:[{areaId:0,positionInfoList:[{positionIndex:0,objectID:1002,objectType:1}]}]},"
+					+ "visit_info:{account_info:{uid:7,n_name:'Brann',lv:9,buff:'{}'},char_list:[{sid:1002,lv:9,star_grade:2}]}}");
+				r["OadBattleStart"] = JObject.Parse("{clear_reward:{stage_key:'k'}}");
+			});
+			Command("click Lobby/OnOADButton");
+			Command("wait 3");
+			Command("click OAD/__UI_childUIs0/UIButton_Battle");
+			Assert.True(Host.Find("OAD/__UI_childUIs4").activeSelf);
+			// Nobody this time: the search goes on after the global value's delay.
+			s.Reply("OadMatchingRequest", JObject.Parse("{RequestMatchingInfo:[{accountOadBattleInfo:{elo:1200},dc_simple_account:{owner_uid:7,name:'Brann',info:''},currentMapID:1}]}"));
+			Command("wait 61");
+			Assert.Equal(new JArray("bk", 2, 2, 0), s.Sent("OadMatchingRequest")[1]["args"]);
+			Assert.Equal(7, (int)s.Sent("OadRequestMatchingDetail")[0]["args"][0]);
+			Assert.False(Host.Find("OAD/__UI_childUIs4").activeSelf);
+			Assert.Equal("Brann", Text("OAD/__UI_childUIs5/UILabel_UserName"));
+			Assert.Equal("Lv.9", Text("OAD/__UI_childUIs5/ScrollView_CardList/__UI_ItemRenderer(Clone)/UILabel_Level"));
+
+			Command("click OAD/__UI_childUIs5/UIButton_Battle");
+			Assert.Equal(new JArray(Convert.ToBase64String(Encoding.UTF8.GetBytes("bk")), 7, 0), s.Sent("OadBattleStart")[0]["args"]);
+			Assert.Equal("OadStage_01", SceneBase.nextScene);
 		}
 	}
 }
