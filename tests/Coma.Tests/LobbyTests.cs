@@ -131,5 +131,64 @@ namespace Coma.Tests
 			Assert.Equal("Login", Application.loadedLevelName);
 			Assert.False(DataManager.Instance.IsLogin);
 		}
+
+		// Opening the chat asks for the account's guild (none: the guild tab stays off); a message the chat server hands on
+		// shows with its sender linked to their visit.
+		[Fact]
+		public void ChatOpensAndShowsMessages()
+		{
+			using var s = new Session(r => r["AccountGuildInfo"] = JObject.Parse("{ accguildinfo: { guilduid: 0 } }"));
+			Player.Program.Command("click Lobby/OnChatButton");
+			Assert.Single(s.Sent("AccountGuildInfo"));
+			Assert.False(Host.Find("Lobby/chat/* Button_Guild").GetComponent<UIButton>().isEnabled);
+			EventManager.Send(new Coma.OutGame.Event.Chat("default_channel", "Brann", "", "Hello"));
+			Assert.Equal("[FFFFFF][[url=account:Brann]Brann[/url]][-][FFFFFF]Hello[-]", Label("Lobby/chat/* ScrollView/* TextArea"));
+		}
+
+		// The ticker shows a player's news with their name linked to their visit; a system notice cuts it off at once.
+		[Fact]
+		public void TickerShowsNewsAndNotices()
+		{
+			using var s = new Session();
+			string ticker = "Lobby/GlobalMessage/Scroll View/Label";
+			EventManager.Send(new Coma.OutGame.Event.GlobalMessage("1002:3", "", "", "CharGet", "Brann", "Notice"));
+			Player.Program.Command("wait 4");
+			Assert.Equal("[url=account:Brann]Brann[/url] got Lune (3 stars) from the notice event!", Label(ticker));
+			EventManager.Send(new Coma.OutGame.Event.Notice("Maintenance at noon", 0));
+			Player.Program.Command("wait 1");
+			Assert.Equal("Maintenance at noon", Label(ticker));
+		}
+
+		// The login's image pop-ups show in turn in the Lobby: a store one, then a link one; ticking "skip today" closes it and
+		// keeps its group skipped.
+		[Fact]
+		public void ImagePopupsShowInTurnAndSkipToday()
+		{
+			using var s = new Session(r => r["ImagePopupList"] = JObject.Parse("{ imagepopuplist: [ { key: 1, group: 1, type: 2, countryCode: 'en' }, { key: 2, group: 2, type: 1, countryCode: 'en', btlink: 'http://x' } ] }"));
+			Assert.Equal("ImagePopUp. Button.Shop", Label("Lobby/imagePopup/shortcutLabel"));
+			Player.Program.Command("click Lobby/imagePopup/closeButton");
+			Assert.Equal("ImagePopUp. Button.EventLink", Label("Lobby/imagePopup/shortcutLabel"));
+			Player.Program.Command("click Lobby/imagePopup/togle");
+			Assert.False(Host.Find("Lobby/imagePopup").activeSelf);
+			Assert.True(SaveData.todaySkip.GetTodaySkip(2));
+		}
+
+		// A reply that completes a mission shows its toast; a monthly pass shows its term and daily reward, and the day's
+		// reward pop-up takes the reward.
+		[Fact]
+		public void MissionToastAndMonthlyPass()
+		{
+			using var s = new Session(r =>
+			{
+				((JObject)r["GetMyAccountInfo"]["account_info"]).Merge(JObject.Parse("{ fc_type: 1, fc_time: '2026-12-01T00:00:00Z' }"));
+				((JObject)r["CheckGlobalBaseDatePast"]).Merge(JObject.Parse("{ mission_info: { '1': -1 }, complete_mission_id: [ 1 ], gr_reward_delta: [ { type: 4, amount: 10 } ] }"));
+			});
+			Assert.Equal("Mission.Name.1", Label("Lobby/MissionNotification(Clone)/window/Title"));
+			Assert.Equal("2026.12.01 to 2026.12.31", Label("Lobby/fixedChargeAlarm/termLabel"));
+			Assert.StartsWith("Peri x10 every day", Label("Lobby/fixedChargeAlarm/desc"));
+			Assert.True(Host.Find("Lobby/fixedChargeReward").activeSelf);
+			Player.Program.Command("click Lobby/fixedChargeReward/button");
+			Assert.False(Host.Find("Lobby/fixedChargeReward").activeSelf);
+		}
 	}
 }
