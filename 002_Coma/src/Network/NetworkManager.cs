@@ -17,8 +17,9 @@ namespace Coma.Network
 	/// time in the order they were made, and their callbacks run in Update on the frame loop. A
 	/// reply whose err_type is not NONE is an error: it is kept in lastError and goes to onFail, or
 	/// is shown as the message Error.&lt;ErrorType&gt; when there is no onFail. A reply that
-	/// carries account_info updates the account, one that carries newcnt_info its red dots, and
-	/// one that carries mission_info the missions' red dot and the completed missions' toasts.
+	/// carries account_info updates the account, one that carries newcnt_info its red dots, one
+	/// that carries mission_info the missions' red dot and the completed missions' toasts, and one
+	/// that carries event_record (a DC_EVENT_RECORD row) the events' records.
 	/// </summary>
 	public class NetworkManager : Singleton<NetworkManager>
 	{
@@ -256,6 +257,7 @@ namespace Coma.Network
 				DataManager.Instance.SetNewCntInfo(result["newcnt_info"]);
 			if (result["mission_info"] != null)
 				Coma.OutGame.Mission.MissionGlobals.setMissionData(result["mission_info"], result["complete_mission_id"]);
+			Coma.OutGame.Event.EventUILogic.setEventRecord(result["event_record"]);
 			if (packet.onSuccess != null)
 				packet.onSuccess(result);
 		}
