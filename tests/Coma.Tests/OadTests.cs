@@ -80,5 +80,29 @@ namespace Coma.Tests
 			Assert.Equal(new JArray(Convert.ToBase64String(Encoding.UTF8.GetBytes("bk")), 7, 0), s.Sent("OadBattleStart")[0]["args"]);
 			Assert.Equal("OadStage_01", SceneBase.nextScene);
 		}
+
+		[Fact]
+		public void OadUnitInfoUpgradesAnOwnedCardForItsPrice()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["AccountOad"] = JObject.Parse("{dc_account_oad:{a_uid:1,oadCard:'[{id:1,level:1,count:3}]'}}");
+				r["AccountOadCardUpgrade"] = JObject.Parse("{dc_account_oad:{a_uid:1,oadCard:'[{id:1,level:2,count:0}]'}}");
+			});
+			Command("click Lobby/OnOADButton");
+			Command("wait 3");
+			Command("click " + Map + "Array_MapArea1/oad_map_area_1");
+			Command("click OAD/__UI_childUIs2/MonsterTab");
+			Assert.Equal("3/3", Text("OAD/__UI_childUIs2/Monster/ScrollView/__UI_ItemRenderer(Clone)/UILabel_Count"));
+			Command("click OAD/__UI_childUIs2/Monster/ScrollView/__UI_ItemRenderer(Clone)/UIButton_Info");
+			Assert.Equal("Lv.2", Text("OAD/__UI_childUIs6/unitAbilityUpgradeYes/UILabel_LevelNext"));
+			Assert.Equal("500", Text("OAD/__UI_childUIs6/UILabel_GameMoney"));
+			Command("click OAD/__UI_childUIs6/UIButton_Upgrade");
+			Command("click OAD/MessageBox(Clone)/button_yes");
+			Assert.Equal(1, (int)s.Sent("AccountOadCardUpgrade")[0]["args"][0]);
+			Assert.False(Host.Find("OAD/__UI_childUIs6").activeSelf);
+			Assert.Equal(2, DataManager.Instance.oad.myInfo.getOwnedCard(1).level);
+		}
 	}
 }
