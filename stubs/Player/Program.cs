@@ -137,7 +137,7 @@ namespace Player
 			("RoadOfTest", "selectMasterPrefab", "SelectMasterPopup"), ("RoadOfTest", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
 			("RoadOfTest", "ScrollView/__UI_ItemRenderer", "Coma.OutGame.RoadOfTest.ListItem"),
 			("OAD", "__UI_childUIs0", "Coma.OutGame.OAD.MainUI"), ("OAD", "__UI_childUIs1", "MapContainer"), ("OAD", "__UI_childUIs2", "CardList"),
-			("OAD", "__UI_childUIs3", "CardPlacementStatus"), ("OAD", "__UI_childUIs4", "PopUpMatching"), ("OAD", "__UI_childUIs5", "PopUpMatchingResult"), ("OAD", "__UI_childUIs6", "PopUpInfoUnit"),
+			("OAD", "__UI_childUIs3", "CardPlacementStatus"), ("OAD", "__UI_childUIs4", "PopUpMatching"), ("OAD", "__UI_childUIs5", "PopUpMatchingResult"), ("OAD", "__UI_childUIs6", "PopUpInfoUnit"), ("OAD", "__UI_childUIs7", "PopUpMyInfo"),
 			("OAD", "__UI_childUIs5/ScrollView_CardList/__UI_ItemRenderer", "PopUpMatchingResultListItem"), ("OAD", "GameObject_MapSpawnPointPrefab", "MapSpawnPoint"),
 			("ArenaResult", "main/TeamA/score", "UILabel"), ("ArenaResult", "main/TeamA/lv", "UILabel"), ("ArenaResult", "main/TeamA/name", "UILabel"), ("ArenaResult", "main/TeamA/1", ""), ("ArenaResult", "main/TeamA/2", ""), ("ArenaResult", "main/TeamA/3", ""),
 			("GameScene", "Ingame/HUDPanel", "HUDPanel"), ("GameScene", "Ingame/UIJoystick", "Joystick"),
@@ -172,7 +172,7 @@ namespace Player
 			("UserListItem", "__UI_Texture_Master", 3, ""), ("RankingInfo", "__UI_Label_Grade", 5, ""),
 			("ArenaNormal", "__UI_UserListItemArray", 4, ""),
 			("AbyssNest", "__UI_DifficultyButtonArray", 4, "UIButton"), ("AbyssNest", "__UI_MasterSlotArray", 6, "UIButton"),
-			("OAD", "__UI_childUIs", 7, ""),
+			("OAD", "__UI_childUIs", 8, ""),
 			("RuneEquipped", "__UI_RuneSlot1_Array", 7, "UIButton"), ("RuneDetail", "__UI_RuneSlot_Array", 6, "UIButton"),
 		};
 
@@ -259,6 +259,10 @@ namespace Player
 				cards.uiElements.Array_UITabContent = Enum.GetValues<Coma.OutGame.OAD.PlacementType>().Select(t => new Coma.OutGame.OAD.CardList.UITabContent { placementType = t,
 					TabButton = Part(cards.transform, t + "Tab", "UIButton UIToggle").GetComponent<UIButton>(), GameObject_ContentRoot = Part(cards.transform, t.ToString(), ""),
 					ScrollView = Part(Part(cards.transform, t + "/ScrollView", "SBBUIScrollView").transform, "__UI_ItemRenderer", "CardListItem" + t).GetComponentInParent<Coma.UI.Component.SBBUIScrollView>() }).ToArray();
+			if (go.GetComponentInChildren<Coma.OutGame.OAD.PopUpMyInfo>(true) is Coma.OutGame.OAD.PopUpMyInfo myInfo)
+				myInfo.uiElements.Array_TabData = new[] { ("LogDefense", "LogDefense"), ("LogOffense", "LogOffense"), ("Ranking", "LogRanking"), ("RewardInfo", "RewardInfo") }.Select(t =>
+					new Coma.OutGame.OAD.PopUpMyInfo.TabData { tabType = Enum.Parse<Coma.OutGame.OAD.PopUpMyInfo.TabType>(t.Item1), tabButton = Part(myInfo.transform, t.Item1 + "Tab", "UIButton UIToggle").GetComponent<UIButton>(),
+						tabContent = Part(Part(myInfo.transform, t.Item1, "PopUpMyInfo" + t.Item2).transform, "ScrollView/__UI_ItemRenderer", "PopUpMyInfo" + t.Item2 + "ListItem").transform.parent.parent.gameObject }).ToArray();
 			FillArrays(go);
 		}
 

@@ -104,5 +104,33 @@ namespace Coma.Tests
 			Assert.False(Host.Find("OAD/__UI_childUIs6").activeSelf);
 			Assert.Equal(2, DataManager.Instance.oad.myInfo.getOwnedCard(1).level);
 		}
+
+		[Fact]
+		public void OadMyInfoShowsTheDefenseLogTheRankingAndAsksForTheRankRewards()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["AccountOad"] = JObject.Parse("{dc_account_oad:{a_uid:1,oadBattle:'{elo:1200,defenceTotalCount:4,defenceWinCount:3}'}}");
+				r["AccountOadLog"] = JObject.Parse("{dc_account_oad_log_arr_defence:[{ownerAuid:1,auid:7,regDate:'2026-01-01T00:00:00Z',resultCode:3,eloDelta:15}],sa:[{owner_uid:7,name:'Brann',info:''}]}");
+				r["OadRankingListRequest"] = JObject.Parse("{rankInfoList:[{auid:7,elo:1500},{auid:1,elo:1200}],sa:[{owner_uid:7,name:'Brann',info:''},{owner_uid:1,name:'Aria',info:''}]}");
+				r["OadRewardMD5"] = JObject.Parse("{md5:'m'}");
+				r["OadRewardList"] = JObject.Parse("{dc_oad_reward:[]}");
+			});
+			Command("click Lobby/OnOADButton");
+			Command("wait 3");
+			Command("click OAD/__UI_childUIs0/UIButton_MyInfo");
+			const string log = "OAD/__UI_childUIs7/LogDefense/ScrollView/__UI_ItemRenderer(Clone)/";
+			Assert.Equal("Brann", Text(log + "UILabel_Name"));
+			Assert.Equal("+15", Text(log + "UILabel_Score"));
+			Assert.True(Host.Find(log + "GameObject_Win").activeSelf);
+			Assert.Equal("75.00 %", Text("OAD/__UI_childUIs7/UILabel_DefensePercentValue"));
+			Assert.Equal("2", Text("OAD/__UI_childUIs7/UILabel_RankingValue"));
+			Command("click OAD/__UI_childUIs7/RankingTab");
+			Assert.Equal("Brann", Text("OAD/__UI_childUIs7/Ranking/ScrollView/__UI_ItemRenderer(Clone)/UILabel_Name"));
+			Command("click OAD/__UI_childUIs7/RewardInfoTab");
+			Assert.Single(s.Sent("OadRewardMD5"));
+			Assert.Single(s.Sent("OadRewardList"));
+		}
 	}
 }
