@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Coma.Test;
 using UnityEngine;
 using Xunit;
@@ -99,9 +100,14 @@ namespace Coma.Tests
 			StringWriter output = new StringWriter();
 			TextWriter console = System.Console.Out;
 			System.Console.SetOut(output);
+			CoroutineStopTest stop = new CoroutineStopTest();
 			try
 			{
-				new CoroutineRelayTest().Run(new GameObject("owner").AddComponent<TestActor>());
+				TestActor owner = new GameObject("owner").AddComponent<TestActor>();
+				new CoroutineRelayTest().Run(owner);
+				new CoroutineEndTest().Run(owner);
+				stop.Run(owner);
+				owner.gameObject.AddComponent<CodeTest>();
 				new ListSpeedTest().Run();
 				Host.RunFrames(4);
 				Host.LoadScene("TestPatch");
@@ -112,6 +118,8 @@ namespace Coma.Tests
 				System.Console.SetOut(console);
 			}
 			Assert.Equal("TestPlay", Application.loadedLevelName);
+			// Each command chain of the stop test replaces the one before it; the last one ends complete.
+			Assert.True(((Enumerator)typeof(CoroutineStopTest).GetField("enumerator", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(stop)).completed);
 			Assert.Equal("", output.ToString());
 		}
 	}
