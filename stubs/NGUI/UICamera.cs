@@ -1,6 +1,7 @@
 // Stands in for NGUI's UICamera: the event sender. Touches come from the player's commands through Click; selection and the touch state are kept.
 using UnityEngine;
 
+[RequireComponent(typeof(Camera))]
 public class UICamera : MonoBehaviour
 {
 	public class MouseOrTouch

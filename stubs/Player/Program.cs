@@ -25,7 +25,7 @@ namespace Player
 		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
 			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup"), ("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"),
 			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"), ("WarriorPerformNotification", "WarriorPerformNotification"),
-			("Result", "Result") };
+			("Result", "Result"), ("AdminUI", "AdminUI") };
 
 		public static int Main(string[] args)
 		{
@@ -123,7 +123,8 @@ namespace Player
 			("RoadOfTest", "selectMasterPrefab", "SelectMasterPopup"), ("RoadOfTest", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
 			("RoadOfTest", "ScrollView/__UI_ItemRenderer", "Coma.OutGame.RoadOfTest.ListItem"),
 			("ArenaResult", "main/TeamA/score", "UILabel"), ("ArenaResult", "main/TeamA/lv", "UILabel"), ("ArenaResult", "main/TeamA/name", "UILabel"), ("ArenaResult", "main/TeamA/1", ""), ("ArenaResult", "main/TeamA/2", ""), ("ArenaResult", "main/TeamA/3", ""),
-			("GameScene", "Ingame/HUDPanel", "HUDPanel"), ("GameScene", "Ingame/UIJoystick", "Joystick"),
+			("GameScene", "Ingame/HUDPanel", "HUDPanel"), ("GameScene", "Ingame/UIJoystick", "Joystick"), ("GameScene", "Ingame/MasterList", ""),
+			("GameScene", "Ingame/UIJoystick/Thumb", ""), ("GameScene", "Ingame/UIJoystick/ThumbOrigin", ""),
 			("Result", "Lose", "UIPlaySound"), ("Result", "ContentsGuide/Info/Core", "LevelLimitter"), ("Result", "ContentsGuide/Info/Property", "LevelLimitter"), ("Result", "ContentsGuide/Info/Rune", "LevelLimitter"),
 			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
 		}.Concat(Enumerable.Range(0, 10).Select(i => ("ItemAcquirePopup", "slots/" + i, ""))).ToArray();

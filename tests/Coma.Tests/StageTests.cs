@@ -501,18 +501,33 @@ namespace Coma.Tests
 			Assert.Equal((30, 2), (owned.lv, owned.star_grade));
 		}
 
+		// Story stage 101 as its scene holds it: the mode "101" (a normal stage, no one placed) whose HUD is GameScene.
+		static Session StoryStage(Action<JObject> setReplies = null)
+		{
+			Session s = new Session(r => { r["StartStage"] = JObject.Parse("{'clear_reward': {'stage_id': 101, 'stage_key': 'key-101'}}"); r["EndStage"] = new JObject(); setReplies?.Invoke(r); });
+			Host.SceneClasses["Stage_101"] = "SceneManager";
+			Action<GameObject> build = Host.Building;
+			Host.Building = go =>
+			{
+				build(go);
+				if (go.name != "Stage_101")
+					return;
+				GameObject mode = new GameObject("101:mode") { transform = { parent = go.transform } };
+				((NormalStage)Host.AddComponent(mode, typeof(NormalStage))).sceneAttributes.UI = "GameScene";
+				((NormalStageConfig)Host.AddComponent(mode, typeof(NormalStageConfig))).field.playCameraTraceMaster = false;
+			};
+			return s;
+		}
+
 		[Fact]
 		public void StartGameOpensTheStageAndItsResultWhoseButtonsRetryAndGoBackToTheChapters()
 		{
-			using var s = new Session(r => { r["StartStage"] = JObject.Parse("{'clear_reward': {'stage_id': 101, 'stage_key': 'key-101'}}"); r["EndStage"] = new JObject(); });
-			Host.SceneClasses["Stage_101"] = "SceneManager";
-			// As the stage's start button does; the stage's mode brings its HUD scene, and the stage ends lost.
+			using var s = StoryStage();
+			// As the stage's start button does; the stage ends lost.
 			void playAndLose()
 			{
 				Host.RunFor(3f);
 				Assert.Equal("Stage_101", Application.loadedLevelName);
-				ResourceManager.LoadLevelAdditive("GameScene");
-				Host.RunFrames(1);
 				EventManager.Send(new GameOver(UIStageResult.Lose));
 				Host.RunFor(1f);
 			}
@@ -522,6 +537,7 @@ namespace Coma.Tests
 			JObject result = Decrypted(s.Sent("EndStage")[0]);
 			Assert.Equal(("key-101", (int)StageResultType.LOSE), ((string)result["stk"], (int)result["result"]));
 			Assert.True(Host.Find("GameScene/Result/Lose").activeSelf && Host.Find("GameScene/Result/ContentsGuide").activeSelf);
+			Assert.Null(Host.Find("GameScene/AdminUI"));
 
 			UICamera.Click(Host.Find("GameScene/Result/UIButton_Retry"));
 			playAndLose();
@@ -529,6 +545,21 @@ namespace Coma.Tests
 			UICamera.Click(Host.Find("GameScene/Result/UIButton_Close"));
 			Host.RunFor(3f);
 			Assert.Equal("SelectChapter", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void ATestersAdminPanelWinsTheStageWithEveryQuestCleared()
+		{
+			using var s = StoryStage(r => r["GetMyAccountInfo"]["account_info"]["acnt_admin_lv"] = 10);
+			GameManager.Instance.StartGame(GameModeType.STORY, GameModeSubType.NONE, true, null, null, 101);
+			Host.RunFor(3f);
+			NormalStage stage = UnityEngine.Object.FindObjectOfType<NormalStage>();
+			Assert.True(stage.IsState(Stage.State.Play));
+
+			Player.Program.Command("click GameScene/AdminUI/OnWinClicked");
+			Host.RunFor(10f);
+			Assert.True(stage.QuestList.Count > 0 && stage.QuestList.All(q => q.cleared));
+			Assert.Equal((int)StageResultType.WIN_1STAR, (int)Decrypted(s.Sent("EndStage")[0])["result"]);
 		}
 	}
 }
