@@ -16,16 +16,17 @@ namespace Player
 	{
 		// Prefabs whose component is not named after the path's last part.
 		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup"), ("Game/Lobby/Master*", "LobbyMaster"),
-			("UI/Common/CombatPower", "CBPNotification"), ("UI/Common/Highlight", "TutorialHighlight") };
+			("UI/Common/CombatPower", "CBPNotification"), ("UI/Common/Highlight", "TutorialHighlight"), ("LobbyMaster/*", "LobbyMaster") };
 		// Additive UI scenes whose actual root is not named after them.
 		static readonly (string scene, string root)[] AdditiveRoots = { ("ContentsGuide", "PopupGuide") };
 		// Scenes whose class is not named after them.
 		static readonly (string scene, string cls)[] Scenes = { ("MineJewelEnchant", "Mine") };
-		// Additive UI scenes and their popup's class: the scene holds an AdditiveUIRoot whose actual root holds the popup.
-		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
+		// Additive UI scenes and their popups' classes: the scene holds an AdditiveUIRoot whose actual root is the first popup
+		// and holds the others.
+		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain PopUpLottery"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
 			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup"), ("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"),
 			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"), ("WarriorPerformNotification", "WarriorPerformNotification"),
-			("Result", "Result"), ("AdminUI", "AdminUI") };
+			("Result", "Result"), ("ResultSweep", "ResultSweep"), ("StageReward", "StageReward"), ("ItemCompare", "ItemCompare"), ("AdminUI", "AdminUI") };
 
 		public static int Main(string[] args)
 		{
@@ -84,8 +85,20 @@ namespace Player
 			("AccountLevelup", "LevelUP", "UILabel"), ("PickMaster", "guideLabel", "TypewriterEffect"),
 			("MissionNotification", "window", "UISprite TweenScale"), ("MissionNotification", "window/Title", "UILabel"), ("MissionNotification", "window/Description", "UILabel"),
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
+			("PopupStage", "stage/cleared", ""), ("PopupStage", "challenge/Textcount/count", "UILabel"),
+			("ResultSweep", "InfoArea/Reward/Item/1", ""), ("ResultSweep", "InfoArea/Reward/Gold/Label", "UILabel"), ("ResultSweep", "InfoArea/UserInfo/LevelBar", "UISlider ResultLevelExp"),
+			("ResultSweep", "InfoArea/MasterInfo", ""), ("ResultSweep", "Win/Stars", ""),
+			("MessageBoxOld", "window/yes", "UIButton BoxCollider"), ("MessageBoxOld", "window/no", "UIButton BoxCollider"), ("MessageBoxOld", "window/label", "UILabel"), ("PopupStage", "resetMsgBox/window/history", "UILabel"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
 			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"), ("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
+			("EventMain", "__UI_ScrollView/__UI_ItemRenderer", "UIButton EventMenuListItem"), ("ContentLevelUp", "__UI_ScrollView/__UI_ItemRenderer", "ContentLevelUpListItem"),
+			("ContentServerOpenFund", "scrollView/__UI_ItemRenderer", "ContentServerOpenFundListItem"), ("ContentServerOpenFund", "button_serverOpenFund", "UIToggle"), ("ContentServerOpenFund", "button_wholeGift", "UIToggle"),
+			("ContentNConnect", "scrollView/__UI_ItemRenderer", "UIButton ContentNConnectListItem"), ("ContentKeepConnect", "scrollView/__UI_ItemRenderer", "ContentKeepConnectListItem"),
+			("ContentVIPPackageDisposable", "scrollView/__UI_ItemRenderer", "ContentVIPPackageDisposableListItem"), ("ContentVIPPackageRepeatable", "scrollView/__UI_ItemRenderer", "ContentVIPPackageRepeatableListItem"),
+			("ContentHotSale", "scrollView/__UI_ItemRenderer", "ContentHotSaleListItem"), ("ContentCashCharge", "scrollView/__UI_ItemRenderer", "ContentCashChargeListItem"),
+			("ContentCashConsume", "scrollView/__UI_ItemRenderer", "ContentCashConsumeListItem"),
+			("RuneLarge", "__UI_RuneSlotLargeContainer/1", "UIButton RuneSlotLarge"),
+			("EventNDay", "ScrollView_Day/__UI_ItemRenderer", "UIButton DayListItem"), ("EventNDay", "ScrollView_Reward/__UI_ItemRenderer", "RewardListItem"),
 			("RewardSlot", "grade", "GradeStars"),
 			("ContentsGuide", "__UI_ItemRenderer/Icon", "UISprite"), ("ContentsGuide", "__UI_ItemRenderer/Label", "UILabel"),
 			("ContentsGuide", "__UI_ItemRenderer/Button", "UIButton"), ("ContentsGuide", "__UI_ItemRenderer/Button/Label", "UILabel"),
@@ -139,6 +152,8 @@ namespace Player
 			("Guild", "GameObject_Guild/MyBuff", "ContentGuildMyBuff"), ("Guild", "GameObject_Log", "ContentLog"), ("Guild", "GameObject_Config", "ContentConfig"),
 			("Guild", "GuildInfo", "PopUpGuildInfo"), ("Guild", "TextEdit", "PopUpGuildTextEdit"), ("Guild", "MemberMenu", "ContentConfigMemberMenu"),
 			("Guild", "ItemSell", "PopUpItemSell"), ("Guild", "ManyItemsSelector", "PopUpManyItemsSelector"),
+			("Rune", "RuneEquipped", "RuneEquipped"), ("Rune", "RuneLarge", "RuneLarge"), ("Rune", "RuneDetail", "RuneDetail"), ("Rune", "RuneEnchant", "RuneEnchant"), ("Rune", "RuneEnchantSuccess", "RuneEnchantSuccess"),
+			("Rune", "RuneEnchantFail", "RuneEnchantFail"), ("Rune", "RuneDisassemble", "RuneDisassemble"), ("Rune", "RuneDisassembleResult", "RuneDisassembleResult"), ("Rune", "RuneSlotBuy", "RuneSlotBuy"), ("Rune", "RuneEffect", "RuneEffect"),
 		};
 
 		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field (a path through nested
@@ -154,12 +169,26 @@ namespace Player
 			("UserListItem", "__UI_Texture_Master", 3, ""), ("RankingInfo", "__UI_Label_Grade", 5, ""),
 			("ArenaNormal", "__UI_UserListItemArray", 4, ""),
 			("AbyssNest", "__UI_DifficultyButtonArray", 4, "UIButton"), ("AbyssNest", "__UI_MasterSlotArray", 6, "UIButton"),
+			("RuneEquipped", "__UI_RuneSlot1_Array", 7, "UIButton"), ("RuneDetail", "__UI_RuneSlot_Array", 6, "UIButton"),
+		};
+
+		// Inspector fields that the scenes and prefabs fill beyond what the engine gives: the owner class, the field (a
+		// path through [Serializable] values), and for an array its elements: component classes, each on a new child
+		// named after it (Class*n: n of them, numbered from 1), or a count of plain values; for a reference, the
+		// subclass that the object named after the field holds in its place.
+		static readonly (string owner, string field, string elements)[] Fields =
+		{
+			("SelectChapter", "__UI_childUIs", "PopupStage MasterSelect"), ("SelectChapter", "uiElements.Array_ColorByDifficulty", "1"),
+			("StageItemGroup", "uiElements.stageItemList", "StageItem*6"), ("StageItemGroup", "uiElements.stageItemLinkerList", "StageItemLinker*5"),
+			("StageButtonNormal", "uiElements2.spriteNames", "7"), ("MasterSelect", "uiElements.Array_MasterSelectSlot", "MasterSelectSlot*3"),
+			("PopupStage", "resetMsgBox", "MessageBoxOld"),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
 		// UIRoot, and the UIManager prefab comes with it where none runs yet (as SceneManager brings it to a stage);
-		// Splash holds the localization text; an additive UI scene's actual root is its popup; the message box's buttons
-		// carry the UIEventTrigger it hangs its handlers on.
+		// Splash holds the localization text; an additive UI scene's actual root is its popup; the Event scene's menu has
+		// an entry a kind of event, its content the panel named after it; the message box's buttons carry the UIEventTrigger
+		// it hangs its handlers on.
 		static void Building(GameObject go)
 		{
 			if (go.GetComponent<SceneBase>() != null)
@@ -173,10 +202,13 @@ namespace Player
 			if (go.GetComponent<AdditiveUIRoot>() is AdditiveUIRoot additive)
 			{
 				AdditiveUIActualRoot actual = additive.uiElements.additiveUIActualRoot;
-				string cls = AdditiveUIs.First(a => a.scene == go.name).cls;
 				actual.name = AdditiveRoots.FirstOrDefault(a => a.scene == go.name).root ?? go.name;
-				actual.uiElements.Array_childUIList = new[] { (ZENMETORContainerBase)Host.AddComponent(actual.gameObject, typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == cls && typeof(ZENMETORContainerBase).IsAssignableFrom(t))) };
+				actual.uiElements.Array_childUIList = AdditiveUIs.First(a => a.scene == go.name).cls.Split(' ').Select((cls, i) => (ZENMETORContainerBase)Host.AddComponent(i == 0 ? actual.gameObject
+					: new GameObject(cls) { transform = { parent = actual.transform } }, typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == cls && typeof(ZENMETORContainerBase).IsAssignableFrom(t)))).ToArray();
 			}
+			foreach (Coma.OutGame.Event.EventMain events in go.GetComponentsInChildren<Coma.OutGame.Event.EventMain>(true))
+				events.__UI_MenuDataArray = Enum.GetValues<Coma.OutGame.Event.EventMenuType>().Where(type => type >= 0).Select(type => new Coma.OutGame.Event.MenuData { type = type, icon = type.ToString(), content = Host.AddComponent(
+					new GameObject(type.ToString()) { transform = { parent = events.transform } }, typeof(SceneBase).Assembly.GetType("Coma.OutGame.Event.Content" + type)).gameObject }).ToArray();
 			if (go.GetComponentInChildren<ItemAcquirePopup>(true) is ItemAcquirePopup acquire)
 				Host.AddComponent(acquire.itemAttributes.prefab, typeof(Coma.Game.GUI.RewardSlot));
 			foreach (ChargeVIPPopup vip in go.GetComponentsInChildren<ChargeVIPPopup>(true))
@@ -210,6 +242,8 @@ namespace Player
 				Part(invite.uiElementsReward.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteRewardListItem");
 				Part(invite.uiElementsFriend.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteFriendListItem");
 			}
+			foreach (MonoBehaviour owner in go.GetComponentsInChildren<MonoBehaviour>(true))
+				FillFields(owner);
 			foreach (Transform owner in go.GetComponentsInChildren<Transform>(true))
 				foreach (var (name, path, components) in Parts)
 					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name || c.GetType().FullName == name))
@@ -228,7 +262,40 @@ namespace Player
 			return at.gameObject;
 		}
 
-		static Type Class(string name) => typeof(UILabel).Assembly.GetType(name) ?? typeof(SceneBase).Assembly.GetType(name) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == name);
+		static Type Class(string name) => typeof(UILabel).Assembly.GetType(name) ?? typeof(Component).Assembly.GetType("UnityEngine." + name) ?? typeof(SceneBase).Assembly.GetType(name) ?? typeof(SceneBase).Assembly.GetTypes().First(t => t.Name == name);
+
+		static void FillFields(Component owner)
+		{
+			foreach (var (name, field, elements) in Fields)
+				if (owner.GetType().Name == name)
+					SetField(owner, field.Split('.'), 0, (type, old) => int.TryParse(elements, out int count) ? Array.CreateInstance(type.GetElementType(), count)
+						: type.IsArray ? Elements(owner.transform, type.GetElementType(), elements) : Elements(owner.transform, type, elements, old as Component).GetValue(0));
+		}
+
+		static Array Elements(Transform owner, Type type, string elements, Component old = null)
+		{
+			var list = elements.Split(' ').SelectMany(e => e.Split('*') is [string c, string n] ? Enumerable.Range(1, int.Parse(n)).Select(i => (c, c + i)) : new[] { (e, e) }).ToArray();
+			Array array = Array.CreateInstance(type, list.Length);
+			for (int i = 0; i < list.Length; i++)
+			{
+				GameObject child = new GameObject(old != null ? old.name : list[i].Item2) { transform = { parent = owner } };
+				if (old != null)
+					Object.DestroyImmediate(old.gameObject);
+				Component c = Host.AddComponent(child, Class(list[i].Item1));
+				foreach (MonoBehaviour inner in child.GetComponentsInChildren<MonoBehaviour>(true))
+					FillFields(inner);
+				array.SetValue(c, i);
+			}
+			return array;
+		}
+
+		// Sets a field through a path of fields, boxed structs written back on the way out.
+		static object SetField(object target, string[] path, int at, Func<Type, object, object> value)
+		{
+			var f = target.GetType().GetField(path[at], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+			f.SetValue(target, at == path.Length - 1 ? value(f.FieldType, f.GetValue(target)) : SetField(f.GetValue(target), path, at + 1, value));
+			return target;
+		}
 
 		static void FillArrays(GameObject go)
 		{

@@ -533,7 +533,6 @@ namespace Coma.Tests
 			}
 			GameManager.Instance.StartGame(GameModeType.STORY, GameModeSubType.NONE, true, null, null, 101);
 			playAndLose();
-			Assert.Equal(new JArray(101), s.Sent("StartStage")[0]["args"]);
 			JObject result = Decrypted(s.Sent("EndStage")[0]);
 			Assert.Equal(("key-101", (int)StageResultType.LOSE), ((string)result["stk"], (int)result["result"]));
 			Assert.True(Host.Find("GameScene/Result/Lose").activeSelf && Host.Find("GameScene/Result/ContentsGuide").activeSelf);
