@@ -132,5 +132,25 @@ namespace Coma.Tests
 			Assert.Single(s.Sent("OadRewardMD5"));
 			Assert.Single(s.Sent("OadRewardList"));
 		}
+
+		[Fact]
+		public void OadCollectsTheRankRewardOfYesterdaysAttack()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["AccountOad"] = JObject.Parse("{dc_account_oad:{a_uid:1,oadBattleInfoList:\"[{currentBattleKey:'b1',isAttack:true,regDate:'2025-12-31T01:00:00Z'}]\"}}");
+				r["OadRankingRequest"] = JObject.Parse("{myRank:3}");
+				r["OadRewardGet"] = JObject.Parse("{dc_account_oad:{a_uid:1},gr_reward_delta:[{type:3,amount:100}]}");
+			});
+			Command("click Lobby/OnOADButton");
+			Command("wait 3");
+			// An unclaimed reward takes the battle button's place.
+			Assert.False(Host.Find("OAD/__UI_childUIs0/UIButton_Battle").activeSelf);
+			Command("click OAD/__UI_childUIs0/UIButton_GetReward");
+			Assert.Equal("b1", (string)s.Sent("OadRankingRequest")[0]["args"][0]);
+			Assert.Equal("b1", (string)s.Sent("OadRewardGet")[0]["args"][0]);
+			Assert.True(Host.Find("OAD/__UI_childUIs8").activeSelf);
+		}
 	}
 }
