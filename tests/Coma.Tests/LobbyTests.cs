@@ -190,5 +190,69 @@ namespace Coma.Tests
 			Player.Program.Command("click Lobby/fixedChargeReward/button");
 			Assert.False(Host.Find("Lobby/fixedChargeReward").activeSelf);
 		}
+
+		// A friend's visit button shows their account, where "add friend" asks them; a visit to no account says so.
+		[Fact]
+		public void VisitShowsTheAccountAndAsksFriendship()
+		{
+			using var s = new Session(r =>
+			{
+				r["GetFriendInfo"] = JObject.Parse("{ recv_friend_req_list: [], sent_friend_req_list: [], friend_list: [ { f_uid: 20, fp_time: '2025-01-01' } ], recommend_friend_list: [] }");
+				r["GetSimpleAccountInfo"] = JObject.Parse("{ simple_account_list: [ { owner_uid: 20, name: 'Brann', info: '12' } ] }");
+				r["VisitAccount"] = JObject.Parse("{ visit_info: { account_info: { uid: 20, n_name: 'Brann', lv: 9, buff: '{}', property: '00000000000000000000' }, char_list: [ { sid: 1002, lv: 9, star_grade: 2 } ] } }");
+				r["AskToBeFriend"] = new JObject();
+			});
+			string visit = "click Friend/GameFriend/__UI_ScrollView/__UI_ItemRenderer(Clone)/__UI_Button_Visit";
+			foreach (string command in new[] { "click Lobby/OnFriendButton", "wait 2", visit, "click Friend/Visit/addFriendButton" })
+				Player.Program.Command(command);
+			Assert.Equal("Brann", Label("Friend/Visit/nickname"));
+			Assert.Equal("Lv.9", Label("Friend/Visit/level"));
+			Assert.Equal(20, (int)s.Sent("AskToBeFriend").Single()["args"][0]);
+			s.Reply("VisitAccount", JObject.Parse("{ visit_info: { account_info: { uid: 0 } } }"));
+			Player.Program.Command("click Friend/Visit/backButton");
+			Player.Program.Command(visit);
+			Assert.Equal(Localization.Get("Error.Guild_JoinPermit_NotExistsUser"), Label("Friend/MessageBox(Clone)/label_text"));
+		}
+
+		// A coupon typed in the settings is used, its reward fetched and revealed item by item into the pop-up's slots; a
+		// code left short is refused.
+		[Fact]
+		public void CouponRewardIsRevealed()
+		{
+			using var s = new Session(r =>
+			{
+				r["GetServerGroupAccountInfo"]["couponinput"] = true;
+				r["TryUseCoupon"] = JObject.Parse("{ account_info: { cur_coupon: 'ABCD-EFGH-IJKL-MNOP' } }");
+				r["TryGetCouponReward"] = JObject.Parse("{ msg_type: 1, reward_drop_item: [ { item_uid: 50, item_sid: 10, item_amt: 1 }, { item_uid: 51, item_sid: 11, item_amt: 1 } ] }");
+			});
+			Settings("couponButton");
+			Player.Program.Command("click Lobby/GameSetting/ok");
+			Assert.Equal(Localization.Get("UI.Coupon.Empty"), Label("Lobby/MessageBox(Clone)/label_text"));
+			Player.Program.Command("click Lobby/MessageBox(Clone)/button_ok");
+			for (int i = 0; i < 4; i++)
+				Player.Program.Command("type Lobby/GameSetting/UIInput_Text" + i + " " + "abcdefghijklmnop".Substring(i * 4, 4));
+			Player.Program.Command("click Lobby/GameSetting/ok");
+			Player.Program.Command("wait 10");
+			Assert.Equal("[\"ABCD-EFGH-IJKL-MNOP\"]", s.Sent("TryUseCoupon").Single()["args"].ToString(Newtonsoft.Json.Formatting.None));
+			Assert.Equal("ABCD-EFGH-IJKL-MNOP", (string)s.Sent("TryGetCouponReward").Single()["args"][0]);
+			Assert.Equal(1, Host.Find("Lobby/ItemAcquire/slots/1").transform.childCount);
+			Assert.Contains(DataManager.Instance.items, i => i.uid == 51);
+		}
+
+		// The rune screen's guide lists where runes come from: the store is open, a story stage not yet cleared is locked;
+		// the store's shortcut goes there.
+		[Fact]
+		public void ContentsGuideLeadsToTheStore()
+		{
+			using var s = new Session(Heroes);
+			foreach (string command in new[] { "click Lobby/OnRuneButton", "wait 2", "click Rune/OnHelpButton" })
+				Player.Program.Command(command);
+			string rows = "Rune/PopupGuide/scrollView/";
+			Assert.Equal("Glossary.Common.Shop", Label(rows + "0/Label"));
+			Assert.Equal("Book.Title.1 1-2", Label(rows + "1/Label"));
+			Assert.Equal("UI.Common.Guide.Lock", Label(rows + "1/Button/Label"));
+			Player.Program.Command("click " + rows + "0/Button");
+			Assert.Equal("Store", Application.loadedLevelName);
+		}
 	}
 }
