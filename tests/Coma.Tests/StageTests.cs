@@ -166,6 +166,23 @@ namespace Coma.Tests
 			Assert.Equal(UIStageResult.Win, stage.stageResult);
 		}
 
+		// Job 104: the play camera's track follows the controlled master, kept at the play camera's offset.
+		[Fact]
+		public void ThePlayCameraFollowsTheControlledMaster()
+		{
+			NormalStage stage = OpenStage<NormalStage, NormalStageConfig>();
+			Camera view = Field.instance.director.gameObject.AddComponent<Camera>();
+			stage.modeAttributes.play.camera.transform.position = new Vector3(0f, 10f, -10f);
+			Master player = Fighter<Master>(Actor.Camp.Allies);
+			Field.instance.controller.target = player;
+			Fighter<Character>(Actor.Camp.Enemies);
+			Play();
+
+			player.transform.position = new Vector3(20f, 0f, 0f);
+			Host.RunFor(3f);
+			Assert.True((new Vector3(20f, 10f, -10f) - view.transform.position).magnitude < 0.01f, view.transform.position.ToString());
+		}
+
 		[Fact]
 		public void DefenseStageIsLostWhenEveryObjectiveTowerDies()
 		{
