@@ -45,5 +45,24 @@ namespace Coma.Tests
 			Player.Program.Command("click ContentRanking/Button_3");
 			Assert.Equal(new JArray(2), s.Sent("GetContentsRankingList")[1]["args"]);
 		}
+
+		// The talent screen opens the slot that the account's level has reached, then selects it; a talent picked there
+		// goes to the server with the slot's level and the talent's number, and the account's talents come back.
+		[Fact]
+		public void PropertyOpensTheReachedSlotAndPicksATalent()
+		{
+			using var s = new Session(r =>
+			{
+				StoryTests.Team(r, ", lv: 10, property: '1000000'");
+				r["UnlockPropertySlot"] = JObject.Parse("{account_info: {uid: 1, lv: 10, property: '1400000'}}");
+				r["SelectProperty"] = JObject.Parse("{account_info: {uid: 1, lv: 10, property: '1200000'}}");
+			});
+			Player.Program.Command("click Lobby/OnPropertyButton");
+			Assert.Equal(new JArray(10), s.Sent("UnlockPropertySlot").Single()["args"]);
+			Assert.True(Host.Find("Property/__UI_PropertySlot_Array1/__UI_GameObject_Selection").activeSelf);
+			Player.Program.Command("click Property/__UI_PropertySelectItem_Array1/__UI_Button_Select");
+			Assert.Equal(new JArray(10, 2), s.Sent("SelectProperty").Single()["args"]);
+			Assert.Equal("1200000", DataManager.Instance.accountInfo.property);
+		}
 	}
 }
