@@ -39,6 +39,13 @@ namespace Coma.Tests
 			Assert.Single(s.Sent("AccountOadPlacement"));
 			Assert.Equal("1/3", Text("OAD/__UI_childUIs0/UILabel_MasterValue"));
 
+			// A placement given up with Cancel is not kept.
+			Command("click " + Map + "Array_MapArea2/oad_map_area_2");
+			Command("click OAD/__UI_childUIs2/Master/ScrollView/__UI_ItemRenderer(Clone)/oad_card_list_master_0");
+			Command("click " + Map + "Array_MapArea2/GameObject_MapSpawnPointPrefab(Clone)/oad_map_spawn_point_2_0");
+			Command("click OAD/__UI_childUIs2/UIButton_Cancel");
+			Assert.Equal("1/3", Text("OAD/__UI_childUIs0/UILabel_MasterValue"));
+
 			// The second area: Lune (the free master, listed first) goes on its first place.
 			Command("click " + Map + "Array_MapArea1/oad_map_area_1");
 			Command("click OAD/__UI_childUIs2/Master/ScrollView/__UI_ItemRenderer(Clone)/oad_card_list_master_0");
@@ -151,6 +158,18 @@ namespace Coma.Tests
 			Assert.Equal("b1", (string)s.Sent("OadRankingRequest")[0]["args"][0]);
 			Assert.Equal("b1", (string)s.Sent("OadRewardGet")[0]["args"][0]);
 			Assert.True(Host.Find("OAD/__UI_childUIs8").activeSelf);
+		}
+
+		[Fact]
+		public void OadTrialFightsTheOwnMapWithoutTheServer()
+		{
+			using var s = new Session(Account);
+			Command("click Lobby/OnOADButton");
+			Command("wait 3");
+			Command("click OAD/__UI_childUIs0/UIButton_Test");
+			Assert.Equal("OadStage_01", SceneBase.nextScene);
+			Assert.Equal(1001, DataManager.Instance.oad.opponentInfo.getMap().areaList[0].positionInfoList[0].objectID);
+			Assert.Empty(s.Sent("OadBattleStart"));
 		}
 	}
 }
