@@ -254,5 +254,27 @@ namespace Coma.Tests
 			Player.Program.Command("click " + rows + "0/Button");
 			Assert.Equal("Store", Application.loadedLevelName);
 		}
+
+		// A feature's first visit turns its tutorial on: the flag goes to the server and the step's prefab is loaded; the next
+		// visit does not ask again. A step that the tutorial sets is kept and sent.
+		[Fact]
+		public void TutorialFlagsAFeatureOnceAndKeepsItsStep()
+		{
+			using var s = new Session(r =>
+			{
+				Heroes(r);
+				r["UpdateAccountTutorialStep"] = new JObject();
+			});
+			Player.Program.Command("click Lobby/OnRuneButton");
+			Assert.NotNull(Host.Find("Rune/TutorialStep23(Clone)"));
+			Assert.True(DataManager.Instance.GetTutorialFlag(TutorialStep.Tutorial23));
+			SceneBase.DoChangeScene("Lobby");
+			foreach (string command in new[] { "wait 1", "click Lobby/OnRuneButton" })
+				Player.Program.Command(command);
+			EventManager.Send(new Coma.OutGame.Event.SetTutorialStep(TutorialStep.Tutorial21));
+			Player.Program.Command("wait 1");
+			Assert.Equal(new[] { 23, 21 }, s.Sent("UpdateAccountTutorialStep").Select(r => (int)r["args"][0]));
+			Assert.Equal(TutorialStep.Tutorial21, DataManager.Instance.GetTutorialStep());
+		}
 	}
 }
