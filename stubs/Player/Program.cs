@@ -142,6 +142,8 @@ namespace Player
 			("ArenaResult", "main/TeamA/score", "UILabel"), ("ArenaResult", "main/TeamA/lv", "UILabel"), ("ArenaResult", "main/TeamA/name", "UILabel"), ("ArenaResult", "main/TeamA/1", ""), ("ArenaResult", "main/TeamA/2", ""), ("ArenaResult", "main/TeamA/3", ""),
 			("GameScene", "Ingame/HUDPanel", "HUDPanel"), ("GameScene", "Ingame/UIJoystick", "Joystick"), ("GameScene", "Ingame/MasterList", ""),
 			("GameScene", "Ingame/UIJoystick/Thumb", ""), ("GameScene", "Ingame/UIJoystick/ThumbOrigin", ""),
+			("Result", "Win", "UIPlaySound"), ("Result", "Win/Stars", ""), ("Result", "InfoArea/UserInfo/LevelBar", "UISlider ResultLevelExp"), ("Result", "InfoArea/MasterInfo", ""), ("Result", "InfoArea/MissionBox", ""),
+			("Result", "InfoArea/Reward/Gold/Label", "UILabel"), ("Result", "InfoArea/Reward/Item", ""),
 			("Result", "Lose", "UIPlaySound"), ("Result", "ContentsGuide/Info/Core", "LevelLimitter"), ("Result", "ContentsGuide/Info/Property", "LevelLimitter"), ("Result", "ContentsGuide/Info/Rune", "LevelLimitter"),
 			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
 		}.Concat(Enumerable.Range(0, 10).Select(i => ("ItemAcquirePopup", "slots/" + i, ""))).ToArray();

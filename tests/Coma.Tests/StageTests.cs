@@ -563,6 +563,27 @@ namespace Coma.Tests
 			Assert.Equal("SelectChapter", Application.loadedLevelName);
 		}
 
+		// A first win: the gold the reply brings counts up, the modes that the stage opens are shown, then Next.
+		[Fact]
+		public void AWonStagesResultShowsTheGoldGainedAndTheNewModesAndItsNextButtonOpensTheNextStage()
+		{
+			using var s = StoryStage(r => r["EndStage"] = JObject.Parse("{'account_info': {'uid': 1, 'n_name': 'Aria', 'lv': 1, 'tut_step': 100, 'g_money': 50}}"));
+			GameManager.Instance.StartGame(GameModeType.STORY, GameModeSubType.NONE, true, null, null, 101);
+			Host.RunFor(3f);
+			EventManager.Send(new GameOver(UIStageResult.Win));
+			Host.RunFor(2f);
+			Assert.True(Host.Find("GameScene/Result/Win").activeSelf);
+			Assert.Equal("50", Host.Find("GameScene/Result/InfoArea/Reward/Gold/Label").GetComponent<UILabel>().text);
+			Assert.True(Host.Find("GameScene/Result/newContents").activeSelf);
+
+			Player.Program.Command("click GameScene/Result/newContents/Close");
+			Host.RunFrames(2);
+			UICamera.Click(Host.Find("GameScene/Result/UIButton_Next"));
+			Host.RunFor(3f);
+			Assert.Equal("SelectChapter", Application.loadedLevelName);
+			Assert.Equal(102, Coma.OutGame.SelectChapter.SelectChapterGlobals.currentInfo.getSelectedStage());
+		}
+
 		[Fact]
 		public void ATestersAdminPanelWinsTheStageWithEveryQuestCleared()
 		{
