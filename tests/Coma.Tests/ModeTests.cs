@@ -243,6 +243,27 @@ namespace Coma.Tests
 		}
 	
 		[Fact]
+		public void FriendArenaLobbyStartsTheFriendlyMatchOnTheFriendStage()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetFriendInfo"] = JObject.Parse("{recv_friend_req_list:[],sent_friend_req_list:[],friend_list:[{f_uid:7,fp_time:'2025-01-01'}],recommend_friend_list:[]}");
+				r["GetSimpleAccountInfo"] = JObject.Parse("{simple_account_list:[{owner_uid:7,name:'Brann',info:''}]}");
+				r["VisitAccount"] = JObject.Parse("{visit_info:{account_info:{uid:7,n_name:'Brann',lv:9,buff:'{}'},char_list:[{sid:1002,lv:9,star_grade:2}]}}");
+				r["StartArenaNormal"] = JObject.Parse("{clear_reward:{stage_key:'k'}}");
+			});
+			Command("click Lobby/OnFriendButton");
+			Command("wait 2");
+			Command("click Friend/GameFriend/__UI_ScrollView/__UI_ItemRenderer(Clone)/__UI_Button_Battle");
+			Command("wait 3");
+			Assert.Equal("Brann", Text("ArenaReady/bottom/player1/name"));
+			Command("click ArenaReady/startButton");
+			Assert.Equal(new[] { 3002, 1001, 0, 0 }, s.Sent("StartArenaNormal")[0]["args"].ToObject<int[]>());
+			Assert.Equal("Arena_01", SceneBase.nextScene);
+		}
+
+		[Fact]
 		public void NormalArenaFindsOpponentsAndFightsOneThroughTheArenaLobby()
 		{
 			using var s = new Session(r =>
