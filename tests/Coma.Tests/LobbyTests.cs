@@ -132,6 +132,18 @@ namespace Coma.Tests
 			Assert.False(DataManager.Instance.IsLogin);
 		}
 
+		// A build for the zenmetor publisher offers withdrawal to a signed-in account: it asks, then withdraws on the server.
+		[Fact]
+		public void SettingsWithdrawTheAccount()
+		{
+			using var s = new Session(r => r["AccountWithdrawal"] = new JObject());
+			Host.Settings["com.bratabex.cmm.AppInfo.GetPublisherID"] = "zenmetor";
+			Settings("deleteAccountButton");
+			Assert.Empty(s.Sent("AccountWithdrawal"));
+			Player.Program.Command("click Lobby/MessageBox(Clone)/button_yes");
+			Assert.Single(s.Sent("AccountWithdrawal"));
+		}
+
 		// Opening the chat asks for the account's guild (none: the guild tab stays off); a message the chat server hands on
 		// shows with its sender linked to their visit.
 		[Fact]
