@@ -540,12 +540,12 @@ namespace Coma.Tests
 		public void StartGameOpensTheStageAndItsResultWhoseButtonsRetryAndGoBackToTheChapters()
 		{
 			using var s = StoryStage();
-			// As the stage's start button does; the stage ends lost.
+			// As the stage's start button does; the player quits the stage (a loss).
 			void playAndLose()
 			{
 				Host.RunFor(3f);
 				Assert.Equal("Stage_101", Application.loadedLevelName);
-				EventManager.Send(new GameOver(UIStageResult.Lose));
+				Player.Program.Command("click GameScene/OnQuit");
 				Host.RunFor(1f);
 			}
 			GameManager.Instance.StartGame(GameModeType.STORY, GameModeSubType.NONE, true, null, null, 101);
