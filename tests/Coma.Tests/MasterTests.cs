@@ -64,5 +64,18 @@ namespace Coma.Tests
 			Assert.Equal(new JArray(10, 2), s.Sent("SelectProperty").Single()["args"]);
 			Assert.Equal("1200000", DataManager.Instance.accountInfo.property);
 		}
+
+		// The hex defence's help button opens its help pop-up, which OK closes.
+		[Fact]
+		public void OadHelpOpensAndCloses()
+		{
+			using var s = new Session(r => StoryTests.Team(r, ", lv: 20"));
+			Player.Program.Command("click Lobby/OnOADButton");
+			Player.Program.Command("click OAD/__UI_childUIs0/UIButton_Help");
+			Assert.True(Host.Find("OAD/__UI_childUIs9").activeSelf);
+			Assert.Equal(Localization.Get("UI.OAD.Help.Info"), Text("OAD/__UI_childUIs9/UILabel_Content"));
+			Player.Program.Command("click OAD/__UI_childUIs9/UIButton_OK");
+			Assert.False(Host.Find("OAD/__UI_childUIs9").activeSelf);
+		}
 	}
 }
