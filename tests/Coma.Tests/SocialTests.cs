@@ -316,5 +316,115 @@ namespace Coma.Tests
 			Assert.Equal("[5]", Args(s, "GuildJoinWaitingCancel"));
 			Assert.Equal("0/5", Label(search + "/UILabel_JoinCount"));
 		}
+
+		// Guild creation: a name outside the length limits is refused before any request; a free name is checked, the
+		// guild made after confirming, fetched by name, and the scene turns to its guild tabs.
+		[Fact]
+		public void GuildCreate()
+		{
+			using var s = Guilds(r =>
+			{
+				r["GuildNameIsExists"] = new JObject();
+				r["GuildCreate"] = new JObject();
+				r["GuildInfo"] = JObject.Parse("{'guildinfo':{'key':6,'name':'Bravo','level':1},'memberlist':[{'auid':1,'level':1}],'sa':[]}");
+			});
+			string create = "Guild/GameObject_Create";
+			Do("click Lobby/OnGuildButton", "wait 2", "click Guild/TabButton_Create", "type " + create + "/UIInput_GuildName B", "click " + create + "/UIButton_Create");
+			Assert.Equal("UI.Guild.Create.Error.GuildName", Label("Guild/MessageBox(Clone)/label_text"));
+			Do("click Guild/MessageBox(Clone)/button_ok", "type " + create + "/UIInput_GuildName ravo", "click " + create + "/UIButton_DuplicationCheck");
+			Assert.Equal("[\"QnJhdm8=\"]", Args(s, "GuildNameIsExists"));
+			Do("click Guild/MessageBox(Clone)/button_ok", "type " + create + "/UIInput_GuildIntroduction Hi", "click " + create + "/UIButton_Create", "click Guild/MessageBox(Clone)/button_yes");
+			Assert.Equal("[\"QnJhdm8=\",\"SGk=\"]", Args(s, "GuildCreate"));
+			Assert.Equal("[\"QnJhdm8=\",\"1\"]", Args(s, "GuildInfo"));
+			Assert.True(Host.Find("Guild/TabButtonGroup_GuildYes").activeSelf);
+			Assert.True(Host.Find("Guild/GameObject_Guild").activeSelf);
+			Assert.True(Host.Find("Guild/TabButton_Config").activeSelf);
+		}
+
+		// A player (1) who is a member of guild 5 with its master (9), and this reply set.
+		static Session Member(int level, System.Action<JObject> set)
+		{
+			return Guilds(r =>
+			{
+				r["AccountGuildInfo"] = JObject.Parse("{'accguildinfo':{'guilduid':5}}");
+				r["GuildInfo"] = JObject.Parse("{'guildinfo':{'key':5,'name':'Alpha','level':1,'exp':175,'notice':'Welcome','introduce':'Hi'},'memberlist':[{'auid':1,'level':" + level + ",'contribute':30},{'auid':9,'level':4,'contribute':40}],'sa':[{'owner_uid':1,'name':'Aria'},{'owner_uid':9,'name':'Kim'}]}");
+				set(r);
+			});
+		}
+
+		// The guild's main view: its name, level progress, my row and the other members, the notice and introduction tabs,
+		// my guild buffs; a member leaves after confirming and is back at the search.
+		[Fact]
+		public void GuildMainViewAndLeave()
+		{
+			using var s = Member(4, r =>
+			{
+				r["GetMyAccountInfo"]["account_info"]["buff"] = "{'buffInfoList':[{'buffKey':1,'expireDate':'2099-01-01T00:00:00'}]}";
+				r["GuildQuit"] = new JObject();
+			});
+			string main = "Guild/GameObject_Guild";
+			Do("click Lobby/OnGuildButton", "wait 2");
+			Assert.Equal(new[] { "Alpha", "2/20", "Aria", "Welcome" }, new[] { "UILabel_GuildInfo", "UILabel_MemberCount", "UILabel_Name", "UILabel_Comment" }.Select(l => Label(main + "/" + l)));
+			Assert.Equal("[url=account:9]Kim[/url]", Label(main + "/SBBUIScrollView_Member/__UI_ItemRenderer(Clone)/UILabel_Name"));
+			Assert.Equal(0.25f, Host.Find(main + "/UISprite_GuildAccumulatedContributiveness").GetComponent<UISprite>().fillAmount);
+			Assert.False(Host.Find(main + "/UIButton_Edit").activeSelf);
+			Assert.Equal(new[] { true, false }, new[] { 0, 1 }.Select(i => Host.Find(main + "/MyBuff/buffSlotList" + i).activeSelf));
+			Do("click " + main + "/UIButton_TabIntroduction");
+			Assert.Equal("Hi", Label(main + "/UILabel_Comment"));
+
+			Do("click " + main + "/UIButton_GuildLeave", "click Guild/MessageBox(Clone)/button_yes");
+			Assert.Equal("[5]", Args(s, "GuildQuit"));
+			Assert.False(DataManager.Instance.guild.hasGuild());
+			Assert.True(Host.Find("Guild/GameObject_Search").activeSelf);
+		}
+
+		// Guild admin, as its master: a join request accepted (the guild reloads); from the member menu a member is made
+		// elder, who can't be kicked, made member again and kicked after confirming.
+		[Fact]
+		public void GuildAdminMembers()
+		{
+			using var s = Member(1, r =>
+			{
+				r["GuildInfo"]["joinreq"] = JArray.Parse("[{'request_uid':30,'request_n_name':'Dara'}]");
+				r["GuildJoinPermit"] = new JObject();
+				r["GuildDelegation"] = JObject.Parse("{'delegation_auid':9,'delegation_power':3}");
+				r["GuildForceQuit"] = new JObject();
+			});
+			string config = "Guild/GameObject_Config", kim = config + "/SBBUIScrollView_GuildMember/__UI_ItemRenderer(Clone)";
+			Do("click Lobby/OnGuildButton", "wait 2", "click Guild/TabButton_Config");
+			Assert.Equal(new[] { "2/20", "1/20" }, new[] { "UILabel_GuildMemberCount", "UILabel_GuildJoinCount" }.Select(l => Label(config + "/" + l)));
+			Do("click " + config + "/SBBUIScrollView_GuildJoin/__UI_ItemRenderer(Clone)/UIButton_Accept");
+			Assert.Equal("[30,1]", Args(s, "GuildJoinPermit"));
+			Assert.Equal(2, s.Sent("GuildInfo").Length);
+
+			Do("click " + kim + "/UIButton_Command", "click Guild/MemberMenu/UIButton_Elder", "click Guild/MessageBox(Clone)/button_yes");
+			Assert.Equal("[9,3]", Args(s, "GuildDelegation"));
+			Assert.Equal(3, DataManager.Instance.guild.findMember(9).level);
+			Do("click " + kim + "/UIButton_Command");
+			Assert.False(Host.Find("Guild/MemberMenu/UIButton_Kick").activeSelf);
+			s.Reply("GuildDelegation", JObject.Parse("{'delegation_auid':9,'delegation_power':4}"));
+			Do("click Guild/MemberMenu/UIButton_Elder", "click Guild/MessageBox(Clone)/button_yes");
+			Assert.Equal("[9,4]", Args(s, "GuildDelegation"));
+			Do("click " + kim + "/UIButton_Command", "click Guild/MemberMenu/UIButton_Kick", "click Guild/MessageBox(Clone)/button_yes");
+			Assert.Equal("[9]", Args(s, "GuildForceQuit"));
+			Assert.Equal("1/20", Label(config + "/UILabel_GuildMemberCount"));
+		}
+
+		// Guild settings, as its master: the notice edited in its pop-up, then free joining switched off; each sends the
+		// guild's other properties as they stand.
+		[Fact]
+		public void GuildAdminSettings()
+		{
+			using var s = Member(1, r => r["GuildPropertyChange"] = JObject.Parse("{'guildinfo':{'notice':'Hello','joinpermit':0}}"));
+			Do("click Lobby/OnGuildButton", "wait 2", "click Guild/GameObject_Guild/UIButton_Edit");
+			Assert.Equal("Welcome", Host.Find("Guild/TextEdit/UIInput_Text").GetComponent<UIInput>().value);
+			Host.Find("Guild/TextEdit/UIInput_Text").GetComponent<UIInput>().value = "Hello";
+			Do("click Guild/TextEdit/UIButton_OK");
+			Assert.Equal("[\"QWxwaGE=\",\"SGk=\",0,0,\"SGVsbG8=\"]", Args(s, "GuildPropertyChange"));
+			Assert.Equal("Hello", Label("Guild/GameObject_Guild/UILabel_Comment"));
+			Assert.False(Host.Find("Guild/TextEdit").activeSelf);
+			Do("click Guild/TabButton_Config", "click Guild/GameObject_Config/UIButton_OpenGuild");
+			Assert.Equal("[\"QWxwaGE=\",\"SGk=\",0,1,\"SGVsbG8=\"]", Args(s, "GuildPropertyChange"));
+		}
 }
 }
