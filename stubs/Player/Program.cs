@@ -90,6 +90,7 @@ namespace Player
 			("ResultSweep", "InfoArea/Reward/Item/1", ""), ("ResultSweep", "InfoArea/Reward/Gold/Label", "UILabel"), ("ResultSweep", "InfoArea/UserInfo/LevelBar", "UISlider ResultLevelExp"),
 			("ResultSweep", "InfoArea/MasterInfo", ""), ("ResultSweep", "Win/Stars", ""),
 			("MessageBoxOld", "window/yes", "UIButton BoxCollider"), ("MessageBoxOld", "window/no", "UIButton BoxCollider"), ("MessageBoxOld", "window/label", "UILabel"), ("PopupStage", "resetMsgBox/window/history", "UILabel"),
+			("SelectMasterPopup", "scrollView/__UI_ItemRenderer", "UIButton"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
 			("Mail", "__UI_ScrollView/__UI_ItemRenderer", "UIButton"), ("ChargeVIPPopup", "rewardSlot", "RewardSlot"),
 			("EventMain", "__UI_ScrollView/__UI_ItemRenderer", "UIButton EventMenuListItem"), ("ContentLevelUp", "__UI_ScrollView/__UI_ItemRenderer", "ContentLevelUpListItem"),
@@ -138,6 +139,7 @@ namespace Player
 			("RoadOfTest", "ScrollView/__UI_ItemRenderer", "Coma.OutGame.RoadOfTest.ListItem"),
 			("OAD", "__UI_childUIs0", "Coma.OutGame.OAD.MainUI"), ("OAD", "__UI_childUIs1", "MapContainer"), ("OAD", "__UI_childUIs2", "CardList"),
 			("OAD", "__UI_childUIs3", "CardPlacementStatus"), ("OAD", "__UI_childUIs4", "PopUpMatching"), ("OAD", "__UI_childUIs5", "PopUpMatchingResult"), ("OAD", "__UI_childUIs6", "PopUpInfoUnit"), ("OAD", "__UI_childUIs7", "PopUpMyInfo"),
+			("OAD", "__UI_childUIs8", "PopUpRewardReceive"), ("OAD", "__UI_childUIs8/scrollView/__UI_ItemRenderer", "PopUpRewardReceiveListItem"),
 			("OAD", "__UI_childUIs5/ScrollView_CardList/__UI_ItemRenderer", "PopUpMatchingResultListItem"), ("OAD", "GameObject_MapSpawnPointPrefab", "MapSpawnPoint"),
 			("ArenaResult", "main/TeamA/score", "UILabel"), ("ArenaResult", "main/TeamA/lv", "UILabel"), ("ArenaResult", "main/TeamA/name", "UILabel"), ("ArenaResult", "main/TeamA/1", ""), ("ArenaResult", "main/TeamA/2", ""), ("ArenaResult", "main/TeamA/3", ""),
 			("GameScene", "Ingame/HUDPanel", "HUDPanel"), ("GameScene", "Ingame/UIJoystick", "Joystick"), ("GameScene", "Ingame/MasterList", ""),
@@ -173,7 +175,7 @@ namespace Player
 			("UserListItem", "__UI_Texture_Master", 3, ""), ("RankingInfo", "__UI_Label_Grade", 5, ""),
 			("ArenaNormal", "__UI_UserListItemArray", 4, ""),
 			("AbyssNest", "__UI_DifficultyButtonArray", 4, "UIButton"), ("AbyssNest", "__UI_MasterSlotArray", 6, "UIButton"),
-			("OAD", "__UI_childUIs", 8, ""),
+			("OAD", "__UI_childUIs", 9, ""),
 			("RuneEquipped", "__UI_RuneSlot1_Array", 7, "UIButton"), ("RuneDetail", "__UI_RuneSlot_Array", 6, "UIButton"),
 		};
 
@@ -185,8 +187,7 @@ namespace Player
 		{
 			("SelectChapter", "__UI_childUIs", "PopupStage MasterSelect"), ("SelectChapter", "uiElements.Array_ColorByDifficulty", "1"),
 			("StageItemGroup", "uiElements.stageItemList", "StageItem*6"), ("StageItemGroup", "uiElements.stageItemLinkerList", "StageItemLinker*5"),
-			("StageButtonNormal", "uiElements2.spriteNames", "7"), ("MasterSelect", "uiElements.Array_MasterSelectSlot", "MasterSelectSlot*3"),
-			("PopupStage", "resetMsgBox", "MessageBoxOld"),
+			("StageButtonNormal", "uiElements2.spriteNames", "7"), ("PopupStage", "resetMsgBox", "MessageBoxOld"), ("MasterSelect", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
@@ -284,19 +285,34 @@ namespace Player
 		{
 			foreach (var (name, field, elements) in Fields)
 				if (owner.GetType().Name == name)
-					SetField(owner, field.Split('.'), 0, (type, old) => int.TryParse(elements, out int count) ? Array.CreateInstance(type.GetElementType(), count)
-						: type.IsArray ? Elements(owner.transform, type.GetElementType(), elements) : Elements(owner.transform, type, elements, old as Component).GetValue(0));
+					SetField(owner, field.Split('.'), 0, (type, old) => Value(owner.transform, type, elements, old as Object));
 		}
 
-		static Array Elements(Transform owner, Type type, string elements, Component old = null)
+		static object Value(Transform owner, Type type, string elements, Object old)
+		{
+			if (int.TryParse(elements, out int count))
+				return Array.CreateInstance(type.GetElementType(), count);
+			if (type.IsArray)
+				return Elements(owner, type.GetElementType(), elements);
+			GameObject was = old as GameObject ?? (old as Component)?.gameObject;
+			string name = was?.name;
+			if (was != null)
+				Object.DestroyImmediate(was);
+			// A prefab reference is the prefab that Resources holds for that class.
+			if (type == typeof(GameObject))
+				return Resources.Load<GameObject>(elements);
+			Component c = (Component)Elements(owner, type, elements).GetValue(0);
+			c.gameObject.name = name ?? c.gameObject.name;
+			return c;
+		}
+
+		static Array Elements(Transform owner, Type type, string elements)
 		{
 			var list = elements.Split(' ').SelectMany(e => e.Split('*') is [string c, string n] ? Enumerable.Range(1, int.Parse(n)).Select(i => (c, c + i)) : new[] { (e, e) }).ToArray();
 			Array array = Array.CreateInstance(type, list.Length);
 			for (int i = 0; i < list.Length; i++)
 			{
-				GameObject child = new GameObject(old != null ? old.name : list[i].Item2) { transform = { parent = owner } };
-				if (old != null)
-					Object.DestroyImmediate(old.gameObject);
+				GameObject child = new GameObject(list[i].Item2) { transform = { parent = owner } };
 				Component c = Host.AddComponent(child, Class(list[i].Item1));
 				foreach (MonoBehaviour inner in child.GetComponentsInChildren<MonoBehaviour>(true))
 					FillFields(inner);
