@@ -117,6 +117,7 @@ namespace Player
 			("ContentLog", "SBBUIScrollView_Log/__UI_ItemRenderer", "ContentLogListItem"),
 			("ContentConfig", "SBBUIScrollView_GuildMember/__UI_ItemRenderer", "ContentConfigMemberListItem"), ("ContentConfig", "SBBUIScrollView_GuildJoin/__UI_ItemRenderer", "ContentConfigJoinListItem"),
 			("ContentConfigMemberMenu", "UIButton_Master", "UISprite"), ("PopUpGuildInfo", "SBBUIScrollView_Member/__UI_ItemRenderer", "PopUpGuildInfoMemberListItem"),
+			("Guild", "storePopupPrefab", "StorePopup"), ("StorePopup", "itemSmallPrefab", "StoreItem"),
 			("PopUpItemSell", "SBBUIScrollView_ItemsMine/__UI_ItemRenderer", "PopUpItemSellMyListItem"), ("PopUpItemSell", "SBBUIScrollView_ItemsToSell/__UI_ItemRenderer", "PopUpItemSellSellListItem"),
 			("SelectGameMode", "GameModeList/scrollview", "UIScrollView"), ("SelectGameMode", "modeItemPrefab", "UIButton"), ("SelectGameMode", "modeItemPrefab/restrictionLevel/label", "UILabel"),
 			("SelectGameMode", "modeItemPrefab/ModeText", "UILabel"), ("SelectGameMode", "modeItemPrefab/ModeDesc", "UILabel"),

@@ -426,5 +426,40 @@ namespace Coma.Tests
 			Do("click Guild/TabButton_Config", "click Guild/GameObject_Config/UIButton_OpenGuild");
 			Assert.Equal("[\"QWxwaGE=\",\"SGk=\",0,1,\"SGVsbG8=\"]", Args(s, "GuildPropertyChange"));
 		}
+
+		// The guild's activity log, fetched each time its tab opens: a join names its member, a contribution its amounts.
+		[Fact]
+		public void GuildLog()
+		{
+			using var s = Member(4, r => r["GuildLogInfo"] = JObject.Parse("{'guildlog':[{'type':1,'text':'Kim','regdate':'2026-01-01T00:00:00'},{'type':2,'text':'Kim/300','regdate':'2026-01-01T00:00:00'}]}"));
+			Do("click Lobby/OnGuildButton", "wait 2", "click Guild/TabButton_Log");
+			Assert.Equal(2, s.Sent("GuildLogInfo").Length);
+			Assert.Equal(new[] { "UI.Guild.Log.Type1", "UI.Guild.Log.Type2" }, Rows<OutGame.Guild.ContentLogListItem>("Guild/GameObject_Log/SBBUIScrollView_Log", i => i.uiElements.UILabel_Text));
+		}
+
+		// Contributing items: the equipment not worn is listed, one grade picked in bulk, and once confirmed the items go
+		// to the guild, leave the account and the member's contribution is the guild's new count; the guild store opens.
+		[Fact]
+		public void GuildContributeAndStore()
+		{
+			using var s = Member(4, r =>
+			{
+				r["GetItemList"] = JObject.Parse("{'item_list':[{'uid':50,'sid':10,'amount':1,'lv':1},{'uid':51,'sid':11,'amount':1,'lv':1},{'uid':52,'sid':10,'amount':1,'lv':1,'eq_sid':3},{'uid':53,'sid':1,'amount':5}]}");
+				r["GuildContribute"] = JObject.Parse("{'dc_guild':{'key':5,'name':'Alpha','level':1,'exp':200},'dc_guild_member':{'auid':1,'level':4,'contribute':31}}");
+				r["GetShopInfo"] = JObject.Parse("{'purchase_cnt':{}}");
+			});
+			string sell = "Guild/ItemSell";
+			Do("click Lobby/OnGuildButton", "wait 2", "click Guild/GameObject_Guild/UIButton_ItemSell");
+			Assert.Equal(2, Host.Find(sell + "/SBBUIScrollView_ItemsMine").GetComponentsInChildren<OutGame.Guild.PopUpItemSellMyListItem>().Length - 1);
+			Do("click " + sell + "/UIButton_AddManyItems", "click Guild/ManyItemsSelector/Array_Buttons1", "click Guild/ManyItemsSelector/UIButton_OK");
+			Assert.Equal("1/50", Label(sell + "/UILabel_ItemCountToSell"));
+			Do("click " + sell + "/UIButton_OK", "click Guild/MessageBox(Clone)/button_yes");
+			Assert.Equal("[50]", JArray.Parse(System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String((string)s.Sent("GuildContribute").Last()["args"][0]))).ToString(Formatting.None));
+			Assert.Equal(new long[] { 51, 52, 53 }, DataManager.Instance.items.Select(i => i.uid).OrderBy(u => u));
+			Assert.Equal(31, DataManager.Instance.guild.findMember(1).contribute);
+			Assert.Equal("0/50", Label(sell + "/UILabel_ItemCountToSell"));
+			Do("click " + sell + "/UIButton_Close", "click Guild/GameObject_Guild/UIButton_Shop");
+			Assert.Equal("Glossary.Common.Shop.Guild", Label("Guild/storePopupPrefab(Clone)/title"));
+		}
 }
 }
