@@ -132,6 +132,18 @@ namespace Coma.Tests
 			Assert.False(DataManager.Instance.IsLogin);
 		}
 
+		// A build for the zenmetor publisher offers withdrawal to a signed-in account: it asks, then withdraws on the server.
+		[Fact]
+		public void SettingsWithdrawTheAccount()
+		{
+			using var s = new Session(r => r["AccountWithdrawal"] = new JObject());
+			Host.Settings["com.bratabex.cmm.AppInfo.GetPublisherID"] = "zenmetor";
+			Settings("deleteAccountButton");
+			Assert.Empty(s.Sent("AccountWithdrawal"));
+			Player.Program.Command("click Lobby/MessageBox(Clone)/button_yes");
+			Assert.Single(s.Sent("AccountWithdrawal"));
+		}
+
 		// Opening the chat asks for the account's guild (none: the guild tab stays off); a message the chat server hands on
 		// shows with its sender linked to their visit.
 		[Fact]
@@ -253,6 +265,28 @@ namespace Coma.Tests
 			Assert.Equal("UI.Common.Guide.Lock", Label(rows + "1/Button/Label"));
 			Player.Program.Command("click " + rows + "0/Button");
 			Assert.Equal("Store", Application.loadedLevelName);
+		}
+
+		// A feature's first visit turns its tutorial on: the flag goes to the server and the step's prefab is loaded; the next
+		// visit does not ask again. A step that the tutorial sets is kept and sent.
+		[Fact]
+		public void TutorialFlagsAFeatureOnceAndKeepsItsStep()
+		{
+			using var s = new Session(r =>
+			{
+				Heroes(r);
+				r["UpdateAccountTutorialStep"] = new JObject();
+			});
+			Player.Program.Command("click Lobby/OnRuneButton");
+			Assert.NotNull(Host.Find("Rune/TutorialStep23(Clone)"));
+			Assert.True(DataManager.Instance.GetTutorialFlag(TutorialStep.Tutorial23));
+			SceneBase.DoChangeScene("Lobby");
+			foreach (string command in new[] { "wait 1", "click Lobby/OnRuneButton" })
+				Player.Program.Command(command);
+			EventManager.Send(new Coma.OutGame.Event.SetTutorialStep(TutorialStep.Tutorial21));
+			Player.Program.Command("wait 1");
+			Assert.Equal(new[] { 23, 21 }, s.Sent("UpdateAccountTutorialStep").Select(r => (int)r["args"][0]));
+			Assert.Equal(TutorialStep.Tutorial21, DataManager.Instance.GetTutorialStep());
 		}
 	}
 }

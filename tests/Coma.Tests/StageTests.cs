@@ -540,12 +540,12 @@ namespace Coma.Tests
 		public void StartGameOpensTheStageAndItsResultWhoseButtonsRetryAndGoBackToTheChapters()
 		{
 			using var s = StoryStage();
-			// As the stage's start button does; the stage ends lost.
+			// As the stage's start button does; the player quits the stage (a loss).
 			void playAndLose()
 			{
 				Host.RunFor(3f);
 				Assert.Equal("Stage_101", Application.loadedLevelName);
-				EventManager.Send(new GameOver(UIStageResult.Lose));
+				Player.Program.Command("click GameScene/OnQuit");
 				Host.RunFor(1f);
 			}
 			GameManager.Instance.StartGame(GameModeType.STORY, GameModeSubType.NONE, true, null, null, 101);
@@ -561,6 +561,27 @@ namespace Coma.Tests
 			UICamera.Click(Host.Find("GameScene/Result/UIButton_Close"));
 			Host.RunFor(3f);
 			Assert.Equal("SelectChapter", Application.loadedLevelName);
+		}
+
+		// A first win: the gold the reply brings counts up, the modes that the stage opens are shown, then Next.
+		[Fact]
+		public void AWonStagesResultShowsTheGoldGainedAndTheNewModesAndItsNextButtonOpensTheNextStage()
+		{
+			using var s = StoryStage(r => r["EndStage"] = JObject.Parse("{'account_info': {'uid': 1, 'n_name': 'Aria', 'lv': 1, 'tut_step': 100, 'g_money': 50}}"));
+			GameManager.Instance.StartGame(GameModeType.STORY, GameModeSubType.NONE, true, null, null, 101);
+			Host.RunFor(3f);
+			EventManager.Send(new GameOver(UIStageResult.Win));
+			Host.RunFor(2f);
+			Assert.True(Host.Find("GameScene/Result/Win").activeSelf);
+			Assert.Equal("50", Host.Find("GameScene/Result/InfoArea/Reward/Gold/Label").GetComponent<UILabel>().text);
+			Assert.True(Host.Find("GameScene/Result/newContents").activeSelf);
+
+			Player.Program.Command("click GameScene/Result/newContents/Close");
+			Host.RunFrames(2);
+			UICamera.Click(Host.Find("GameScene/Result/UIButton_Next"));
+			Host.RunFor(3f);
+			Assert.Equal("SelectChapter", Application.loadedLevelName);
+			Assert.Equal(102, Coma.OutGame.SelectChapter.SelectChapterGlobals.currentInfo.getSelectedStage());
 		}
 
 		[Fact]
