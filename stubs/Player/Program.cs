@@ -139,7 +139,7 @@ namespace Player
 			("RoadOfTest", "ScrollView/__UI_ItemRenderer", "Coma.OutGame.RoadOfTest.ListItem"),
 			("OAD", "__UI_childUIs0", "Coma.OutGame.OAD.MainUI"), ("OAD", "__UI_childUIs1", "MapContainer"), ("OAD", "__UI_childUIs2", "CardList"),
 			("OAD", "__UI_childUIs3", "CardPlacementStatus"), ("OAD", "__UI_childUIs4", "PopUpMatching"), ("OAD", "__UI_childUIs5", "PopUpMatchingResult"), ("OAD", "__UI_childUIs6", "PopUpInfoUnit"), ("OAD", "__UI_childUIs7", "PopUpMyInfo"),
-			("OAD", "__UI_childUIs8", "PopUpRewardReceive"), ("OAD", "__UI_childUIs8/scrollView/__UI_ItemRenderer", "PopUpRewardReceiveListItem"),
+			("OAD", "__UI_childUIs8", "PopUpRewardReceive"), ("OAD", "__UI_childUIs9", "PopUpInfoMaster"), ("OAD", "__UI_childUIs9/Transform_MasterInfoRoot/name", "UILabel"), ("OAD", "__UI_childUIs8/scrollView/__UI_ItemRenderer", "PopUpRewardReceiveListItem"),
 			("OAD", "__UI_childUIs5/ScrollView_CardList/__UI_ItemRenderer", "PopUpMatchingResultListItem"), ("OAD", "GameObject_MapSpawnPointPrefab", "MapSpawnPoint"),
 			("ArenaResult", "main/TeamA/score", "UILabel"), ("ArenaResult", "main/TeamA/lv", "UILabel"), ("ArenaResult", "main/TeamA/name", "UILabel"), ("ArenaResult", "main/TeamA/1", ""), ("ArenaResult", "main/TeamA/2", ""), ("ArenaResult", "main/TeamA/3", ""),
 			("GameScene", "Ingame/HUDPanel", "HUDPanel"), ("GameScene", "Ingame/UIJoystick", "Joystick"), ("GameScene", "Ingame/MasterList", ""),
@@ -177,7 +177,7 @@ namespace Player
 			("UserListItem", "__UI_Texture_Master", 3, ""), ("RankingInfo", "__UI_Label_Grade", 5, ""),
 			("ArenaNormal", "__UI_UserListItemArray", 4, ""),
 			("AbyssNest", "__UI_DifficultyButtonArray", 4, "UIButton"), ("AbyssNest", "__UI_MasterSlotArray", 6, "UIButton"),
-			("OAD", "__UI_childUIs", 9, ""),
+			("OAD", "__UI_childUIs", 10, ""),
 			("RuneEquipped", "__UI_RuneSlot1_Array", 7, "UIButton"), ("RuneDetail", "__UI_RuneSlot_Array", 6, "UIButton"),
 		};
 

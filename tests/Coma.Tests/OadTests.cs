@@ -89,7 +89,7 @@ namespace Coma.Tests
 		}
 
 		[Fact]
-		public void OadUnitInfoUpgradesAnOwnedCardForItsPrice()
+		public void OadUnitInfoShowsAMasterAndUpgradesAnOwnedCardForItsPrice()
 		{
 			using var s = new Session(r =>
 			{
@@ -100,6 +100,9 @@ namespace Coma.Tests
 			Command("click Lobby/OnOADButton");
 			Command("wait 3");
 			Command("click " + Map + "Array_MapArea1/oad_map_area_1");
+			Command("click OAD/__UI_childUIs2/Master/ScrollView/__UI_ItemRenderer(Clone)/UIButton_Info");
+			Assert.Equal("Lune", Text("OAD/__UI_childUIs9/Transform_MasterInfoRoot/name"));
+			Command("click OAD/__UI_childUIs9/UIButton_OK");
 			Command("click OAD/__UI_childUIs2/MonsterTab");
 			Assert.Equal("3/3", Text("OAD/__UI_childUIs2/Monster/ScrollView/__UI_ItemRenderer(Clone)/UILabel_Count"));
 			Command("click OAD/__UI_childUIs2/Monster/ScrollView/__UI_ItemRenderer(Clone)/UIButton_Info");
