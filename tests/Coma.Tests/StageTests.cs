@@ -584,6 +584,24 @@ namespace Coma.Tests
 			Assert.Equal(102, Coma.OutGame.SelectChapter.SelectChapterGlobals.currentInfo.getSelectedStage());
 		}
 
+		// A win that draws a bonus mission (job 87): the result's button starts the mission, on its own map.
+		[Fact]
+		public void AWinThatDrawsABonusMissionStartsItFromTheResult()
+		{
+			using var s = StoryStage(r => r["EndStage"] = JObject.Parse("{'unexpected_mission': 1}"));
+			GameManager.Instance.StartGame(GameModeType.STORY, GameModeSubType.NONE, true, null, null, 101);
+			Host.RunFor(3f);
+			EventManager.Send(new GameOver(UIStageResult.Win));
+			Host.RunFor(2f);
+			Player.Program.Command("click GameScene/Result/newContents/Close");
+			Host.RunFrames(2);
+			UICamera.Click(Host.Find("GameScene/Result/UIButton_Next"));
+			Host.RunFor(4f);
+			Assert.Equal(new JArray(1), s.Sent("StartStage")[1]["args"]);
+			Assert.Equal((GameModeType.UNEXPECTED_MISSION, 101), (GameManager.Instance.modeType, GameManager.Instance.stage_id));
+			Assert.Equal("Stage_101", Application.loadedLevelName);
+		}
+
 		[Fact]
 		public void ATestersAdminPanelWinsTheStageWithEveryQuestCleared()
 		{
