@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using Coma.Data;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Coma.Tests
+{
+	public class MasterTests
+	{
+		static string Text(string path) => Host.Find(path).GetComponent<UILabel>().text;
+
+		// A list as the server packs it: deflated JSON in base64.
+		static string Packed(string json)
+		{
+			var packed = new MemoryStream();
+			using (var deflate = new DeflateStream(packed, CompressionLevel.Optimal))
+				deflate.Write(Encoding.UTF8.GetBytes(JObject.Parse(json).ToString()));
+			return Convert.ToBase64String(packed.ToArray());
+		}
+
+		// The ranking opens on combat power: the player's rank and score, then the accounts in the list's order, each
+		// with its master pictures; another tab asks for its own list.
+		[Fact]
+		public void ContentRankingListsTheAccountsInRankOrder()
+		{
+			using var s = new Session(r =>
+			{
+				StoryTests.Team(r);
+				r["GetContentsRankingList"] = JObject.Parse("{rank: 2, score: 300, compressed_data: '" + Packed("{ranking_auid_list: [7, 1], simple_account_list: "
+					+ "[{owner_uid: 1, name: 'Aria', cbt_pow: 300}, {owner_uid: 7, name: 'Brann', cbt_pow: 900}]}") + "'}");
+			});
+			Player.Program.Command("click Lobby/OnContentRankingButton");
+			Assert.Equal(new JArray(0), s.Sent("GetContentsRankingList")[0]["args"]);
+			Assert.Equal("300", Text("ContentRanking/myRanking/Label_ScoreValue"));
+			Assert.Equal("master_1001", Host.Find("ContentRanking/myRanking/Texture1").GetComponent<UISprite>().spriteName);
+			var rows = Host.Find("ContentRanking/scrollView").GetComponentsInChildren<Coma.OutGame.ContentRanking.ListItem>().Where(i => i.name.EndsWith("(Clone)")).ToArray();
+			Assert.Equal(new[] { "[url=account:7]Brann[/url]", "[url=account:1]Aria[/url]" }, rows.Select(i => i.uiElements.Label_Nickname.text));
+			Assert.Equal("900", rows[0].uiElements.Label_ScoreValue.text);
+
+			Player.Program.Command("click ContentRanking/Button_3");
+			Assert.Equal(new JArray(2), s.Sent("GetContentsRankingList")[1]["args"]);
+		}
+
+		// The talent screen opens the slot that the account's level has reached, then selects it; a talent picked there
+		// goes to the server with the slot's level and the talent's number, and the account's talents come back.
+		[Fact]
+		public void PropertyOpensTheReachedSlotAndPicksATalent()
+		{
+			using var s = new Session(r =>
+			{
+				StoryTests.Team(r, ", lv: 10, property: '1000000'");
+				r["UnlockPropertySlot"] = JObject.Parse("{account_info: {uid: 1, lv: 10, property: '1400000'}}");
+				r["SelectProperty"] = JObject.Parse("{account_info: {uid: 1, lv: 10, property: '1200000'}}");
+			});
+			Player.Program.Command("click Lobby/OnPropertyButton");
+			Assert.Equal(new JArray(10), s.Sent("UnlockPropertySlot").Single()["args"]);
+			Assert.True(Host.Find("Property/__UI_PropertySlot_Array1/__UI_GameObject_Selection").activeSelf);
+			Player.Program.Command("click Property/__UI_PropertySelectItem_Array1/__UI_Button_Select");
+			Assert.Equal(new JArray(10, 2), s.Sent("SelectProperty").Single()["args"]);
+			Assert.Equal("1200000", DataManager.Instance.accountInfo.property);
+		}
+	}
+}
