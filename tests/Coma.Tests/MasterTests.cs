@@ -72,10 +72,10 @@ namespace Coma.Tests
 			using var s = new Session(r => StoryTests.Team(r, ", lv: 20"));
 			Player.Program.Command("click Lobby/OnOADButton");
 			Player.Program.Command("click OAD/__UI_childUIs0/UIButton_Help");
-			Assert.True(Host.Find("OAD/__UI_childUIs9").activeSelf);
-			Assert.Equal(Localization.Get("UI.OAD.Help.Info"), Text("OAD/__UI_childUIs9/UILabel_Content"));
-			Player.Program.Command("click OAD/__UI_childUIs9/UIButton_OK");
-			Assert.False(Host.Find("OAD/__UI_childUIs9").activeSelf);
+			Assert.True(Host.Find("OAD/__UI_childUIs10").activeSelf);
+			Assert.Equal(Localization.Get("UI.OAD.Help.Info"), Text("OAD/__UI_childUIs10/UILabel_Content"));
+			Player.Program.Command("click OAD/__UI_childUIs10/UIButton_OK");
+			Assert.False(Host.Find("OAD/__UI_childUIs10").activeSelf);
 		}
 	}
 }
