@@ -129,5 +129,43 @@ namespace Coma.Tests
 			Assert.True(DataManager.Instance.IsReceivedChapterCompleteReward(1, 1));
 			Assert.True(Host.Find("SelectChapter/StageReward/rewardSlotArray1/gameObject_completed").activeSelf);
 		}
+
+		// An account that the mode selector opens every mode for, in the mode of this ExtraGameMode id.
+		static Session Mode(int id, string account)
+		{
+			var s = new Session(r =>
+			{
+				Team(r, ", lv: 10, max_stage: '{\\'1\\':101}'" + account);
+				r["GetNewcntInfo"] = JObject.Parse("{tutorial_info: {flag0: '18446744073709551615', flag1: '18446744073709551615', flag2: '0'}}");
+			});
+			foreach (string command in new[] { "click Lobby/OnPvpButton", "wait 2", "click SelectGameMode/GameModeList/scrollview/" + id, "wait 2" })
+				Player.Program.Command(command);
+			return s;
+		}
+
+		// The treasure hunt opens from the mode selector; while it is closed its entry is refused and nothing starts.
+		[Fact]
+		public void TreasureHuntRefusesEntryWhileClosed()
+		{
+			using Session s = Mode(3, "");
+			Assert.Equal("TreasureHunter", Application.loadedLevelName);
+			Player.Program.Command("click TreasureHunter/OnEnterClick");
+			Assert.Equal(Localization.Get("UI.Treasure.NotOpened"), Text("TreasureHunter/MessageBox(Clone)/label_text"));
+			Assert.Null(DataManager.Instance.clearReward);
+		}
+
+		// The daily quest's list refreshes free once the wait is over; during the wait only for its fee, once confirmed.
+		[Fact]
+		public void DailyQuestRefreshesFreeAfterTheWaitElseForItsFee()
+		{
+			using Session s = Mode(2, ", day_qst_sids: '0,0,0', day_qst_time1: '2025-12-31T00:00:00Z'");
+			s.Reply("RefreshDailyQuest", JObject.Parse("{day_qst_time1: '2026-01-01T00:00:00Z'}"));
+			Assert.Equal("DailyQuest", Application.loadedLevelName);
+			Player.Program.Command("click DailyQuest/UIButton_RefreshFree");
+			Assert.Equal(new JArray(0), Args(s, "RefreshDailyQuest"));
+			Player.Program.Command("click DailyQuest/UIButton_RefreshFee");
+			Player.Program.Command("click DailyQuest/MessageBox(Clone)/button_yes");
+			Assert.Equal(new JArray(1), Args(s, "RefreshDailyQuest"));
+		}
 	}
 }
