@@ -23,7 +23,7 @@ namespace Player
 		static readonly (string scene, string cls)[] Scenes = { ("MineJewelEnchant", "Mine") };
 		// Additive UI scenes and their popups' classes: the scene holds an AdditiveUIRoot whose actual root is the first popup
 		// and holds the others.
-		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance"), ("Event", "EventMain PopUpLottery"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
+		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance AttendanceCharge"), ("Event", "EventMain PopUpLottery"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
 			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup"), ("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"),
 			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"), ("WarriorPerformNotification", "WarriorPerformNotification"),
 			("Result", "Result") };
@@ -93,7 +93,7 @@ namespace Player
 			("ContentVIPPackageDisposable", "scrollView/__UI_ItemRenderer", "ContentVIPPackageDisposableListItem"), ("ContentVIPPackageRepeatable", "scrollView/__UI_ItemRenderer", "ContentVIPPackageRepeatableListItem"),
 			("ContentHotSale", "scrollView/__UI_ItemRenderer", "ContentHotSaleListItem"), ("ContentCashCharge", "scrollView/__UI_ItemRenderer", "ContentCashChargeListItem"),
 			("ContentCashConsume", "scrollView/__UI_ItemRenderer", "ContentCashConsumeListItem"),
-			("RuneLarge", "__UI_RuneSlotLargeContainer/1", "UIButton RuneSlotLarge"),
+			("RuneLarge", "__UI_RuneSlotLargeContainer/1", "UIButton RuneSlotLarge"), ("AttendanceCharge", "__UI_ScrollView/__UI_ItemRenderer", "AttendanceChargeListItem"),
 			("EventNDay", "ScrollView_Day/__UI_ItemRenderer", "UIButton DayListItem"), ("EventNDay", "ScrollView_Reward/__UI_ItemRenderer", "RewardListItem"),
 			("RewardSlot", "grade", "GradeStars"),
 			("ContentsGuide", "__UI_ItemRenderer/Icon", "UISprite"), ("ContentsGuide", "__UI_ItemRenderer/Label", "UILabel"),

@@ -4,6 +4,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using Coma.Data;
+using Coma.OutGame.Attendance;
 using Coma.OutGame.Event;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -213,6 +214,113 @@ namespace Coma.Tests
 			Tap(Host.Find("Lobby/Event/VIPPackageRepeatable").GetComponentsInChildren<ContentVIPPackageRepeatableListItem>()[1].uiElements.Button_Reward);
 			Player.Program.Command("click Lobby/MessageBox(Clone)/button_yes");
 			Assert.Equal("[9,\"R29sZCBCb3g=\"]", Args(s, "EventServerVipRepeatReward"));
+		}
+
+		// Hot sale: an offer is bought after a yes until the player's limit, which then shows it sold out.
+		[Fact]
+		public void HotSaleOfferIsBoughtUpToThePlayersLimit()
+		{
+			using var s = Events("{'eventHotSale':{'1':{'event_id':10," + Running + ",'detail':'[{\\'key\\':1,\\'reward\\':\\'3,10,1\\',\\'price\\':100,\\'salePrice\\':50,\\'buyCountPerUser\\':2}]'}}}",
+				"{'serverHotSale':'{\\'event_id\\':10,\\'buyrewardinfolist\\':[{\\'key\\':1,\\'count\\':1}]}'}");
+			s.Reply("EventHotSaleGet", new JObject { ["reward_drop_item"] = new JArray(), ["event_record"] = Record("{'serverHotSale':'{\\'event_id\\':10,\\'buyrewardinfolist\\':[{\\'key\\':1,\\'count\\':2}]}'}") });
+			Player.Program.Command("click Lobby/OnEventButton");
+			ContentHotSaleListItem offer = Host.Find("Lobby/Event/HotSale").GetComponentsInChildren<ContentHotSaleListItem>()[1];
+			Assert.True(offer.uiElements.Button_Buy.isEnabled);
+
+			Tap(offer.uiElements.Button_Buy);
+			Player.Program.Command("click Lobby/MessageBox(Clone)/button_yes");
+			Assert.Equal("[10,1]", Args(s, "EventHotSaleGet"));
+			Assert.False(offer.uiElements.Button_Buy.isEnabled);
+			Assert.True(offer.uiElements.GameObject_Completed.activeSelf);
+		}
+
+		// Cash charge and consume rewards: a tier whose amount is reached is claimed with its kind.
+		[Fact]
+		public void CashChargeAndConsumeTiersAreClaimedByKind()
+		{
+			using var s = Events("{'eventPeriChargeConsume':{'1':{'event_id':11," + Running + ",'detailCharge':'[{\\'key\\':1,\\'reward\\':\\'3,10,1\\',\\'conditionPeri\\':100}]'," +
+				"'detailConsume':'[{\\'key\\':2,\\'reward\\':\\'3,10,1\\',\\'conditionPeri\\':500}]'}}}",
+				"{'serverPeriChargeConsume':'{\\'event_id\\':11,\\'chargePeri\\':150,\\'consumePeri\\':600}'}");
+			s.Reply("EventPeriChargeConsumeGet", JObject.Parse("{'reward_drop_item':[]}"));
+			Player.Program.Command("click Lobby/OnEventButton");
+			ContentCashConsumeListItem consume = Host.Find("Lobby/Event/CashConsume").GetComponentsInChildren<ContentCashConsumeListItem>()[1];
+			Tap(consume.uiElements.Button_Reward);
+			Assert.Equal("[11,2,\"consume\"]", Args(s, "EventPeriChargeConsumeGet"));
+
+			Tap(Host.Find("Lobby/Event/__UI_ScrollView").transform.GetChild(2));
+			ContentCashChargeListItem charge = Host.Find("Lobby/Event/CashCharge").GetComponentsInChildren<ContentCashChargeListItem>()[1];
+			Tap(charge.uiElements.Button_Reward);
+			Assert.Equal("[11,1,\"charge\"]", Args(s, "EventPeriChargeConsumeGet"));
+		}
+
+		// Attendance: opening it checks in; the day's waiting reward is taken at once and reaches the account; a charge
+		// day that is due is claimed from the charge list.
+		[Fact]
+		public void AttendanceChecksInTakesTheDaysRewardAndAChargeDay()
+		{
+			using var s = new Session(r =>
+			{
+				r["CheckAttendance"] = JObject.Parse("{'attendance_info':{'reward_get':1,'mon_cnt':2,'cont_cnt':2,'pay_state':'1'}}");
+				r["GetAttendanceReward"] = JObject.Parse("{'attendance_info':{'mon_cnt':2,'cont_cnt':2,'pay_state':'1'},'reward_drop_item_1':[{'item_uid':50,'item_sid':10,'item_amt':1}]}");
+				r["GetCashChargeAttendanceReward"] = JObject.Parse("{'attendance_info':{'mon_cnt':2,'cont_cnt':2,'pay_state':'2'}}");
+			});
+			Player.Program.Command("click Lobby/OnAttendanceButton");
+			Assert.Single(s.Sent("CheckAttendance"));
+			Assert.Equal("[0]", Args(s, "GetAttendanceReward"));
+			Assert.Equal(10, DataManager.Instance.items.Single().sid);
+
+			AttendanceChargeListItem day = Host.Find("Lobby/Attendance/AttendanceCharge").GetComponentsInChildren<AttendanceChargeListItem>()[1];
+			Assert.Equal("01/01", day.__UI_Label_Date.text);
+			Tap(day.__UI_Button_Receive);
+			Assert.Equal("[1]", Args(s, "GetCashChargeAttendanceReward"));
+			Assert.True(day.__UI_Completed.activeSelf);
+		}
+
+		// Server-open N-day event: the first day's goals are listed under their kind's tab; a completed goal's reward is
+		// taken, and the reply's record shows it received.
+		[Fact]
+		public void NDayGoalRewardIsTakenOnceCompleted()
+		{
+			using var s = Events("{'eventServerOpenNdaySettings':{'1':{'event_id':21,'day':1,'conditionType':1,'conditionParam':5,'reward':'3,10,1'}," +
+				"'2':{'event_id':22,'day':2,'conditionType':1,'conditionParam':10,'reward':'3,20,1'}}}", "{'serverOpenEventCompleteIDS':'21'}");
+			s.Reply("EventServerOpenNdayRewardGet", new JObject { ["reward_drop_item"] = new JArray(), ["event_record"] = Record("{'serverOpenEventCompleteIDS':'-21'}") });
+			Player.Program.Command("click Lobby/OnEventNDayButton");
+			Assert.Equal(2, Host.Find("Lobby/EventNDay/ScrollView_Day").GetComponentsInChildren<Coma.OutGame.EventNDay.DayListItem>().Length - 1);
+			Coma.OutGame.EventNDay.RewardListItem goal = Host.Find("Lobby/EventNDay/ScrollView_Reward").GetComponentsInChildren<Coma.OutGame.EventNDay.RewardListItem>()[1];
+			Assert.True(goal.uiElements.Button_Reward.isEnabled);
+
+			Tap(goal.uiElements.Button_Reward);
+			Assert.Equal("[21]", Args(s, "EventServerOpenNdayRewardGet"));
+			Assert.False(goal.uiElements.Button_Reward.isEnabled);
+			Assert.True(goal.uiElements.GameObject_CompletedAndRewardReceived.activeSelf);
+		}
+
+		const string FirstCharge = "{'eventServerFirstCharge':{'1':{'event_id':31," + running + ",'bglink':'','reward':'3,100,1;4,10,1'}}}";
+
+		// First charge: before any charge the button opens the offer with its rewards, whose store button leads to the
+		// store's cash tab.
+		[Fact]
+		public void FirstChargeOfferShowsItsRewardsAndLeadsToTheStore()
+		{
+			using var s = Events(FirstCharge);
+			Player.Program.Command("click Lobby/OnEventFirstChargeButton");
+			var offer = Host.Find("Lobby/EventFirstCharge").GetComponent<Coma.OutGame.EventFirstCharge.EventFirstCharge>();
+			Assert.Equal(new[] { "100", "10" }, offer.uiElements.RewardSlotArray.Where(slot => slot.gameObject.activeSelf).Select(slot => slot.__UI_Label_Count.text));
+			Player.Program.Command("click Lobby/EventFirstCharge/Button_GoToStore");
+			Assert.Equal("Store", Application.loadedLevelName);
+		}
+
+		// After the first charge the button takes the reward at once, without the offer; once taken, it leads to the store.
+		[Fact]
+		public void FirstChargeRewardIsTakenAtOnceThenTheButtonLeadsToTheStore()
+		{
+			using var s = Events(FirstCharge, "{'serverFirstCharge':'{\\'event_id\\':31,\\'type\\':1}'}");
+			s.Reply("EventServerFirstChargeReward", new JObject { ["reward_drop_item"] = new JArray(), ["event_record"] = Record("{'serverFirstCharge':'{\\'event_id\\':31,\\'type\\':2}'}") });
+			Player.Program.Command("click Lobby/OnEventFirstChargeButton");
+			Assert.Equal("[31]", Args(s, "EventServerFirstChargeReward"));
+			Assert.Null(Host.Find("Lobby/EventFirstCharge"));
+			Player.Program.Command("click Lobby/OnEventFirstChargeButton");
+			Assert.Equal("Store", Application.loadedLevelName);
 		}
 	}
 }
