@@ -46,5 +46,71 @@ namespace Coma.Tests
 			Assert.Equal("item_301", Host.Find("Rune/RuneEquipped/__UI_RuneSlot1_Array0/__UI_Texture").GetComponent<UISprite>().spriteName);
 			Assert.Equal("2", Label("Rune/RuneDetail/__UI_RuneSlot_Array0/__UI_Label_Count"));
 		}
+
+		// Enchant: the picked rune's cost is shown for one copy; a success reply opens the success popup and the copies
+		// left are the reply's, a failed one (no success amount) the fail popup.
+		[Fact]
+		public void EnchantSendsTheCountAndShowsSuccessOrFailure()
+		{
+			using var s = Runes();
+			s.Reply("UpgradeRune", JObject.Parse("{'success_amount':1,'rune':{'sid':301,'amount':2}}"));
+			PickRune();
+			Player.Program.Command("click Rune/RuneDetail/__UI_Button_Upgrade");
+			Assert.Equal("[-]50 / 10", Label("Rune/RuneEnchant/__UI_Label_RuneDust"));
+			Player.Program.Command("click Rune/RuneEnchant/Confirm");
+			Assert.Equal("[301,1]", Args(s, "UpgradeRune"));
+			Assert.True(Host.Find("Rune/RuneEnchantSuccess").activeSelf);
+			Assert.Equal(2, DataManager.Instance.runes.Single().amount);
+
+			s.Reply("UpgradeRune", JObject.Parse("{'success_amount':0,'rune':{'sid':301,'amount':1}}"));
+			Player.Program.Command("click Rune/RuneDetail/__UI_Button_Upgrade");
+			Player.Program.Command("click Rune/RuneEnchant/Confirm");
+			Assert.True(Host.Find("Rune/RuneEnchantFail").activeSelf);
+		}
+
+		// Disassemble: the picked rune's copies are sent, and the result shows the powder the reply gives.
+		[Fact]
+		public void DisassembleShowsThePowderGained()
+		{
+			using var s = Runes();
+			s.Reply("DecomposeRune", JObject.Parse("{'rune_powder':3,'rune':{'sid':301,'amount':2}}"));
+			PickRune();
+			Player.Program.Command("click Rune/RuneDetail/__UI_Button_Break");
+			Player.Program.Command("click Rune/RuneDisassemble/Confirm");
+			Assert.Equal("[301,1]", Args(s, "DecomposeRune"));
+			Assert.Equal("3", Label("Rune/RuneDisassembleResult/__UI_After_RuneIcon/__UI_Label_Count"));
+			Assert.Equal(2, DataManager.Instance.runes.Single().amount);
+		}
+
+		// The paid slot: a tap on it while locked shows its price (GlobalValue 15's price row); buying it unlocks it.
+		[Fact]
+		public void CashSlotIsBoughtAndOpens()
+		{
+			using var s = Runes();
+			s.Reply("UnlockRuneSlot", JObject.Parse("{'account_info':{'rune_p_slot':0,'c_money':450}}"));
+			Player.Program.Command("click Lobby/OnRuneButton");
+			Player.Program.Command("click Rune/RuneEquipped/__UI_RuneSlot1_Array5");
+			Assert.Equal("[-]50", Label("Rune/RuneSlotBuy/__UI_Label_Price"));
+			Player.Program.Command("click Rune/RuneSlotBuy/__UI_Button_Confirm");
+			Assert.Single(s.Sent("UnlockRuneSlot"));
+			Assert.False(Host.Find("Rune/RuneSlotBuy").activeSelf);
+			Assert.False(Host.Find("Rune/RuneEquipped/__UI_RuneSlot1_Array5/__UI_GameObject_Locked").activeSelf);
+		}
+
+		// Short of powder, the enchant shows the need in red and sends nothing; short of cash, the slot can't be bought.
+		[Fact]
+		public void EnchantAndSlotBuyAreRefusedWhenShort()
+		{
+			using var s = Runes("{'rune_upg_cnt':5,'c_money':10}");
+			PickRune();
+			Player.Program.Command("click Rune/RuneDetail/__UI_Button_Upgrade");
+			Assert.Equal("[FF0000]5 / 10", Label("Rune/RuneEnchant/__UI_Label_RuneDust"));
+			Player.Program.Command("click Rune/RuneEnchant/Confirm");
+			Assert.Empty(s.Sent("UpgradeRune"));
+
+			Player.Program.Command("click Rune/RuneEquipped/__UI_RuneSlot1_Array5");
+			Assert.Equal("[FF0000]50", Label("Rune/RuneSlotBuy/__UI_Label_Price"));
+			Assert.False(Host.Find("Rune/RuneSlotBuy/__UI_Button_Confirm").GetComponent<UIButton>().isEnabled);
+		}
 	}
 }
