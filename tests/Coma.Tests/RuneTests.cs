@@ -82,6 +82,21 @@ namespace Coma.Tests
 			Assert.Equal(2, DataManager.Instance.runes.Single().amount);
 		}
 
+		// A disassembly the server refuses shows its error; the popup stays, the copies stay and no result opens.
+		[Fact]
+		public void RefusedDisassembleShowsTheErrorAndKeepsTheRunes()
+		{
+			using var s = Runes();
+			s.Reply("DecomposeRune", new JObject { ["err_type"] = (int)CommonDataClass.ErrorType.Insufficient_RuneAmount });
+			PickRune();
+			Player.Program.Command("click Rune/RuneDetail/__UI_Button_Break");
+			Player.Program.Command("click Rune/RuneDisassemble/Confirm");
+			Assert.Equal(Localization.Get("Error.Insufficient_RuneAmount"), Label("Rune/MessageBox(Clone)/label_text"));
+			Assert.True(Host.Find("Rune/RuneDisassemble").activeSelf);
+			Assert.False(Host.Find("Rune/RuneDisassembleResult").activeSelf);
+			Assert.Equal(3, DataManager.Instance.runes.Single().amount);
+		}
+
 		// The paid slot: a tap on it while locked shows its price (GlobalValue 15's price row); buying it unlocks it.
 		[Fact]
 		public void CashSlotIsBoughtAndOpens()
