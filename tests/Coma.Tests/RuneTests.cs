@@ -47,6 +47,18 @@ namespace Coma.Tests
 			Assert.Equal("2", Label("Rune/RuneDetail/__UI_RuneSlot_Array0/__UI_Label_Count"));
 		}
 
+		// With every open slot taken, Add waits for a slot to be tapped, and the picked rune replaces the one there.
+		[Fact]
+		public void PickedRuneReplacesATappedRuneWhenNoSlotIsFree()
+		{
+			using var s = Runes("{'rune_slot1':999,'rune_slot3':999,'rune_slot4':999,'rune_slot5':999}");
+			PickRune();
+			Player.Program.Command("click Rune/RuneDetail/__UI_Button_Add");
+			Assert.Empty(s.Sent("EquipRune"));
+			Player.Program.Command("click Rune/RuneEquipped/__UI_RuneSlot1_Array2");
+			Assert.Equal("[301,999,3]", Args(s, "EquipRune"));
+		}
+
 		// Enchant: the picked rune's cost is shown for one copy; a success reply opens the success popup and the copies
 		// left are the reply's, a failed one (no success amount) the fail popup.
 		[Fact]
