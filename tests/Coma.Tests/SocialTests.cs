@@ -317,6 +317,23 @@ namespace Coma.Tests
 			Assert.Equal("0/5", Label(search + "/UILabel_JoinCount"));
 		}
 
+		// A join that the server refuses because the player is already in a guild closes the guild pop-ups and reloads the
+		// account's guild.
+		[Fact]
+		public void GuildJoinRefusedReloads()
+		{
+			using var s = Guilds(r =>
+			{
+				r["GuildJoin"] = JObject.Parse("{'err_type':8110}");
+				r["GuildInfo"] = JObject.Parse("{'guildinfo':{'key':5,'name':'Alpha','level':1},'memberlist':[],'sa':[]}");
+			});
+			string row = "Guild/GameObject_Search/SBBUIScrollView_Guild/__UI_ItemRenderer(Clone)";
+			Do("click Lobby/OnGuildButton", "wait 2", "click " + row + "/UIButton_Info", "click Guild/GuildInfo/UIButton_Join");
+			Assert.False(Host.Find("Guild/GuildInfo").activeSelf);
+			Assert.Equal(2, s.Sent("AccountGuildInfo").Length);
+			Assert.Empty(DataManager.Instance.guild.myJoinReqList);
+		}
+
 		// Guild creation: a name outside the length limits is refused before any request; a free name is checked, the
 		// guild made after confirming, fetched by name, and the scene turns to its guild tabs.
 		[Fact]
