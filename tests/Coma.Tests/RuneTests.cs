@@ -47,6 +47,18 @@ namespace Coma.Tests
 			Assert.Equal("2", Label("Rune/RuneDetail/__UI_RuneSlot_Array0/__UI_Label_Count"));
 		}
 
+		// With every open slot taken, Add waits for a slot to be tapped, and the picked rune replaces the one there.
+		[Fact]
+		public void PickedRuneReplacesATappedRuneWhenNoSlotIsFree()
+		{
+			using var s = Runes("{'rune_slot1':999,'rune_slot3':999,'rune_slot4':999,'rune_slot5':999}");
+			PickRune();
+			Player.Program.Command("click Rune/RuneDetail/__UI_Button_Add");
+			Assert.Empty(s.Sent("EquipRune"));
+			Player.Program.Command("click Rune/RuneEquipped/__UI_RuneSlot1_Array2");
+			Assert.Equal("[301,999,3]", Args(s, "EquipRune"));
+		}
+
 		// Enchant: the picked rune's cost is shown for one copy; a success reply opens the success popup and the copies
 		// left are the reply's, a failed one (no success amount) the fail popup.
 		[Fact]
@@ -80,6 +92,21 @@ namespace Coma.Tests
 			Assert.Equal("[301,1]", Args(s, "DecomposeRune"));
 			Assert.Equal("3", Label("Rune/RuneDisassembleResult/__UI_After_RuneIcon/__UI_Label_Count"));
 			Assert.Equal(2, DataManager.Instance.runes.Single().amount);
+		}
+
+		// A disassembly the server refuses shows its error; the popup stays, the copies stay and no result opens.
+		[Fact]
+		public void RefusedDisassembleShowsTheErrorAndKeepsTheRunes()
+		{
+			using var s = Runes();
+			s.Reply("DecomposeRune", new JObject { ["err_type"] = (int)CommonDataClass.ErrorType.Insufficient_RuneAmount });
+			PickRune();
+			Player.Program.Command("click Rune/RuneDetail/__UI_Button_Break");
+			Player.Program.Command("click Rune/RuneDisassemble/Confirm");
+			Assert.Equal(Localization.Get("Error.Insufficient_RuneAmount"), Label("Rune/MessageBox(Clone)/label_text"));
+			Assert.True(Host.Find("Rune/RuneDisassemble").activeSelf);
+			Assert.False(Host.Find("Rune/RuneDisassembleResult").activeSelf);
+			Assert.Equal(3, DataManager.Instance.runes.Single().amount);
 		}
 
 		// The paid slot: a tap on it while locked shows its price (GlobalValue 15's price row); buying it unlocks it.
