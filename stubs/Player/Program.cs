@@ -139,6 +139,9 @@ namespace Player
 			("AbyssNest", "selectMasterPrefab", "SelectMasterPopup"), ("AbyssNest", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
 			("RoadOfTest", "selectMasterPrefab", "SelectMasterPopup"), ("RoadOfTest", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
 			("RoadOfTest", "ScrollView/__UI_ItemRenderer", "Coma.OutGame.RoadOfTest.ListItem"),
+			("SelectExtraStage", "RaidStageList/Ticket", "UISprite"), ("SelectExtraStage", "RaidStageList/Ticket/Value", "UILabel"), ("SelectExtraStage", "RaidStageList/GameOption/WifiPlay", ""), ("SelectExtraStage", "RaidStageList/GameOption/SoloPlay", "UIToggle"),
+			("SelectExtraStage", "scrollview/__UI_ItemRenderer/Start", "UIButton"), ("RaidReady", "masterItemPrefab", "RaidReadyMasterItem"),
+			("RaidReady", "selectMasterPrefab", "SelectMasterPopup"),
 			("OAD", "__UI_childUIs0", "Coma.OutGame.OAD.MainUI"), ("OAD", "__UI_childUIs1", "MapContainer"), ("OAD", "__UI_childUIs2", "CardList"),
 			("OAD", "__UI_childUIs3", "CardPlacementStatus"), ("OAD", "__UI_childUIs4", "PopUpMatching"), ("OAD", "__UI_childUIs5", "PopUpMatchingResult"), ("OAD", "__UI_childUIs6", "PopUpInfoUnit"), ("OAD", "__UI_childUIs7", "PopUpMyInfo"),
 			("OAD", "__UI_childUIs8", "PopUpRewardReceive"), ("OAD", "__UI_childUIs9", "PopUpInfoMaster"), ("OAD", "__UI_childUIs10", "PopUpHelp"), ("OAD", "__UI_childUIs9/Transform_MasterInfoRoot/name", "UILabel"), ("OAD", "__UI_childUIs8/scrollView/__UI_ItemRenderer", "PopUpRewardReceiveListItem"),
@@ -269,6 +272,9 @@ namespace Player
 				myInfo.uiElements.Array_TabData = new[] { ("LogDefense", "LogDefense"), ("LogOffense", "LogOffense"), ("Ranking", "LogRanking"), ("RewardInfo", "RewardInfo") }.Select(t =>
 					new Coma.OutGame.OAD.PopUpMyInfo.TabData { tabType = Enum.Parse<Coma.OutGame.OAD.PopUpMyInfo.TabType>(t.Item1), tabButton = Part(myInfo.transform, t.Item1 + "Tab", "UIButton UIToggle").GetComponent<UIButton>(),
 						tabContent = Part(Part(myInfo.transform, t.Item1, "PopUpMyInfo" + t.Item2).transform, "ScrollView/__UI_ItemRenderer", "PopUpMyInfo" + t.Item2 + "ListItem").transform.parent.parent.gameObject }).ToArray();
+			// The extra stage list's solo toggle is on, in the group that the list reads.
+			if (go.GetComponent<SelectExtraStage>() is SelectExtraStage extra && extra.transform.Find("RaidStageList/GameOption/SoloPlay").GetComponent<UIToggle>() is UIToggle solo)
+				(solo.group, solo.startsActive) = (1, true);
 			FillArrays(go);
 		}
 

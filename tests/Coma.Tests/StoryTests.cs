@@ -167,5 +167,22 @@ namespace Coma.Tests
 			Player.Program.Command("click DailyQuest/MessageBox(Clone)/button_yes");
 			Assert.Equal(new JArray(1), Args(s, "RefreshDailyQuest"));
 		}
+
+		// The raid list shows the account's tickets and enables a stage they pay for; its lobby lines up the team and
+		// starts the raid with the stage and the first three slots.
+		[Fact]
+		public void ARaidIsPickedFromTheExtraStagesAndStartedSolo()
+		{
+			using Session s = Mode(8, ", raid_tk: 1");
+			s.Reply("StartRaidNormal", JObject.Parse("{clear_reward: {stage_id: 2001, stage_key: 'key-2001'}}"));
+			Assert.Equal("1", Text("SelectExtraStage/RaidStageList/Ticket/Value"));
+			Player.Program.Command("click SelectExtraStage/scrollview/Raid_01/Start");
+			Player.Program.Command("wait 2");
+			Assert.Equal("Lv.2", Text("RaidReady/masterListGrid/masterItemPrefab(Clone)/levelLabel"));
+			Player.Program.Command("click RaidReady/startButton");
+			Assert.Equal(new JArray(2001, 1001, 0, 0), Args(s, "StartRaidNormal"));
+			Assert.Equal("key-2001", DataManager.Instance.clearReward.stage_key);
+			Assert.Equal("Raid_01", SceneBase.nextScene);
+		}
 	}
 }
