@@ -142,6 +142,9 @@ namespace Player
 			("SelectExtraStage", "RaidStageList/Ticket", "UISprite"), ("SelectExtraStage", "RaidStageList/Ticket/Value", "UILabel"), ("SelectExtraStage", "RaidStageList/GameOption/WifiPlay", ""), ("SelectExtraStage", "RaidStageList/GameOption/SoloPlay", "UIToggle"),
 			("SelectExtraStage", "scrollview/__UI_ItemRenderer/Start", "UIButton"), ("RaidReady", "masterItemPrefab", "RaidReadyMasterItem"),
 			("RaidReady", "selectMasterPrefab", "SelectMasterPopup"),
+			("ChaosForest", "ChaosForestList/PageGrid", "UIGrid"), ("ChaosForest", "ChaosForestList/StageGrid", "UIGrid"), ("ChaosForest", "ChaosForestList/Refresh/price", "UILabel"),
+			("ChaosForest", "pagePrefab", "UIToggle"), ("ChaosForest", "stagePrefab", "UIToggle"), ("ChaosForest", "AreaInfo/EnterBTN", "UIButton"), ("ChaosForest", "AreaInfo/EnterBTN/Label", "UILabel"),
+			("ChaosForest", "AreaInfo/Buff/FreeBuff", "ToolTip"), ("ChaosForest", "AreaInfo/Buff/FreeBuff/Label", "UILabel"), ("ChaosForest", "AreaInfo/Buff/PayBuff", "UIButton"),
 			("OAD", "__UI_childUIs0", "Coma.OutGame.OAD.MainUI"), ("OAD", "__UI_childUIs1", "MapContainer"), ("OAD", "__UI_childUIs2", "CardList"),
 			("OAD", "__UI_childUIs3", "CardPlacementStatus"), ("OAD", "__UI_childUIs4", "PopUpMatching"), ("OAD", "__UI_childUIs5", "PopUpMatchingResult"), ("OAD", "__UI_childUIs6", "PopUpInfoUnit"), ("OAD", "__UI_childUIs7", "PopUpMyInfo"),
 			("OAD", "__UI_childUIs8", "PopUpRewardReceive"), ("OAD", "__UI_childUIs9", "PopUpInfoMaster"), ("OAD", "__UI_childUIs10", "PopUpHelp"), ("OAD", "__UI_childUIs9/Transform_MasterInfoRoot/name", "UILabel"), ("OAD", "__UI_childUIs8/scrollView/__UI_ItemRenderer", "PopUpRewardReceiveListItem"),
@@ -194,7 +197,7 @@ namespace Player
 		{
 			("SelectChapter", "__UI_childUIs", "PopupStage MasterSelect"), ("SelectChapter", "uiElements.Array_ColorByDifficulty", "1"),
 			("StageItemGroup", "uiElements.stageItemList", "StageItem*6"), ("StageItemGroup", "uiElements.stageItemLinkerList", "StageItemLinker*5"),
-			("StageButtonNormal", "uiElements2.spriteNames", "7"), ("PopupStage", "resetMsgBox", "MessageBoxOld"), ("MasterSelect", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
+			("StageButtonNormal", "uiElements2.spriteNames", "7"), ("PopupStage", "resetMsgBox", "MessageBoxOld"), ("ChaosForest", "buyBuffPopup", "MessageBoxOld"), ("MasterSelect", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's

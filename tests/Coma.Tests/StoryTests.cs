@@ -131,11 +131,12 @@ namespace Coma.Tests
 		}
 
 		// An account that the mode selector opens every mode for, in the mode of this ExtraGameMode id.
-		static Session Mode(int id, string account)
+		static Session Mode(int id, string account, System.Action<JObject> replies = null)
 		{
 			var s = new Session(r =>
 			{
 				Team(r, ", lv: 10, max_stage: '{\\'1\\':101}'" + account);
+				replies?.Invoke(r);
 				r["GetNewcntInfo"] = JObject.Parse("{tutorial_info: {flag0: '18446744073709551615', flag1: '18446744073709551615', flag2: '0'}}");
 			});
 			foreach (string command in new[] { "click Lobby/OnPvpButton", "wait 2", "click SelectGameMode/GameModeList/scrollview/" + id, "wait 2" })
@@ -183,6 +184,33 @@ namespace Coma.Tests
 			Assert.Equal(new JArray(2001, 1001, 0, 0), Args(s, "StartRaidNormal"));
 			Assert.Equal("key-2001", DataManager.Instance.clearReward.stage_key);
 			Assert.Equal("Raid_01", SceneBase.nextScene);
+		}
+
+		// The chaos forest asks for its progress and shows the next stage's buffs; a bought buff, a confirmed reset and
+		// an entry on the team's slots reach the server.
+		[Fact]
+		public void TheChaosForestBuysABuffResetsAndStarts()
+		{
+			using Session s = Mode(7, "", r =>
+			{
+				r["GetChaosForestInfo"] = JObject.Parse("{chaos_forest_info: {play_cnt: 1, free_buff: '{\\'5001\\':2}', pay_buff: '{}'}}");
+				r["GetStageRankingInfo"] = JObject.Parse("{'1st_fuid': 0, '1st_time': 0, '2nd_fuid': 0, '2nd_time': 0, '3rd_fuid': 0, '3rd_time': 0}");
+				r["BuyChaosForestBuff"] = JObject.Parse("{chaos_forest_info: {play_cnt: 1, free_buff: '{}', pay_buff: '{\\'5001\\':1}'}}");
+				r["ResetChaosForest"] = JObject.Parse("{chaos_forest_info: {free_buff: '{}', pay_buff: '{}'}}");
+				r["StartChaosForest"] = JObject.Parse("{clear_reward: {stage_id: 5001, stage_key: 'key-5001'}}");
+			});
+			Assert.Equal("2/5", Text("ChaosForest/AreaInfo/Buff/FreeBuff/Label"));
+			Player.Program.Command("click ChaosForest/OnPayBuffClick");
+			Player.Program.Command("click ChaosForest/buyBuffPopup/window/yes");
+			Assert.Equal(new JArray(5001), Args(s, "BuyChaosForestBuff"));
+			Assert.False(Host.Find("ChaosForest/AreaInfo/Buff/PayBuff").GetComponent<UIButton>().isEnabled);
+			Player.Program.Command("click ChaosForest/OnRefreshClick");
+			Player.Program.Command("click ChaosForest/MessageBox(Clone)/button_yes");
+			Assert.Single(s.Sent("ResetChaosForest"));
+			Assert.Equal(0, DataManager.Instance.chaosForest.play_cnt);
+			Player.Program.Command("click ChaosForest/OnEnterClick");
+			Assert.Equal(new JArray(5001, 1001, 0, 0), Args(s, "StartChaosForest"));
+			Assert.Equal("ChaosForest_01", SceneBase.nextScene);
 		}
 	}
 }
