@@ -511,6 +511,7 @@ namespace Coma.OutGame
 
 			// 생성된 퀘스트 등이 있을 수 있으므로 처리한다.
 			yield return StartCoroutine(PopupMasterMemories.openIfReserved());
+			DataManager.Instance.AcquireReward(result["reward_drop_item"] as JArray);
 
 			// Store 새로 고침
 			attributes.scrollview.Refresh();
