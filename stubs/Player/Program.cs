@@ -146,6 +146,8 @@ namespace Player
 			("SelectExtraStage", "RaidStageList/Ticket", "UISprite"), ("SelectExtraStage", "RaidStageList/Ticket/Value", "UILabel"), ("SelectExtraStage", "RaidStageList/GameOption/WifiPlay", ""), ("SelectExtraStage", "RaidStageList/GameOption/SoloPlay", "UIToggle"),
 			("SelectExtraStage", "scrollview/__UI_ItemRenderer/Start", "UIButton"), ("RaidReady", "masterItemPrefab", "RaidReadyMasterItem"),
 			("RaidReady", "selectMasterPrefab", "SelectMasterPopup"),
+			("CoreSystem", "CoreInfo/UpgradeCore", "UIButton"), ("CoreSystem", "CoreInfo/CoreType", "UILabel"), ("CoreSystem", "CoreInfo/CorePartsCount", "UISlider"),
+			("CoreSystem", "CoreInfo/CorePartsCount/Label", "UILabel"), ("CoreSystem", "CoreInfo/CoreGrade", "GradeStars"), ("CoreSystem", "EquipCore", "UIButton"),
 			("ChaosForest", "ChaosForestList/PageGrid", "UIGrid"), ("ChaosForest", "ChaosForestList/StageGrid", "UIGrid"), ("ChaosForest", "ChaosForestList/Refresh/price", "UILabel"),
 			("ChaosForest", "pagePrefab", "UIToggle"), ("ChaosForest", "stagePrefab", "UIToggle"), ("ChaosForest", "AreaInfo/EnterBTN", "UIButton"), ("ChaosForest", "AreaInfo/EnterBTN/Label", "UILabel"),
 			("ChaosForest", "AreaInfo/Buff/FreeBuff", "ToolTip"), ("ChaosForest", "AreaInfo/Buff/FreeBuff/Label", "UILabel"), ("ChaosForest", "AreaInfo/Buff/PayBuff", "UIButton"),
@@ -279,6 +281,10 @@ namespace Player
 				myInfo.uiElements.Array_TabData = new[] { ("LogDefense", "LogDefense"), ("LogOffense", "LogOffense"), ("Ranking", "LogRanking"), ("RewardInfo", "RewardInfo") }.Select(t =>
 					new Coma.OutGame.OAD.PopUpMyInfo.TabData { tabType = Enum.Parse<Coma.OutGame.OAD.PopUpMyInfo.TabType>(t.Item1), tabButton = Part(myInfo.transform, t.Item1 + "Tab", "UIButton UIToggle").GetComponent<UIButton>(),
 						tabContent = Part(Part(myInfo.transform, t.Item1, "PopUpMyInfo" + t.Item2).transform, "ScrollView/__UI_ItemRenderer", "PopUpMyInfo" + t.Item2 + "ListItem").transform.parent.parent.gameObject }).ToArray();
+			// The core enhance pop-up's grades before and after: a slot with its grade stars, the description in its scroll view.
+			foreach (CoreEnhancePopup enhance in go.GetComponentsInChildren<CoreEnhancePopup>(true))
+				enhance.attributes = Enumerable.Range(0, 2).Select(i => new CoreEnhancePopup.Attributes { slot = Part(enhance.transform, "slot" + i + "/GradeStars", "").transform.parent.gameObject,
+					description = Part(enhance.transform, "scrollView" + i + "/description", "UILabel").GetComponent<UILabel>(), scrollView = Part(enhance.transform, "scrollView" + i, "UIScrollView").GetComponent<UIScrollView>() }).ToArray();
 			// The extra stage list's solo toggle is on, in the group that the list reads.
 			if (go.GetComponent<SelectExtraStage>() is SelectExtraStage extra && extra.transform.Find("RaidStageList/GameOption/SoloPlay").GetComponent<UIToggle>() is UIToggle solo)
 				(solo.group, solo.startsActive) = (1, true);

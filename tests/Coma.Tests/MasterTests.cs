@@ -77,5 +77,30 @@ namespace Coma.Tests
 			Player.Program.Command("click OAD/__UI_childUIs10/UIButton_OK");
 			Assert.False(Host.Find("OAD/__UI_childUIs10").activeSelf);
 		}
+
+		// The core screen opens from the Lobby on the owned core; with its parts it evolves, showing the enhance pop-up,
+		// and it is equipped.
+		[Fact]
+		public void ACoreIsEvolvedAndEquipped()
+		{
+			using var s = new Session(r =>
+			{
+				StoryTests.Team(r, ", lv: 20");
+				r["GetCoreList"] = JObject.Parse("{core_list: [{owner_uid: 1, sid: 1, grade: 1}]}");
+				r["GetCorePartsList"] = JObject.Parse("{core_parts_list: [{owner_uid: 1, sid: 1, amount: 40}]}");
+				r["CreateOrUpgradeCore"] = JObject.Parse("{core: {owner_uid: 1, sid: 1, grade: 2}, core_parts: [{owner_uid: 1, sid: 1, amount: 10}]}");
+				r["EquipCore"] = JObject.Parse("{core_sid: 1}");
+			});
+			Player.Program.Command("click Lobby/OnCoreClick");
+			Player.Program.Command("wait 2");
+			Assert.Equal("40/30", Text("CoreSystem/CoreInfo/CorePartsCount/Label"));
+			Player.Program.Command("click CoreSystem/CoreInfo/UpgradeCore");
+			Assert.Equal(new JArray(1), s.Sent("CreateOrUpgradeCore").Last()["args"]);
+			Assert.True(Host.Find("CoreSystem/popupEnhance").activeSelf);
+			Assert.Equal(2, DataManager.Instance.cores[0].grade);
+			Assert.Equal(10, DataManager.Instance.coreParts[0].amount);
+			Player.Program.Command("click CoreSystem/OnClickEquipCore");
+			Assert.Equal(1, DataManager.Instance.accountInfo.equip_core);
+		}
 	}
 }
