@@ -149,8 +149,10 @@ namespace Player
 			("Result", "Win", "UIPlaySound"), ("Result", "Win/Stars", ""), ("Result", "InfoArea/UserInfo/LevelBar", "UISlider ResultLevelExp"), ("Result", "InfoArea/MasterInfo", ""), ("Result", "InfoArea/MissionBox", ""),
 			("Result", "InfoArea/Reward/Gold/Label", "UILabel"), ("Result", "InfoArea/Reward/Item", ""),
 			("Result", "Lose", "UIPlaySound"), ("Result", "ContentsGuide/Info/Core", "LevelLimitter"), ("Result", "ContentsGuide/Info/Property", "LevelLimitter"), ("Result", "ContentsGuide/Info/Rune", "LevelLimitter"),
+			("MasterSetting", "skinItemPrefab", "SkinListItem UIButton"), ("Coma.OutGame.MasterInfo", "MasterSetting/info/NextCharacter/prev", "UIButton"), ("Coma.OutGame.MasterInfo", "MasterSetting/info/NextCharacter/next", "UIButton"),
+			("Coma.OutGame.MasterInfo", "itemPrefab", "MasterListItem BoxCollider"), ("MasterListItem", "portrait", "UISprite"), ("MasterListItem", "selected", ""), ("MasterListItem", "placed", ""), ("MasterListItem", "piece/Slider", "UISprite"),
 			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
-		}.Concat(Enumerable.Range(0, 10).Select(i => ("ItemAcquirePopup", "slots/" + i, ""))).ToArray();
+		}.Concat(Enumerable.Range(0, 10).Select(i => ("ItemAcquirePopup", "slots/" + i, ""))).Concat(Enumerable.Range(0, 5).Select(i => ("MasterListItem", "stars/" + i, "UISprite"))).ToArray();
 
 		// The child UIs that a scene lists to be initialized (SceneBase.__UI_childUIs), in order: the scene, the path under
 		// it, the UI's class. The friend scene's tab contents are named after their tab.
@@ -192,6 +194,7 @@ namespace Player
 			("SelectChapter", "__UI_childUIs", "PopupStage MasterSelect"), ("SelectChapter", "uiElements.Array_ColorByDifficulty", "1"),
 			("StageItemGroup", "uiElements.stageItemList", "StageItem*6"), ("StageItemGroup", "uiElements.stageItemLinkerList", "StageItemLinker*5"),
 			("StageButtonNormal", "uiElements2.spriteNames", "7"), ("PopupStage", "resetMsgBox", "MessageBoxOld"), ("MasterSelect", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
+			("MasterInfo", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
@@ -231,6 +234,19 @@ namespace Player
 			}
 			if (go.GetComponent<PickMaster>() is PickMaster pick)
 				Prologue(pick);
+			// The master list's rows and a master's skins are made from their item prefabs; a toggle a kind of master filters it, all of them at the start.
+			if (go.GetComponent<Coma.OutGame.MasterInfo>() is Coma.OutGame.MasterInfo masters)
+			{
+				Part(go.transform, "MasterList/scrollview", "Coma.UI.Component.SBBUIScrollView").GetComponent<Coma.UI.Component.SBBUIScrollView>().__UI_ItemRenderer = masters.itemPrefab;
+				MasterSetting setting = Part(go.transform, "MasterSetting", "MasterSetting").GetComponent<MasterSetting>();
+				setting.skinScrollView.__UI_ItemRenderer = setting.skinItemPrefab;
+				foreach (MasterType type in Enum.GetValues<MasterType>())
+				{
+					UIToggle toggle = Part(go.transform, "MasterList/Frame/category/" + type, "UIButton UIToggle").GetComponent<UIToggle>();
+					(toggle.group, toggle.startsActive) = (1, type == MasterType.None);
+					EventDelegate.Set(toggle.onChange, masters.OnFilter);
+				}
+			}
 			if (go.GetComponent<Lobby>() is Lobby lobby)
 				lobby.uiElements.fixedChargeAlarm.attributes.type = FixedChargeAlarm.Type.Monthly;
 			foreach (AccountInfoPopup info in go.GetComponentsInChildren<AccountInfoPopup>(true))

@@ -77,5 +77,22 @@ namespace Coma.Tests
 			Player.Program.Command("click OAD/__UI_childUIs10/UIButton_OK");
 			Assert.False(Host.Find("OAD/__UI_childUIs10").activeSelf);
 		}
+
+		// The masters button opens the list, the team's masters first; a tapped one opens its detail with its model, and
+		// next steps to the one after it in the list.
+		[Fact]
+		public void MasterListOpensADetailAndStepsToTheNext()
+		{
+			using var s = new Session(r => StoryTests.Team(r));
+			Player.Program.Command("click Lobby/OnMastersButton");
+			Assert.Equal("Master.Name.1001", Host.Find("MasterInfo/MasterList/scrollview").GetComponentInChildren<Coma.OutGame.MasterListItem>().name);
+			Player.Program.Command("click MasterInfo/MasterList/scrollview/Master.Name.1001");
+			Assert.False(Host.Find("MasterInfo/MasterList").activeSelf);
+			Assert.NotNull(Host.Find("MasterInfo/MasterSetting/spawn/Master1001"));
+			Assert.False(Host.Find("MasterInfo/MasterSetting/info/NextCharacter/prev").GetComponent<UIButton>().isEnabled);
+			Player.Program.Command("click MasterInfo/OnClickNext");
+			Assert.Equal(36, DataManager.Instance.uiLogicManager.masterInfo.selectedMasterID);
+			Assert.True(Host.Find("MasterInfo/MasterSetting/info/NextCharacter/prev").GetComponent<UIButton>().isEnabled);
+		}
 	}
 }
