@@ -194,7 +194,7 @@ namespace Player
 			("SelectChapter", "__UI_childUIs", "PopupStage MasterSelect"), ("SelectChapter", "uiElements.Array_ColorByDifficulty", "1"),
 			("StageItemGroup", "uiElements.stageItemList", "StageItem*6"), ("StageItemGroup", "uiElements.stageItemLinkerList", "StageItemLinker*5"),
 			("StageButtonNormal", "uiElements2.spriteNames", "7"), ("PopupStage", "resetMsgBox", "MessageBoxOld"), ("MasterSelect", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
-			("MasterInfo", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
+			("Coma.OutGame.MasterInfo", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
@@ -304,7 +304,7 @@ namespace Player
 		static void FillFields(Component owner)
 		{
 			foreach (var (name, field, elements) in Fields)
-				if (owner.GetType().Name == name)
+				if (owner.GetType().Name == name || owner.GetType().FullName == name)
 					SetField(owner, field.Split('.'), 0, (type, old) => Value(owner.transform, type, elements, old as Object));
 		}
 
