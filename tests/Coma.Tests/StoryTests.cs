@@ -212,5 +212,19 @@ namespace Coma.Tests
 			Assert.Equal(new JArray(5001, 1001, 0, 0), Args(s, "StartChaosForest"));
 			Assert.Equal("ChaosForest_01", SceneBase.nextScene);
 		}
+
+		// Entry past the day's tickets shows why and starts nothing.
+		[Fact]
+		public void TheChaosForestRefusesEntryPastItsTickets()
+		{
+			using Session s = Mode(7, "", r =>
+			{
+				r["GetChaosForestInfo"] = JObject.Parse("{chaos_forest_info: {play_cnt: 5, free_buff: '{}', pay_buff: '{}'}}");
+				r["GetStageRankingInfo"] = JObject.Parse("{'1st_fuid': 0, '1st_time': 0, '2nd_fuid': 0, '2nd_time': 0, '3rd_fuid': 0, '3rd_time': 0}");
+			});
+			Player.Program.Command("click ChaosForest/OnEnterClick");
+			Assert.Equal(Localization.Get("UI.ChaosForest.NotEnough"), Text("ChaosForest/MessageBox(Clone)/label_text"));
+			Assert.Empty(s.Sent("StartChaosForest"));
+		}
 	}
 }
