@@ -94,5 +94,25 @@ namespace Coma.Tests
 			Assert.Equal(36, DataManager.Instance.uiLogicManager.masterInfo.selectedMasterID);
 			Assert.True(Host.Find("MasterInfo/MasterSetting/info/NextCharacter/prev").GetComponent<UIButton>().isEnabled);
 		}
+
+		// Growing all of a master's items asks the cost first, and after a yes sends the level-up for that master.
+		[Fact]
+		public void UpgradeAllAsksTheCostThenLevelsTheMastersItems()
+		{
+			using var s = new Session(r =>
+			{
+				StoryTests.Team(r, ", g_money: 1000");
+				r["GetCharacterList"] = JObject.Parse("{char_list: [{owner_uid: 1, sid: 1001, lv: 2, star_grade: 1, item_slt1: 50}]}");
+				r["GetItemList"] = JObject.Parse("{item_list: [{uid: 50, sid: 10, amount: 1, lv: 1}]}");
+				r["GetItemBatchLevelupCost"] = JObject.Parse("{upgradeable_item_exists: true, cost_money: 100}");
+				r["ItemBatchLevelup"] = JObject.Parse("{levelup_item_list: [{uid: 50, sid: 10, amount: 1, lv: 2}]}");
+			});
+			Player.Program.Command("click Lobby/OnMastersButton");
+			Player.Program.Command("click MasterInfo/MasterList/scrollview/Master.Name.1001");
+			Player.Program.Command("click MasterInfo/MasterSetting/UIButton_UpgradeAll");
+			Assert.Equal(new JArray(1001), s.Sent("GetItemBatchLevelupCost").Single()["args"]);
+			Player.Program.Command("click MasterInfo/MessageBox(Clone)/button_yes");
+			Assert.Equal(new JArray(1001), s.Sent("ItemBatchLevelup").Single()["args"]);
+		}
 	}
 }
