@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Coma.Tests.Session;
 
 namespace Coma.Tests
 {
@@ -38,8 +39,6 @@ namespace Coma.Tests
 			r["EventMyRecord"] = new JObject { ["event_record"] = Record(record) };
 			((JObject)r["GetMyAccountInfo"]["account_info"]).Merge(JObject.Parse(account));
 		});
-
-		static string Label(string path) => Host.Find(path).GetComponent<UILabel>().text;
 
 		static string Args(Session s, string request) => s.Sent(request).Last()["args"].ToString(Formatting.None);
 

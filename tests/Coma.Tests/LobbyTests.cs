@@ -5,6 +5,7 @@ using CommonDataClass;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Coma.Tests.Session;
 
 namespace Coma.Tests
 {
@@ -17,8 +18,6 @@ namespace Coma.Tests
 			((JObject)r["GetMyAccountInfo"]["account_info"]).Merge(JObject.Parse("{ lv: 20, property: '44400000000000000000', team_slot1: 1001 }"));
 			r["GetCharacterList"] = JObject.Parse("{ char_list: [ { sid: 1001, lv: 1, star_grade: 1 }, { sid: 1002, lv: 5, star_grade: 2 } ] }");
 		}
-
-		static string Label(string path) => Host.Find(path).GetComponent<UILabel>().text;
 
 		[Fact]
 		public void LobbyButtonsOpenTheirScreens()

@@ -7,13 +7,12 @@ using Coma.Data;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Coma.Tests.Session;
 
 namespace Coma.Tests
 {
 	public class MasterTests
 	{
-		static string Text(string path) => Host.Find(path).GetComponent<UILabel>().text;
-
 		// A list as the server packs it: deflated JSON in base64.
 		static string Packed(string json)
 		{
@@ -36,7 +35,7 @@ namespace Coma.Tests
 			});
 			Player.Program.Command("click Lobby/OnContentRankingButton");
 			Assert.Equal(new JArray(0), s.Sent("GetContentsRankingList")[0]["args"]);
-			Assert.Equal("300", Text("ContentRanking/myRanking/Label_ScoreValue"));
+			Assert.Equal("300", Label("ContentRanking/myRanking/Label_ScoreValue"));
 			Assert.Equal("master_1001", Host.Find("ContentRanking/myRanking/Texture1").GetComponent<UISprite>().spriteName);
 			var rows = Host.Find("ContentRanking/scrollView").GetComponentsInChildren<Coma.OutGame.ContentRanking.ListItem>().Where(i => i.name.EndsWith("(Clone)")).ToArray();
 			Assert.Equal(new[] { "[url=account:7]Brann[/url]", "[url=account:1]Aria[/url]" }, rows.Select(i => i.uiElements.Label_Nickname.text));
@@ -73,7 +72,7 @@ namespace Coma.Tests
 			Player.Program.Command("click Lobby/OnOADButton");
 			Player.Program.Command("click OAD/__UI_childUIs0/UIButton_Help");
 			Assert.True(Host.Find("OAD/__UI_childUIs10").activeSelf);
-			Assert.Equal(Localization.Get("UI.OAD.Help.Info"), Text("OAD/__UI_childUIs10/UILabel_Content"));
+			Assert.Equal(Localization.Get("UI.OAD.Help.Info"), Label("OAD/__UI_childUIs10/UILabel_Content"));
 			Player.Program.Command("click OAD/__UI_childUIs10/UIButton_OK");
 			Assert.False(Host.Find("OAD/__UI_childUIs10").activeSelf);
 		}
@@ -93,7 +92,7 @@ namespace Coma.Tests
 			});
 			Player.Program.Command("click Lobby/OnCoreClick");
 			Player.Program.Command("wait 2");
-			Assert.Equal("40/30", Text("CoreSystem/CoreInfo/CorePartsCount/Label"));
+			Assert.Equal("40/30", Label("CoreSystem/CoreInfo/CorePartsCount/Label"));
 			Player.Program.Command("click CoreSystem/CoreInfo/UpgradeCore");
 			Assert.Equal(new JArray(1), s.Sent("CreateOrUpgradeCore").Last()["args"]);
 			Assert.True(Host.Find("CoreSystem/popupEnhance").activeSelf);

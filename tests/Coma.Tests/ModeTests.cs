@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 using static Player.Program;
+using static Coma.Tests.Session;
 
 namespace Coma.Tests
 {
@@ -58,8 +59,6 @@ namespace Coma.Tests
 			r["StartArenaRank"] = JObject.Parse("{clear_reward:{stage_key:'k'}}");
 		}
 
-		static string Text(string path) => Host.Find(path).GetComponent<UILabel>().text;
-
 		[Fact]
 		public void MineSendsTheIdleMastersForTheChosenHoursAndGivesOneUp()
 		{
@@ -74,7 +73,7 @@ namespace Coma.Tests
 			Command("wait 3");
 			Assert.Equal("MineJewelEnchant", Application.loadedLevelName);
 			Command("click MineJewelEnchant/towerButton");
-			Assert.Equal("01:00:00", Text("MineJewelEnchant/__UI_childUIs0/__UI_MasterSendTypeArray0/__UI_Label_Time"));
+			Assert.Equal("01:00:00", Label("MineJewelEnchant/__UI_childUIs0/__UI_MasterSendTypeArray0/__UI_Label_Time"));
 			Command("click MineJewelEnchant/__UI_childUIs0/__UI_Button_OK");
 			JArray args = (JArray)s.Sent("SendCharToMine")[0]["args"];
 			Assert.Equal(new[] { 1001, 1002 }, JArray.Parse(Encoding.UTF8.GetString(Convert.FromBase64String((string)args[0]))).ToObject<int[]>());
@@ -83,7 +82,7 @@ namespace Coma.Tests
 
 			// Every master is out: the tower refuses.
 			Command("click MineJewelEnchant/towerButton");
-			Assert.Equal(Localization.Get("UI.Mine.NoMaster1"), Text("MineJewelEnchant/MessageBox(Clone)/label_text"));
+			Assert.Equal(Localization.Get("UI.Mine.NoMaster1"), Label("MineJewelEnchant/MessageBox(Clone)/label_text"));
 			Command("click MineJewelEnchant/MessageBox(Clone)/button_ok");
 
 			Command("click MineJewelEnchant/mastersRoot/1001/button");
@@ -109,7 +108,7 @@ namespace Coma.Tests
 			Command("wait 3");
 			// Nothing has come back yet: collecting refuses.
 			Command("click MineJewelEnchant/mineButton");
-			Assert.Equal(Localization.Get("UI.Mine.NoMaster2"), Text("MineJewelEnchant/MessageBox(Clone)/label_text"));
+			Assert.Equal(Localization.Get("UI.Mine.NoMaster2"), Label("MineJewelEnchant/MessageBox(Clone)/label_text"));
 			Command("click MineJewelEnchant/MessageBox(Clone)/button_ok");
 
 			Command("click MineJewelEnchant/mastersRoot/1002/button");
@@ -120,7 +119,7 @@ namespace Coma.Tests
 
 			Command("click MineJewelEnchant/mineButton");
 			Assert.Single(s.Sent("GetMineCompleteReward"));
-			Assert.Equal("100", Text("MineJewelEnchant/rewardPopup/scrollview/__UI_ItemRenderer(Clone)/0/__UI_Label_Count"));
+			Assert.Equal("100", Label("MineJewelEnchant/rewardPopup/scrollview/__UI_ItemRenderer(Clone)/0/__UI_Label_Count"));
 		}
 	
 		[Fact]
@@ -138,17 +137,17 @@ namespace Coma.Tests
 			Command("click Lobby/OnMineButton");
 			Command("wait 3");
 			Command("click MineJewelEnchant/jewelButton");
-			Assert.Equal("50%", Text("MineJewelEnchant/jewelWindow/chanceLabel"));
-			Assert.Equal("500", Text("MineJewelEnchant/jewelWindow/enchantLabel"));
+			Assert.Equal("50%", Label("MineJewelEnchant/jewelWindow/chanceLabel"));
+			Assert.Equal("500", Label("MineJewelEnchant/jewelWindow/enchantLabel"));
 
 			Command("click MineJewelEnchant/jewelWindow/enhanceButton");
 			Assert.Equal(-1, DataManager.Instance.mineJewelInfo.jewel_level);
-			Assert.Equal("400", Text("MineJewelEnchant/jewelWindow/enchantLabel"));
+			Assert.Equal("400", Label("MineJewelEnchant/jewelWindow/enchantLabel"));
 			Command("click MineJewelEnchant/jewelWindow/reviveButton");
 			Command("click MineJewelEnchant/MessageBox(Clone)/button_yes");
 			Assert.Single(s.Sent("RecoverJewel"));
 			Assert.Equal(1, DataManager.Instance.mineJewelInfo.jewel_level);
-			Assert.Equal("2", Text("MineJewelEnchant/jewelWindow/reviveLabel"));
+			Assert.Equal("2", Label("MineJewelEnchant/jewelWindow/reviveLabel"));
 
 			Command("click MineJewelEnchant/jewelWindow/sellButton");
 			Assert.Single(s.Sent("SellJewel"));
@@ -171,10 +170,10 @@ namespace Coma.Tests
 			Command("click " + slot + "__UI_Button_Friend_NotSelected");
 			Command("click WarriorPerform/__UI_childUIs2/__UI_ScrollView/__UI_ItemRenderer(Clone)");
 			Command("click WarriorPerform/__UI_childUIs2/__UI_Button_OK");
-			Assert.Equal("[url=account:7]Brann[/url]", Text(slot + "__UI_Label_FriendName"));
+			Assert.Equal("[url=account:7]Brann[/url]", Label(slot + "__UI_Label_FriendName"));
 			Command("click " + slot + "__UI_Button_Master_NotSelected");
 			Command("click WarriorPerform/selectMasterPrefab(Clone)/scrollView/__UI_ItemRenderer(Clone)");
-			Assert.Equal(Localization.Get("Master.Name.1001"), Text(slot + "__UI_Label_MasterName"));
+			Assert.Equal(Localization.Get("Master.Name.1001"), Label(slot + "__UI_Label_MasterName"));
 			Command("click " + slot + "Button_Send");
 			Command("click WarriorPerform/__UI_childUIs3/__UI_Button_OK");
 			Assert.Equal(new[] { 7, 1001, 1, 1 }, s.Sent("SendWarriorPerform")[0]["args"].ToObject<int[]>());
@@ -193,7 +192,7 @@ namespace Coma.Tests
 			Mode(5);
 			Assert.Single(s.Sent("GetWarriorPerformReward"));
 			Assert.Equal(6, DataManager.Instance.FindMaster(1001).lv);
-			Assert.Equal(Localization.Format("Glossary.Common.Level", 6), Text("WarriorPerform/WarriorPerformNotification/__UI_Label_Level"));
+			Assert.Equal(Localization.Format("Glossary.Common.Level", 6), Label("WarriorPerform/WarriorPerformNotification/__UI_Label_Level"));
 		}
 	
 		[Fact]
@@ -202,12 +201,12 @@ namespace Coma.Tests
 			using var s = new Session(Ladder);
 			Mode(4);
 			Assert.Equal("ArenaRank", Application.loadedLevelName);
-			Assert.Equal("[url=account:7]Brann[/url]", Text("ArenaRank/ScrollView/__UI_ItemRenderer(Clone)/__UI_Label_Name"));
+			Assert.Equal("[url=account:7]Brann[/url]", Label("ArenaRank/ScrollView/__UI_ItemRenderer(Clone)/__UI_Label_Name"));
 			Command("click ArenaRank/ScrollView/__UI_ItemRenderer(Clone)/__UI_Button_Battle");
 			Assert.Equal(7, (int)s.Sent("VisitAccount")[0]["args"][0]);
 			Assert.Equal("ArenaReady", Application.loadedLevelName);
-			Assert.Equal("Brann", Text("ArenaReady/bottom/player1/name"));
-			Assert.Equal("Lv.9", Text("ArenaReady/Slots/3/level"));
+			Assert.Equal("Brann", Label("ArenaReady/bottom/player1/name"));
+			Assert.Equal("Lv.9", Label("ArenaReady/Slots/3/level"));
 
 			// The lobby starts the match by itself: opponent, both ranks, the stage and the team.
 			Command("wait 3");
@@ -237,7 +236,7 @@ namespace Coma.Tests
 			Assert.Equal("ArenaResult", Application.loadedLevelName);
 			Assert.False(Host.Find("ArenaResult/__UI_GameObject_winFlag").activeSelf);
 			Assert.True(Host.Find("ArenaResult/__UI_GameObject_loseFlag").activeSelf);
-			Assert.Equal("Brann", Text("ArenaResult/main/TeamB/name"));
+			Assert.Equal("Brann", Label("ArenaResult/main/TeamB/name"));
 			Assert.Equal("RankingDiamond", Host.Find("ArenaResult/__UI_RankingInfo1/__UI_Sprite_Rank").GetComponent<UISprite>().spriteName);
 			Assert.Equal(1, DataManager.Instance.rankingWarInfo.rank);
 		}
@@ -257,7 +256,7 @@ namespace Coma.Tests
 			Command("wait 2");
 			Command("click Friend/GameFriend/__UI_ScrollView/__UI_ItemRenderer(Clone)/__UI_Button_Battle");
 			Command("wait 3");
-			Assert.Equal("Brann", Text("ArenaReady/bottom/player1/name"));
+			Assert.Equal("Brann", Label("ArenaReady/bottom/player1/name"));
 			Command("click ArenaReady/startButton");
 			Assert.Equal(new[] { 3002, 1001, 0, 0 }, s.Sent("StartArenaNormal")[0]["args"].ToObject<int[]>());
 			Assert.Equal("Arena_01", SceneBase.nextScene);
@@ -274,8 +273,8 @@ namespace Coma.Tests
 			});
 			Mode(1);
 			Assert.Equal(3001, (int)s.Sent("FindArenaNormalUser")[0]["args"][0]);
-			Assert.Equal("[url=account:7]Brann[/url]", Text("ArenaNormal/__UI_UserListItemArray0/Label_UserName"));
-			Assert.Equal("100", Text("ArenaNormal/__UI_UserListItemArray0/RewardSlot/__UI_Label_Count"));
+			Assert.Equal("[url=account:7]Brann[/url]", Label("ArenaNormal/__UI_UserListItemArray0/Label_UserName"));
+			Assert.Equal("100", Label("ArenaNormal/__UI_UserListItemArray0/RewardSlot/__UI_Label_Count"));
 			Assert.False(Host.Find("ArenaNormal/__UI_UserListItemArray1/Button_Battle").GetComponent<UIButton>().isEnabled);
 			Command("click ArenaNormal/__UI_UserListItemArray0/Button_Battle");
 			Assert.Equal("ArenaReady", Application.loadedLevelName);
@@ -300,7 +299,7 @@ namespace Coma.Tests
 			Assert.True(Host.Find("AbyssNest/__UI_MasterSlotArray0/__UI_GameObject_Death").activeSelf);
 			Assert.Equal("master1002", Host.Find("AbyssNest/__UI_MasterSlotArray0/__UI_Texture_Master").GetComponent<UISprite>().spriteName);
 			Command("click AbyssNest/__UI_MasterSlotArray0");
-			Assert.Equal(Localization.Get("UI.AbyssNest.CannotToChangeMaster.Completed"), Text("AbyssNest/MessageBox(Clone)/label_text"));
+			Assert.Equal(Localization.Get("UI.AbyssNest.CannotToChangeMaster.Completed"), Label("AbyssNest/MessageBox(Clone)/label_text"));
 			Command("click AbyssNest/MessageBox(Clone)/button_ok");
 
 			// The first tier starts with the team's master, then the second one picked.
@@ -342,7 +341,7 @@ namespace Coma.Tests
 			});
 			Mode(9);
 			Command("click RoadOfTest/MasterSlotArray1/UIButton_Select");
-			Assert.Equal(Localization.Get("UI.RoadOfTest.Error.PlayCountOver"), Text("RoadOfTest/MessageBox(Clone)/label_text"));
+			Assert.Equal(Localization.Get("UI.RoadOfTest.Error.PlayCountOver"), Label("RoadOfTest/MessageBox(Clone)/label_text"));
 			Command("click RoadOfTest/MessageBox(Clone)/button_ok");
 			Command("click RoadOfTest/Button_Start");
 			Assert.NotNull(Host.Find("RoadOfTest/MessageBox(Clone)"));

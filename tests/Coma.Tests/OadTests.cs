@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 using static Player.Program;
+using static Coma.Tests.Session;
 
 namespace Coma.Tests
 {
@@ -23,8 +24,6 @@ namespace Coma.Tests
 			r["AccountOadPlacement"] = JObject.Parse("{dc_account_oad_placement:{a_uid:1,currentMapId:1,map:'[{mapID:1,areaList:[{areaId:0,positionInfoList:[{positionIndex:0,objectID:1001,objectType:1}]}]}]'}}");
 		}
 
-		static string Text(string path) => Host.Find(path).GetComponent<UILabel>().text;
-
 		[Fact]
 		public void OadPlacesAMasterInAnAreaAndSavesTheArea()
 		{
@@ -37,25 +36,25 @@ namespace Coma.Tests
 			Command("wait 3");
 			Assert.Equal("OAD", Application.loadedLevelName);
 			Assert.Single(s.Sent("AccountOadPlacement"));
-			Assert.Equal("1/3", Text("OAD/__UI_childUIs0/UILabel_MasterValue"));
+			Assert.Equal("1/3", Label("OAD/__UI_childUIs0/UILabel_MasterValue"));
 
 			// A placement given up with Cancel is not kept.
 			Command("click " + Map + "Array_MapArea2/oad_map_area_2");
 			Command("click OAD/__UI_childUIs2/Master/ScrollView/__UI_ItemRenderer(Clone)/oad_card_list_master_0");
 			Command("click " + Map + "Array_MapArea2/GameObject_MapSpawnPointPrefab(Clone)/oad_map_spawn_point_2_0");
 			Command("click OAD/__UI_childUIs2/UIButton_Cancel");
-			Assert.Equal("1/3", Text("OAD/__UI_childUIs0/UILabel_MasterValue"));
+			Assert.Equal("1/3", Label("OAD/__UI_childUIs0/UILabel_MasterValue"));
 
 			// The second area: Lune (the free master, listed first) goes on its first place.
 			Command("click " + Map + "Array_MapArea1/oad_map_area_1");
 			Command("click OAD/__UI_childUIs2/Master/ScrollView/__UI_ItemRenderer(Clone)/oad_card_list_master_0");
 			Command("click " + Map + "Array_MapArea1/GameObject_MapSpawnPointPrefab(Clone)/oad_map_spawn_point_1_0");
-			Assert.Equal("1/1", Text("OAD/__UI_childUIs3/UILabel_MasterValue"));
+			Assert.Equal("1/1", Label("OAD/__UI_childUIs3/UILabel_MasterValue"));
 			Command("click OAD/__UI_childUIs2/UIButton_OK");
 			JArray args = (JArray)s.Sent("AccountOadSetAreaPlacement")[0]["args"];
 			Assert.Equal(1, (int)args[0]);
 			Assert.Equal("{\"areaId\":1,\"positionInfoList\":[{\"positionIndex\":0,\"objectID\":1002,\"objectType\":1}]}", Encoding.UTF8.GetString(Convert.FromBase64String((string)args[1])));
-			Assert.Equal("2/3", Text("OAD/__UI_childUIs0/UILabel_MasterValue"));
+			Assert.Equal("2/3", Label("OAD/__UI_childUIs0/UILabel_MasterValue"));
 			Assert.Equal("master_1002", Host.Find(Map + "Array_MapArea1/GameObject_MapSpawnPointPrefab(Clone)/cardItemSprite").GetComponent<UISprite>().spriteName);
 		}
 
@@ -80,8 +79,8 @@ namespace Coma.Tests
 			Assert.Equal(new JArray("bk", 2, 2, 0), s.Sent("OadMatchingRequest")[1]["args"]);
 			Assert.Equal(7, (int)s.Sent("OadRequestMatchingDetail")[0]["args"][0]);
 			Assert.False(Host.Find("OAD/__UI_childUIs4").activeSelf);
-			Assert.Equal("Brann", Text("OAD/__UI_childUIs5/UILabel_UserName"));
-			Assert.Equal("Lv.9", Text("OAD/__UI_childUIs5/ScrollView_CardList/__UI_ItemRenderer(Clone)/UILabel_Level"));
+			Assert.Equal("Brann", Label("OAD/__UI_childUIs5/UILabel_UserName"));
+			Assert.Equal("Lv.9", Label("OAD/__UI_childUIs5/ScrollView_CardList/__UI_ItemRenderer(Clone)/UILabel_Level"));
 
 			Command("click OAD/__UI_childUIs5/UIButton_Battle");
 			Assert.Equal(new JArray(Convert.ToBase64String(Encoding.UTF8.GetBytes("bk")), 7, 0), s.Sent("OadBattleStart")[0]["args"]);
@@ -101,13 +100,13 @@ namespace Coma.Tests
 			Command("wait 3");
 			Command("click " + Map + "Array_MapArea1/oad_map_area_1");
 			Command("click OAD/__UI_childUIs2/Master/ScrollView/__UI_ItemRenderer(Clone)/UIButton_Info");
-			Assert.Equal("Lune", Text("OAD/__UI_childUIs9/Transform_MasterInfoRoot/name"));
+			Assert.Equal("Lune", Label("OAD/__UI_childUIs9/Transform_MasterInfoRoot/name"));
 			Command("click OAD/__UI_childUIs9/UIButton_OK");
 			Command("click OAD/__UI_childUIs2/MonsterTab");
-			Assert.Equal("3/3", Text("OAD/__UI_childUIs2/Monster/ScrollView/__UI_ItemRenderer(Clone)/UILabel_Count"));
+			Assert.Equal("3/3", Label("OAD/__UI_childUIs2/Monster/ScrollView/__UI_ItemRenderer(Clone)/UILabel_Count"));
 			Command("click OAD/__UI_childUIs2/Monster/ScrollView/__UI_ItemRenderer(Clone)/UIButton_Info");
-			Assert.Equal("Lv.2", Text("OAD/__UI_childUIs6/unitAbilityUpgradeYes/UILabel_LevelNext"));
-			Assert.Equal("500", Text("OAD/__UI_childUIs6/UILabel_GameMoney"));
+			Assert.Equal("Lv.2", Label("OAD/__UI_childUIs6/unitAbilityUpgradeYes/UILabel_LevelNext"));
+			Assert.Equal("500", Label("OAD/__UI_childUIs6/UILabel_GameMoney"));
 			Command("click OAD/__UI_childUIs6/UIButton_Upgrade");
 			Command("click OAD/MessageBox(Clone)/button_yes");
 			Assert.Equal(1, (int)s.Sent("AccountOadCardUpgrade")[0]["args"][0]);
@@ -131,13 +130,13 @@ namespace Coma.Tests
 			Command("wait 3");
 			Command("click OAD/__UI_childUIs0/UIButton_MyInfo");
 			const string log = "OAD/__UI_childUIs7/LogDefense/ScrollView/__UI_ItemRenderer(Clone)/";
-			Assert.Equal("Brann", Text(log + "UILabel_Name"));
-			Assert.Equal("+15", Text(log + "UILabel_Score"));
+			Assert.Equal("Brann", Label(log + "UILabel_Name"));
+			Assert.Equal("+15", Label(log + "UILabel_Score"));
 			Assert.True(Host.Find(log + "GameObject_Win").activeSelf);
-			Assert.Equal("75.00 %", Text("OAD/__UI_childUIs7/UILabel_DefensePercentValue"));
-			Assert.Equal("2", Text("OAD/__UI_childUIs7/UILabel_RankingValue"));
+			Assert.Equal("75.00 %", Label("OAD/__UI_childUIs7/UILabel_DefensePercentValue"));
+			Assert.Equal("2", Label("OAD/__UI_childUIs7/UILabel_RankingValue"));
 			Command("click OAD/__UI_childUIs7/RankingTab");
-			Assert.Equal("Brann", Text("OAD/__UI_childUIs7/Ranking/ScrollView/__UI_ItemRenderer(Clone)/UILabel_Name"));
+			Assert.Equal("Brann", Label("OAD/__UI_childUIs7/Ranking/ScrollView/__UI_ItemRenderer(Clone)/UILabel_Name"));
 			Command("click OAD/__UI_childUIs7/RewardInfoTab");
 			Assert.Single(s.Sent("OadRewardMD5"));
 			Assert.Single(s.Sent("OadRewardList"));

@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Coma.Tests.Session;
 
 namespace Coma.Tests
 {
@@ -27,8 +28,6 @@ namespace Coma.Tests
 			foreach (string command in new[] { "click Lobby/OnRuneButton", "click Rune/RuneLarge/__UI_RuneSlotLargeContainer/1", "click Rune/RuneDetail/__UI_RuneSlot_Array0" })
 				Player.Program.Command(command);
 		}
-
-		static string Label(string path) => Host.Find(path).GetComponent<UILabel>().text;
 
 		static string Args(Session s, string request) => s.Sent(request).Last()["args"].ToString(Formatting.None);
 

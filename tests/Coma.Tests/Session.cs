@@ -15,6 +15,9 @@ namespace Coma.Tests
 		readonly string file, user;
 		readonly JObject replies;
 
+		// The text that the label at this path shows.
+		public static string Label(string path) => Host.Find(path).GetComponent<UILabel>().text;
+
 		public Session(Action<JObject> setReplies = null)
 		{
 			replies = JObject.Parse(File.ReadAllText(Path.Combine(Host.DataFolder, "..", "..", "stubs", "GameServer", "replies.json")));

@@ -5,14 +5,13 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Coma.Tests.Session;
 
 namespace Coma.Tests
 {
 	// Guild, friends, mail and missions, reached from the Lobby as a user does.
 	public class SocialTests
 	{
-		static string Label(string path) => Host.Find(path).GetComponent<UILabel>().text;
-
 		static string Args(Session s, string request) => s.Sent(request).Last()["args"].ToString(Formatting.None);
 
 		// A tap on an object that no path names alone, as the player's click does.

@@ -4,14 +4,13 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Coma.Tests.Session;
 
 namespace Coma.Tests
 {
 	// The shop, reached from the Lobby's Store button as a user does.
 	public class StoreTests
 	{
-		static string Label(string path) => Host.Find(path).GetComponent<UILabel>().text;
-
 		// The Store scene fetches the purchase counts; the Gold section lists its goods with the VIP spend bar; buying one
 		// confirms its price, sends its sid and count, and the item reaches the account once the acquire pop-up is closed.
 		[Fact]

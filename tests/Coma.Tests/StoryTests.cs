@@ -4,6 +4,7 @@ using Coma.OutGame.SelectChapter;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Coma.Tests.Session;
 
 namespace Coma.Tests
 {
@@ -15,8 +16,6 @@ namespace Coma.Tests
 			r["GetMyAccountInfo"] = JObject.Parse("{account_info: {uid: 1, n_name: 'Aria', lv: 2, tut_step: 100, max_stage: '{}', team_slot1: 1001" + account + "}}");
 			r["GetCharacterList"] = JObject.Parse("{char_list: [{owner_uid: 1, sid: 1001, lv: 2, star_grade: 1}]}");
 		}
-
-		static string Text(string path) => Host.Find(path).GetComponent<UILabel>().text;
 
 		static JToken Args(Session s, string request) => s.Sent(request).Last()["args"];
 
@@ -41,11 +40,11 @@ namespace Coma.Tests
 		{
 			using Session s = Story("{sid: 101, clr_state: 0, dp_cnt: 3}");
 			Assert.Equal("SelectChapter", Application.loadedLevelName);
-			Assert.Equal(Localization.Get("Chapter.Title.1"), Text("SelectChapter/Label_Chapter"));
+			Assert.Equal(Localization.Get("Chapter.Title.1"), Label("SelectChapter/Label_Chapter"));
 			Assert.False(Host.Find("SelectChapter/stageItemGroup/StageItem2/102/button").GetComponent<UIButton>().isEnabled);
 			Assert.Equal(new JArray(101, 101), Args(s, "GetStageInfo"));
 			Assert.True(Host.Find("SelectChapter/PopupStage").activeSelf);
-			Assert.Equal("[-]7/10", Text("SelectChapter/PopupStage/challenge/Textcount/count"));
+			Assert.Equal("[-]7/10", Label("SelectChapter/PopupStage/challenge/Textcount/count"));
 
 			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_Play");
 			Assert.Equal(new JArray(101), Args(s, "StartStage"));
@@ -62,22 +61,22 @@ namespace Coma.Tests
 			s.Reply("ResetStagePlayCount", JObject.Parse("{stage_info: {sid: 101, clr_state: 5, dp_cnt: 0, dpr_cnt: 2}}"));
 			s.Reply("ChargeActionPoint", new JObject());
 			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_Play");
-			Assert.Equal(Localization.Get("UI.SelectChapter.ErrorMessage.OverTryCount"), Text("SelectChapter/MessageBox(Clone)/label_text"));
+			Assert.Equal(Localization.Get("UI.SelectChapter.ErrorMessage.OverTryCount"), Label("SelectChapter/MessageBox(Clone)/label_text"));
 			Player.Program.Command("click SelectChapter/MessageBox(Clone)/button_ok");
 			Assert.Empty(s.Sent("StartStage"));
 
 			Player.Program.Command("click SelectChapter/PopupStage/OnResetChallengeCountClick");
-			Assert.Equal(Localization.Format("Chapter.Reset.History", 2), Text("SelectChapter/PopupStage/resetMsgBox/window/history"));
+			Assert.Equal(Localization.Format("Chapter.Reset.History", 2), Label("SelectChapter/PopupStage/resetMsgBox/window/history"));
 			Player.Program.Command("click SelectChapter/PopupStage/resetMsgBox/window/yes");
 			Assert.Equal(new JArray(101), Args(s, "ResetStagePlayCount"));
-			Assert.Equal("[-]10/10", Text("SelectChapter/PopupStage/challenge/Textcount/count"));
+			Assert.Equal("[-]10/10", Label("SelectChapter/PopupStage/challenge/Textcount/count"));
 
 			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_CleanUp");
-			Assert.Equal(Localization.Get("UI.SelectChapter.CleanUpInfo"), Text("SelectChapter/MessageBox(Clone)/label_text"));
+			Assert.Equal(Localization.Get("UI.SelectChapter.CleanUpInfo"), Label("SelectChapter/MessageBox(Clone)/label_text"));
 			Player.Program.Command("click SelectChapter/MessageBox(Clone)/button_ok");
 
 			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_Play");
-			Assert.Equal(Localization.Get("UI.ChargeActionPoint"), Text("SelectChapter/MessageBox(Clone)/label_text"));
+			Assert.Equal(Localization.Get("UI.ChargeActionPoint"), Label("SelectChapter/MessageBox(Clone)/label_text"));
 			Player.Program.Command("click SelectChapter/MessageBox(Clone)/button_yes");
 			Assert.Single(s.Sent("ChargeActionPoint"));
 			Assert.Empty(s.Sent("StartStage"));
@@ -151,7 +150,7 @@ namespace Coma.Tests
 			using Session s = Mode(3, "");
 			Assert.Equal("TreasureHunter", Application.loadedLevelName);
 			Player.Program.Command("click TreasureHunter/OnEnterClick");
-			Assert.Equal(Localization.Get("UI.Treasure.NotOpened"), Text("TreasureHunter/MessageBox(Clone)/label_text"));
+			Assert.Equal(Localization.Get("UI.Treasure.NotOpened"), Label("TreasureHunter/MessageBox(Clone)/label_text"));
 			Assert.Null(DataManager.Instance.clearReward);
 		}
 
@@ -176,10 +175,10 @@ namespace Coma.Tests
 		{
 			using Session s = Mode(8, ", raid_tk: 1");
 			s.Reply("StartRaidNormal", JObject.Parse("{clear_reward: {stage_id: 2001, stage_key: 'key-2001'}}"));
-			Assert.Equal("1", Text("SelectExtraStage/RaidStageList/Ticket/Value"));
+			Assert.Equal("1", Label("SelectExtraStage/RaidStageList/Ticket/Value"));
 			Player.Program.Command("click SelectExtraStage/scrollview/Raid_01/Start");
 			Player.Program.Command("wait 2");
-			Assert.Equal("Lv.2", Text("RaidReady/masterListGrid/masterItemPrefab(Clone)/levelLabel"));
+			Assert.Equal("Lv.2", Label("RaidReady/masterListGrid/masterItemPrefab(Clone)/levelLabel"));
 			Player.Program.Command("click RaidReady/startButton");
 			Assert.Equal(new JArray(2001, 1001, 0, 0), Args(s, "StartRaidNormal"));
 			Assert.Equal("key-2001", DataManager.Instance.clearReward.stage_key);
@@ -199,7 +198,7 @@ namespace Coma.Tests
 				r["ResetChaosForest"] = JObject.Parse("{chaos_forest_info: {free_buff: '{}', pay_buff: '{}'}}");
 				r["StartChaosForest"] = JObject.Parse("{clear_reward: {stage_id: 5001, stage_key: 'key-5001'}}");
 			});
-			Assert.Equal("2/5", Text("ChaosForest/AreaInfo/Buff/FreeBuff/Label"));
+			Assert.Equal("2/5", Label("ChaosForest/AreaInfo/Buff/FreeBuff/Label"));
 			Player.Program.Command("click ChaosForest/OnPayBuffClick");
 			Player.Program.Command("click ChaosForest/buyBuffPopup/window/yes");
 			Assert.Equal(new JArray(5001), Args(s, "BuyChaosForestBuff"));
@@ -223,7 +222,7 @@ namespace Coma.Tests
 				r["GetStageRankingInfo"] = JObject.Parse("{'1st_fuid': 0, '1st_time': 0, '2nd_fuid': 0, '2nd_time': 0, '3rd_fuid': 0, '3rd_time': 0}");
 			});
 			Player.Program.Command("click ChaosForest/OnEnterClick");
-			Assert.Equal(Localization.Get("UI.ChaosForest.NotEnough"), Text("ChaosForest/MessageBox(Clone)/label_text"));
+			Assert.Equal(Localization.Get("UI.ChaosForest.NotEnough"), Label("ChaosForest/MessageBox(Clone)/label_text"));
 			Assert.Empty(s.Sent("StartChaosForest"));
 		}
 	}
