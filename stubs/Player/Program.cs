@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 
 namespace Player
 {
-	public static class Program
+	public static partial class Program
 	{
 		// Prefabs whose component is not named after the path's last part.
 		static readonly (string path, string cls)[] Prefabs = { ("UI/Common/MessageBox", "MessageBoxNew"), ("UI/Common/AccountLevelUP", "AccountLevelup"), ("Game/Lobby/Master*", "LobbyMaster"),
@@ -66,6 +66,7 @@ namespace Player
 				Host.SceneClasses[scene] = cls;
 			foreach (var (scene, _) in AdditiveUIs)
 				Host.SceneClasses[scene] = nameof(AdditiveUIRoot);
+			StartBattles();
 			Host.Building = Building;
 		}
 
@@ -216,6 +217,7 @@ namespace Player
 		// it hangs its handlers on.
 		static void Building(GameObject go)
 		{
+			BuildBattle(go);
 			if (go.GetComponent<SceneBase>() != null)
 			{
 				go.AddComponent<UIRoot>();

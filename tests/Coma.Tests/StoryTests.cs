@@ -2,6 +2,7 @@ using System.Linq;
 using Coma.Data;
 using Coma.OutGame.SelectChapter;
 using Newtonsoft.Json.Linq;
+using CommonDataClass;
 using UnityEngine;
 using Xunit;
 using static Coma.Tests.Session;
@@ -28,6 +29,7 @@ namespace Coma.Tests
 				Team(r, account);
 				r["GetStageInfo"] = JObject.Parse("{stage_info: [" + stageInfo + "]}");
 				r["StartStage"] = JObject.Parse("{clear_reward: {stage_id: 101, stage_key: 'key-101'}}");
+				r["EndStage"] = new JObject();
 			});
 			Player.Program.Command("click Lobby/OnAdventureButton");
 			Player.Program.Command("wait 2");
@@ -50,6 +52,74 @@ namespace Coma.Tests
 			Assert.Equal(new JArray(101), Args(s, "StartStage"));
 			Assert.Equal("key-101", DataManager.Instance.clearReward.stage_key);
 			Assert.Equal("Stage_101", SceneBase.nextScene);
+		}
+
+		// The result that the last end request of this name carries, decrypted with the login's pair key.
+		internal static JObject Result(Session s, string request) => JObject.Parse(Crypto.AESDecrypt256((string)Args(s, request)[0], Coma.Network.NetworkManager.Instance.clientPairKey));
+
+		// Play opens the stage's map, where the stage runs; the player quits it (a loss): the end request and the result with
+		// its guide; Retry plays it again, Close goes back to the chapters. A player's account has no tester panel.
+		[Fact]
+		public void AStageIsPlayedAndQuitAndItsResultRetriesAndGoesBackToTheChapters()
+		{
+			using Session s = Story("{sid: 101, clr_state: 0}");
+			void playAndQuit()
+			{
+				Player.Program.Command("wait 3");
+				Assert.Equal("Stage_101", Application.loadedLevelName);
+				Assert.True(Object.FindObjectOfType<Coma.Game.NormalStage>().IsState(Coma.Game.Stage.State.Play));
+				Player.Program.Command("click GameScene/OnQuit");
+			}
+			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_Play");
+			playAndQuit();
+			Assert.Equal(("key-101", (int)StageResultType.LOSE), ((string)Result(s, "EndStage")["stk"], (int)Result(s, "EndStage")["result"]));
+			Assert.True(Host.Find("GameScene/Result/Lose").activeSelf && Host.Find("GameScene/Result/ContentsGuide").activeSelf);
+			Assert.Null(Host.Find("GameScene/AdminUI"));
+
+			Player.Program.Command("click GameScene/Result/UIButton_Retry");
+			playAndQuit();
+			Assert.Equal(2, s.Sent("StartStage").Length);
+			Player.Program.Command("click GameScene/Result/UIButton_Close");
+			Player.Program.Command("wait 2");
+			Assert.Equal("SelectChapter", Application.loadedLevelName);
+		}
+
+		// A tester's account (admin level 10) has the tester panel, whose win clears every quest: a first win, whose gold
+		// counts up and whose new modes show; Next opens the next stage on the chapter map.
+		[Fact]
+		public void ATestersPanelWinsTheStageAndTheResultsNextButtonOpensTheNextStage()
+		{
+			using Session s = Story("{sid: 101, clr_state: 0}", ", acnt_admin_lv: 10");
+			s.Reply("EndStage", JObject.Parse("{account_info: {uid: 1, n_name: 'Aria', lv: 2, tut_step: 100, g_money: 50, acnt_admin_lv: 10}}"));
+			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_Play");
+			Player.Program.Command("wait 3");
+			Player.Program.Command("click GameScene/AdminUI/OnWinClicked");
+			Player.Program.Command("wait 5");
+			Assert.True(Object.FindObjectOfType<Coma.Game.NormalStage>().QuestList.All(q => q.cleared));
+			Assert.Equal((int)StageResultType.WIN_1STAR, (int)Result(s, "EndStage")["result"]);
+			Assert.True(Host.Find("GameScene/Result/Win").activeSelf);
+			Assert.Equal("50", Label("GameScene/Result/InfoArea/Reward/Gold/Label"));
+			Assert.True(Host.Find("GameScene/Result/newContents").activeSelf);
+
+			Player.Program.Command("click GameScene/Result/newContents/Close");
+			Player.Program.Command("click GameScene/Result/UIButton_Next");
+			Player.Program.Command("wait 2");
+			Assert.Equal("SelectChapter", Application.loadedLevelName);
+			Assert.Equal(102, SelectChapterGlobals.currentInfo.getSelectedStage());
+		}
+
+		// A win that draws a bonus mission (job 87): the result's button starts the mission, on its own map.
+		[Fact]
+		public void AWinThatDrawsABonusMissionStartsItFromTheResult()
+		{
+			using Session s = Story("{sid: 101, clr_state: 0}", ", acnt_admin_lv: 10");
+			s.Reply("EndStage", JObject.Parse("{unexpected_mission: 1}"));
+			foreach (string command in new[] { "click SelectChapter/PopupStage/__UI_Button_Play", "wait 3", "click GameScene/AdminUI/OnWinClicked", "wait 5",
+				"click GameScene/Result/newContents/Close", "click GameScene/Result/UIButton_Next", "wait 3" })
+				Player.Program.Command(command);
+			Assert.Equal(new JArray(1), Args(s, "StartStage"));
+			Assert.Equal((GameModeType.UNEXPECTED_MISSION, 101), (GameManager.Instance.modeType, GameManager.Instance.stage_id));
+			Assert.Equal("Stage_101", Application.loadedLevelName);
 		}
 
 		// Play past the day's tries shows why and sends nothing; the reset, once confirmed, restores the tries; a sweep
