@@ -1,10 +1,13 @@
 // Stands in for the Unity player: the battle maps and the fighters' prefabs, as their Unity scenes and prefabs hold them.
 using System;
 using System.Linq;
+using System.Reflection;
 using Coma.Data;
 using Coma.Game;
+using Coma.Game.GUI;
 using CommonDataClass;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace Player
 {
@@ -13,13 +16,14 @@ namespace Player
 		// The battle maps that the client loads: StageTable's mapName, and MasterInfo's training ground.
 		static readonly string[] BattleMaps = { "Stage_101", "Stage_102", "Stage_103", "Stage_104", "Stage_105", "Stage_106", "Raid_01", "Arena_01", "Abyss_01",
 			"ChaosForest_01", "RoadOfTest_01", "OadStage_01", "Daily_01", "Training_01" };
-		// The stage class of a mode, by the StageTable row's modeType; NormalStage for the others.
-		static readonly (GameModeType mode, string stage)[] StageClasses = { (GameModeType.RAID, "RaidStage"), (GameModeType.ARENA, "ArenaStage"),
-			(GameModeType.ABYSS_NEST, "AbyssStage"), (GameModeType.CHAOS_FOREST, "ChaosStage"), (GameModeType.TREASURE_HUNTER, "TreasureStage"),
-			(GameModeType.ROAD_OF_TEST, "RoadOfTestStage"), (GameModeType.OAD, "OadStage") };
+		// The stage class of a mode by the StageTable row's modeType (NormalStage for the others; NONE: the training
+		// ground), and the HUD that GameScene holds for it.
+		static readonly (GameModeType mode, string stage, string hud)[] StageClasses = { (GameModeType.RAID, "RaidStage", ""), (GameModeType.ARENA, "ArenaStage", "ArenaRankUI"),
+			(GameModeType.ABYSS_NEST, "AbyssStage", "AbyssNestUI"), (GameModeType.CHAOS_FOREST, "ChaosStage", "ChaosForestUI"), (GameModeType.TREASURE_HUNTER, "TreasureStage", "TreasureHunterUI"),
+			(GameModeType.ROAD_OF_TEST, "RoadOfTestStage", "RoadOfTestUI"), (GameModeType.OAD, "OadStage", ""), (GameModeType.NONE, "TrainingStage", "") };
 		// The fighters' prefabs: path (a prefix ending in '*'), their actor class and its logic.
 		static readonly (string path, string cls, string logic)[] Fighters = { ("Game/Master/Master*", "Master", "MasterAI"), ("Game/Monster/*", "Demon", "DemonAI"),
-			("Game/Boss/*", "Boss", "DemonAI") };
+			("Game/Boss/*", "Boss", "DemonAI"), ("Game/Oad/Card*", "Demon", "DemonAI"), ("Game/Oad/Nexus", "Nexus", "TowerAI") };
 
 		static void StartBattles()
 		{
@@ -30,34 +34,69 @@ namespace Player
 		}
 
 		// A battle map: under its SceneManager, a mode "<stage ID>:<class>" for each StageTable row on the map (the
-		// training ground's one mode is ID 0), holding its stage class and config, whose HUD is GameScene; the masters'
-		// places and the enemies' (a creep, or the raid's boss).
+		// training ground's one mode is ID 0), holding its stage class and config, whose HUD is GameScene, and the places
+		// of the masters (the opponent's too in the arena) and of the enemies: a creep, the raid's boss, or the OAD
+		// opponent's nexus and areas with their walls. A fighter's prefab holds its actor class and logic.
 		static void BuildBattle(GameObject go)
 		{
-			if (go.GetComponent<Actor>() is Actor actor)
+			if (go.GetComponent<Actor>() is Actor actor && Fighters.FirstOrDefault(f => f.cls == actor.GetType().Name).logic is string logic)
 			{
 				go.AddComponent<NetworkView>();
-				Host.AddComponent(go, Class(Fighters.First(f => f.cls == actor.GetType().Name).logic));
-				if (actor is Character c)
-					c.miniHealthBar = false;
+				Host.AddComponent(go, Class(logic));
+				((Character)actor).miniHealthBar = false;
 			}
-			if (go.GetComponent<Coma.Game.SceneManager>() == null)
-				return;
-			var rows = StageTable.table.Where(s => s.mapName == go.name).Select(s => (s.ID, (GameModeType)s.modeType)).DefaultIfEmpty((0, GameModeType.NONE));
-			foreach (var (id, type) in rows)
+			// The HUD: a button a master, and the mode's own part.
+			if (go.GetComponent<GameScene>() != null)
 			{
-				string cls = type == GameModeType.NONE ? "TrainingStage" : StageClasses.FirstOrDefault(s => s.mode == type).stage ?? "NormalStage";
+				for (int i = 0; i < 3; i++)
+					Child<MasterButton>(Part(go.transform, "Ingame/MasterList", "").transform, i.ToString(), "UIToggle BoxCollider", "HealthGauge UISprite", "Portrait UISprite", "Dead UISprite", "Countdown UILabel");
+				if (StageClasses.FirstOrDefault(s => s.stage == Object.FindObjectOfType<Coma.Game.SceneManager>()?.mode?.GetType().Name).hud is string hud and not "")
+					Part(go.transform, hud, hud);
+			}
+			if (go.GetComponent<Coma.Game.SceneManager>() is not Coma.Game.SceneManager scene)
+				return;
+			// The managers that it brings are prefabs, made only while none runs.
+			object references = scene.references;
+			foreach (FieldInfo f in references.GetType().GetFields())
+			{
+				Object.DestroyImmediate(((Component)f.GetValue(references)).gameObject);
+				f.SetValue(references, ((GameObject)Resources.Load(f.FieldType.Name)).GetComponent(f.FieldType));
+			}
+			scene.references = (Coma.Game.SceneManager.References)references;
+			foreach (var (id, type) in StageTable.table.Where(s => s.mapName == go.name).Select(s => (s.ID, (GameModeType)s.modeType)).DefaultIfEmpty((0, GameModeType.NONE)))
+			{
+				string cls = StageClasses.FirstOrDefault(s => s.mode == type).stage ?? "NormalStage";
 				GameObject mode = new GameObject(id + ":" + cls) { transform = { parent = go.transform } };
 				Stage stage = (Stage)Host.AddComponent(mode, Class(cls));
 				stage.sceneAttributes.UI = "GameScene";
 				Host.AddComponent(mode, Class(cls + "Config"));
-				FieldMasters masters = mode.AddComponent<FieldMasters>();
-				masters.elements = Enumerable.Range(0, 3).Select(i => new FieldMasters.Element { position = new Vector3(i, 0f, 0f), logic = "MasterAI", actor = new MasterPrefab { uri = "" } }).ToArray();
-				FieldActors enemies = mode.AddComponent<FieldActors>();
-				enemies.id = "wave1";
-				enemies.elements = new[] { new FieldActors.Element { position = new Vector3(0f, 0f, 1.5f), angle = 180f, level = 1, group = 1, logic = "DemonAI",
-					grade = type == GameModeType.RAID ? Actor.Grade.Boss : Actor.Grade.Creep, actor = new ActorPrefab { uri = type == GameModeType.RAID ? "Assets/Resources/Game/Boss/Boss1.prefab" : "Assets/Resources/Game/Monster/Monster1.prefab" } } };
+				mode.AddComponent<FieldMasters>().elements = Enumerable.Range(0, type == GameModeType.NONE ? 1 : type == GameModeType.ARENA ? 6 : 3).Select(i => new FieldMasters.Element {
+					position = new Vector3(i % 3, 0f, i / 3 * 6f), angle = i / 3 * 180f, camp = i < 3 ? Actor.Camp.Allies : Actor.Camp.Enemies, logic = "MasterAI", actor = new MasterPrefab { uri = "" } }).ToArray();
+				if (stage is ArenaStage arena)
+					foreach (FieldDummies team in new[] { arena.aTeam, arena.bTeam })
+						team.elements = Enumerable.Range(0, 9).Select(i => new FieldDummies.Element { position = new Vector3(i % 3, 0f, i / 3 + (team == arena.bTeam ? 4f : 0f)) }).ToArray();
+				else if (stage is OadStage)
+				{
+					foreach (string area in new[] { "nexus", "area1", "area2", "area3" })
+						Enemies(mode, area, area == "nexus" ? "Game/Oad/Nexus" : "", area == "nexus" ? 1 : 4);
+					mode.AddComponent<FieldItems>().elements = new[] { "area1", "area2", "area3" }.Select(area => new FieldItems.Element { fieldID = area, item = new ItemPrefab { uri = "Assets/Resources/Game/Oad/Wall.prefab" } }).ToArray();
+				}
+				else if (type != GameModeType.NONE)
+					Enemies(mode, "wave1", type == GameModeType.RAID ? "Game/Boss/Boss1" : "Game/Monster/Monster1", 1).elements[0].grade = type == GameModeType.RAID ? Actor.Grade.Boss : Actor.Grade.Creep;
+				// The abyss's waves (each reported when its enemies are gone) and objectives.
+				if (stage is AbyssStage abyss)
+					abyss.waves.AddRange(Enumerable.Range(0, 2).Select(i => new DefenseStage.WaveInfo { spawnIndex = "0" }));
 			}
+		}
+
+		// A group of enemies' places in front of the masters, holding this prefab (none: an empty place).
+		static FieldActors Enemies(GameObject mode, string id, string prefab, int count)
+		{
+			FieldActors enemies = mode.AddComponent<FieldActors>();
+			enemies.id = id;
+			enemies.elements = Enumerable.Range(0, count).Select(i => new FieldActors.Element { position = new Vector3(i, 0f, 3f), angle = 180f, level = 1, group = 1, logic = "DemonAI",
+				actor = new ActorPrefab { uri = prefab == "" ? "" : "Assets/Resources/" + prefab + ".prefab" } }).ToArray();
+			return enemies;
 		}
 	}
 }

@@ -159,6 +159,13 @@ namespace Player
 			("ArenaResult", "main/TeamA/score", "UILabel"), ("ArenaResult", "main/TeamA/lv", "UILabel"), ("ArenaResult", "main/TeamA/name", "UILabel"), ("ArenaResult", "main/TeamA/1", ""), ("ArenaResult", "main/TeamA/2", ""), ("ArenaResult", "main/TeamA/3", ""),
 			("GameScene", "Ingame/HUDPanel", "HUDPanel"), ("GameScene", "Ingame/UIJoystick", "Joystick"), ("GameScene", "Ingame/MasterList", ""),
 			("GameScene", "Ingame/UIJoystick/Thumb", ""), ("GameScene", "Ingame/UIJoystick/ThumbOrigin", ""),
+			("TargetHealthBar", "Texture", "UITexture"), ("TargetHealthBar", "HealthBar", "UIWidget"), ("TargetHealthBar", "HealthBar/Name", "UILabel"), ("TargetHealthBar", "HealthBar/Multiplier", "UILabel"),
+			("TargetHealthBar", "HealthBar/Health", "UISprite"), ("TargetHealthBar", "HealthBar/HealthDiff", "UISprite"), ("TargetHealthBar", "HealthBar/HealthBG", "UISprite"),
+			("ChaosForestUI", "restartPopup/Area/Text", "UILabel"), ("ChaosForestUI", "restartPopup/Area/Cash", "UILabel"), ("ChaosForestUI", "restartPopup/OKButton", "UIButton"),
+			("ChaosForestUI", "restartPopup/CancelButton", "UIButton"), ("ChaosForestUI", "clearPopup/Title", "UILabel"), ("ChaosForestUI", "clearPopup/Area/Time", "UILabel"), ("ChaosForestUI", "clearPopup/Button", "UIButton"),
+			("ChaosForestUI", "clearPopup/Area/grid", "UIGrid"), ("ChaosForestUI", "clearPopup/Area/grid/0", "RewardSlot"), ("ChaosForestUI", "clearPopup/Area/grid/1", "RewardSlot"),
+			("ChaosForestUI", "failPopup/Label", "UILabel"), ("ChaosForestUI", "failPopup/Area/Time", "UILabel"), ("ChaosForestUI", "failPopup/Area/FreeBuff", "ToolTip"), ("ChaosForestUI", "failPopup/Button", "UIButton"),
+			("ChaosForestUI", "waveNotice/Label01", "UILabel"), ("ChaosForestUI", "waveNotice/Label02", "UILabel"),
 			("Result", "Win", "UIPlaySound"), ("Result", "Win/Stars", ""), ("Result", "InfoArea/UserInfo/LevelBar", "UISlider ResultLevelExp"), ("Result", "InfoArea/MasterInfo", ""), ("Result", "InfoArea/MissionBox", ""),
 			("Result", "InfoArea/Reward/Gold/Label", "UILabel"), ("Result", "InfoArea/Reward/Item", ""),
 			("Result", "Lose", "UIPlaySound"), ("Result", "ContentsGuide/Info/Core", "LevelLimitter"), ("Result", "ContentsGuide/Info/Property", "LevelLimitter"), ("Result", "ContentsGuide/Info/Rune", "LevelLimitter"),
@@ -208,6 +215,7 @@ namespace Player
 			("StageItemGroup", "uiElements.stageItemList", "StageItem*6"), ("StageItemGroup", "uiElements.stageItemLinkerList", "StageItemLinker*5"),
 			("StageButtonNormal", "uiElements2.spriteNames", "7"), ("PopupStage", "resetMsgBox", "MessageBoxOld"), ("ChaosForest", "buyBuffPopup", "MessageBoxOld"), ("MasterSelect", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
 			("Coma.OutGame.MasterInfo", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
+			("TargetHealthBar", "colorArray", "3"),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
