@@ -39,11 +39,13 @@ namespace Player
 		// opponent's nexus and areas with their walls. A fighter's prefab holds its actor class and logic.
 		static void BuildBattle(GameObject go)
 		{
-			if (go.GetComponent<Actor>() is Actor actor && Fighters.FirstOrDefault(f => f.cls == actor.GetType().Name).logic is string logic)
-			{
+			if (go.GetComponent<Actor>() is Actor actor)
 				go.AddComponent<NetworkView>();
-				Host.AddComponent(go, Class(logic));
-				((Character)actor).miniHealthBar = false;
+			if (go.GetComponent<Character>() is Character fighter)
+			{
+				if (Fighters.FirstOrDefault(f => f.cls == fighter.GetType().Name).logic is string logic)
+					Host.AddComponent(go, Class(logic));
+				fighter.miniHealthBar = false;
 			}
 			// The HUD: a button a master, and the mode's own part.
 			if (go.GetComponent<GameScene>() != null)
@@ -53,6 +55,11 @@ namespace Player
 				if (StageClasses.FirstOrDefault(s => s.stage == Object.FindObjectOfType<Coma.Game.SceneManager>()?.mode?.GetType().Name).hud is string hud and not "")
 					Part(go.transform, hud, hud);
 			}
+			// The daily quest's list: three quest rows with their title, map, rewards, grade and start button.
+			if (go.GetComponent<Coma.OutGame.DailyQuest>() != null)
+				for (int i = 0; i < 3; i++)
+					Child<UIButton>(Child<Transform>(Part(go.transform, "Select_Quests/grid", "UIGrid").transform, i.ToString(), "", "GradeStars GradeStars", "Text_Title UILabel",
+						"MapFrame/Description UILabel", "MapFrame/Texture UITexture", "Reward/0", "Reward/1", "Reward/2"), "Button", "");
 			if (go.GetComponent<Coma.Game.SceneManager>() is not Coma.Game.SceneManager scene)
 				return;
 			// The managers that it brings are prefabs, made only while none runs.

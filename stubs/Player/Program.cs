@@ -27,7 +27,7 @@ namespace Player
 		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance AttendanceCharge"), ("Event", "EventMain PopUpLottery"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
 			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup"), ("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"),
 			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"), ("WarriorPerformNotification", "WarriorPerformNotification"),
-			("Result", "Result"), ("ResultSweep", "ResultSweep"), ("StageReward", "StageReward"), ("ItemCompare", "ItemCompare"), ("AdminUI", "AdminUI") };
+			("Result", "Result"), ("ResultOAD", "ResultOAD"), ("ResultSweep", "ResultSweep"), ("StageReward", "StageReward"), ("ItemCompare", "ItemCompare"), ("AdminUI", "AdminUI") };
 
 		public static int Main(string[] args)
 		{
@@ -168,6 +168,7 @@ namespace Player
 			("ChaosForestUI", "waveNotice/Label01", "UILabel"), ("ChaosForestUI", "waveNotice/Label02", "UILabel"),
 			("Result", "Win", "UIPlaySound"), ("Result", "Win/Stars", ""), ("Result", "InfoArea/UserInfo/LevelBar", "UISlider ResultLevelExp"), ("Result", "InfoArea/MasterInfo", ""), ("Result", "InfoArea/MissionBox", ""),
 			("Result", "InfoArea/Reward/Gold/Label", "UILabel"), ("Result", "InfoArea/Reward/Item", ""),
+			("ResultOAD", "Win", "UIPlaySound"), ("ResultOAD", "Win/Stars", ""), ("ResultOAD", "Lose", "UIPlaySound"),
 			("Result", "Lose", "UIPlaySound"), ("Result", "ContentsGuide/Info/Core", "LevelLimitter"), ("Result", "ContentsGuide/Info/Property", "LevelLimitter"), ("Result", "ContentsGuide/Info/Rune", "LevelLimitter"),
 			("MasterSetting", "skinItemPrefab", "SkinListItem UIButton"), ("Coma.OutGame.MasterInfo", "MasterSetting/info/NextCharacter/prev", "UIButton"), ("Coma.OutGame.MasterInfo", "MasterSetting/info/NextCharacter/next", "UIButton"),
 			("Coma.OutGame.MasterInfo", "itemPrefab", "MasterListItem BoxCollider"), ("MasterListItem", "portrait", "UISprite"), ("MasterListItem", "selected", ""), ("MasterListItem", "placed", ""), ("MasterListItem", "piece/Slider", "UISprite"),

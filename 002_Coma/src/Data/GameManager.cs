@@ -474,6 +474,7 @@ namespace Coma.Data
 			int stageID = stage_id;
 			if (testMode)
 			{
+				DataManager.Instance.oad.gameManager.endBattle(false);
 				OpenResult(data.uiStageResult, MakeResult(stageID, stageResult, null, null), null);
 				return;
 			}
@@ -503,7 +504,20 @@ namespace Coma.Data
 				}
 				resultData.firstClear = !cleared && resultData.IsStageComplete();
 				OpenResult(data.uiStageResult, resultData, result);
-			}, null, EncryptResult(stageResult, time));
+			}, null, modeType == GameModeType.OAD ? OadBattleEnd(data.uiStageResult) : EncryptResult(stageResult, time));
+			if (modeType == GameModeType.OAD)
+				DataManager.Instance.oad.gameManager.endBattle(false);
+		}
+
+		/// <summary>
+		/// The OAD battle's end: its key, the opponent, the win and the play time, as the versus
+		/// mode's requests carry a row.
+		/// </summary>
+		string OadBattleEnd(UIStageResult result)
+		{
+			OAD.OAD oad = DataManager.Instance.oad;
+			return OadInfo.Encode(new OadBattleEnd() { battleKey = oad.myInfo.getCurrentBattleKey(), targetAuid = oad.opponentInfo.getVisitAccount().auid,
+				isWin = result == UIStageResult.Win, playTime = oad.gameManager.getPlayTime() });
 		}
 
 		static StageInfo StageInfoOf(GameModeType type)

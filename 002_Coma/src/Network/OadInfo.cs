@@ -30,7 +30,7 @@ namespace Coma.Network
             }, null, args);
         }
 
-        static string Encode(object value)
+        public static string Encode(object value)
         {
             return Crypto.base64Encode(JsonUtil.ToJsonString(JsonUtil.ToJObject(value), Formatting.None));
         }
