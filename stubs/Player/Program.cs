@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using Coma;
 using Coma.Data;
 using Coma.OutGame;
@@ -447,7 +448,9 @@ namespace Player
 		// Runs one typed command; false on quit.
 		public static bool Command(string line)
 		{
-			string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+			// The command, the path (in double quotes where a name holds a space) and the rest of the line.
+			Match m = Regex.Match(line, "^(\\S+)\\s*(\"[^\"]*\"|\\S*)\\s*(.*)$");
+			string[] words = new[] { m.Groups[1].Value, m.Groups[2].Value.Trim('"'), m.Groups[3].Value }.Where(w => w.Length > 0).ToArray();
 			GameObject target = words.Length > 1 ? Host.Find(words[1]) ?? (words[0] == "click" ? Button(words[1]) : null) : null;
 			switch (words.FirstOrDefault())
 			{
@@ -511,7 +514,7 @@ namespace Player
 
 		static void Show(Transform t, int depth, StringBuilder text)
 		{
-			text.Append(' ', depth * 2).Append(t.name);
+			text.Append(' ', depth * 2).Append(t.name).Append(Host.Nth(t) > 1 ? "#" + Host.Nth(t) : "");
 			foreach (Component c in t.GetComponents<Component>())
 				if (c is UILabel label) text.Append(" [label \"").Append(label.text).Append("\"]");
 				else if (c is UIToggle toggle) text.Append(" [toggle ").Append(toggle.value ? "on" : "off").Append(']');

@@ -59,18 +59,32 @@ namespace UnityEngine
 
 		public static GameObject[] Roots => objects.Where(g => g.transform.parent is null && !g.asset).ToArray();
 
-		// A root object's name, then child names, separated by '/'; inactive objects included.
+		// A root object's name, then child names, separated by '/'; inactive objects included. "name#n" is the n-th
+		// (from 1) of the siblings of that name, a plain name the first (any root of that name that holds the rest).
 		public static GameObject Find(string path)
 		{
-			string[] parts = path.Split(new[] { '/' }, 2);
-			foreach (GameObject root in Roots.Where(g => g.name == parts[0]))
+			string[] parts = path.Split('/');
+			foreach (Transform root in Named(Roots.Select(g => g.transform), parts[0], true))
 			{
-				Transform found = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+				Transform found = root;
+				foreach (string part in parts.Skip(1))
+					if ((found = Named(found.children, part, false).FirstOrDefault()) is null)
+						break;
 				if (found is not null)
 					return found.gameObject;
 			}
 			return null;
 		}
+
+		static IEnumerable<Transform> Named(IEnumerable<Transform> among, string part, bool all)
+		{
+			Match nth = Regex.Match(part, @"^(.*)#(\d+)$");
+			var named = among.Where(t => t.name == (nth.Success ? nth.Groups[1].Value : part));
+			return nth.Success ? named.Skip(int.Parse(nth.Groups[2].Value) - 1).Take(1) : all ? named : named.Take(1);
+		}
+
+		// Where the object stands among its siblings of the same name, from 1: "#n" names it in a path.
+		public static int Nth(Transform t) => (t.parent is null ? Roots.Select(g => g.transform) : t.parent.children).TakeWhile(s => s != t).Count(s => s.name == t.name) + 1;
 
 		// Drops every object, coroutine, invoke, asset and pending load without sending messages, and what the player set; restarts the clock.
 		public static void Reset()
