@@ -15,12 +15,12 @@ namespace Player
 	{
 		// The battle maps that the client loads: StageTable's mapName, and MasterInfo's training ground.
 		static readonly string[] BattleMaps = { "Stage_101", "Stage_102", "Stage_103", "Stage_104", "Stage_105", "Stage_106", "Raid_01", "Arena_01", "Abyss_01",
-			"ChaosForest_01", "RoadOfTest_01", "OadStage_01", "Daily_01", "Training_01" };
+			"ChaosForest_01", "RoadOfTest_01", "OadStage_01", "Daily_01", "Unexpected_01", "Training_01" };
 		// The stage class of a mode by the StageTable row's modeType (NormalStage for the others; NONE: the training
 		// ground), and the HUD that GameScene holds for it.
 		static readonly (GameModeType mode, string stage, string hud)[] StageClasses = { (GameModeType.RAID, "RaidStage", ""), (GameModeType.ARENA, "ArenaStage", "ArenaRankUI"),
 			(GameModeType.ABYSS_NEST, "AbyssStage", "AbyssNestUI"), (GameModeType.CHAOS_FOREST, "ChaosStage", "ChaosForestUI"), (GameModeType.TREASURE_HUNTER, "TreasureStage", "TreasureHunterUI"),
-			(GameModeType.ROAD_OF_TEST, "RoadOfTestStage", "RoadOfTestUI"), (GameModeType.OAD, "OadStage", ""), (GameModeType.NONE, "TrainingStage", "") };
+			(GameModeType.ROAD_OF_TEST, "RoadOfTestStage", "RoadOfTestUI"), (GameModeType.UNEXPECTED_MISSION, "UnexpectedStage", ""), (GameModeType.OAD, "OadStage", ""), (GameModeType.NONE, "TrainingStage", "") };
 		// The fighters' prefabs: path (a prefix ending in '*'), their actor class and its logic.
 		static readonly (string path, string cls, string logic)[] Fighters = { ("Game/Master/Master*", "Master", "MasterAI"), ("Game/Monster/*", "Demon", "DemonAI"),
 			("Game/Boss/*", "Boss", "DemonAI"), ("Game/Oad/Card*", "Demon", "DemonAI"), ("Game/Oad/Nexus", "Nexus", "TowerAI") };
@@ -78,7 +78,7 @@ namespace Player
 				stage.sceneAttributes.UI = "GameScene";
 				Host.AddComponent(mode, Class(cls + "Config"));
 				mode.AddComponent<FieldMasters>().elements = Enumerable.Range(0, type == GameModeType.NONE ? 1 : type == GameModeType.ARENA ? 6 : 3).Select(i => new FieldMasters.Element {
-					position = new Vector3(i % 3, 0f, i / 3 * 6f), angle = i / 3 * 180f, camp = i < 3 ? Actor.Camp.Allies : Actor.Camp.Enemies, logic = "MasterAI", actor = new MasterPrefab { uri = "" } }).ToArray();
+					position = new Vector3(i % 3, 0f, i / 3 * 6f), angle = i / 3 * 180f, camp = i < 3 ? Actor.Camp.Allies : Actor.Camp.Enemies, group = 1, logic = "MasterAI", actor = new MasterPrefab { uri = "" } }).ToArray();
 				if (stage is ArenaStage arena)
 					foreach (FieldDummies team in new[] { arena.aTeam, arena.bTeam })
 						team.elements = Enumerable.Range(0, 9).Select(i => new FieldDummies.Element { position = new Vector3(i % 3, 0f, i / 3 + (team == arena.bTeam ? 4f : 0f)) }).ToArray();

@@ -160,6 +160,7 @@ namespace Player
 			("ArenaResult", "main/TeamA/score", "UILabel"), ("ArenaResult", "main/TeamA/lv", "UILabel"), ("ArenaResult", "main/TeamA/name", "UILabel"), ("ArenaResult", "main/TeamA/1", ""), ("ArenaResult", "main/TeamA/2", ""), ("ArenaResult", "main/TeamA/3", ""),
 			("GameScene", "Ingame/HUDPanel", "HUDPanel"), ("GameScene", "Ingame/UIJoystick", "Joystick"), ("GameScene", "Ingame/MasterList", ""),
 			("GameScene", "Ingame/UIJoystick/Thumb", ""), ("GameScene", "Ingame/UIJoystick/ThumbOrigin", ""),
+			("GameScene", "Ingame/mode/GoldRoom/Label", "UILabel"), ("GameScene", "Ingame/mode/CandyRoom/Label", "UILabel"), ("Field", "director", "Camera"),
 			("TargetHealthBar", "Texture", "UITexture"), ("TargetHealthBar", "HealthBar", "UIWidget"), ("TargetHealthBar", "HealthBar/Name", "UILabel"), ("TargetHealthBar", "HealthBar/Multiplier", "UILabel"),
 			("TargetHealthBar", "HealthBar/Health", "UISprite"), ("TargetHealthBar", "HealthBar/HealthDiff", "UISprite"), ("TargetHealthBar", "HealthBar/HealthBG", "UISprite"),
 			("ChaosForestUI", "restartPopup/Area/Text", "UILabel"), ("ChaosForestUI", "restartPopup/Area/Cash", "UILabel"), ("ChaosForestUI", "restartPopup/OKButton", "UIButton"),

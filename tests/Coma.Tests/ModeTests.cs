@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 using Coma.Data;
 using Newtonsoft.Json.Linq;
@@ -15,8 +16,8 @@ namespace Coma.Tests
 		// Two masters, the first in the team, the first story stage cleared, and every feature tutorial already seen.
 		static void Account(JObject r)
 		{
-			r["GetMyAccountInfo"] = JObject.Parse("{account_info:{uid:1,n_name:'Aria',lv:10,tut_step:100,max_stage:'{\\'1\\':101}',team_slot1:1001}}");
-			r["GetCharacterList"] = JObject.Parse("{char_list:[{sid:1001,lv:5,star_grade:1},{sid:1002,lv:3,star_grade:1}]}");
+			r["GetMyAccountInfo"] = JObject.Parse("{account_info:{uid:1,n_name:'Aria',lv:2,tut_step:100,max_stage:'{\\'1\\':101}',team_slot1:1001}}");
+			r["GetCharacterList"] = JObject.Parse("{char_list:[{owner_uid:1,sid:1001,lv:2,star_grade:1},{owner_uid:1,sid:1002,lv:1,star_grade:1}]}");
 			r["GetNewcntInfo"] = JObject.Parse("{tutorial_info:{flag0:'18446744073709551615',flag1:'18446744073709551615',flag2:'0'}}");
 		}
 
@@ -55,7 +56,7 @@ namespace Coma.Tests
 		{
 			Account(r);
 			r["GetArenaRankInfo"] = Ranking("{owner_uid:1,rank:2,rank_grade:1}", "[{owner_uid:7,name:'Brann',info:''},{owner_uid:1,name:'Aria',info:''}]", "[1]");
-			r["VisitAccount"] = JObject.Parse("{visit_info:{account_info:{uid:7,n_name:'Brann',lv:9,buff:'{}'},ranking_war_info:{owner_uid:7,rank:1},char_list:[{sid:1002,lv:9,star_grade:2}]}}");
+			r["VisitAccount"] = JObject.Parse("{visit_info:{account_info:{uid:7,n_name:'Brann',lv:9,buff:'{}'},ranking_war_info:{owner_uid:7,rank:1},char_list:[{sid:1002,lv:1,star_grade:2}]}}");
 			r["StartArenaRank"] = JObject.Parse("{clear_reward:{stage_key:'k'}}");
 		}
 
@@ -206,7 +207,7 @@ namespace Coma.Tests
 			Assert.Equal(7, (int)s.Sent("VisitAccount")[0]["args"][0]);
 			Assert.Equal("ArenaReady", Application.loadedLevelName);
 			Assert.Equal("Brann", Label("ArenaReady/bottom/player1/name"));
-			Assert.Equal("Lv.9", Label("ArenaReady/Slots/3/level"));
+			Assert.Equal("Lv.1", Label("ArenaReady/Slots/3/level"));
 
 			// The lobby starts the match by itself: opponent, both ranks, the stage and the team.
 			Command("wait 3");
@@ -222,20 +223,19 @@ namespace Coma.Tests
 				Ladder(r);
 				r["EndArenaRank"] = JObject.Parse("{ranking_war_info:{owner_uid:1,rank:1,rank_grade:5},gr_reward_delta:[{type:3,amount:50}],clear_reward:{reward_drop_item:[]}}");
 			});
-			Host.SceneClasses["Arena_01"] = "SceneManager";
 			Mode(4);
 			Command("click ArenaRank/ScrollView/__UI_ItemRenderer(Clone)/__UI_Button_Battle");
 			Command("wait 5");
-			// The battle scene's arena mode and its HUD, as the map holds them, then the end of the match.
-			UnityEngine.Object.FindObjectOfType<Coma.Game.SceneManager>().mode = new GameObject("3004").AddComponent<Coma.Game.ArenaStage>();
-			ResourceManager.LoadLevelAdditive("GameScene");
-			Command("wait 1");
-			EventManager.Send(new Coma.Game.Event.GameOver(UIStageResult.Lose));
-			Command("wait 3");
+			// On the arena's map the default formation puts the first master at place 6; the opponent's master falls.
+			Coma.Game.Master ours = Coma.Game.Field.instance.players.Single(), theirs = Coma.Game.Field.instance.masters.Single(m => !m.IsLocalPlayer);
+			Assert.Equal(new Vector3(0f, 0f, 2f), ours.transform.localPosition);
+			StageTests.Kill(ours, theirs);
+			Command("wait 8");
 			Assert.Single(s.Sent("EndArenaRank"));
 			Assert.Equal("ArenaResult", Application.loadedLevelName);
-			Assert.False(Host.Find("ArenaResult/__UI_GameObject_winFlag").activeSelf);
-			Assert.True(Host.Find("ArenaResult/__UI_GameObject_loseFlag").activeSelf);
+			Assert.Equal((int)CommonDataClass.StageResultType.WIN_1STAR, (int)StoryTests.Result(s, "EndArenaRank")["result"]);
+			Assert.True(Host.Find("ArenaResult/__UI_GameObject_winFlag").activeSelf);
+			Assert.Equal("1", Label("ArenaResult/main/TeamA/score"));
 			Assert.Equal("Brann", Label("ArenaResult/main/TeamB/name"));
 			Assert.Equal("RankingDiamond", Host.Find("ArenaResult/__UI_RankingInfo1/__UI_Sprite_Rank").GetComponent<UISprite>().spriteName);
 			Assert.Equal(1, DataManager.Instance.rankingWarInfo.rank);
@@ -270,6 +270,7 @@ namespace Coma.Tests
 				Ladder(r);
 				r["FindArenaNormalUser"] = JObject.Parse("{my_account_info:{uid:1,n_name:'Aria',lv:10,tut_step:100,max_stage:'{}',team_slot1:1001,pvp_pts:3},user_list:[{owner_uid:7,name:'Brann',info:''}]}");
 				r["StartArenaNormal"] = JObject.Parse("{clear_reward:{stage_key:'k'}}");
+				r["EndArenaNormal"] = new JObject();
 			});
 			Mode(1);
 			Assert.Equal(3001, (int)s.Sent("FindArenaNormalUser")[0]["args"][0]);
@@ -280,6 +281,12 @@ namespace Coma.Tests
 			Assert.Equal("ArenaReady", Application.loadedLevelName);
 			Command("wait 3");
 			Assert.Equal(new[] { 7, 3001, 1001, 0, 0 }, s.Sent("StartArenaNormal")[0]["args"].ToObject<int[]>());
+			// The match on the arena's map, quit: a loss.
+			Command("wait 3");
+			Command("click GameScene/OnQuit");
+			Command("wait 3");
+			Assert.Equal((int)CommonDataClass.StageResultType.LOSE, (int)StoryTests.Result(s, "EndArenaNormal")["result"]);
+			Assert.True(Host.Find("ArenaResult/__UI_GameObject_loseFlag").activeSelf);
 		}
 
 		[Fact]
@@ -290,6 +297,7 @@ namespace Coma.Tests
 				Account(r);
 				r["GetAbyssNestInfo"] = JObject.Parse("{abyss_nest_info:{d1_info:'{}',d2_info:\"{state:2,cur_rnd:1,utime:'2026-01-01T00:00:00Z',s1:1002}\",d3_info:'{}',d4_info:'{}'}}");
 				r["StartAbyssNest"] = JObject.Parse("{clear_reward:{stage_key:'k'}}");
+				r["EndAbyssNest"] = new JObject();
 			});
 			Mode(6);
 			Assert.Equal("AbyssNest", Application.loadedLevelName);
@@ -309,7 +317,16 @@ namespace Coma.Tests
 			EventDelegate.Execute(Host.Find("AbyssNest/selectMasterPrefab(Clone)/scrollView").transform.GetChild(2).GetComponent<UIButton>().onClick);
 			Command("click AbyssNest/__UI_Button_Start");
 			Assert.Equal(new[] { 4001, 1001, 1002, 0, 0, 0, 0 }, s.Sent("StartAbyssNest")[0]["args"].ToObject<int[]>());
-			Assert.Equal("Abyss_01", SceneBase.nextScene);
+			// On the nest's map the first wave, left without enemies, is reported before the next; quitting, once
+			// confirmed, ends the run.
+			Command("wait 8");
+			Assert.Equal(0, (int)s.Sent("EndAbyssNest")[0]["args"][1]);
+			Assert.Equal(1, UnityEngine.Object.FindObjectOfType<Coma.Game.AbyssStage>().progress.waveIndex);
+			Command("click GameScene/OnQuit");
+			Command("click GameScene/MessageBox(Clone)/button_yes");
+			Command("wait 2");
+			Assert.Equal((int)CommonDataClass.StageResultType.LOSE, (int)StoryTests.Result(s, "EndAbyssNest")["result"]);
+			Assert.True(Host.Find("GameScene/Result/Lose").activeSelf);
 		}
 
 		[Fact]
@@ -320,6 +337,7 @@ namespace Coma.Tests
 				Account(r);
 				r["GetRoadOfTestInfo"] = JObject.Parse("{road_of_test_info:{a_uid:1,play_cnt:1,ptime:'2026-01-01T00:00:00Z'}}");
 				r["StartRoadOfTest"] = JObject.Parse("{clear_reward:{stage_key:'k'}}");
+				r["EndRoadOfTest"] = JObject.Parse("{gr_reward_delta:[{type:3,amount:50}]}");
 			});
 			Mode(9);
 			Assert.Equal("RoadOfTest", Application.loadedLevelName);
@@ -328,7 +346,16 @@ namespace Coma.Tests
 			EventDelegate.Execute(Host.Find("RoadOfTest/selectMasterPrefab(Clone)/scrollView").transform.GetChild(2).GetComponent<UIButton>().onClick);
 			Command("click RoadOfTest/Button_Start");
 			Assert.Equal(new[] { 10001, 1001, 1002, 0, 0, 0, 0 }, s.Sent("StartRoadOfTest")[0]["args"].ToObject<int[]>());
-			Assert.Equal("RoadOfTest_01", SceneBase.nextScene);
+			// On the road's map, a round cleared (as the map's logic tells it) is reported with its step, then the
+			// next step follows.
+			Command("wait 3");
+			Assert.True(UnityEngine.Object.FindObjectOfType<Coma.Game.RoadOfTestStage>().IsState(Coma.Game.Stage.State.Play));
+			EventManager.Send(new Coma.Game.Event.StringValue("roadoftest", "round_complete"));
+			Command("wait 1");
+			Assert.Equal((int)CommonDataClass.StageResultType.WIN, (int)StoryTests.Result(s, "EndRoadOfTest")["result"]);
+			Assert.Equal(1, (int)s.Sent("EndRoadOfTest")[0]["args"][1]);
+			EventManager.Send(new Coma.Game.Event.StringValue("roadoftest", "goto_next"));
+			Assert.Equal(2, Coma.OutGame.RoadOfTest.RoadOfTestGlobals.gameData.getTotalStep());
 		}
 
 		[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 using Coma.Data;
 using Newtonsoft.Json.Linq;
@@ -18,7 +19,7 @@ namespace Coma.Tests
 		static void Account(JObject r)
 		{
 			r["GetMyAccountInfo"] = JObject.Parse("{account_info:{uid:1,n_name:'Aria',lv:20,tut_step:100,max_stage:'{\\'1\\':101}',team_slot1:1001}}");
-			r["GetCharacterList"] = JObject.Parse("{char_list:[{sid:1001,lv:5,star_grade:1},{sid:1002,lv:3,star_grade:1}]}");
+			r["GetCharacterList"] = JObject.Parse("{char_list:[{owner_uid:1,sid:1001,lv:2,star_grade:1},{owner_uid:1,sid:1002,lv:1,star_grade:1}]}");
 			r["GetNewcntInfo"] = JObject.Parse("{tutorial_info:{flag0:'18446744073709551615',flag1:'18446744073709551615',flag2:'0'}}");
 			r["AccountOad"] = JObject.Parse("{dc_account_oad:{a_uid:1,oadBattle:\"{currentBattleKey:'bk'}\"}}");
 			r["AccountOadPlacement"] = JObject.Parse("{dc_account_oad_placement:{a_uid:1,currentMapId:1,map:'[{mapID:1,areaList:[{areaId:0,positionInfoList:[{positionIndex:0,objectID:1001,objectType:1}]}]}]'}}");
@@ -66,8 +67,9 @@ namespace Coma.Tests
 				Account(r);
 				r["OadMatchingRequest"] = JObject.Parse("{RequestMatchingInfo:[]}");
 				r["OadRequestMatchingDetail"] = JObject.Parse("{dc_account_oad_target:{a_uid:7},accountoadmap:{mapID:1,areaList:[{areaId:0,positionInfoList:[{positionIndex:0,objectID:1002,objectType:1}]}]},"
-					+ "visit_info:{account_info:{uid:7,n_name:'Brann',lv:9,buff:'{}'},char_list:[{sid:1002,lv:9,star_grade:2}]}}");
+					+ "visit_info:{account_info:{uid:7,n_name:'Brann',lv:2,buff:'{}'},char_list:[{sid:1002,lv:1,star_grade:2}]}}");
 				r["OadBattleStart"] = JObject.Parse("{clear_reward:{stage_key:'k'}}");
+				r["OadBattleEnd"] = new JObject();
 			});
 			Command("click Lobby/OnOADButton");
 			Command("wait 3");
@@ -80,11 +82,24 @@ namespace Coma.Tests
 			Assert.Equal(7, (int)s.Sent("OadRequestMatchingDetail")[0]["args"][0]);
 			Assert.False(Host.Find("OAD/__UI_childUIs4").activeSelf);
 			Assert.Equal("Brann", Label("OAD/__UI_childUIs5/UILabel_UserName"));
-			Assert.Equal("Lv.9", Label("OAD/__UI_childUIs5/ScrollView_CardList/__UI_ItemRenderer(Clone)/UILabel_Level"));
+			Assert.Equal("Lv.1", Label("OAD/__UI_childUIs5/ScrollView_CardList/__UI_ItemRenderer(Clone)/UILabel_Level"));
 
 			Command("click OAD/__UI_childUIs5/UIButton_Battle");
 			Assert.Equal(new JArray(Convert.ToBase64String(Encoding.UTF8.GetBytes("bk")), 7, 0), s.Sent("OadBattleStart")[0]["args"]);
-			Assert.Equal("OadStage_01", SceneBase.nextScene);
+
+			// Their map: the nexus at their level, their master on the first area's first place, the walls of the empty
+			// areas gone. Their master's fall wins; the end request carries its row, and the OAD result shows.
+			Command("wait 3");
+			Coma.Game.OadStage stage = UnityEngine.Object.FindObjectOfType<Coma.Game.OadStage>();
+			Coma.Game.FieldActors[] groups = stage.GetComponents<Coma.Game.FieldActors>();
+			Assert.Equal(2, groups[0].elements[0].level);
+			Assert.Equal(("Assets/Resources/Game/Master/Master1002.prefab", ""), (groups[1].elements[0].actor.uri, groups[2].elements[0].actor.uri));
+			Assert.Equal(new[] { "Assets/Resources/Game/Oad/Wall.prefab", "", "" }, stage.GetComponent<Coma.Game.FieldItems>().elements.Select(w => w.item.uri));
+			StageTests.Kill(Coma.Game.Field.instance.players[0], Coma.Game.Field.instance.masters.Single(m => !m.IsLocalPlayer));
+			Command("wait 8");
+			JObject end = JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String((string)s.Sent("OadBattleEnd")[0]["args"][0])));
+			Assert.Equal(("bk", 7, true), ((string)end["battleKey"], (int)end["targetAuid"], (bool)end["isWin"]));
+			Assert.True(Host.Find("GameScene/ResultOAD/Win").activeSelf);
 		}
 
 		[Fact]

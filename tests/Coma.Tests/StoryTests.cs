@@ -22,7 +22,7 @@ namespace Coma.Tests
 
 		// The Lobby's adventure button opens the chapter map on stage 101, the one after nothing cleared; tapping it
 		// asks for its record and opens its pop-up; Play starts it.
-		static Session Story(string stageInfo, string account = "")
+		internal static Session Story(string stageInfo, string account = "")
 		{
 			var s = new Session(r =>
 			{
@@ -108,7 +108,8 @@ namespace Coma.Tests
 			Assert.Equal(102, SelectChapterGlobals.currentInfo.getSelectedStage());
 		}
 
-		// A win that draws a bonus mission (job 87): the result's button starts the mission, on its own map.
+		// A win that draws a bonus mission (job 87): the result's button starts the mission on its own map, where each
+		// enemy killed adds the mission's value to its gold.
 		[Fact]
 		public void AWinThatDrawsABonusMissionStartsItFromTheResult()
 		{
@@ -118,8 +119,10 @@ namespace Coma.Tests
 				"click GameScene/Result/newContents/Close", "click GameScene/Result/UIButton_Next", "wait 3" })
 				Player.Program.Command(command);
 			Assert.Equal(new JArray(1), Args(s, "StartStage"));
-			Assert.Equal((GameModeType.UNEXPECTED_MISSION, 101), (GameManager.Instance.modeType, GameManager.Instance.stage_id));
-			Assert.Equal("Stage_101", Application.loadedLevelName);
+			Assert.Equal(("Unexpected_01", GameModeType.UNEXPECTED_MISSION), (Application.loadedLevelName, GameManager.Instance.modeType));
+			Assert.Equal("0", Label("GameScene/Ingame/mode/GoldRoom/Label"));
+			StageTests.Kill(Coma.Game.Field.instance.players[0], Coma.Game.Field.instance.enemies[0]);
+			Assert.Equal("10", Label("GameScene/Ingame/mode/GoldRoom/Label"));
 		}
 
 		// Play past the day's tries shows why and sends nothing; the reset, once confirmed, restores the tries; a sweep
@@ -204,7 +207,7 @@ namespace Coma.Tests
 		{
 			var s = new Session(r =>
 			{
-				Team(r, ", lv: 10, max_stage: '{\\'1\\':101}'" + account);
+				Team(r, ", max_stage: '{\\'1\\':101}'" + account);
 				replies?.Invoke(r);
 				r["GetNewcntInfo"] = JObject.Parse("{tutorial_info: {flag0: '18446744073709551615', flag1: '18446744073709551615', flag2: '0'}}");
 			});
@@ -225,10 +228,11 @@ namespace Coma.Tests
 		}
 
 		// The daily quest's list refreshes free once the wait is over; during the wait only for its fee, once confirmed.
+		// A quest's button starts its battle on its map; quitting it, its result goes back to the list.
 		[Fact]
 		public void DailyQuestRefreshesFreeAfterTheWaitElseForItsFee()
 		{
-			using Session s = Mode(2, ", day_qst_sids: '0,0,0', day_qst_time1: '2025-12-31T00:00:00Z'");
+			using Session s = Mode(2, ", day_qst_sids: '6001,0,0', day_qst_time1: '2025-12-31T00:00:00Z'", r => r["StartStage"] = r["EndStage"] = new JObject());
 			s.Reply("RefreshDailyQuest", JObject.Parse("{day_qst_time1: '2026-01-01T00:00:00Z'}"));
 			Assert.Equal("DailyQuest", Application.loadedLevelName);
 			Player.Program.Command("click DailyQuest/UIButton_RefreshFree");
@@ -236,15 +240,22 @@ namespace Coma.Tests
 			Player.Program.Command("click DailyQuest/UIButton_RefreshFee");
 			Player.Program.Command("click DailyQuest/MessageBox(Clone)/button_yes");
 			Assert.Equal(new JArray(1), Args(s, "RefreshDailyQuest"));
+			foreach (string command in new[] { "click DailyQuest/Select_Quests/grid/0/6001", "wait 3", "click GameScene/OnQuit", "wait 2", "click GameScene/Result/UIButton_Close", "wait 2" })
+				Player.Program.Command(command);
+			Assert.Equal(new JArray(6001), Args(s, "StartStage"));
+			Assert.Equal((int)StageResultType.LOSE, (int)Result(s, "EndStage")["result"]);
+			Assert.Equal("DailyQuest", Application.loadedLevelName);
 		}
 
 		// The raid list shows the account's tickets and enables a stage they pay for; its lobby lines up the team and
-		// starts the raid with the stage and the first three slots.
+		// starts the raid with the stage and the first three slots, on the raid's map: the boss's fall wins it, the
+		// team's loses it.
 		[Fact]
 		public void ARaidIsPickedFromTheExtraStagesAndStartedSolo()
 		{
 			using Session s = Mode(8, ", raid_tk: 1");
 			s.Reply("StartRaidNormal", JObject.Parse("{clear_reward: {stage_id: 2001, stage_key: 'key-2001'}}"));
+			s.Reply("EndRaidNormal", new JObject());
 			Assert.Equal("1", Label("SelectExtraStage/RaidStageList/Ticket/Value"));
 			Player.Program.Command("click SelectExtraStage/scrollview/Raid_01/Start");
 			Player.Program.Command("wait 2");
@@ -252,21 +263,38 @@ namespace Coma.Tests
 			Player.Program.Command("click RaidReady/startButton");
 			Assert.Equal(new JArray(2001, 1001, 0, 0), Args(s, "StartRaidNormal"));
 			Assert.Equal("key-2001", DataManager.Instance.clearReward.stage_key);
-			Assert.Equal("Raid_01", SceneBase.nextScene);
+			for (int run = 0; run < 2; run++)
+			{
+				Player.Program.Command("wait 3");
+				Assert.Equal("Raid_01", Application.loadedLevelName);
+				Coma.Game.Character boss = Coma.Game.Field.instance.bosses.Single(), master = Coma.Game.Field.instance.players.Single();
+				if (run == 0)
+					StageTests.Kill(master, boss);
+				else
+					StageTests.Kill(boss, master);
+				Player.Program.Command("wait 8");
+				Assert.Equal(run == 0 ? (int)StageResultType.WIN_1STAR : (int)StageResultType.LOSE, (int)Result(s, "EndRaidNormal")["result"]);
+				Assert.True(Host.Find(run == 0 ? "GameScene/Result/Win" : "GameScene/Result/Lose").activeSelf);
+				Player.Program.Command("click GameScene/Result/newContents/Close");
+				Player.Program.Command("click GameScene/Result/UIButton_Retry");
+			}
 		}
 
 		// The chaos forest asks for its progress and shows the next stage's buffs; a bought buff, a confirmed reset and
-		// an entry on the team's slots reach the server.
+		// an entry on the team's slots reach the server. On the forest's map the team's fall offers a paid revive, which
+		// plays on; quitting ends the run.
 		[Fact]
 		public void TheChaosForestBuysABuffResetsAndStarts()
 		{
-			using Session s = Mode(7, "", r =>
+			using Session s = Mode(7, ", c_money: 500", r =>
 			{
 				r["GetChaosForestInfo"] = JObject.Parse("{chaos_forest_info: {play_cnt: 1, free_buff: '{\\'5001\\':2}', pay_buff: '{}'}}");
 				r["GetStageRankingInfo"] = JObject.Parse("{'1st_fuid': 0, '1st_time': 0, '2nd_fuid': 0, '2nd_time': 0, '3rd_fuid': 0, '3rd_time': 0}");
 				r["BuyChaosForestBuff"] = JObject.Parse("{chaos_forest_info: {play_cnt: 1, free_buff: '{}', pay_buff: '{\\'5001\\':1}'}}");
 				r["ResetChaosForest"] = JObject.Parse("{chaos_forest_info: {free_buff: '{}', pay_buff: '{}'}}");
 				r["StartChaosForest"] = JObject.Parse("{clear_reward: {stage_id: 5001, stage_key: 'key-5001'}}");
+				r["ContinueChaosForest"] = JObject.Parse("{clear_reward: {stage_id: 5001, stage_key: 'key-5002'}}");
+				r["EndChaosForest"] = new JObject();
 			});
 			Assert.Equal("2/5", Label("ChaosForest/AreaInfo/Buff/FreeBuff/Label"));
 			Player.Program.Command("click ChaosForest/OnPayBuffClick");
@@ -279,7 +307,18 @@ namespace Coma.Tests
 			Assert.Equal(0, DataManager.Instance.chaosForest.play_cnt);
 			Player.Program.Command("click ChaosForest/OnEnterClick");
 			Assert.Equal(new JArray(5001, 1001, 0, 0), Args(s, "StartChaosForest"));
-			Assert.Equal("ChaosForest_01", SceneBase.nextScene);
+			Player.Program.Command("wait 5");
+			Coma.Game.Master master = Coma.Game.Field.instance.players.Single();
+			StageTests.Kill(Coma.Game.Field.instance.enemies[0], master);
+			Player.Program.Command("wait 1");
+			Assert.Equal("100", Label("GameScene/ChaosForestUI/restartPopup/Area/Cash"));
+			Player.Program.Command("click GameScene/ChaosForestUI/restartPopup/OKButton");
+			Assert.Equal("key-5001", (string)Result(s, "ContinueChaosForest")["stk"]);
+			Assert.Equal("key-5002", DataManager.Instance.clearReward.stage_key);
+			Assert.True(master.alive && Object.FindObjectOfType<Coma.Game.ChaosStage>().IsState(Coma.Game.Stage.State.Play));
+			Player.Program.Command("click GameScene/OnQuit");
+			Assert.Equal((int)StageResultType.LOSE, (int)Result(s, "EndChaosForest")["result"]);
+			Assert.True(Host.Find("GameScene/ChaosForestUI/failPopup").activeSelf);
 		}
 
 		// Entry past the day's tickets shows why and starts nothing.
