@@ -19,7 +19,7 @@ namespace Player
 			("UI/Common/CombatPower", "CBPNotification"), ("UI/Common/Highlight", "TutorialHighlight"), ("LobbyMaster/*", "LobbyMaster"),
 			("Game/Oad/Map*", "Map") };
 		// Additive UI scenes whose actual root is not named after them.
-		static readonly (string scene, string root)[] AdditiveRoots = { ("ContentsGuide", "PopupGuide") };
+		static readonly (string scene, string root)[] AdditiveRoots = { ("ContentsGuide", "PopupGuide"), ("MasterMemories", "PopupMasterMemories") };
 		// Scenes whose class is not named after them.
 		static readonly (string scene, string cls)[] Scenes = { ("MineJewelEnchant", "Mine") };
 		// Additive UI scenes and their popups' classes: the scene holds an AdditiveUIRoot whose actual root is the first popup
@@ -162,9 +162,14 @@ namespace Player
 			("Result", "InfoArea/Reward/Gold/Label", "UILabel"), ("Result", "InfoArea/Reward/Item", ""),
 			("Result", "Lose", "UIPlaySound"), ("Result", "ContentsGuide/Info/Core", "LevelLimitter"), ("Result", "ContentsGuide/Info/Property", "LevelLimitter"), ("Result", "ContentsGuide/Info/Rune", "LevelLimitter"),
 			("MasterSetting", "skinItemPrefab", "SkinListItem UIButton"), ("Coma.OutGame.MasterInfo", "MasterSetting/info/NextCharacter/prev", "UIButton"), ("Coma.OutGame.MasterInfo", "MasterSetting/info/NextCharacter/next", "UIButton"),
+			("RelationshipPopup", "StarTabButton", "UIToggle"), ("PopupMasterMemories", "Window/Portrait/Texture", "UISprite"), ("PopupMasterMemories", "Window/Portrait/GradeStars", "GradeStars"),
+			("PopupMasterMemories", "Window/Info/Name", "UILabel"), ("PopupMasterMemories", "Window/Info/Parts", "UISlider"), ("PopupMasterMemories", "Window/Info/Parts/Label", "UILabel"),
+			("PopupMasterGradeUp", "Portrait/PrevSlot/Texture", "UISprite"), ("PopupMasterGradeUp", "Portrait/PrevSlot/GradeStars", "GradeStars"), ("PopupMasterGradeUp", "Portrait/NextSlot/Texture", "UISprite"),
+			("PopupMasterGradeUp", "Portrait/NextSlot/GradeStars", "GradeStars"), ("PopupMasterGradeUp", "Stat/Grid", "UIGrid"),
 			("Coma.OutGame.MasterInfo", "itemPrefab", "MasterListItem BoxCollider"), ("MasterListItem", "portrait", "UISprite"), ("MasterListItem", "selected", ""), ("MasterListItem", "placed", ""), ("MasterListItem", "piece/Slider", "UISprite"),
 			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
-		}.Concat(Enumerable.Range(0, 10).Select(i => ("ItemAcquirePopup", "slots/" + i, ""))).Concat(Enumerable.Range(0, 5).Select(i => ("MasterListItem", "stars/" + i, "UISprite"))).ToArray();
+		}.Concat(Enumerable.Range(0, 10).Select(i => ("ItemAcquirePopup", "slots/" + i, ""))).Concat(Enumerable.Range(0, 5).Select(i => ("MasterListItem", "stars/" + i, "UISprite")))
+		.Concat(Enumerable.Range(1, 6).SelectMany(i => new[] { ("ItemUpgradeResultPopup", "Items/" + i, "ItemButton BoxCollider"), ("ItemUpgradeResultPopup", "Items/" + i + "/slotTooltip/window", "UISprite"), ("ItemUpgradeResultPopup", "Levelups/" + i + "/Effect_MaxGrowth", ""), ("ItemUpgradeResultPopup", "Levelups/" + i + "/Label", "UILabel") })).ToArray();
 
 		// The child UIs that a scene lists to be initialized (SceneBase.__UI_childUIs), in order: the scene, the path under
 		// it, the UI's class. The friend scene's tab contents are named after their tab.
@@ -176,6 +181,7 @@ namespace Player
 			("Guild", "GameObject_Guild/MyBuff", "ContentGuildMyBuff"), ("Guild", "GameObject_Log", "ContentLog"), ("Guild", "GameObject_Config", "ContentConfig"),
 			("Guild", "GuildInfo", "PopUpGuildInfo"), ("Guild", "TextEdit", "PopUpGuildTextEdit"), ("Guild", "MemberMenu", "ContentConfigMemberMenu"),
 			("Guild", "ItemSell", "PopUpItemSell"), ("Guild", "ManyItemsSelector", "PopUpManyItemsSelector"),
+			("MasterInfo", "PopupTranscendenceAbilitySelect", "PopupTranscendenceAbilitySelect"),
 			("Rune", "RuneEquipped", "RuneEquipped"), ("Rune", "RuneLarge", "RuneLarge"), ("Rune", "RuneDetail", "RuneDetail"), ("Rune", "RuneEnchant", "RuneEnchant"), ("Rune", "RuneEnchantSuccess", "RuneEnchantSuccess"),
 			("Rune", "RuneEnchantFail", "RuneEnchantFail"), ("Rune", "RuneDisassemble", "RuneDisassemble"), ("Rune", "RuneDisassembleResult", "RuneDisassembleResult"), ("Rune", "RuneSlotBuy", "RuneSlotBuy"), ("Rune", "RuneEffect", "RuneEffect"),
 		};
@@ -206,7 +212,7 @@ namespace Player
 			("SelectChapter", "__UI_childUIs", "PopupStage MasterSelect"), ("SelectChapter", "uiElements.Array_ColorByDifficulty", "1"),
 			("StageItemGroup", "uiElements.stageItemList", "StageItem*6"), ("StageItemGroup", "uiElements.stageItemLinkerList", "StageItemLinker*5"),
 			("StageButtonNormal", "uiElements2.spriteNames", "7"), ("PopupStage", "resetMsgBox", "MessageBoxOld"), ("ChaosForest", "buyBuffPopup", "MessageBoxOld"), ("MasterSelect", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
-			("Coma.OutGame.MasterInfo", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
+			("Coma.OutGame.MasterInfo", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"), ("PopupTranscendenceAbilitySelect", "uiElements.list_item", "PopupTranscendenceAbilityItem*6"),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
@@ -236,6 +242,15 @@ namespace Player
 					new GameObject(type.ToString()) { transform = { parent = events.transform } }, typeof(SceneBase).Assembly.GetType("Coma.OutGame.Event.Content" + type)).gameObject }).ToArray();
 			if (go.GetComponentInChildren<ItemAcquirePopup>(true) is ItemAcquirePopup acquire)
 				Host.AddComponent(acquire.itemAttributes.prefab, typeof(Coma.Game.GUI.RewardSlot));
+			// The relationship pop-up's three related masters; the master memories' grade-up pop-up, and its wait of two
+			// seconds after each master.
+			foreach (RelationshipPopup relation in go.GetComponentsInChildren<RelationshipPopup>(true))
+				relation.uiElements.relatedMasters = Enumerable.Range(1, 3).Select(i => Child<RelatedMaster>(relation.transform, "RelatedMaster" + i, "")).ToList();
+			foreach (PopupMasterMemories memories in go.GetComponentsInChildren<PopupMasterMemories>(true))
+			{
+				Host.AddComponent(memories.attributes.popupGrade, typeof(PopupMasterGradeUp));
+				memories.attributes.waitTime = 2f;
+			}
 			foreach (ChargeVIPPopup vip in go.GetComponentsInChildren<ChargeVIPPopup>(true))
 				vip.attritbues.levelupDuration = 1f;
 			foreach (ContentsGuide guide in go.GetComponentsInChildren<ContentsGuide>(true))
@@ -252,6 +267,7 @@ namespace Player
 				Part(go.transform, "MasterList/scrollview", "Coma.UI.Component.SBBUIScrollView").GetComponent<Coma.UI.Component.SBBUIScrollView>().__UI_ItemRenderer = masters.itemPrefab;
 				MasterSetting setting = Part(go.transform, "MasterSetting", "MasterSetting").GetComponent<MasterSetting>();
 				setting.skinScrollView.__UI_ItemRenderer = setting.skinItemPrefab;
+				MasterGrowth(setting);
 				foreach (MasterType type in Enum.GetValues<MasterType>())
 				{
 					UIToggle toggle = Part(go.transform, "MasterList/Frame/category/" + type, "UIButton UIToggle").GetComponent<UIToggle>();
@@ -400,6 +416,46 @@ namespace Player
 						}
 						SetValue(owner, path, items);
 					}
+		}
+
+		// The master screen's overview panel (its skills, kind, colour, name, common parts, level, exp, grade, parts and stat
+		// grids) and combat power, and its pop-ups as their prefabs hold them: the level-up's portrait, level bar (counting
+		// up over a second) and its total, a potion item a kind of potion (tapped, it goes into a slot), four slots (tapped,
+		// the potion goes back) and OK; the common parts pop-up's window; the item level-up result's item slots and levels.
+		static void MasterGrowth(MasterSetting setting)
+		{
+			Transform panel = Part(setting.transform, "info/category/contents/overviewpanel", "").transform;
+			foreach (Coma.OutGame.SkillButton.Type type in new[] { Coma.OutGame.SkillButton.Type.activeSkill01, Coma.OutGame.SkillButton.Type.activeSkill02, Coma.OutGame.SkillButton.Type.activeSkill03 })
+				Child<Coma.OutGame.SkillButton>(panel, "Skill/" + type, "").type = type;
+			Child<Transform>(panel, "master", "", "type UISprite", "name UILabel", "CommonParts UILabel", "level UILabel", "exp UISlider", "parts/slider UISlider", "parts/Label UILabel", "UseButton UIButton");
+			Child<GradeStars>(panel, "master/stargrade", "", Enumerable.Range(1, 5).Select(i => i + " UISprite").ToArray());
+			Child<Transform>(panel, "Stat/scroll_view", "", "basic_grid UIGrid AbilityGrid", "advanced_grid UIGrid AbilityGrid");
+			Part(panel, "CharacterColorBack/bg", "UISprite");
+			Part(setting.transform, "info/CombatPower/Value", "UILabel");
+			EventDelegate.Set(panel.Find("master/UseButton").GetComponent<UIButton>().onClick, setting.OnCommonPartsUseClick);
+
+			PopupMasterLevelUp levelUp = setting.popupLevelUp;
+			Part(levelUp.attributes.levelup.transform, "", "UISlider");
+			Part(levelUp.attributes.levelup.transform, "Total", "UILabel");
+			levelUp.attributes.levelup.attributes.levelupDuration = 1f;
+			Part(levelUp.attributes.portrait, "", "UISprite");
+			foreach (int sid in new[] { 501, 502 })
+			{
+				LevelUpPotionItem item = Child<LevelUpPotionItem>(levelUp.transform, "Potions/" + sid, "UIButton", "Texture UISprite", "Amount UILabel");
+				item.itemSID = sid;
+				EventDelegate.Set(item.GetComponent<UIButton>().onClick, () => levelUp.OnClickPotionItem(item));
+			}
+			for (int i = 1; i <= 4; i++)
+			{
+				LevelUpPotionSlot slot = Child<LevelUpPotionSlot>(levelUp.transform, "Slots/" + i, "UIButton", "Texture UISprite");
+				EventDelegate.Set(slot.GetComponent<UIButton>().onClick, () => levelUp.OnClickPotionSlot(slot));
+			}
+			EventDelegate.Set(Part(levelUp.transform, "OK", "UIButton").GetComponent<UIButton>().onClick, levelUp.OnClickOK);
+
+			PopupCommonParts common = setting.popupCommonParts;
+			Child<Transform>(common.transform, "Window", "", "Info/Description UILabel", "Info/Owned UILabel", "Info/CommonParts UILabel", "Info/UseButton UIButton", "Info/Name UILabel",
+				"Info/Parts UISlider", "Info/Parts/Masterpiece/Label UILabel", "Portrait/Texture UISprite", "Portrait/GradeStars GradeStars");
+			EventDelegate.Set(common.transform.Find("Window/Info/UseButton").GetComponent<UIButton>().onClick, common.OnButtonClick);
 		}
 
 		// The prologue's scene: the village it shows, the two slot buttons (named after their slot), the candidates (named

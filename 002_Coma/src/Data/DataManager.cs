@@ -230,13 +230,16 @@ namespace Coma.Data
 
 		/// <summary>
 		/// Adds what a reward_drop_item list gave: masters, cores and their parts, runes and
-		/// items. Currencies arrive with the account row.
+		/// items. Currencies arrive with the account row. The masters and master parts it unlocks
+		/// open the master memories, at once or when reserved (where the rewards are shown first).
 		/// </summary>
-		public void AcquireReward(JArray drops)
+		public void AcquireReward(JArray drops, bool reserve = false)
 		{
 			if (drops == null)
 				return;
 
+			List<DC_CHAR> unlocked = new List<DC_CHAR>();
+			List<DC_CHAR_PARTS> unlockedParts = new List<DC_CHAR_PARTS>();
 			foreach (RewardDropItem drop in drops.ToObject<List<RewardDropItem>>())
 			{
 				ItemTable table = ItemTable.Get(drop.item_sid);
@@ -250,7 +253,10 @@ namespace Coma.Data
 					if (FindMaster(sid) == null)
 					{
 						Master master = Master.Get(sid);
-						AddMaster(new DC_CHAR(accountInfo.uid, sid) { star_grade = master != null ? master.startGrade : 0 });
+						DC_CHAR unlock = new DC_CHAR(accountInfo.uid, sid) { star_grade = master != null ? master.startGrade : 0 };
+						AddMaster(unlock);
+						unlocked.Add(unlock);
+						unlockedParts.Add(FindMasterParts(sid) ?? new DC_CHAR_PARTS(accountInfo.uid, sid));
 					}
 					break;
 				case ItemType.MASTER_PARTS:
@@ -258,6 +264,8 @@ namespace Coma.Data
 					if (charParts == null)
 						masterParts.Add(charParts = new DC_CHAR_PARTS(accountInfo.uid, sid));
 					charParts.amount += drop.item_amt;
+					if (!unlockedParts.Contains(charParts))
+						unlockedParts.Add(charParts);
 					break;
 				case ItemType.CORE:
 					if (cores.Find(e => e.sid == sid) == null)
@@ -300,6 +308,8 @@ namespace Coma.Data
 					break;
 				}
 			}
+			if (unlockedParts.Count > 0)
+				EventManager.Send(new OutGame.UILogicEvent.OpenMasterMemories(reserve, unlocked, unlockedParts));
 		}
 		#endregion
 
@@ -387,10 +397,18 @@ namespace Coma.Data
 				masters[index] = master;
 		}
 
+		/// <summary>
+		/// A master row from a reply, merged into the owned master with its sid (so what holds that
+		/// master sees the change), or added.
+		/// </summary>
 		public DC_CHAR SetMasterData(JToken token)
 		{
-			DC_CHAR master = token.ToObject<DC_CHAR>();
-			AddMaster(master);
+			DC_CHAR master = FindMaster((int)token["sid"]);
+			if (master == null)
+				AddMaster(master = token.ToObject<DC_CHAR>());
+			else
+				using (JsonReader reader = token.CreateReader())
+					JsonSerializer.CreateDefault().Populate(reader, master);
 			return master;
 		}
 

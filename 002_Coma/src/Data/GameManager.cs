@@ -494,6 +494,8 @@ namespace Coma.Data
 					RoadOfTestGlobals.gameData.addRewards(result);
 				if (result["ranking_war_info"] != null)
 					DataManager.Instance.SetRankingWarInfo(result["ranking_war_info"]);
+				// The drops reach the account; the masters they unlock are shown after the result's own effects.
+				DataManager.Instance.AcquireReward(result["reward_drop_item"] as JArray, true);
 
 				ResultData resultData = MakeResult(stageID, stageResult, result, before);
 				if (resultData is ArenaResultData arena)

@@ -16,7 +16,7 @@ namespace Coma.Network
 
         public void Request_ReqTranscend(int masterID, int commonPartsCount, System.Action callback = null)
         {
-            // The server result is ignored; callback runs only if one was given and takes no data.
+            // NetworkManager stores the reply's master rows; callback runs only if one was given and takes no data.
             Action<JObject> onResult = delegate (JObject result) {
                 if (callback != null)
                 {

@@ -18,8 +18,9 @@ namespace Coma.Network
 	/// reply whose err_type is not NONE is an error: it is kept in lastError and goes to onFail, or
 	/// is shown as the message Error.&lt;ErrorType&gt; when there is no onFail. A reply that
 	/// carries account_info updates the account, one that carries newcnt_info its red dots, one
-	/// that carries mission_info the missions' red dot and the completed missions' toasts, and one
-	/// that carries event_record (a DC_EVENT_RECORD row) the events' records.
+	/// that carries mission_info the missions' red dot and the completed missions' toasts, one that
+	/// carries event_record (a DC_EVENT_RECORD row) the events' records, and one that carries char
+	/// (a DC_CHAR row) or char_parts (a list of DC_CHAR_PARTS rows) the masters and their parts.
 	/// </summary>
 	public class NetworkManager : Singleton<NetworkManager>
 	{
@@ -258,6 +259,12 @@ namespace Coma.Network
 			if (result["mission_info"] != null)
 				Coma.OutGame.Mission.MissionGlobals.setMissionData(result["mission_info"], result["complete_mission_id"]);
 			Coma.OutGame.Event.EventUILogic.setEventRecord(result["event_record"]);
+			if (result["char"] != null)
+				DataManager.Instance.SetMasterData(result["char"]);
+			if (result["char_parts"] != null)
+				DataManager.Instance.setMasterAndMasterParts(result["char_parts"].ToObject<List<DC_CHAR_PARTS>>(), null);
+			if (result["char"] != null || result["char_parts"] != null)
+				EventManager.Send(new Coma.OutGame.Event.RefreshMasterList());
 			if (packet.onSuccess != null)
 				packet.onSuccess(result);
 		}
