@@ -18,8 +18,8 @@ namespace GameServer
 	/// /&lt;request name&gt;?args=&lt;JSON array&gt;&amp;access_token=&lt;token, absent before
 	/// login&gt;, and answers with a JSON object. The reply file maps a request name to its reply object, or to a list of
 	/// replies served in turn (the last one repeats); "{server}" in it reads as this server's
-	/// address. A request the file does not name gets err_type UnknownRequest. Every request is
-	/// printed with its arguments. Payment confirmations answer "not paid" whatever the file says,
+	/// address, "{chat_host}" and "{chat_port}" as its chat server's (Chat). A request the file
+	/// does not name gets err_type UnknownRequest. Every request is printed with its arguments. Payment confirmations answer "not paid" whatever the file says,
 	/// unless the caller sets PaymentsConfirmed.
 	/// </summary>
 	public class Server : IDisposable
@@ -37,6 +37,7 @@ namespace GameServer
 		/// <summary>Every request received, in order, as {"cmd", "args", "access_token"}.</summary>
 		public List<JObject> Received { get; } = new List<JObject>();
 		public TextWriter Log { get; set; } = Console.Out;
+		public ChatServer Chat { get; }
 
 		public Server(string replyFile, int port = 0)
 		{
@@ -51,6 +52,7 @@ namespace GameServer
 			Address = "127.0.0.1:" + port;
 			listener.Prefixes.Add("http://" + Address + "/");
 			listener.Start();
+			Chat = new ChatServer(() => Log);
 			new Thread(Listen) { IsBackground = true }.Start();
 		}
 
@@ -101,7 +103,7 @@ namespace GameServer
 				if (!PaymentsConfirmed && Array.IndexOf(Payments, cmd) >= 0)
 					return Error(ErrorType.Cash_PayMent_Receipt_Auth_Fail, "not paid");
 
-				var replies = JObject.Parse(File.ReadAllText(replyFile).Replace("{server}", Address));
+				var replies = JObject.Parse(File.ReadAllText(replyFile).Replace("{server}", Address).Replace("{chat_host}", Chat.Host).Replace("{chat_port}", Chat.Port.ToString()));
 				JToken entry = replies[cmd];
 				if (entry is JArray list)
 				{
@@ -125,6 +127,7 @@ namespace GameServer
 		public void Dispose()
 		{
 			listener.Close();
+			Chat.Dispose();
 		}
 	}
 }

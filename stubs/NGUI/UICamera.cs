@@ -18,6 +18,8 @@ public class UICamera : MonoBehaviour
 	public static Camera currentCamera;
 	public static MouseOrTouch currentTouch;
 	public static Vector2 lastEventPosition;
+	/// <summary>Where the last touch landed.</summary>
+	public static Vector3 lastWorldPosition;
 
 	public bool allowMultiTouch = true;
 	public bool useMouse = true;
@@ -58,12 +60,19 @@ public class UICamera : MonoBehaviour
 	/// <summary>
 	/// A tap on the object, as a touch on the screen gives it: OnPress(true), selection, OnPress(false), OnClick
 	/// (which runs a UIButton's onClick, a UIToggle's switch and a UIEventTrigger's lists). An inactive object,
-	/// or one whose collider is off, takes no touch; then this answers false.
+	/// or one whose collider is off, takes no touch; then this answers false. The touch lands on the object's position,
+	/// or where it is given.
 	/// </summary>
 	public static bool Click(GameObject go)
 	{
+		return go != null && Click(go, go.transform.position);
+	}
+
+	public static bool Click(GameObject go, Vector3 worldPosition)
+	{
 		Collider c = go != null ? go.GetComponent<Collider>() : null;
 		if (go == null || !go.activeInHierarchy || (c != null && !c.enabled)) return false;
+		lastWorldPosition = worldPosition;
 		currentCamera = mainCamera;
 		currentTouch = new MouseOrTouch { pressed = go };
 		go.SendMessage("OnPress", true);

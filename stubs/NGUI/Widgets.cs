@@ -1,5 +1,6 @@
 // Stands in for NGUI's widgets (UIRect, UIWidget, UILabel, UISprite, UITexture), panels, roots, atlases and fonts: they keep their state; nothing is drawn.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
@@ -106,6 +107,56 @@ public class UILabel : UIWidget
 			foreach (string l in lines) longest = Mathf.Max(longest, l.Length);
 			return new Vector2(longest * (fontSize + spacingX), lines.Length * fontSize + (lines.Length - 1) * spacingY);
 		}
+	}
+
+	/// <summary>The link ([url=...]) printed at the point, or null: the text printed from the label's position rightwards and down, measured as printedSize is.</summary>
+	public string GetUrlAtPosition(Vector3 worldPos)
+	{
+		Vector3 p = transform.InverseTransformPoint(worldPos);
+		int line = Mathf.FloorToInt(-p.y / (fontSize + spacingY)), column = Mathf.FloorToInt(p.x / (fontSize + spacingX));
+		int atLine = 0, atColumn = 0;
+		foreach (var (c, url) in Printed())
+		{
+			if (c == '\n') { atLine++; atColumn = 0; continue; }
+			if (atLine == line && atColumn == column) return url;
+			atColumn++;
+		}
+		return null;
+	}
+
+	/// <summary>Not NGUI: the middle of the first printed character of the text, where a touch on it lands; null where the label doesn't show it.</summary>
+	public Vector3? PositionOf(string shown)
+	{
+		string printed = new string(Printed().Select(p => p.c).ToArray());
+		int at = shown.Length > 0 ? printed.IndexOf(shown, System.StringComparison.Ordinal) : -1;
+		if (at < 0) return null;
+		string before = printed.Substring(0, at);
+		int line = before.Count(c => c == '\n'), column = at - before.LastIndexOf('\n') - 1;
+		return transform.TransformPoint(new Vector3(column * (fontSize + spacingX) + fontSize / 2f, -(line * (fontSize + spacingY) + fontSize / 2f), 0f));
+	}
+
+	// The printed characters and the link each is in: the text's colour codes ([RRGGBB], [RRGGBBAA], [-]) and links
+	// ([url=...], [/url]) are not printed, and "[[]" prints '['.
+	List<(char c, string url)> Printed()
+	{
+		var printed = new List<(char, string)>();
+		string url = null;
+		for (int i = 0; i < mText.Length; i++)
+		{
+			int close = supportEncoding && mText[i] == '[' ? mText.IndexOf(']', i + 1) : -1;
+			string tag = close > i ? mText.Substring(i + 1, close - i - 1) : "";
+			if (tag == "[")
+				printed.Add(('[', url));
+			else if (tag == "-" || tag == "/url" || tag.StartsWith("url=") || ((tag.Length == 6 || tag.Length == 8) && tag.All(System.Uri.IsHexDigit)))
+				url = tag.StartsWith("url=") ? tag.Substring(4) : tag == "/url" ? null : url;
+			else
+			{
+				printed.Add((mText[i], url));
+				continue;
+			}
+			i = close;
+		}
+		return printed;
 	}
 }
 

@@ -43,7 +43,7 @@ namespace Player
 			}
 			GameServer.Server stand = server == null ? new GameServer.Server(Path.GetFullPath(replies)) : null;
 			Start(stand?.Address ?? server, Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Coma", user));
-			System.Console.WriteLine("[Player] server {0}, commands: click <path> | type <path> <text> | wait <seconds> | show | quit", stand?.Address ?? server);
+			System.Console.WriteLine("[Player] server {0}, commands: click <path> | type <path> <text> | enter <path> | wait <seconds> | show | quit", stand?.Address ?? server);
 			Host.LoadScene(scene);
 			Host.RunFor(1f);
 			string line;
@@ -80,13 +80,13 @@ namespace Player
 			("Lobby", "BottomBar/GameCenter", "UISprite"),
 			("Lobby", "masterLabelPrefab", "MasterLabel"),
 			("Lobby", "BottomBar/LeftTab/Core", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Property", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Rune", "LevelLimitter"),
-			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle UIButton"), ("Chat", "", "TweenPosition"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
+			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle UIButton"), ("Chat", "", "TweenPosition"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel UIURLLabel"),
 			("AccountInfoPopup", "NickName", "UILabel"), ("AccountInfoPopup", "BasicInfo/Level", "UILabel"), ("AccountInfoPopup", "BasicInfo/Exp/gauge", "UISprite"),
 			("AccountInfoPopup", "Wealth/ActionPoint/ChargeTime", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint/ChargeTime", "UILabel"),
 			("AccountInfoPopup", "Wealth/ActionPoint", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint", "UILabel"),
 			("AccountLevelup", "LevelUP", "UILabel"), ("PickMaster", "guideLabel", "TypewriterEffect"),
 			("MissionNotification", "window", "UISprite TweenScale"), ("MissionNotification", "window/Title", "UILabel"), ("MissionNotification", "window/Description", "UILabel"),
-			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
+			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect UIURLLabel"),
 			("PopupStage", "stage/cleared", ""), ("PopupStage", "challenge/Textcount/count", "UILabel"),
 			("ResultSweep", "InfoArea/Reward/Item/1", ""), ("ResultSweep", "InfoArea/Reward/Gold/Label", "UILabel"), ("ResultSweep", "InfoArea/UserInfo/LevelBar", "UISlider ResultLevelExp"),
 			("ResultSweep", "InfoArea/MasterInfo", ""), ("ResultSweep", "Win/Stars", ""),
@@ -287,6 +287,13 @@ namespace Player
 				foreach (var (name, path, components) in Parts)
 					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name || c.GetType().FullName == name))
 						Part(owner, path, components);
+			// The chat waits three seconds between lines; its tabs are one group.
+			foreach (Chat chat in go.GetComponentsInChildren<Chat>(true))
+			{
+				chat.attribute.chatDelay = 3f;
+				foreach (UIToggle tab in chat.GetComponentsInChildren<UIToggle>(true))
+					tab.group = 2;
+			}
 			// The OAD map areas' spawn point places, and the card list's tab per placement type.
 			foreach (Coma.OutGame.OAD.MapArea area in go.GetComponentsInChildren<Coma.OutGame.OAD.MapArea>(true))
 				area.uiElements.Array_SpawnPoint = Enumerable.Range(0, 4).Select(i => Part(area.transform, "SpawnPoint" + i, "")).ToArray();
@@ -445,13 +452,17 @@ namespace Player
 		}
 
 
+		// Where the tap of a click lands, when not on the object's position.
+		static Vector3? tapAt;
+
 		// Runs one typed command; false on quit.
 		public static bool Command(string line)
 		{
 			// The command, the path (in double quotes where a name holds a space) and the rest of the line.
 			Match m = Regex.Match(line, "^(\\S+)\\s*(\"[^\"]*\"|\\S*)\\s*(.*)$");
 			string[] words = new[] { m.Groups[1].Value, m.Groups[2].Value.Trim('"'), m.Groups[3].Value }.Where(w => w.Length > 0).ToArray();
-			GameObject target = words.Length > 1 ? Host.Find(words[1]) ?? (words[0] == "click" ? Button(words[1]) : null) : null;
+			tapAt = null;
+			GameObject target = words.Length > 1 ? Host.Find(words[1]) ?? (words[0] == "click" ? Button(words[1]) ?? Link(words[1]) : null) : null;
 			switch (words.FirstOrDefault())
 			{
 				case null:
@@ -465,7 +476,7 @@ namespace Player
 					Host.RunFor(seconds);
 					return true;
 				case "click" when target != null:
-					if (!UICamera.Click(target))
+					if (!UICamera.Click(target, tapAt ?? target.transform.position))
 						System.Console.WriteLine("[Player] takes no touch: " + words[1]);
 					break;
 				case "type" when target != null && target.GetComponent<UIInput>() != null:
@@ -473,12 +484,16 @@ namespace Player
 					input.isSelected = true;
 					input.Insert(words.Length > 2 ? words[2] : "");
 					break;
+				case "enter" when target != null && target.GetComponent<UIInput>() != null:
+					target.GetComponent<UIInput>().Submit();
+					break;
 				case "click":
 				case "type":
-					System.Console.WriteLine("[Player] no such object" + (words[0] == "type" ? " with an input" : "") + ": " + (words.Length > 1 ? words[1] : ""));
+				case "enter":
+					System.Console.WriteLine("[Player] no such object" + (words[0] != "click" ? " with an input" : "") + ": " + (words.Length > 1 ? words[1] : ""));
 					return true;
 				default:
-					System.Console.WriteLine("[Player] commands: click <path> | type <path> <text> | wait <seconds> | show | quit");
+					System.Console.WriteLine("[Player] commands: click <path> | type <path> <text> | enter <path> | wait <seconds> | show | quit");
 					return true;
 			}
 			Host.RunFor(1f);
@@ -501,6 +516,15 @@ namespace Player
 			button.transform.SetParent(owner.transform, false);
 			EventDelegate.Set(button.AddComponent<UIButton>().onClick, (EventDelegate.Callback)Delegate.CreateDelegate(typeof(EventDelegate.Callback), target, method));
 			return button;
+		}
+
+		// A link that a label shows: "<label path>/<text>" taps the label where it shows that text, when no object has that path.
+		static GameObject Link(string path)
+		{
+			int cut = path.LastIndexOf('/');
+			UILabel label = cut > 0 ? Host.Find(path.Substring(0, cut))?.GetComponent<UILabel>() : null;
+			tapAt = label?.PositionOf(path.Substring(cut + 1));
+			return tapAt != null ? label.gameObject : null;
 		}
 
 		// The active hierarchy, one object a line, with label texts, toggle and input values and sprite names.

@@ -143,30 +143,92 @@ namespace Coma.Tests
 			Assert.Single(s.Sent("AccountWithdrawal"));
 		}
 
-		// Opening the chat asks for the account's guild (none: the guild tab stays off); a message the chat server hands on
-		// shows with its sender linked to their visit.
-		[Fact]
-		public void ChatOpensAndShowsMessages()
+		const string ChatInput = "\"Lobby/chat/* TextInput\"", ChatArea = "Lobby/chat/* ScrollView/* TextArea";
+
+		// Runs frames until done (the chat server answers from its own thread), for at most five seconds.
+		static void Until(System.Func<bool> done)
 		{
-			using var s = new Session(r => r["AccountGuildInfo"] = JObject.Parse("{ accguildinfo: { guilduid: 0 } }"));
-			Player.Program.Command("click Lobby/OnChatButton");
-			Assert.Single(s.Sent("AccountGuildInfo"));
-			Assert.False(Host.Find("Lobby/chat/* Button_Guild").GetComponent<UIButton>().isEnabled);
-			EventManager.Send(new Coma.OutGame.Event.Chat("default_channel", "Brann", "", "Hello"));
-			Assert.Equal("[FFFFFF][[url=account:Brann]Brann[/url]][-][FFFFFF]Hello[-]", Label("Lobby/chat/* ScrollView/* TextArea"));
+			for (var end = System.DateTime.Now.AddSeconds(5); !done() && System.DateTime.Now < end; System.Threading.Thread.Sleep(10))
+				Player.Program.Command("wait 0.1");
 		}
 
-		// The ticker shows a player's news with their name linked to their visit; a system notice cuts it off at once.
-		[Fact]
-		public void TickerShowsNewsAndNotices()
+		// The messages of this ChatMsgType that the chat server has handled.
+		static JObject[] ChatSent(Session s, int type)
 		{
-			using var s = new Session();
-			string ticker = "Lobby/GlobalMessage/Scroll View/Label";
-			EventManager.Send(new Coma.OutGame.Event.GlobalMessage("1002:3", "", "", "CharGet", "Brann", "Notice"));
-			Player.Program.Command("wait 4");
-			Assert.Equal("[url=account:Brann]Brann[/url] got Lune (3 stars) from the notice event!", Label(ticker));
-			EventManager.Send(new Coma.OutGame.Event.Notice("Maintenance at noon", 0));
-			Player.Program.Command("wait 1");
+			lock (s.server.Chat.Received)
+				return s.server.Chat.Received.Where(m => (int)m["msg_type"] == type).ToArray();
+		}
+
+		// Opens the chat and waits until the chat server has joined it to its channels.
+		static void OpenChat(Session s, int channels)
+		{
+			Player.Program.Command("click Lobby/OnChatButton");
+			Until(() => ChatSent(s, 1).Length == channels);
+			Player.Program.Command("wait 0.1");
+		}
+
+		static void Say(string line)
+		{
+			Player.Program.Command("type " + ChatInput + " " + line);
+			Player.Program.Command("enter " + ChatInput);
+		}
+
+		// A guild member's earlier line shows on the guild tab as the chat opens; a line typed there reaches the other
+		// member through the chat server and comes back; a tap on the member's name opens their visit.
+		[Fact]
+		public void GuildChatGoesThroughTheChatServer()
+		{
+			using var s = new Session(r =>
+			{
+				r["AccountGuildInfo"] = JObject.Parse("{ accguildinfo: { guilduid: 5 } }");
+				r["VisitAccountByNickname"] = JObject.Parse("{ visit_info: { account_info: { uid: 20, n_name: 'Brann', lv: 9, buff: '{}', property: '00000000000000000000' } } }");
+			});
+			using var brann = new System.Net.Sockets.TcpClient(s.server.Chat.Host, s.server.Chat.Port) { ReceiveTimeout = 5000 };
+			var other = new System.IO.StreamWriter(brann.GetStream()) { AutoFlush = true };
+			other.Write("{ msg_type: 1, channel: '5', join: true }\n{ msg_type: 3, channel: '5', from: 'Brann', contents: 'Hello' }\n");
+			Until(() => ChatSent(s, 3).Length == 1);
+			OpenChat(s, 3);
+			Assert.Equal("[3DFF92][[url=account:Brann]Brann[/url]][-][3DFF92]Hello[-]", Label(ChatArea));
+			Say("Hi Brann");
+			Until(() => Label(ChatArea).Contains('\n'));
+			Assert.EndsWith("\n[3DFF92][[url=account:Aria]Aria[/url]][-][3DFF92]Hi Brann[-]", Label(ChatArea));
+			var heard = new System.IO.StreamReader(brann.GetStream());
+			Assert.Contains("Hi Brann", string.Concat(Enumerable.Range(0, 3).Select(_ => heard.ReadLine())));
+			Player.Program.Command("click \"" + ChatArea + "/Brann\"");
+			Assert.Equal("Brann", (string)s.Sent("VisitAccountByNickname").Single()["args"][0]);
+			Assert.Equal("Brann", Label("Lobby/Visit/nickname"));
+		}
+
+		// The chat sends no empty line, stars out the slang words of SlangFilterTable, and refuses a line sent again within
+		// its delay: a system line says so and the input keeps the line.
+		[Fact]
+		public void ChatRefusesEmptyAndHastyLinesAndStarsSlang()
+		{
+			using var s = new Session(r => r["AccountGuildInfo"] = JObject.Parse("{ accguildinfo: { guilduid: 0 } }"));
+			OpenChat(s, 1);
+			Player.Program.Command("enter " + ChatInput);
+			Say("no badword here");
+			Say("again");
+			Assert.EndsWith("[FF0000][[url=account:System]System[/url]][-][FF0000]Wait a moment before you send again.[-]", Label(ChatArea));
+			Assert.Equal("again", Host.Find("Lobby/chat/* TextInput").GetComponent<UIInput>().value);
+			Until(() => ChatSent(s, 3).Length > 0);
+			Assert.Equal("no *** here", (string)ChatSent(s, 3).Single()["contents"]);
+		}
+
+		// The chat server's news of a player shows in the ticker, their name a link to their visit; its notice cuts the
+		// news off at once.
+		[Fact]
+		public void TickerShowsTheChatServersNewsAndNotices()
+		{
+			using var s = new Session(r => r["VisitAccountByNickname"] = JObject.Parse("{ visit_info: { account_info: { uid: 20, n_name: 'Brann', lv: 9, buff: '{}' } } }"));
+			string ticker = "Lobby/GlobalMessage/Scroll View/Label", news = "[url=account:Brann]Brann[/url] got Lune (3 stars) from the notice event!";
+			s.server.Chat.GlobalMessage("CharGet", "Brann", "1002:3", "Notice");
+			Until(() => Label(ticker) == news);
+			Assert.Equal(news, Label(ticker));
+			Player.Program.Command("click \"" + ticker + "/Brann\"");
+			Assert.Equal("Brann", Label("Lobby/Visit/nickname"));
+			s.server.Chat.Notice("Maintenance at noon");
+			Until(() => Label(ticker) == "Maintenance at noon");
 			Assert.Equal("Maintenance at noon", Label(ticker));
 		}
 

@@ -34,5 +34,7 @@ namespace Coma.Network
         ReqJoinChannel = 1,
         ResultReqJoinChannel = 2,
         ChatMsg = 3,
+        Notice = 4,
+        GlobalMessage = 5,
     }
 }

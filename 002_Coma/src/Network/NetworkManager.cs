@@ -54,7 +54,7 @@ namespace Coma.Network
 		Queue<Packet> packets = new Queue<Packet>();
 		Packet current;
 		WWW www;
-		IChatSocket chatSocket = new ChatSocketFree();
+		IChatSocket chatSocket = new ChatSocket();
 		Coroutine chatReceiver;
 
 		public string DeviceInfo { get { return SystemInfo.deviceUniqueIdentifier; } }

@@ -1,14 +1,23 @@
 using Coma.Data;
+using Coma.OutGame.Event;
+using UnityEngine;
 
 namespace Coma.Utility
 {
 	/// <summary>
 	/// NGUI link markup for label text, in the "kind:value" form that SceneBase.OnLabelMessage reads: an account name
 	/// that links to the account's visit ("account:uid" or "account:nickname"), and an item name that links to the
-	/// item's tooltip ("item:sid,grade,level").
+	/// item's tooltip ("item:sid,grade,level"). On a label, a tap on a link sends it as a LabelMessage.
 	/// </summary>
-	public static class UIURLLabel
+	public class UIURLLabel : MonoBehaviour
 	{
+		void OnClick()
+		{
+			string url = GetComponent<UILabel>().GetUrlAtPosition(UICamera.lastWorldPosition);
+			if (!string.IsNullOrEmpty(url))
+				EventManager.Send(new LabelMessage(url));
+		}
+
 		public static string MakeVisitAccountText(long uid, string name)
 		{
 			return string.Format("[url=account:{0}]{1}[/url]", uid, name);
