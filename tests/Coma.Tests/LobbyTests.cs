@@ -215,6 +215,17 @@ namespace Coma.Tests
 			Assert.Equal("no *** here", (string)ChatSent(s, 3).Single()["contents"]);
 		}
 
+		// The open chat says so when the chat server is lost.
+		[Fact]
+		public void ChatSaysWhenTheChatServerIsLost()
+		{
+			using var s = new Session(r => r["AccountGuildInfo"] = JObject.Parse("{ accguildinfo: { guilduid: 0 } }"));
+			OpenChat(s, 1);
+			s.server.Chat.Dispose();
+			Until(() => Label(ChatArea) != "");
+			Assert.Equal("[FF0000][[url=account:System]System[/url]][-][FF0000]The chat is disconnected.[-]", Label(ChatArea));
+		}
+
 		// The chat server's news of a player shows in the ticker, their name a link to their visit; its notice cuts the
 		// news off at once.
 		[Fact]
