@@ -20,7 +20,7 @@ namespace Player
 			("UI/Common/CombatPower", "CBPNotification"), ("UI/Common/Highlight", "TutorialHighlight"), ("LobbyMaster/*", "LobbyMaster"),
 			("Game/Oad/Map*", "Map") };
 		// Additive UI scenes whose actual root is not named after them.
-		static readonly (string scene, string root)[] AdditiveRoots = { ("ContentsGuide", "PopupGuide") };
+		static readonly (string scene, string root)[] AdditiveRoots = { ("ContentsGuide", "PopupGuide"), ("MasterMemories", "PopupMasterMemories") };
 		// Scenes whose class is not named after them.
 		static readonly (string scene, string cls)[] Scenes = { ("MineJewelEnchant", "Mine") };
 		// Additive UI scenes and their popups' classes: the scene holds an AdditiveUIRoot whose actual root is the first popup
@@ -43,7 +43,7 @@ namespace Player
 			}
 			GameServer.Server stand = server == null ? new GameServer.Server(Path.GetFullPath(replies)) : null;
 			Start(stand?.Address ?? server, Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Coma", user));
-			System.Console.WriteLine("[Player] server {0}, commands: click <path> | type <path> <text> | wait <seconds> | show | quit", stand?.Address ?? server);
+			System.Console.WriteLine("[Player] server {0}, commands: click <path> | type <path> <text> | enter <path> | wait <seconds> | show | quit", stand?.Address ?? server);
 			Host.LoadScene(scene);
 			Host.RunFor(1f);
 			string line;
@@ -81,13 +81,13 @@ namespace Player
 			("Lobby", "BottomBar/GameCenter", "UISprite"),
 			("Lobby", "masterLabelPrefab", "MasterLabel"),
 			("Lobby", "BottomBar/LeftTab/Core", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Property", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Rune", "LevelLimitter"),
-			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle UIButton"), ("Chat", "", "TweenPosition"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
+			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle UIButton"), ("Chat", "", "TweenPosition"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel UIURLLabel"),
 			("AccountInfoPopup", "NickName", "UILabel"), ("AccountInfoPopup", "BasicInfo/Level", "UILabel"), ("AccountInfoPopup", "BasicInfo/Exp/gauge", "UISprite"),
 			("AccountInfoPopup", "Wealth/ActionPoint/ChargeTime", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint/ChargeTime", "UILabel"),
 			("AccountInfoPopup", "Wealth/ActionPoint", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint", "UILabel"),
 			("AccountLevelup", "LevelUP", "UILabel"), ("PickMaster", "guideLabel", "TypewriterEffect"),
 			("MissionNotification", "window", "UISprite TweenScale"), ("MissionNotification", "window/Title", "UILabel"), ("MissionNotification", "window/Description", "UILabel"),
-			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
+			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect UIURLLabel"),
 			("PopupStage", "stage/cleared", ""), ("PopupStage", "challenge/Textcount/count", "UILabel"),
 			("ResultSweep", "InfoArea/Reward/Item/1", ""), ("ResultSweep", "InfoArea/Reward/Gold/Label", "UILabel"), ("ResultSweep", "InfoArea/UserInfo/LevelBar", "UISlider ResultLevelExp"),
 			("ResultSweep", "InfoArea/MasterInfo", ""), ("ResultSweep", "Win/Stars", ""),
@@ -173,9 +173,14 @@ namespace Player
 			("ResultOAD", "Win", "UIPlaySound"), ("ResultOAD", "Win/Stars", ""), ("ResultOAD", "Lose", "UIPlaySound"),
 			("Result", "Lose", "UIPlaySound"), ("Result", "ContentsGuide/Info/Core", "LevelLimitter"), ("Result", "ContentsGuide/Info/Property", "LevelLimitter"), ("Result", "ContentsGuide/Info/Rune", "LevelLimitter"),
 			("MasterSetting", "skinItemPrefab", "SkinListItem UIButton"), ("Coma.OutGame.MasterInfo", "MasterSetting/info/NextCharacter/prev", "UIButton"), ("Coma.OutGame.MasterInfo", "MasterSetting/info/NextCharacter/next", "UIButton"),
+			("RelationshipPopup", "StarTabButton", "UIToggle"), ("PopupMasterMemories", "Window/Portrait/Texture", "UISprite"), ("PopupMasterMemories", "Window/Portrait/GradeStars", "GradeStars"),
+			("PopupMasterMemories", "Window/Info/Name", "UILabel"), ("PopupMasterMemories", "Window/Info/Parts", "UISlider"), ("PopupMasterMemories", "Window/Info/Parts/Label", "UILabel"),
+			("PopupMasterGradeUp", "Portrait/PrevSlot/Texture", "UISprite"), ("PopupMasterGradeUp", "Portrait/PrevSlot/GradeStars", "GradeStars"), ("PopupMasterGradeUp", "Portrait/NextSlot/Texture", "UISprite"),
+			("PopupMasterGradeUp", "Portrait/NextSlot/GradeStars", "GradeStars"), ("PopupMasterGradeUp", "Stat/Grid", "UIGrid"),
 			("Coma.OutGame.MasterInfo", "itemPrefab", "MasterListItem BoxCollider"), ("MasterListItem", "portrait", "UISprite"), ("MasterListItem", "selected", ""), ("MasterListItem", "placed", ""), ("MasterListItem", "piece/Slider", "UISprite"),
 			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
-		}.Concat(Enumerable.Range(0, 10).Select(i => ("ItemAcquirePopup", "slots/" + i, ""))).Concat(Enumerable.Range(0, 5).Select(i => ("MasterListItem", "stars/" + i, "UISprite"))).ToArray();
+		}.Concat(Enumerable.Range(0, 10).Select(i => ("ItemAcquirePopup", "slots/" + i, ""))).Concat(Enumerable.Range(0, 5).Select(i => ("MasterListItem", "stars/" + i, "UISprite")))
+		.Concat(Enumerable.Range(1, 6).SelectMany(i => new[] { ("ItemUpgradeResultPopup", "Items/" + i, "ItemButton BoxCollider"), ("ItemUpgradeResultPopup", "Items/" + i + "/slotTooltip/window", "UISprite"), ("ItemUpgradeResultPopup", "Levelups/" + i + "/Effect_MaxGrowth", ""), ("ItemUpgradeResultPopup", "Levelups/" + i + "/Label", "UILabel") })).ToArray();
 
 		// The child UIs that a scene lists to be initialized (SceneBase.__UI_childUIs), in order: the scene, the path under
 		// it, the UI's class. The friend scene's tab contents are named after their tab.
@@ -187,6 +192,7 @@ namespace Player
 			("Guild", "GameObject_Guild/MyBuff", "ContentGuildMyBuff"), ("Guild", "GameObject_Log", "ContentLog"), ("Guild", "GameObject_Config", "ContentConfig"),
 			("Guild", "GuildInfo", "PopUpGuildInfo"), ("Guild", "TextEdit", "PopUpGuildTextEdit"), ("Guild", "MemberMenu", "ContentConfigMemberMenu"),
 			("Guild", "ItemSell", "PopUpItemSell"), ("Guild", "ManyItemsSelector", "PopUpManyItemsSelector"),
+			("MasterInfo", "PopupTranscendenceAbilitySelect", "PopupTranscendenceAbilitySelect"),
 			("Rune", "RuneEquipped", "RuneEquipped"), ("Rune", "RuneLarge", "RuneLarge"), ("Rune", "RuneDetail", "RuneDetail"), ("Rune", "RuneEnchant", "RuneEnchant"), ("Rune", "RuneEnchantSuccess", "RuneEnchantSuccess"),
 			("Rune", "RuneEnchantFail", "RuneEnchantFail"), ("Rune", "RuneDisassemble", "RuneDisassemble"), ("Rune", "RuneDisassembleResult", "RuneDisassembleResult"), ("Rune", "RuneSlotBuy", "RuneSlotBuy"), ("Rune", "RuneEffect", "RuneEffect"),
 		};
@@ -217,7 +223,7 @@ namespace Player
 			("SelectChapter", "__UI_childUIs", "PopupStage MasterSelect"), ("SelectChapter", "uiElements.Array_ColorByDifficulty", "1"),
 			("StageItemGroup", "uiElements.stageItemList", "StageItem*6"), ("StageItemGroup", "uiElements.stageItemLinkerList", "StageItemLinker*5"),
 			("StageButtonNormal", "uiElements2.spriteNames", "7"), ("PopupStage", "resetMsgBox", "MessageBoxOld"), ("ChaosForest", "buyBuffPopup", "MessageBoxOld"), ("MasterSelect", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
-			("Coma.OutGame.MasterInfo", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
+			("Coma.OutGame.MasterInfo", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"), ("PopupTranscendenceAbilitySelect", "uiElements.list_item", "PopupTranscendenceAbilityItem*6"),
 			("TargetHealthBar", "colorArray", "3"),
 		};
 
@@ -249,6 +255,15 @@ namespace Player
 					new GameObject(type.ToString()) { transform = { parent = events.transform } }, typeof(SceneBase).Assembly.GetType("Coma.OutGame.Event.Content" + type)).gameObject }).ToArray();
 			if (go.GetComponentInChildren<ItemAcquirePopup>(true) is ItemAcquirePopup acquire)
 				Host.AddComponent(acquire.itemAttributes.prefab, typeof(Coma.Game.GUI.RewardSlot));
+			// The relationship pop-up's three related masters; the master memories' grade-up pop-up, and its wait of two
+			// seconds after each master.
+			foreach (RelationshipPopup relation in go.GetComponentsInChildren<RelationshipPopup>(true))
+				relation.uiElements.relatedMasters = Enumerable.Range(1, 3).Select(i => Child<RelatedMaster>(relation.transform, "RelatedMaster" + i, "")).ToList();
+			foreach (PopupMasterMemories memories in go.GetComponentsInChildren<PopupMasterMemories>(true))
+			{
+				Host.AddComponent(memories.attributes.popupGrade, typeof(PopupMasterGradeUp));
+				memories.attributes.waitTime = 2f;
+			}
 			foreach (ChargeVIPPopup vip in go.GetComponentsInChildren<ChargeVIPPopup>(true))
 				vip.attritbues.levelupDuration = 1f;
 			foreach (ContentsGuide guide in go.GetComponentsInChildren<ContentsGuide>(true))
@@ -265,6 +280,7 @@ namespace Player
 				Part(go.transform, "MasterList/scrollview", "Coma.UI.Component.SBBUIScrollView").GetComponent<Coma.UI.Component.SBBUIScrollView>().__UI_ItemRenderer = masters.itemPrefab;
 				MasterSetting setting = Part(go.transform, "MasterSetting", "MasterSetting").GetComponent<MasterSetting>();
 				setting.skinScrollView.__UI_ItemRenderer = setting.skinItemPrefab;
+				MasterGrowth(setting);
 				foreach (MasterType type in Enum.GetValues<MasterType>())
 				{
 					UIToggle toggle = Part(go.transform, "MasterList/Frame/category/" + type, "UIButton UIToggle").GetComponent<UIToggle>();
@@ -299,6 +315,13 @@ namespace Player
 				foreach (var (name, path, components) in Parts)
 					if (owner.name == name || owner.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == name || c.GetType().FullName == name))
 						Part(owner, path, components);
+			// The chat waits three seconds between lines; its tabs are one group.
+			foreach (Chat chat in go.GetComponentsInChildren<Chat>(true))
+			{
+				chat.attribute.chatDelay = 3f;
+				foreach (UIToggle tab in chat.GetComponentsInChildren<UIToggle>(true))
+					tab.group = 2;
+			}
 			// The OAD map areas' spawn point places, and the card list's tab per placement type.
 			foreach (Coma.OutGame.OAD.MapArea area in go.GetComponentsInChildren<Coma.OutGame.OAD.MapArea>(true))
 				area.uiElements.Array_SpawnPoint = Enumerable.Range(0, 4).Select(i => Part(area.transform, "SpawnPoint" + i, "")).ToArray();
@@ -415,6 +438,46 @@ namespace Player
 					}
 		}
 
+		// The master screen's overview panel (its skills, kind, colour, name, common parts, level, exp, grade, parts and stat
+		// grids) and combat power, and its pop-ups as their prefabs hold them: the level-up's portrait, level bar (counting
+		// up over a second) and its total, a potion item a kind of potion (tapped, it goes into a slot), four slots (tapped,
+		// the potion goes back) and OK; the common parts pop-up's window; the item level-up result's item slots and levels.
+		static void MasterGrowth(MasterSetting setting)
+		{
+			Transform panel = Part(setting.transform, "info/category/contents/overviewpanel", "").transform;
+			foreach (Coma.OutGame.SkillButton.Type type in new[] { Coma.OutGame.SkillButton.Type.activeSkill01, Coma.OutGame.SkillButton.Type.activeSkill02, Coma.OutGame.SkillButton.Type.activeSkill03 })
+				Child<Coma.OutGame.SkillButton>(panel, "Skill/" + type, "").type = type;
+			Child<Transform>(panel, "master", "", "type UISprite", "name UILabel", "CommonParts UILabel", "level UILabel", "exp UISlider", "parts/slider UISlider", "parts/Label UILabel", "UseButton UIButton");
+			Child<GradeStars>(panel, "master/stargrade", "", Enumerable.Range(1, 5).Select(i => i + " UISprite").ToArray());
+			Child<Transform>(panel, "Stat/scroll_view", "", "basic_grid UIGrid AbilityGrid", "advanced_grid UIGrid AbilityGrid");
+			Part(panel, "CharacterColorBack/bg", "UISprite");
+			Part(setting.transform, "info/CombatPower/Value", "UILabel");
+			EventDelegate.Set(panel.Find("master/UseButton").GetComponent<UIButton>().onClick, setting.OnCommonPartsUseClick);
+
+			PopupMasterLevelUp levelUp = setting.popupLevelUp;
+			Part(levelUp.attributes.levelup.transform, "", "UISlider");
+			Part(levelUp.attributes.levelup.transform, "Total", "UILabel");
+			levelUp.attributes.levelup.attributes.levelupDuration = 1f;
+			Part(levelUp.attributes.portrait, "", "UISprite");
+			foreach (int sid in new[] { 501, 502 })
+			{
+				LevelUpPotionItem item = Child<LevelUpPotionItem>(levelUp.transform, "Potions/" + sid, "UIButton", "Texture UISprite", "Amount UILabel");
+				item.itemSID = sid;
+				EventDelegate.Set(item.GetComponent<UIButton>().onClick, () => levelUp.OnClickPotionItem(item));
+			}
+			for (int i = 1; i <= 4; i++)
+			{
+				LevelUpPotionSlot slot = Child<LevelUpPotionSlot>(levelUp.transform, "Slots/" + i, "UIButton", "Texture UISprite");
+				EventDelegate.Set(slot.GetComponent<UIButton>().onClick, () => levelUp.OnClickPotionSlot(slot));
+			}
+			EventDelegate.Set(Part(levelUp.transform, "OK", "UIButton").GetComponent<UIButton>().onClick, levelUp.OnClickOK);
+
+			PopupCommonParts common = setting.popupCommonParts;
+			Child<Transform>(common.transform, "Window", "", "Info/Description UILabel", "Info/Owned UILabel", "Info/CommonParts UILabel", "Info/UseButton UIButton", "Info/Name UILabel",
+				"Info/Parts UISlider", "Info/Parts/Masterpiece/Label UILabel", "Portrait/Texture UISprite", "Portrait/GradeStars GradeStars");
+			EventDelegate.Set(common.transform.Find("Window/Info/UseButton").GetComponent<UIButton>().onClick, common.OnButtonClick);
+		}
+
 		// The prologue's scene: the village it shows, the two slot buttons (named after their slot), the candidates (named
 		// after their master), and the camera with its path (overview, then a point a slot).
 		static void Prologue(PickMaster pick)
@@ -457,13 +520,17 @@ namespace Player
 		}
 
 
+		// Where the tap of a click lands, when not on the object's position.
+		static Vector3? tapAt;
+
 		// Runs one typed command; false on quit.
 		public static bool Command(string line)
 		{
 			// The command, the path (in double quotes where a name holds a space) and the rest of the line.
 			Match m = Regex.Match(line, "^(\\S+)\\s*(\"[^\"]*\"|\\S*)\\s*(.*)$");
 			string[] words = new[] { m.Groups[1].Value, m.Groups[2].Value.Trim('"'), m.Groups[3].Value }.Where(w => w.Length > 0).ToArray();
-			GameObject target = words.Length > 1 ? Host.Find(words[1]) ?? (words[0] == "click" ? Button(words[1]) : null) : null;
+			tapAt = null;
+			GameObject target = words.Length > 1 ? Host.Find(words[1]) ?? (words[0] == "click" ? Button(words[1]) ?? Link(words[1]) : null) : null;
 			switch (words.FirstOrDefault())
 			{
 				case null:
@@ -477,7 +544,7 @@ namespace Player
 					Host.RunFor(seconds);
 					return true;
 				case "click" when target != null:
-					if (!UICamera.Click(target))
+					if (!UICamera.Click(target, tapAt ?? target.transform.position))
 						System.Console.WriteLine("[Player] takes no touch: " + words[1]);
 					break;
 				case "type" when target != null && target.GetComponent<UIInput>() != null:
@@ -485,12 +552,16 @@ namespace Player
 					input.isSelected = true;
 					input.Insert(words.Length > 2 ? words[2] : "");
 					break;
+				case "enter" when target != null && target.GetComponent<UIInput>() != null:
+					target.GetComponent<UIInput>().Submit();
+					break;
 				case "click":
 				case "type":
-					System.Console.WriteLine("[Player] no such object" + (words[0] == "type" ? " with an input" : "") + ": " + (words.Length > 1 ? words[1] : ""));
+				case "enter":
+					System.Console.WriteLine("[Player] no such object" + (words[0] != "click" ? " with an input" : "") + ": " + (words.Length > 1 ? words[1] : ""));
 					return true;
 				default:
-					System.Console.WriteLine("[Player] commands: click <path> | type <path> <text> | wait <seconds> | show | quit");
+					System.Console.WriteLine("[Player] commands: click <path> | type <path> <text> | enter <path> | wait <seconds> | show | quit");
 					return true;
 			}
 			Host.RunFor(1f);
@@ -513,6 +584,15 @@ namespace Player
 			button.transform.SetParent(owner.transform, false);
 			EventDelegate.Set(button.AddComponent<UIButton>().onClick, (EventDelegate.Callback)Delegate.CreateDelegate(typeof(EventDelegate.Callback), target, method));
 			return button;
+		}
+
+		// A link that a label shows: "<label path>/<text>" taps the label where it shows that text, when no object has that path.
+		static GameObject Link(string path)
+		{
+			int cut = path.LastIndexOf('/');
+			UILabel label = cut > 0 ? Host.Find(path.Substring(0, cut))?.GetComponent<UILabel>() : null;
+			tapAt = label?.PositionOf(path.Substring(cut + 1));
+			return tapAt != null ? label.gameObject : null;
 		}
 
 		// The active hierarchy, one object a line, with label texts, toggle and input values and sprite names.
