@@ -181,6 +181,15 @@ namespace Player
 			("Rune", "RuneEnchantFail", "RuneEnchantFail"), ("Rune", "RuneDisassemble", "RuneDisassemble"), ("Rune", "RuneDisassembleResult", "RuneDisassembleResult"), ("Rune", "RuneSlotBuy", "RuneSlotBuy"), ("Rune", "RuneEffect", "RuneEffect"),
 		};
 
+		// The child UIs that a scene stores inactive: its pop-ups (and the OAD card list), whose Initialize turns them on to wake them.
+		static readonly string[] StoredInactive =
+		{
+			"PopUpGuildInfo", "PopUpGuildTextEdit", "ContentConfigMemberMenu", "PopUpItemSell", "PopUpManyItemsSelector",
+			"RuneDetail", "RuneEnchant", "RuneEnchantSuccess", "RuneEnchantFail", "RuneDisassemble", "RuneDisassembleResult", "RuneSlotBuy", "RuneEffect",
+			"Coma.OutGame.Mine.HourChoice", "PopupStage", "CardList", "PopUpMatching", "PopUpMatchingResult", "PopUpInfoUnit", "PopUpMyInfo", "PopUpRewardReceive", "PopUpInfoMaster", "PopUpHelp",
+			"Formation", "SkillOrderSetting", "GradeInfo", "RecentRecord", "RewardInfo", "SlotBuy",
+		};
+
 		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field (a path through nested
 		// values), how many elements (children
 		// named after the field and their index, each holding the element's class and these components; a child of that
@@ -306,6 +315,9 @@ namespace Player
 			if (go.GetComponent<SelectExtraStage>() is SelectExtraStage extra && extra.transform.Find("RaidStageList/GameOption/SoloPlay").GetComponent<UIToggle>() is UIToggle solo)
 				(solo.group, solo.startsActive) = (1, true);
 			FillArrays(go);
+			foreach (ZENMETORContainerBase child in go.GetComponent<SceneBase>()?.__UI_childUIs ?? new ZENMETORContainerBase[0])
+				if (child != null && (StoredInactive.Contains(child.GetType().Name) || StoredInactive.Contains(child.GetType().FullName)))
+					child.gameObject.SetActive(false);
 		}
 
 		// The object at the path under the owner, made where missing, with these components.

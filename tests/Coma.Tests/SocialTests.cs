@@ -453,7 +453,7 @@ namespace Coma.Tests
 			Assert.Equal(new[] { "UI.Guild.Log.Type1", "UI.Guild.Log.Type2" }, Rows<OutGame.Guild.ContentLogListItem>("Guild/GameObject_Log/SBBUIScrollView_Log", i => i.uiElements.UILabel_Text));
 		}
 
-		// Contributing items: the equipment not worn is listed, one grade picked in bulk, and once confirmed the items go
+		// Contributing items: the equipment not worn is listed, a row's tap adds it on the first open, one grade picked in bulk, and once confirmed the items go
 		// to the guild, leave the account and the member's contribution is the guild's new count; the guild store opens.
 		[Fact]
 		public void GuildContributeAndStore()
@@ -467,6 +467,9 @@ namespace Coma.Tests
 			string sell = "Guild/ItemSell";
 			Do("click Lobby/OnGuildButton", "wait 2", "click Guild/GameObject_Guild/UIButton_ItemSell");
 			Assert.Equal(2, Host.Find(sell + "/SBBUIScrollView_ItemsMine").GetComponentsInChildren<OutGame.Guild.PopUpItemSellMyListItem>().Length - 1);
+			Do("click " + sell + "/SBBUIScrollView_ItemsMine/__UI_ItemRenderer(Clone)#2");
+			Assert.Equal("1/50", Label(sell + "/UILabel_ItemCountToSell"));
+			Do("click " + sell + "/UIButton_RemoveAllItems");
 			Do("click " + sell + "/UIButton_AddManyItems", "click Guild/ManyItemsSelector/Array_Buttons1", "click Guild/ManyItemsSelector/UIButton_OK");
 			Assert.Equal("1/50", Label(sell + "/UILabel_ItemCountToSell"));
 			Do("click " + sell + "/UIButton_OK", "click Guild/MessageBox(Clone)/button_yes");
