@@ -79,6 +79,7 @@ namespace Player
 			("Lobby", "TopBar/AccountInfo/level", "UILabel"),
 			("Lobby", "BottomBar/GameCenter", "UISprite"),
 			("Lobby", "masterLabelPrefab", "MasterLabel"),
+			("LobbyMaster", "", "BoxCollider"), ("Lobby", "info/right/skill", ""), ("Lobby", "info/right/frame/CombatPower/Value", "UILabel"), ("RelationshipPopup", "StarTabButton", "UIToggle"),
 			("Lobby", "BottomBar/LeftTab/Core", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Property", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Rune", "LevelLimitter"),
 			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle UIButton"), ("Chat", "", "TweenPosition"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
 			("AccountInfoPopup", "NickName", "UILabel"), ("AccountInfoPopup", "BasicInfo/Level", "UILabel"), ("AccountInfoPopup", "BasicInfo/Exp/gauge", "UISprite"),
@@ -256,6 +257,8 @@ namespace Player
 			}
 			if (go.GetComponent<PickMaster>() is PickMaster pick)
 				Prologue(pick);
+			if (go.name == "Theme1")
+				Village(go.transform);
 			// The master list's rows and a master's skins are made from their item prefabs; a toggle a kind of master filters it, all of them at the start.
 			if (go.GetComponent<Coma.OutGame.MasterInfo>() is Coma.OutGame.MasterInfo masters)
 			{
@@ -416,7 +419,7 @@ namespace Player
 		}
 
 		// The prologue's scene: the village it shows, the two slot buttons (named after their slot), the candidates (named
-		// after their master), and the camera with its path (overview, then a point a slot).
+		// after their master).
 		static void Prologue(PickMaster pick)
 		{
 			pick.theme = "Game/Lobby/Theme1";
@@ -424,8 +427,13 @@ namespace Player
 			PickMaster.InfoAttributes info = pick.infoAttribute;
 			info.candidates = new[] { "1001", "1002", "1003" }.Select(sid => Child<UIButton>(pick.transform, sid, "UIToggle", "Texture UITexture", "MasterName UILabel")).ToArray();
 			pick.infoAttribute = info;
-			Child<Camera>(pick.transform, "Main Camera", "").gameObject.tag = "MainCamera";
-			iTweenPath path = Child<iTweenPath>(pick.transform, "CameraPath", "");
+		}
+
+		// The village theme (the lobby's and the prologue's) holds the camera with its path (overview, then a point a slot).
+		static void Village(Transform theme)
+		{
+			Child<Camera>(theme, "Main Camera", "").gameObject.tag = "MainCamera";
+			iTweenPath path = Child<iTweenPath>(theme, "CameraPath", "");
 			path.pathName = "CameraPath";
 			path.nodes.AddRange(new[] { Vector3.zero, -Vector3.right, Vector3.up, Vector3.right });
 		}
@@ -477,8 +485,12 @@ namespace Player
 					Host.RunFor(seconds);
 					return true;
 				case "click" when target != null:
-					if (!UICamera.Click(target))
+					// A tap on an object of the world (a collider outside the UI) falls through the UI to the scene's root,
+					// whose ray hits the object.
+					Host.Touched = target;
+					if (!UICamera.Click(target.GetComponent<Collider>() != null && target.GetComponentInParent<UIRoot>() == null ? Host.Find(Application.loadedLevelName) : target))
 						System.Console.WriteLine("[Player] takes no touch: " + words[1]);
+					Host.Touched = null;
 					break;
 				case "type" when target != null && target.GetComponent<UIInput>() != null:
 					UIInput input = target.GetComponent<UIInput>();

@@ -285,11 +285,12 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		// Nothing collides here, so a ray hits nothing.
+		// No geometry here: a ray hits the object under the touch that the player gives, where it has a collider on.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
 		{
-			hitInfo = new RaycastHit();
-			return false;
+			Collider c = Host.Touched != null ? Host.Touched.GetComponent<Collider>() : null;
+			hitInfo = new RaycastHit { transform = c != null && c.enabled ? c.transform : null };
+			return hitInfo.transform is not null;
 		}
 	}
 

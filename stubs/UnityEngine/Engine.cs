@@ -255,7 +255,8 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) => new Touch();
 		public static Vector3 mousePosition => Vector3.zero;
 		public static bool GetMouseButton(int button) => false;
-		public static bool GetMouseButtonUp(int button) => false;
+		// The player's tap is a press of the left button, released as it is given.
+		public static bool GetMouseButtonUp(int button) => button == 0 && Host.Touched != null;
 		public static bool GetKeyUp(KeyCode key) => false;
 	}
 

@@ -27,6 +27,9 @@ namespace UnityEngine
 		public static Action<GameObject> Building;
 		// Answers for AndroidJavaClass calls ("<class>.<method>": value) set for this run, over the settings file's.
 		public static readonly Dictionary<string, object> Settings = new Dictionary<string, object>();
+		// The object under the touch that the player is giving (null between touches): the mouse button comes up on it,
+		// a ray hits it.
+		public static GameObject Touched { get; set; }
 		// Set by Application.Quit.
 		public static bool QuitRequested { get; internal set; }
 
@@ -117,6 +120,7 @@ namespace UnityEngine
 			Application.logCallback = null;
 			Network.Reset();
 			QuitRequested = false;
+			Touched = null;
 		}
 
 		// Loads a scene at once, as Application.LoadLevel does at the end of a frame.

@@ -42,6 +42,20 @@ namespace Coma.Tests
 			}
 		}
 
+		// A tap on a hero in the village picks it (the tap's ray hits its collider): its relationship pop-up opens, and its
+		// info button opens MasterInfo on it.
+		[Fact]
+		public void LobbyHeroTapOpensItsInfo()
+		{
+			using var s = new Session(Heroes);
+			Player.Program.Command("click Theme1/MyCharacters/1/Master1001");
+			Assert.Equal(1001, EquipmentGlobals.currentMasterID);
+			Player.Program.Command("click Lobby/OnRelationButton");
+			Assert.True(Host.Find("Lobby/Relationship").activeInHierarchy);
+			Player.Program.Command("click Lobby/OnMasterInfoButton");
+			Assert.NotNull(Host.Find("MasterInfo/MasterSetting/spawn/Master1001"));
+		}
+
 		// Battles and the hex defence need a deployed hero, the hex defence also its level.
 		[Fact]
 		public void LobbyKeepsBattlesClosedWithoutAHero()
