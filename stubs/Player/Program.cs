@@ -82,6 +82,12 @@ namespace Player
 			("LobbyMaster", "", "BoxCollider"), ("Lobby", "info/right/skill", ""), ("Lobby", "info/right/frame/CombatPower/Value", "UILabel"), ("RelationshipPopup", "StarTabButton", "UIToggle"),
 			("Lobby", "BottomBar/LeftTab/Core", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Property", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Rune", "LevelLimitter"),
 			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle UIButton"), ("Chat", "", "TweenPosition"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel"),
+			("uiSelectServer", "window/SingleAccount/server", "UILabel"), ("uiSelectServer", "window/MultiAccount/server", "UILabel"), ("uiSelectServer", "window/MultiAccount/account", "UILabel"),
+			("uiSingleAccount", "change", ""), ("Login", "accountScrollview/__UI_ItemRenderer", "UIButton"), ("Login", "accountScrollview/__UI_ItemRenderer/Name", "UILabel"), ("Login", "accountScrollview/__UI_ItemRenderer/Button", ""),
+			("ServerListPopup", "categoryPrefab/Label", "UILabel"),
+			("ServerListPopup", "serverScrollview/__UI_ItemRenderer", "UIButton"), ("ServerListPopup", "serverScrollview/__UI_ItemRenderer/name", "UILabel"), ("ServerListPopup", "serverScrollview/__UI_ItemRenderer/status", "UILabel"),
+			("ServerListPopup", "accountScrollview/__UI_ItemRenderer", "UIButton"), ("ServerListPopup", "accountScrollview/__UI_ItemRenderer/nickname", "UILabel"), ("ServerListPopup", "accountScrollview/__UI_ItemRenderer/serverstatus", "UILabel"),
+			("ServerListPopup", "accountScrollview/__UI_ItemRenderer/portrait/level", "UILabel"), ("ServerListPopup", "accountScrollview/__UI_ItemRenderer/servername", "UILabel"), ("Notice", "noticePrefab", "NoticeItem"),
 			("AccountInfoPopup", "NickName", "UILabel"), ("AccountInfoPopup", "BasicInfo/Level", "UILabel"), ("AccountInfoPopup", "BasicInfo/Exp/gauge", "UISprite"),
 			("AccountInfoPopup", "Wealth/ActionPoint/ChargeTime", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint/ChargeTime", "UILabel"),
 			("AccountInfoPopup", "Wealth/ActionPoint", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint", "UILabel"),
@@ -127,7 +133,7 @@ namespace Player
 			("PopUpItemSell", "SBBUIScrollView_ItemsMine/__UI_ItemRenderer", "PopUpItemSellMyListItem"), ("PopUpItemSell", "SBBUIScrollView_ItemsToSell/__UI_ItemRenderer", "PopUpItemSellSellListItem"),
 			("SelectGameMode", "GameModeList/scrollview", "UIScrollView"), ("SelectGameMode", "modeItemPrefab", "UIButton"), ("SelectGameMode", "modeItemPrefab/restrictionLevel/label", "UILabel"),
 			("SelectGameMode", "modeItemPrefab/ModeText", "UILabel"), ("SelectGameMode", "modeItemPrefab/ModeDesc", "UILabel"),
-			("Mine", "__UI_childUIs0", "Coma.OutGame.Mine.HourChoice"), ("Mine", "line/1", ""), ("Mine", "line/2", ""), ("Mine", "deployMasterPrefab", "Coma.OutGame.Mine.Miner"),
+			("Mine", "__UI_childUIs0", "Coma.OutGame.Mine.HourChoice"), ("Mine", "line/1", ""), ("Mine", "line/2", ""), ("Mine", "deployMasterPrefab", "Coma.OutGame.Mine.Miner"), ("Mine", "adviceLabel", "TweenPosition"),
 			("MineInfoPopup", "scrollview/__UI_ItemRenderer/Giveup", "UIButton"), ("MineInfoPopup", "scrollview/__UI_ItemRenderer/Fast", "UIButton"),
 			("MineResultPopup", "scrollview/__UI_ItemRenderer/0", "RewardSlot"), ("MineResultPopup", "scrollview/__UI_ItemRenderer/1", "RewardSlot"), ("MineResultPopup", "scrollview/__UI_ItemRenderer/2", "RewardSlot"),
 			("WarriorPerform", "__UI_childUIs0", "Send"), ("WarriorPerform", "__UI_childUIs0/__UI_LockedCash", "UIButton"),
@@ -198,7 +204,7 @@ namespace Player
 		static readonly (string owner, string field, int count, string components)[] Arrays =
 		{
 			("Mail", "__UI_RewardSlot", 5, ""), ("GameSetting", "uiElements.coupon.UIInput_Text", 4, ""), ("Mission", "__UI_TabButtonArray", 3, "UIToggle"), ("MissionListItem", "__UI_RewardSlot", 3, ""),
-			("Mine", "__UI_childUIs", 1, ""), ("WarriorPerform", "__UI_childUIs", 4, ""),
+			("Mine", "__UI_childUIs", 1, ""), ("Mine", "mineAttribute.advices", 2, ""), ("WarriorPerform", "__UI_childUIs", 4, ""),
 			("ContentGuildMyBuff", "uiElements.buffSlotList", 5, ""), ("PopUpManyItemsSelector", "uiElements.Array_Buttons", 7, ""),
 			("UserListItem", "__UI_Label_Grade", 5, ""), ("UserListItem", "__UI_GradeSpriteName", 5, ""), ("UserListItem", "__UI_RankingSpriteName", 3, ""),
 			("UserListItem", "__UI_Texture_Master", 3, ""), ("RankingInfo", "__UI_Label_Grade", 5, ""),
@@ -254,6 +260,12 @@ namespace Player
 				// The row that the guide's list copies is not one of its rows, which the guide drops as it wakes.
 				guide.scrollView.__UI_ItemRenderer.transform.SetParent(guide.transform, false);
 				guide.scrollView.__UI_ItemRenderer.SetActive(false);
+			}
+			// The server list's category tabs are one group of toggles, in a scroll view.
+			foreach (ServerListPopup servers in go.GetComponentsInChildren<ServerListPopup>(true))
+			{
+				Part(servers.transform, "categoryPrefab", "UIToggle").GetComponent<UIToggle>().group = 1;
+				servers.attributes.category.transform.SetParent(Part(servers.transform, "categoryScrollView", "UIScrollView").transform, false);
 			}
 			if (go.GetComponent<PickMaster>() is PickMaster pick)
 				Prologue(pick);

@@ -72,6 +72,7 @@ namespace Coma.Tests
 			Command("click Lobby/OnMineButton");
 			Command("wait 3");
 			Assert.Equal("MineJewelEnchant", Application.loadedLevelName);
+			Assert.StartsWith("advices", Label("MineJewelEnchant/adviceLabel"));
 			Command("click MineJewelEnchant/towerButton");
 			Assert.Equal("01:00:00", Label("MineJewelEnchant/__UI_childUIs0/__UI_MasterSendTypeArray0/__UI_Label_Time"));
 			Command("click MineJewelEnchant/__UI_childUIs0/__UI_Button_OK");

@@ -18,7 +18,8 @@ namespace Coma.Tests
 		// The text that the label at this path shows.
 		public static string Label(string path) => Host.Find(path).GetComponent<UILabel>().text;
 
-		public Session(Action<JObject> setReplies = null)
+		// With start false, the player stays at the server select, before its start button.
+		public Session(Action<JObject> setReplies = null, bool start = true)
 		{
 			replies = JObject.Parse(File.ReadAllText(Path.Combine(Host.DataFolder, "..", "..", "stubs", "GameServer", "replies.json")));
 			replies["GetMyAccountInfo"] = replies["CreateMyAccountInfo"];
@@ -32,7 +33,7 @@ namespace Coma.Tests
 			Host.LoadScene(SceneBase.ENTRY_SCENE);
 			Host.RunFor(1f);
 			foreach (string command in new[] { "type Login/accountID tester", "type Login/password secret", "click Login/uiDev/OnDevStartClick",
-				"click Login/normalLoginButton", "click Login/uiSelectServer/OnStartButtonClick", "wait 2" })
+				"click Login/normalLoginButton", "click Login/uiSelectServer/OnStartButtonClick", "wait 2" }.Take(start ? 6 : 4))
 				Player.Program.Command(command);
 		}
 

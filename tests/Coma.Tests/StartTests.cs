@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using CommonDataClass;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -44,6 +45,31 @@ namespace Coma.Tests
 			StageTests.Reset();
 			Directory.Delete(user, true);
 			File.Delete(file);
+		}
+
+		// The server select (job 3): the notices are listed; the account list picks an account on the server, the server
+		// list's tab lists the servers and one picked comes with its account there, which the start logs in to.
+		[Fact]
+		public void LoginListsNoticesAndPicksAccountAndServer()
+		{
+			using var s = new Session(r =>
+			{
+				r["GetServerGroupList"]["server_group_info"]["2"] = JObject.Parse("{ sg_num: '2', sg_name: 'Second', sg_ip: '{server}', status: 1, congestion: 1, allow_new_account: 1 }");
+				r["GetServerGroupAccountInfo"] = JObject.Parse("{ sg_account_info: '{\"1\":[{\"auid\":1,\"nickname\":\"Aria\",\"level\":5},{\"auid\":3,\"nickname\":\"Cid\",\"level\":2}],\"2\":[{\"auid\":7,\"nickname\":\"Brann\",\"level\":3}]}', maxcount: 2, couponinput: false }");
+				r["NoticeBoardList"] = JObject.Parse("{ noticeboard: [ { key: 1, countryCode: 'en', title: 'Hello', contents: 'Welcome' }, { key: 2, countryCode: 'en', title: 'Update', contents: 'New' } ] }");
+			}, false);
+			string account = "Login/uiSelectServer/window/MultiAccount/account";
+			Assert.Equal("New", Session.Label("Login/notice/table/noticePrefab(Clone)#2/contents"));
+			Assert.Equal("Aria", Session.Label(account));
+			Player.Program.Command("click Login/ShowAccountList");
+			Player.Program.Command("click Login/accountScrollview/3");
+			Assert.Equal("Cid", Session.Label(account));
+			foreach (string command in new[] { "click Login/OnChangeServerClick", "click Login/serverList/categoryScrollView/category/0", "click Login/serverList/serverScrollview/2" })
+				Player.Program.Command(command);
+			Assert.Equal("Second", Session.Label("Login/uiSelectServer/window/MultiAccount/server"));
+			Assert.Equal("Brann", Session.Label(account));
+			Player.Program.Command("click Login/OnStartButtonClick");
+			Assert.Equal(7, (int)JObject.Parse(System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String((string)s.Sent("LoginEx").Last()["args"][2])))["auid"]);
 		}
 	}
 }
