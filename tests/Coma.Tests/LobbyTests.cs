@@ -81,6 +81,16 @@ namespace Coma.Tests
 			Assert.Equal("21", Label("Lobby/accountInfoPopup/BasicInfo/Level"));
 		}
 
+		// The account pop-up shows a level-5 account's exp against what its level needs.
+		[Fact]
+		public void AccountInfoShowsTheLevelsExp()
+		{
+			using var s = new Session(r => ((JObject)r["GetMyAccountInfo"]["account_info"]).Merge(JObject.Parse("{ lv: 5, exp: 125 }")));
+			Player.Program.Command("click Lobby/OnAccountInfoClick");
+			Assert.Equal("125/500", Label("Lobby/accountInfoPopup/BasicInfo/Exp"));
+			Assert.Equal(0.25f, Host.Find("Lobby/accountInfoPopup/BasicInfo/Exp/gauge").GetComponent<UISprite>().fillAmount);
+		}
+
 		// The new name goes base64-encoded; the server's name is shown. A name equal to the current one is refused.
 		[Fact]
 		public void NicknameChangeRenamesTheAccount()

@@ -119,6 +119,25 @@ namespace Coma.Tests
 			Assert.True(Host.Find("MasterInfo/MasterSetting/info/NextCharacter/prev").GetComponent<UIButton>().isEnabled);
 		}
 
+		// A master's skins: the paid one shows its price, and its buy asks first, then sends the purchase and shows it owned.
+		[Fact]
+		public void PaidSkinIsBoughtAfterAYes()
+		{
+			using var s = new Session(r =>
+			{
+				StoryTests.Team(r);
+				r["BuyCharacterSkin"] = JObject.Parse("{char: {owner_uid: 1, sid: 1001, lv: 2, star_grade: 1, h_skin_sids: '10012'}}");
+			});
+			Player.Program.Command("click Lobby/OnMastersButton");
+			Player.Program.Command("click MasterInfo/MasterList/scrollview/Master.Name.1001");
+			string skin = "MasterInfo/MasterSetting/skinScrollView/skinItemPrefab(Clone)#2";
+			Assert.Equal("50", Session.Label(skin + "/priceLabel"));
+			Player.Program.Command("click " + skin + "/buyButton");
+			Player.Program.Command("click MasterInfo/MessageBox(Clone)/button_yes");
+			Assert.Equal(new JArray(1001, 10012, 1), s.Sent("BuyCharacterSkin").Single()["args"]);
+			Assert.False(Host.Find(skin + "/buyButton").activeSelf);
+		}
+
 		// Growing all of a master's items asks the cost first, and after a yes sends the level-up for that master.
 		[Fact]
 		public void UpgradeAllAsksTheCostThenLevelsTheMastersItems()

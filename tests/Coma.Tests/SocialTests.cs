@@ -97,16 +97,22 @@ namespace Coma.Tests
 		static string[] Rows<T>(string list, System.Func<T, UILabel> label) where T : Component =>
 			Host.Find(list).GetComponentsInChildren<T>().Skip(1).Select(i => label(i).text).ToArray();
 
-		// Each tab lists its own missions: claimable first, then those in progress, then the taken ones.
+		// Each tab (daily, weekly, monthly) lists its own missions: claimable first, then those in progress, then the taken
+		// ones; a claimable one's reward is asked for.
 		[Fact]
 		public void MissionTabsSortByState()
 		{
-			using var s = new Session(r => r["GetMissionList"] = JObject.Parse("{'mission_info':{'1':-3,'2':2,'3':-1}}"));
+			using var s = new Session(r => r["GetMissionList"] = JObject.Parse("{'mission_info':{'1':-3,'2':2,'3':-1,'4':3,'5':-1}}"));
 			Do("click Lobby/OnMissionButton", "wait 2");
 			Assert.Equal(new[] { "Mission.Name.2", "Mission.Name.1" }, Rows<OutGame.Mission.MissionListItem>("Mission/__UI_ScrollView", i => i.__UI_Label_MissionTitle));
 			Assert.Equal("2/5", Label("Mission/__UI_ScrollView/__UI_ItemRenderer(Clone)/__UI_Label_Progress"));
 			Do("click Mission/__UI_TabButtonArray1");
 			Assert.Equal(new[] { "Mission.Name.3" }, Rows<OutGame.Mission.MissionListItem>("Mission/__UI_ScrollView", i => i.__UI_Label_MissionTitle));
+			Do("click Mission/__UI_TabButtonArray2");
+			Assert.Equal(new[] { "Mission.Name.5", "Mission.Name.4" }, Rows<OutGame.Mission.MissionListItem>("Mission/__UI_ScrollView", i => i.__UI_Label_MissionTitle));
+			Assert.Equal("3/10", Label("Mission/__UI_ScrollView/__UI_ItemRenderer(Clone)#2/__UI_Label_Progress"));
+			Do("click Mission/__UI_ScrollView/__UI_ItemRenderer(Clone)/__UI_Button_Reward");
+			Assert.Equal("[5]", Args(s, "GetMissionReward"));
 		}
 
 		// A player with a friend (20), a received request (30), a sent one (40) and a recommended player (50), their
