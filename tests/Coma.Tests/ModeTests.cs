@@ -283,6 +283,16 @@ namespace Coma.Tests
 			Assert.Equal(new[] { 7, 3001, 1001, 0, 0 }, s.Sent("StartArenaNormal")[0]["args"].ToObject<int[]>());
 		}
 
+		// When the opponents can't be found, the rows stay empty and their fight buttons off.
+		[Fact]
+		public void NormalArenaKeepsItsRowsOffWithoutOpponents()
+		{
+			using var s = new Session(Ladder);
+			Mode(1);
+			Command("click ArenaNormal/__UI_UserListItemArray0/Button_Battle");
+			Assert.Empty(s.Sent("VisitAccount"));
+		}
+
 		[Fact]
 		public void AbyssNestStartsTheEasyTierWithTheTeamAndKeepsTodaysFailedTierClosed()
 		{

@@ -28,7 +28,7 @@ namespace Coma.Tests
 		}
 
 		// Mail: the list comes a page at a time; a mail without attachment is read on opening; one with an attachment
-		// is taken, its items are shown, and once the pop-up is closed they reach the account.
+		// is taken, the count goes down, its items are shown, and once the pop-up is closed they reach the account.
 		[Fact]
 		public void MailListReadAndTakeAttachment()
 		{
@@ -48,6 +48,7 @@ namespace Coma.Tests
 
 			Do("click Lobby/Mail/__UI_ScrollView/0", "click Lobby/Mail/__UI_Button_GetAttachment");
 			Assert.Equal("[7]", Args(s, "ReadMailAndGetAttachment"));
+			Assert.Equal("1", Label("Lobby/Mail/__UI_Label_MailCount"));
 			Assert.Equal("Item.Name.10", Label("Lobby/ItemAcquire/name"));
 			Assert.Empty(DataManager.Instance.items);
 			Do("click Lobby/ItemAcquire");

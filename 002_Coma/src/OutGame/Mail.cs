@@ -385,11 +385,11 @@ namespace Coma.OutGame
 				}
 				DC_MAIL receivedMail = Singleton<DataManager>.Instance.mails[index];
 				Singleton<DataManager>.Instance.mails.RemoveAt(index);
-				this.updateList();
-				this.setSelectedMail(null);
 				// The server total is decremented locally so the next fetch is not treated as a
 				// total change and does not trigger a full reload.
 				this.mailCountOnServer--;
+				this.updateList();
+				this.setSelectedMail(null);
 				// Fetches a single mail to fill the slot freed at the end of the loaded range.
 				this.requestNextData(1);
 				if (receivedMail.refundable_shopID >= 1)

@@ -25,6 +25,9 @@ namespace Coma.OutGame.ArenaNormal
 
 			ExtraGameModeStage stage = ExtraGameModeStage.Find(e => e.modeType == (int)GameModeType.ARENA && e.gameModeSubType == (int)GameModeSubType.NORMAL);
 			ArenaNormalGlobals.selectedStageID = stage.ID;
+			// The rows are empty, their fight buttons off, until the opponents come.
+			foreach (UserListItem item in this.__UI_UserListItemArray)
+				item.SetData(null);
 			ArenaNormalUILogic.Request_FindArenaNormalUser(stage.ID, delegate (JObject result)
 			{
 				// A fight costs the stage's points, as the mode selector counts them.
