@@ -80,9 +80,18 @@ namespace Player
 			("Lobby", "TopBar/AccountInfo/level", "UILabel"),
 			("Lobby", "BottomBar/GameCenter", "UISprite"),
 			("Lobby", "masterLabelPrefab", "MasterLabel"),
+			("LobbyMaster", "", "BoxCollider"), ("Lobby", "info/right/skill", ""), ("Lobby", "info/right/frame/CombatPower/Value", "UILabel"),
 			("Lobby", "BottomBar/LeftTab/Core", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Property", "LevelLimitter"), ("Lobby", "BottomBar/LeftTab/Rune", "LevelLimitter"),
 			("Chat", "* TextInput", "UIInput"), ("Chat", "* Button_General", "UIToggle"), ("Chat", "* Button_Guild", "UIToggle UIButton"), ("Chat", "", "TweenPosition"), ("Chat", "* ScrollView", "UIScrollView"), ("Chat", "* ScrollView/* TextArea", "UILabel UIURLLabel"),
-			("AccountInfoPopup", "NickName", "UILabel"), ("AccountInfoPopup", "BasicInfo/Level", "UILabel"), ("AccountInfoPopup", "BasicInfo/Exp/gauge", "UISprite"),
+			("uiSelectServer", "window/SingleAccount/server", "UILabel"), ("uiSelectServer", "window/MultiAccount/server", "UILabel"), ("uiSelectServer", "window/MultiAccount/account", "UILabel"),
+			("uiSingleAccount", "change", ""), ("Login", "accountScrollview/__UI_ItemRenderer", "UIButton"), ("Login", "accountScrollview/__UI_ItemRenderer/Name", "UILabel"), ("Login", "accountScrollview/__UI_ItemRenderer/Button", ""),
+			("ServerListPopup", "categoryPrefab/Label", "UILabel"),
+			("ServerListPopup", "serverScrollview/__UI_ItemRenderer", "UIButton"), ("ServerListPopup", "serverScrollview/__UI_ItemRenderer/name", "UILabel"), ("ServerListPopup", "serverScrollview/__UI_ItemRenderer/status", "UILabel"),
+			("ServerListPopup", "accountScrollview/__UI_ItemRenderer", "UIButton"), ("ServerListPopup", "accountScrollview/__UI_ItemRenderer/nickname", "UILabel"), ("ServerListPopup", "accountScrollview/__UI_ItemRenderer/serverstatus", "UILabel"),
+			("ServerListPopup", "accountScrollview/__UI_ItemRenderer/portrait/level", "UILabel"), ("ServerListPopup", "accountScrollview/__UI_ItemRenderer/servername", "UILabel"), ("Notice", "noticePrefab", "NoticeItem"),
+			("AccountInfoPopup", "NickName", "UILabel"), ("AccountInfoPopup", "BasicInfo/Level", "UILabel"), ("AccountInfoPopup", "BasicInfo/Exp/gauge", "UISprite"), ("AccountInfoPopup", "BasicInfo/Exp", "UILabel"),
+			("AccountInfoPopup", "BasicInfo/CombatPower", "UILabel"), ("AccountInfoPopup", "BasicInfo/VIP", "UILabel"), ("AccountInfoPopup", "Wealth/Cash", "UILabel"), ("AccountInfoPopup", "Wealth/Gold", "UILabel"),
+			("AccountInfoPopup", "Wealth/FriendPoint", "UILabel"), ("AccountInfoPopup", "Wealth/BloodStone", "UILabel"), ("AccountInfoPopup", "Wealth/RankingWarPoint", "UILabel"), ("AccountInfoPopup", "Wealth/GuildCoin", "UILabel"),
 			("AccountInfoPopup", "Wealth/ActionPoint/ChargeTime", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint/ChargeTime", "UILabel"),
 			("AccountInfoPopup", "Wealth/ActionPoint", "UILabel"), ("AccountInfoPopup", "Wealth/PvpPoint", "UILabel"),
 			("AccountLevelup", "LevelUP", "UILabel"), ("PickMaster", "guideLabel", "TypewriterEffect"),
@@ -127,7 +136,7 @@ namespace Player
 			("PopUpItemSell", "SBBUIScrollView_ItemsMine/__UI_ItemRenderer", "PopUpItemSellMyListItem"), ("PopUpItemSell", "SBBUIScrollView_ItemsToSell/__UI_ItemRenderer", "PopUpItemSellSellListItem"),
 			("SelectGameMode", "GameModeList/scrollview", "UIScrollView"), ("SelectGameMode", "modeItemPrefab", "UIButton"), ("SelectGameMode", "modeItemPrefab/restrictionLevel/label", "UILabel"),
 			("SelectGameMode", "modeItemPrefab/ModeText", "UILabel"), ("SelectGameMode", "modeItemPrefab/ModeDesc", "UILabel"),
-			("Mine", "__UI_childUIs0", "Coma.OutGame.Mine.HourChoice"), ("Mine", "line/1", ""), ("Mine", "line/2", ""), ("Mine", "deployMasterPrefab", "Coma.OutGame.Mine.Miner"),
+			("Mine", "__UI_childUIs0", "Coma.OutGame.Mine.HourChoice"), ("Mine", "line/1", ""), ("Mine", "line/2", ""), ("Mine", "deployMasterPrefab", "Coma.OutGame.Mine.Miner"), ("Mine", "adviceLabel", "TweenPosition"),
 			("MineInfoPopup", "scrollview/__UI_ItemRenderer/Giveup", "UIButton"), ("MineInfoPopup", "scrollview/__UI_ItemRenderer/Fast", "UIButton"),
 			("MineResultPopup", "scrollview/__UI_ItemRenderer/0", "RewardSlot"), ("MineResultPopup", "scrollview/__UI_ItemRenderer/1", "RewardSlot"), ("MineResultPopup", "scrollview/__UI_ItemRenderer/2", "RewardSlot"),
 			("WarriorPerform", "__UI_childUIs0", "Send"), ("WarriorPerform", "__UI_childUIs0/__UI_LockedCash", "UIButton"),
@@ -197,6 +206,15 @@ namespace Player
 			("Rune", "RuneEnchantFail", "RuneEnchantFail"), ("Rune", "RuneDisassemble", "RuneDisassemble"), ("Rune", "RuneDisassembleResult", "RuneDisassembleResult"), ("Rune", "RuneSlotBuy", "RuneSlotBuy"), ("Rune", "RuneEffect", "RuneEffect"),
 		};
 
+		// The child UIs that a scene stores inactive: its pop-ups (and the OAD card list), whose Initialize turns them on to wake them.
+		static readonly string[] StoredInactive =
+		{
+			"PopUpGuildInfo", "PopUpGuildTextEdit", "ContentConfigMemberMenu", "PopUpItemSell", "PopUpManyItemsSelector",
+			"RuneDetail", "RuneEnchant", "RuneEnchantSuccess", "RuneEnchantFail", "RuneDisassemble", "RuneDisassembleResult", "RuneSlotBuy", "RuneEffect",
+			"Coma.OutGame.Mine.HourChoice", "PopupStage", "CardList", "PopUpMatching", "PopUpMatchingResult", "PopUpInfoUnit", "PopUpMyInfo", "PopUpRewardReceive", "PopUpInfoMaster", "PopUpHelp",
+			"Formation", "SkillOrderSetting", "GradeInfo", "RecentRecord", "RewardInfo", "SlotBuy",
+		};
+
 		// Inspector arrays that the scenes and prefabs fill: the owner's class, the array field (a path through nested
 		// values), how many elements (children
 		// named after the field and their index, each holding the element's class and these components; a child of that
@@ -204,7 +222,7 @@ namespace Player
 		static readonly (string owner, string field, int count, string components)[] Arrays =
 		{
 			("Mail", "__UI_RewardSlot", 5, ""), ("GameSetting", "uiElements.coupon.UIInput_Text", 4, ""), ("Mission", "__UI_TabButtonArray", 3, "UIToggle"), ("MissionListItem", "__UI_RewardSlot", 3, ""),
-			("Mine", "__UI_childUIs", 1, ""), ("WarriorPerform", "__UI_childUIs", 4, ""),
+			("Mine", "__UI_childUIs", 1, ""), ("Mine", "mineAttribute.advices", 2, ""), ("WarriorPerform", "__UI_childUIs", 4, ""),
 			("ContentGuildMyBuff", "uiElements.buffSlotList", 5, ""), ("PopUpManyItemsSelector", "uiElements.Array_Buttons", 7, ""),
 			("UserListItem", "__UI_Label_Grade", 5, ""), ("UserListItem", "__UI_GradeSpriteName", 5, ""), ("UserListItem", "__UI_RankingSpriteName", 3, ""),
 			("UserListItem", "__UI_Texture_Master", 3, ""), ("RankingInfo", "__UI_Label_Grade", 5, ""),
@@ -272,8 +290,16 @@ namespace Player
 				guide.scrollView.__UI_ItemRenderer.transform.SetParent(guide.transform, false);
 				guide.scrollView.__UI_ItemRenderer.SetActive(false);
 			}
+			// The server list's category tabs are one group of toggles, in a scroll view.
+			foreach (ServerListPopup servers in go.GetComponentsInChildren<ServerListPopup>(true))
+			{
+				Part(servers.transform, "categoryPrefab", "UIToggle").GetComponent<UIToggle>().group = 1;
+				servers.attributes.category.transform.SetParent(Part(servers.transform, "categoryScrollView", "UIScrollView").transform, false);
+			}
 			if (go.GetComponent<PickMaster>() is PickMaster pick)
 				Prologue(pick);
+			if (go.name == "Theme1")
+				Village(go.transform);
 			// The master list's rows and a master's skins are made from their item prefabs; a toggle a kind of master filters it, all of them at the start.
 			if (go.GetComponent<Coma.OutGame.MasterInfo>() is Coma.OutGame.MasterInfo masters)
 			{
@@ -341,6 +367,9 @@ namespace Player
 			if (go.GetComponent<SelectExtraStage>() is SelectExtraStage extra && extra.transform.Find("RaidStageList/GameOption/SoloPlay").GetComponent<UIToggle>() is UIToggle solo)
 				(solo.group, solo.startsActive) = (1, true);
 			FillArrays(go);
+			foreach (ZENMETORContainerBase child in go.GetComponent<SceneBase>()?.__UI_childUIs ?? new ZENMETORContainerBase[0])
+				if (child != null && (StoredInactive.Contains(child.GetType().Name) || StoredInactive.Contains(child.GetType().FullName)))
+					child.gameObject.SetActive(false);
 		}
 
 		// The object at the path under the owner, made where missing, with these components.
@@ -479,7 +508,7 @@ namespace Player
 		}
 
 		// The prologue's scene: the village it shows, the two slot buttons (named after their slot), the candidates (named
-		// after their master), and the camera with its path (overview, then a point a slot).
+		// after their master).
 		static void Prologue(PickMaster pick)
 		{
 			pick.theme = "Game/Lobby/Theme1";
@@ -487,8 +516,13 @@ namespace Player
 			PickMaster.InfoAttributes info = pick.infoAttribute;
 			info.candidates = new[] { "1001", "1002", "1003" }.Select(sid => Child<UIButton>(pick.transform, sid, "UIToggle", "Texture UITexture", "MasterName UILabel")).ToArray();
 			pick.infoAttribute = info;
-			Child<Camera>(pick.transform, "Main Camera", "").gameObject.tag = "MainCamera";
-			iTweenPath path = Child<iTweenPath>(pick.transform, "CameraPath", "");
+		}
+
+		// The village theme (the lobby's and the prologue's) holds the camera with its path (overview, then a point a slot).
+		static void Village(Transform theme)
+		{
+			Child<Camera>(theme, "Main Camera", "").gameObject.tag = "MainCamera";
+			iTweenPath path = Child<iTweenPath>(theme, "CameraPath", "");
 			path.pathName = "CameraPath";
 			path.nodes.AddRange(new[] { Vector3.zero, -Vector3.right, Vector3.up, Vector3.right });
 		}
@@ -544,8 +578,12 @@ namespace Player
 					Host.RunFor(seconds);
 					return true;
 				case "click" when target != null:
-					if (!UICamera.Click(target, tapAt ?? target.transform.position))
+					// A tap on an object of the world (a collider outside the UI) falls through the UI to the scene's root,
+					// whose ray hits the object.
+					Host.Touched = target;
+					if (!UICamera.Click(target.GetComponent<Collider>() != null && target.GetComponentInParent<UIRoot>() == null ? Host.Find(Application.loadedLevelName) : target, tapAt ?? target.transform.position))
 						System.Console.WriteLine("[Player] takes no touch: " + words[1]);
+					Host.Touched = null;
 					break;
 				case "type" when target != null && target.GetComponent<UIInput>() != null:
 					UIInput input = target.GetComponent<UIInput>();

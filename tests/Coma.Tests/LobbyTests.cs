@@ -42,6 +42,20 @@ namespace Coma.Tests
 			}
 		}
 
+		// A tap on a hero in the village picks it (the tap's ray hits its collider): its relationship pop-up opens, and its
+		// info button opens MasterInfo on it.
+		[Fact]
+		public void LobbyHeroTapOpensItsInfo()
+		{
+			using var s = new Session(Heroes);
+			Player.Program.Command("click Theme1/MyCharacters/1/Master1001");
+			Assert.Equal(1001, EquipmentGlobals.currentMasterID);
+			Player.Program.Command("click Lobby/OnRelationButton");
+			Assert.True(Host.Find("Lobby/Relationship").activeInHierarchy);
+			Player.Program.Command("click Lobby/OnMasterInfoButton");
+			Assert.NotNull(Host.Find("MasterInfo/MasterSetting/spawn/Master1001"));
+		}
+
 		// Battles and the hex defence need a deployed hero, the hex defence also its level.
 		[Fact]
 		public void LobbyKeepsBattlesClosedWithoutAHero()
@@ -65,6 +79,16 @@ namespace Coma.Tests
 			Assert.Equal(DataManager.Instance.accountInfo.CalcCombatPower().ToString("N0"), Label("Lobby/CombatPower(Clone)/label"));
 			Player.Program.Command("click Lobby/OnAccountInfoClick");
 			Assert.Equal("21", Label("Lobby/accountInfoPopup/BasicInfo/Level"));
+		}
+
+		// The account pop-up shows a level-5 account's exp against what its level needs.
+		[Fact]
+		public void AccountInfoShowsTheLevelsExp()
+		{
+			using var s = new Session(r => ((JObject)r["GetMyAccountInfo"]["account_info"]).Merge(JObject.Parse("{ lv: 5, exp: 125 }")));
+			Player.Program.Command("click Lobby/OnAccountInfoClick");
+			Assert.Equal("125/500", Label("Lobby/accountInfoPopup/BasicInfo/Exp"));
+			Assert.Equal(0.25f, Host.Find("Lobby/accountInfoPopup/BasicInfo/Exp/gauge").GetComponent<UISprite>().fillAmount);
 		}
 
 		// The new name goes base64-encoded; the server's name is shown. A name equal to the current one is refused.
