@@ -21,8 +21,8 @@ namespace Player
 		static readonly (GameModeType mode, string stage, string hud)[] StageClasses = { (GameModeType.RAID, "RaidStage", ""), (GameModeType.ARENA, "ArenaStage", "ArenaRankUI"),
 			(GameModeType.ABYSS_NEST, "AbyssStage", "AbyssNestUI"), (GameModeType.CHAOS_FOREST, "ChaosStage", "ChaosForestUI"), (GameModeType.TREASURE_HUNTER, "TreasureStage", "TreasureHunterUI"),
 			(GameModeType.ROAD_OF_TEST, "RoadOfTestStage", "RoadOfTestUI"), (GameModeType.UNEXPECTED_MISSION, "UnexpectedStage", ""), (GameModeType.OAD, "OadStage", ""), (GameModeType.NONE, "TrainingStage", "") };
-		// The fighters' prefabs: path (a prefix ending in '*'), their actor class and its logic.
-		static readonly (string path, string cls, string logic)[] Fighters = { ("Game/Master/Master*", "Master", "MasterAI"), ("Game/Monster/*", "Demon", "DemonAI"),
+		// The fighters' prefabs: path (a prefix ending in '*'), their actor class, and its logic and skill phases.
+		static readonly (string path, string cls, string logic)[] Fighters = { ("Game/Master/Master*", "Master", "MasterAI ActorPhases"), ("Game/Monster/*", "Demon", "DemonAI"),
 			("Game/Boss/*", "Boss", "DemonAI"), ("Game/Oad/Card*", "Demon", "DemonAI"), ("Game/Oad/Nexus", "Nexus", "TowerAI") };
 
 		static void StartBattles()
@@ -43,7 +43,7 @@ namespace Player
 				go.AddComponent<NetworkView>();
 			if (go.GetComponent<Character>() is Character fighter)
 			{
-				if (Fighters.FirstOrDefault(f => f.cls == fighter.GetType().Name).logic is string logic)
+				foreach (string logic in Fighters.FirstOrDefault(f => f.cls == fighter.GetType().Name).logic?.Split(' ') ?? new string[0])
 					Host.AddComponent(go, Class(logic));
 				fighter.miniHealthBar = false;
 			}
