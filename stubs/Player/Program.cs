@@ -24,7 +24,7 @@ namespace Player
 		static readonly (string scene, string cls)[] Scenes = { ("MineJewelEnchant", "Mine") };
 		// Additive UI scenes and their popups' classes: the scene holds an AdditiveUIRoot whose actual root is the first popup
 		// and holds the others.
-		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance AttendanceCharge"), ("Event", "EventMain PopUpLottery"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
+		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance AttendanceCharge AttendanceNormal AttendanceAccumulation AttendanceContinuous RewardResult"), ("Event", "EventMain PopUpLottery"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
 			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup"), ("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"),
 			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"), ("WarriorPerformNotification", "WarriorPerformNotification"),
 			("Result", "Result"), ("ResultSweep", "ResultSweep"), ("StageReward", "StageReward"), ("ItemCompare", "ItemCompare"), ("AdminUI", "AdminUI") };
@@ -88,7 +88,7 @@ namespace Player
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect"),
 			("PopupStage", "stage/cleared", ""), ("PopupStage", "challenge/Textcount/count", "UILabel"),
 			("ResultSweep", "InfoArea/Reward/Item/1", ""), ("ResultSweep", "InfoArea/Reward/Gold/Label", "UILabel"), ("ResultSweep", "InfoArea/UserInfo/LevelBar", "UISlider ResultLevelExp"),
-			("ResultSweep", "InfoArea/MasterInfo", ""), ("ResultSweep", "Win/Stars", ""),
+			("ResultSweep", "InfoArea/MasterInfo", ""), ("ResultSweep", "Win/Stars", ""), ("ResultSweep", "rewardPrefab", "RewardSlot"),
 			("MessageBoxOld", "window/yes", "UIButton BoxCollider"), ("MessageBoxOld", "window/no", "UIButton BoxCollider"), ("MessageBoxOld", "window/label", "UILabel"), ("PopupStage", "resetMsgBox/window/history", "UILabel"),
 			("SelectMasterPopup", "scrollView/__UI_ItemRenderer", "UIButton"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
@@ -119,8 +119,13 @@ namespace Player
 			("ContentConfigMemberMenu", "UIButton_Master", "UISprite"), ("PopUpGuildInfo", "SBBUIScrollView_Member/__UI_ItemRenderer", "PopUpGuildInfoMemberListItem"),
 			("StorePopup", "itemSmallPrefab/free", ""), ("StorePopup", "itemSmallPrefab/timer", "UILabel"), ("StorePopup", "itemSmallPrefab/price", "UIGrid"), ("StorePopup", "itemSmallPrefab/price/0/Label", "UILabel"), ("StorePopup", "itemSmallPrefab/price/1", ""),
 			("StorePopup", "popupBuyOne/UIGrid_Price/0/Label", "UILabel"), ("StorePopup", "popupBuyOne/UIGrid_Price/1", ""),
+			("StorePopup", "itemLargePrefab/free", ""), ("StorePopup", "itemLargePrefab/timer", "UILabel"), ("StorePopup", "itemLargePrefab/price", "UIGrid"), ("StorePopup", "itemLargePrefab/price/0/Label", "UILabel"),
+			("StorePopup", "itemLargePrefab/price/1", ""), ("StorePopup", "itemLargePrefab", "StoreItem"), ("StorePopup", "vipItemPrefab", "StoreVIPItem"), ("StorePopup", "vipItemPrefab/grid", "UIGrid"), ("StorePopup", "vipItemPrefab/rewardPrefab", "RewardSlot"),
+			("StorePopup", "resource/Label", "UILabel"), ("StorePopup", "resource/Icon", "UISprite"),
 			("Guild", "storePopupPrefab", "StorePopup"), ("StorePopup", "itemSmallPrefab", "StoreItem"),
 			("Store", "storePopupPrefab", "StorePopup"), ("Store", "storeLink/grid", "UIGrid"), ("Store", "storeLink/grid/Gold", "UIButton"), ("Store", "storeLink/grid/Summon", "UIButton"),
+			("Store", "storeLink/grid/Peri", "UIButton"), ("Store", "storeLink/grid/Vip", "UIButton"), ("Store", "storeLink/grid/BloodStone", "UIButton"), ("Store", "storeLink/grid/RankingCoin", "UIButton"), ("Store", "storeLink/grid/MineJewel", "UIButton"),
+			("ArenaRank", "storePopupPrefab", "StorePopup"), ("DailyQuest", "storePopupPrefab", "StorePopup"),
 			("StorePopup", "Window/Top/CurrentVIP", "UISlider"), ("StorePopup", "Window/Top/CurrentVIP/vip", "UISprite"), ("StorePopup", "Window/Top/CurrentVIP/spend", "UILabel"),
 			("PopUpItemSell", "SBBUIScrollView_ItemsMine/__UI_ItemRenderer", "PopUpItemSellMyListItem"), ("PopUpItemSell", "SBBUIScrollView_ItemsToSell/__UI_ItemRenderer", "PopUpItemSellSellListItem"),
 			("SelectGameMode", "GameModeList/scrollview", "UIScrollView"), ("SelectGameMode", "modeItemPrefab", "UIButton"), ("SelectGameMode", "modeItemPrefab/restrictionLevel/label", "UILabel"),
@@ -131,9 +136,9 @@ namespace Player
 			("WarriorPerform", "__UI_childUIs0", "Send"), ("WarriorPerform", "__UI_childUIs0/__UI_LockedCash", "UIButton"),
 			("WarriorPerform", "__UI_childUIs1", "Receive"), ("WarriorPerform", "__UI_childUIs1/__UI_ScrollView/__UI_ItemRenderer", "ReceiveListItem"),
 			("WarriorPerform", "__UI_childUIs2", "FriendSelect"), ("WarriorPerform", "__UI_childUIs2/__UI_ScrollView/__UI_ItemRenderer", "FriendSelectListItem"),
-			("WarriorPerform", "__UI_childUIs3", "Coma.OutGame.WarriorPerform.HourChoice"),
+			("WarriorPerform", "__UI_childUIs3", "Coma.OutGame.WarriorPerform.HourChoice"), ("WarriorPerform", "__UI_childUIs4", "SlotBuy"),
 			("WarriorPerform", "selectMasterPrefab", "SelectMasterPopup"), ("WarriorPerform", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
-			("ArenaRank", "ScrollView/__UI_ItemRenderer", "Coma.OutGame.ArenaRank.UserListItem"), ("ContentRanking", "scrollView/__UI_ItemRenderer", "Coma.OutGame.ContentRanking.ListItem"),
+			("ArenaRank", "ScrollView/__UI_ItemRenderer", "Coma.OutGame.ArenaRank.UserListItem"), ("RecentRecord", "__UI_ScrollView/__UI_ItemRenderer", "RecentRecordListItem"), ("ContentRanking", "scrollView/__UI_ItemRenderer", "Coma.OutGame.ContentRanking.ListItem"),
 			("ContentRanking", "Button_1", "UIToggle"), ("ContentRanking", "Button_2", "UIToggle"), ("ContentRanking", "Button_3", "UIToggle"),
 			("ArenaReady", "Slots/0", "ArenaReadySlot"), ("ArenaReady", "Slots/1", "ArenaReadySlot"), ("ArenaReady", "Slots/2", "ArenaReadySlot"),
 			("ArenaReady", "Slots/3", "ArenaReadySlot"), ("ArenaReady", "Slots/4", "ArenaReadySlot"), ("ArenaReady", "Slots/5", "ArenaReadySlot"),
@@ -164,7 +169,8 @@ namespace Player
 			("MasterSetting", "skinItemPrefab", "SkinListItem UIButton"), ("Coma.OutGame.MasterInfo", "MasterSetting/info/NextCharacter/prev", "UIButton"), ("Coma.OutGame.MasterInfo", "MasterSetting/info/NextCharacter/next", "UIButton"),
 			("Coma.OutGame.MasterInfo", "itemPrefab", "MasterListItem BoxCollider"), ("MasterListItem", "portrait", "UISprite"), ("MasterListItem", "selected", ""), ("MasterListItem", "placed", ""), ("MasterListItem", "piece/Slider", "UISprite"),
 			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
-		}.Concat(Enumerable.Range(0, 10).Select(i => ("ItemAcquirePopup", "slots/" + i, ""))).Concat(Enumerable.Range(0, 5).Select(i => ("MasterListItem", "stars/" + i, "UISprite"))).ToArray();
+		}.Concat(Enumerable.Range(0, 10).Select(i => ("ItemAcquirePopup", "slots/" + i, ""))).Concat(Enumerable.Range(0, 5).Select(i => ("MasterListItem", "stars/" + i, "UISprite")))
+		.Concat(Enumerable.Range(0, 28).Select(i => ("AttendanceNormal", "__UI_Grid/" + i, "AttendanceItem"))).Concat(Enumerable.Range(0, 5).SelectMany(i => new[] { ("RewardResult", "__UI_RewardSlotEffectGrid/" + i, ""), ("RewardResult", "__UI_RewardSlotGrid/" + i, "RewardSlot") })).ToArray();
 
 		// The child UIs that a scene lists to be initialized (SceneBase.__UI_childUIs), in order: the scene, the path under
 		// it, the UI's class. The friend scene's tab contents are named after their tab.
@@ -177,6 +183,8 @@ namespace Player
 			("Guild", "GuildInfo", "PopUpGuildInfo"), ("Guild", "TextEdit", "PopUpGuildTextEdit"), ("Guild", "MemberMenu", "ContentConfigMemberMenu"),
 			("Guild", "ItemSell", "PopUpItemSell"), ("Guild", "ManyItemsSelector", "PopUpManyItemsSelector"),
 			("Rune", "RuneEquipped", "RuneEquipped"), ("Rune", "RuneLarge", "RuneLarge"), ("Rune", "RuneDetail", "RuneDetail"), ("Rune", "RuneEnchant", "RuneEnchant"), ("Rune", "RuneEnchantSuccess", "RuneEnchantSuccess"),
+			("ArenaRank", "Formation", "Coma.OutGame.ArenaRank.Formation"), ("ArenaRank", "SkillOrderSetting", "Coma.OutGame.ArenaRank.SkillOrderSetting"), ("ArenaRank", "GradeInfo", "Coma.OutGame.ArenaRank.GradeInfo"),
+			("ArenaRank", "RecentRecord", "Coma.OutGame.ArenaRank.RecentRecord"), ("ArenaRank", "RewardInfo", "Coma.OutGame.ArenaRank.RewardInfo"),
 			("Rune", "RuneEnchantFail", "RuneEnchantFail"), ("Rune", "RuneDisassemble", "RuneDisassemble"), ("Rune", "RuneDisassembleResult", "RuneDisassembleResult"), ("Rune", "RuneSlotBuy", "RuneSlotBuy"), ("Rune", "RuneEffect", "RuneEffect"),
 		};
 
@@ -187,10 +195,11 @@ namespace Player
 		static readonly (string owner, string field, int count, string components)[] Arrays =
 		{
 			("Mail", "__UI_RewardSlot", 5, ""), ("GameSetting", "uiElements.coupon.UIInput_Text", 4, ""), ("Mission", "__UI_TabButtonArray", 3, "UIToggle"), ("MissionListItem", "__UI_RewardSlot", 3, ""),
-			("Mine", "__UI_childUIs", 1, ""), ("WarriorPerform", "__UI_childUIs", 4, ""),
+			("Mine", "__UI_childUIs", 1, ""), ("WarriorPerform", "__UI_childUIs", 5, ""),
 			("ContentGuildMyBuff", "uiElements.buffSlotList", 5, ""), ("PopUpManyItemsSelector", "uiElements.Array_Buttons", 7, ""),
 			("UserListItem", "__UI_Label_Grade", 5, ""), ("UserListItem", "__UI_GradeSpriteName", 5, ""), ("UserListItem", "__UI_RankingSpriteName", 3, ""),
 			("UserListItem", "__UI_Texture_Master", 3, ""), ("RankingInfo", "__UI_Label_Grade", 5, ""),
+			("GradeInfo", "__UI_Label_GradeName", 5, ""), ("GradeInfo", "__UI_Label_GradeInfo", 5, ""),
 			("ArenaNormal", "__UI_UserListItemArray", 4, ""), ("ListItem", "uiElements.RankingBGSpriteName", 4, ""),
 			("AbyssNest", "__UI_DifficultyButtonArray", 4, "UIButton"), ("AbyssNest", "__UI_MasterSlotArray", 6, "UIButton"),
 			("OAD", "__UI_childUIs", 11, ""),
@@ -206,7 +215,7 @@ namespace Player
 			("SelectChapter", "__UI_childUIs", "PopupStage MasterSelect"), ("SelectChapter", "uiElements.Array_ColorByDifficulty", "1"),
 			("StageItemGroup", "uiElements.stageItemList", "StageItem*6"), ("StageItemGroup", "uiElements.stageItemLinkerList", "StageItemLinker*5"),
 			("StageButtonNormal", "uiElements2.spriteNames", "7"), ("PopupStage", "resetMsgBox", "MessageBoxOld"), ("ChaosForest", "buyBuffPopup", "MessageBoxOld"), ("MasterSelect", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
-			("Coma.OutGame.MasterInfo", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
+			("Coma.OutGame.MasterInfo", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"), ("Coma.OutGame.OAD.MainUI", "uiElements.storePopupPrefab", "StorePopup"),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
@@ -293,6 +302,9 @@ namespace Player
 				cards.uiElements.Array_UITabContent = Enum.GetValues<Coma.OutGame.OAD.PlacementType>().Select(t => new Coma.OutGame.OAD.CardList.UITabContent { placementType = t,
 					TabButton = Part(cards.transform, t + "Tab", "UIButton UIToggle").GetComponent<UIButton>(), GameObject_ContentRoot = Part(cards.transform, t.ToString(), ""),
 					ScrollView = Part(Part(cards.transform, t + "/ScrollView", "SBBUIScrollView").transform, "__UI_ItemRenderer", "CardListItem" + t).GetComponentInParent<Coma.UI.Component.SBBUIScrollView>() }).ToArray();
+			// The OAD main UI, which the scene's child UIs hold, has its inspector fields too.
+			if (go.GetComponentInChildren<Coma.OutGame.OAD.MainUI>(true) is Coma.OutGame.OAD.MainUI oadMain)
+				FillFields(oadMain);
 			if (go.GetComponentInChildren<Coma.OutGame.OAD.PopUpMyInfo>(true) is Coma.OutGame.OAD.PopUpMyInfo myInfo)
 				myInfo.uiElements.Array_TabData = new[] { ("LogDefense", "LogDefense"), ("LogOffense", "LogOffense"), ("Ranking", "LogRanking"), ("RewardInfo", "RewardInfo") }.Select(t =>
 					new Coma.OutGame.OAD.PopUpMyInfo.TabData { tabType = Enum.Parse<Coma.OutGame.OAD.PopUpMyInfo.TabType>(t.Item1), tabButton = Part(myInfo.transform, t.Item1 + "Tab", "UIButton UIToggle").GetComponent<UIButton>(),

@@ -92,10 +92,10 @@ namespace Coma.OutGame.ArenaRank {
 
         // 원래 상태대로 바뀌어 있는지 검사하고, 바뀌었으면 UISettingMode를 SkillOrder로 변경한 뒤, true, 아니면 false 
         bool changeToSkillOrderMode() {
-            // In Formation mode the click only requests nothing here and returns false, so the
-            // caller drops the click; any other mode is switched to SkillOrder and the action goes
-            // ahead.
+            // In Formation mode the click puts the mode back to None and is dropped; any other mode
+            // is switched to SkillOrder and the action goes ahead.
             if (ArenaRankGlobals.arenaRankUIManager.uiSettingMode == ArenaRankGlobals.UISettingMode.Formation) {
+                ArenaRankGlobals.arenaRankUIManager.setUISettingMode(ArenaRankGlobals.UISettingMode.None);
                 return false;
             }
             ArenaRankGlobals.arenaRankUIManager.setUISettingMode(ArenaRankGlobals.UISettingMode.SkillOrder);
