@@ -252,8 +252,8 @@ namespace Coma.Tests
 			Assert.Equal("[11,1,\"charge\"]", Args(s, "EventPeriChargeConsumeGet"));
 		}
 
-		// Attendance: opening it checks in; the day's waiting reward is taken at once and reaches the account; a charge
-		// day that is due is claimed from the charge list.
+		// Attendance: opening it checks in; the day's waiting reward is taken at once, reaches the account and shows in
+		// its pop-up; a charge day that is due is claimed from the charge list.
 		[Fact]
 		public void AttendanceChecksInTakesTheDaysRewardAndAChargeDay()
 		{
@@ -267,6 +267,16 @@ namespace Coma.Tests
 			Assert.Single(s.Sent("CheckAttendance"));
 			Assert.Equal("[0]", Args(s, "GetAttendanceReward"));
 			Assert.Equal(10, DataManager.Instance.items.Single().sid);
+			// The panels: two days of the month attended, the first streak day done, no accumulation yet; the day's
+			// reward shows in its pop-up until closed.
+			Assert.True(Host.Find("Lobby/Attendance/AttendanceNormal/__UI_Grid/1/__UI_Completed").activeSelf);
+			Assert.False(Host.Find("Lobby/Attendance/AttendanceNormal/__UI_Grid/2/__UI_Completed").activeSelf);
+			Assert.True(Host.Find("Lobby/Attendance/AttendanceContinuous/__UI_ItemArray0/__UI_Completed").activeSelf);
+			Assert.Equal("0/7", Label("Lobby/Attendance/AttendanceAccumulation/__UI_Label_Content"));
+			Assert.Equal("UI.Attendance.RewardResult.Month.Title", Label("Lobby/Attendance/RewardResult/__UI_Label_Title"));
+			Assert.Equal("10", Label("Lobby/Attendance/RewardResult/__UI_RewardSlotGrid/0/__UI_Label_Count"));
+			Player.Program.Command("click Lobby/Attendance/RewardResult/__UI_Button_Close");
+			Assert.False(Host.Find("Lobby/Attendance/RewardResult").activeSelf);
 
 			AttendanceChargeListItem day = Host.Find("Lobby/Attendance/AttendanceCharge").GetComponentsInChildren<AttendanceChargeListItem>()[1];
 			Assert.Equal("01/01", day.__UI_Label_Date.text);

@@ -195,6 +195,44 @@ namespace Coma.Tests
 			Assert.Equal(Localization.Format("Glossary.Common.Level", 6), Label("WarriorPerform/WarriorPerformNotification/__UI_Label_Level"));
 		}
 	
+		// The locked cash slot's tap opens the slot buy at its price; OK buys it and the slot opens.
+		[Fact]
+		public void WarriorPerformBuysTheLockedCashSlot()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetWarriorPerform"] = JObject.Parse("{warrior_perform_info:{owner_uid:1,slot2:-1}}");
+				r["UnlockWarriorPerformSlot"] = JObject.Parse("{warrior_perform_info:{owner_uid:1,slot2:0}}");
+			});
+			Mode(5);
+			Command("click WarriorPerform/__UI_childUIs0/__UI_LockedCash");
+			Assert.True(Host.Find("WarriorPerform/__UI_childUIs4").activeSelf);
+			Assert.Equal("100", Label("WarriorPerform/__UI_childUIs4/__UI_Label_Price"));
+			Command("click WarriorPerform/__UI_childUIs4/__UI_Button_OK");
+			Assert.Single(s.Sent("UnlockWarriorPerformSlot"));
+			Assert.False(Host.Find("WarriorPerform/__UI_childUIs0/__UI_LockedCash").activeSelf);
+			Assert.False(Host.Find("WarriorPerform/__UI_childUIs4").activeSelf);
+		}
+
+		// The daily quest's shop is the blood-stone section, bought with blood stones.
+		[Fact]
+		public void DailyQuestShopSellsForBloodStones()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetMyAccountInfo"]["account_info"]["b_stone"] = 30;
+				r["GetShopInfo"] = JObject.Parse("{purchase_cnt:{}}");
+			});
+			Mode(2);
+			Command("click DailyQuest/OnStoreClick");
+			Assert.Equal("30", Label("DailyQuest/storePopupPrefab(Clone)/resource/Label"));
+			Command("click DailyQuest/storePopupPrefab(Clone)/scrollview/0/OnBuyClick");
+			Command("click DailyQuest/storePopupPrefab(Clone)/popupBuyOne/UIButton_Yes");
+			Assert.Equal(new[] { 5001, 1 }, s.Sent("BuyShopGacha")[0]["args"].ToObject<int[]>());
+		}
+
 		[Fact]
 		public void RankingArenaChallengesTheOpponentFromItsLobby()
 		{

@@ -58,6 +58,26 @@ namespace Coma.Tests
 			Assert.Equal("master_1002", Host.Find(Map + "Array_MapArea1/GameObject_MapSpawnPointPrefab(Clone)/cardItemSprite").GetComponent<UISprite>().spriteName);
 		}
 
+		// The main screen's shop lists the OAD goods (after today's card list) and buys one.
+		[Fact]
+		public void OadShopListsItsGoodsAndBuysOne()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetShopInfo"] = JObject.Parse("{purchase_cnt:{}}");
+				r["ShopOadCardList"] = new JObject();
+			});
+			Command("click Lobby/OnOADButton");
+			Command("wait 3");
+			Command("click OAD/__UI_childUIs0/UIButton_Store");
+			Assert.Single(s.Sent("ShopOadCardList"));
+			Assert.Equal("Glossary.Common.Shop.OAD", Label("OAD/StorePopup(Clone)/title"));
+			Command("click OAD/StorePopup(Clone)/scrollview/1/OnBuyClick");
+			Command("click OAD/StorePopup(Clone)/popupBuyOne/UIButton_Yes");
+			Assert.Equal(new[] { 8002, 1 }, s.Sent("BuyShopGacha")[0]["args"].ToObject<int[]>());
+		}
+
 		[Fact]
 		public void OadMatchingTriesAgainUntilAnOpponentIsFoundThenBattlesOnTheirMap()
 		{

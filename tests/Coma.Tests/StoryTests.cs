@@ -83,15 +83,18 @@ namespace Coma.Tests
 			Assert.Empty(s.Sent("GetStageResult"));
 		}
 
-		// A three-star stage sweeps once, again from the result, then five times as far as 12 action points go (5 each).
+		// A three-star stage sweeps once, its reward item shown in a slot, again from the result, then five times as far
+		// as 12 action points go (5 each).
 		[Fact]
 		public void AThreeStarStageIsSweptOnceOrAsOftenAsActionPointsAllow()
 		{
 			using Session s = Story("{sid: 101, clr_state: 6, dp_cnt: 0}", ", act_pts: 12");
-			s.Reply("GetStageResult", JObject.Parse("{stage_info: {sid: 101, clr_state: 6, dp_cnt: 1}}"));
+			s.Reply("GetStageResult", JObject.Parse("{stage_info: {sid: 101, clr_state: 6, dp_cnt: 1}, reward_drop_item: [{item_sid: 10, item_amt: 1}]}"));
 			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_CleanUp");
 			Assert.Equal(new JArray(101, 1), Args(s, "GetStageResult"));
 			Assert.True(Host.Find("SelectChapter/ResultSweep").activeSelf);
+			Player.Program.Command("wait 3");
+			Assert.Equal("item_10", Host.Find("SelectChapter/ResultSweep/InfoArea/Reward/Item/1/rewardPrefab(Clone)/UISprite_Icon").GetComponent<UISprite>().spriteName);
 			Assert.Equal(101, SaveData.story.GetLastPlayedStage());
 
 			Player.Program.Command("click SelectChapter/ResultSweep/button_sweep");
