@@ -148,6 +148,12 @@ namespace Player
 			("RaidReady", "selectMasterPrefab", "SelectMasterPopup"),
 			("CoreSystem", "CoreInfo/UpgradeCore", "UIButton"), ("CoreSystem", "CoreInfo/CoreType", "UILabel"), ("CoreSystem", "CoreInfo/CorePartsCount", "UISlider"),
 			("CoreSystem", "CoreInfo/CorePartsCount/Label", "UILabel"), ("CoreSystem", "CoreInfo/CoreGrade", "GradeStars"), ("CoreSystem", "EquipCore", "UIButton"),
+			("ItemButton", "slotTooltip/window", "UISprite"), ("ItemButton", "slotTooltip/name", "UILabel"), ("ItemButton", "slotTooltip/description", "UILabel"), ("ItemButton", "slotTooltip/lock", "UILabel"),
+			("SynthesisPanel", "MoneySection/money", "UILabel"), ("SynthesisPanel", "ComposeFrame/text/chance", "UILabel"), ("ItemResult", "Label", "UILabel"),
+			("PopupEnhance", "window/Section2/slider", "UISlider"), ("PopupEnhance", "window/Section4/Cost", "UILabel"), ("PopupEnhance", "window/Section4/StartLabel", "UILabel"), ("PopupEnhance", "window/Section4/EndLabel", "UILabel"),
+			("PopupSell", "window/CostLabel", "UILabel"), ("PopupSell", "window/title", "UILabel"), ("PopupSell", "window/desc", "UILabel"), ("PopupSell", "window/ConfirmBTN/label", "UILabel"),
+			("PopupSelectSell", "scrollview/__UI_ItemRenderer/CancelBtn", "UIButton"), ("PopupPackage", "scrollview/__UI_ItemRenderer/RewardSlot", "RewardSlot"),
+			("PopupPackage", "scrollview/__UI_ItemRenderer/Name", "UILabel"), ("PopupPackage", "scrollview/__UI_ItemRenderer/Probability", "UILabel"),
 			("ChaosForest", "ChaosForestList/PageGrid", "UIGrid"), ("ChaosForest", "ChaosForestList/StageGrid", "UIGrid"), ("ChaosForest", "ChaosForestList/Refresh/price", "UILabel"),
 			("ChaosForest", "pagePrefab", "UIToggle"), ("ChaosForest", "stagePrefab", "UIToggle"), ("ChaosForest", "AreaInfo/EnterBTN", "UIButton"), ("ChaosForest", "AreaInfo/EnterBTN/Label", "UILabel"),
 			("ChaosForest", "AreaInfo/Buff/FreeBuff", "ToolTip"), ("ChaosForest", "AreaInfo/Buff/FreeBuff/Label", "UILabel"), ("ChaosForest", "AreaInfo/Buff/PayBuff", "UIButton"),
@@ -164,7 +170,11 @@ namespace Player
 			("MasterSetting", "skinItemPrefab", "SkinListItem UIButton"), ("Coma.OutGame.MasterInfo", "MasterSetting/info/NextCharacter/prev", "UIButton"), ("Coma.OutGame.MasterInfo", "MasterSetting/info/NextCharacter/next", "UIButton"),
 			("Coma.OutGame.MasterInfo", "itemPrefab", "MasterListItem BoxCollider"), ("MasterListItem", "portrait", "UISprite"), ("MasterListItem", "selected", ""), ("MasterListItem", "placed", ""), ("MasterListItem", "piece/Slider", "UISprite"),
 			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
-		}.Concat(Enumerable.Range(0, 10).Select(i => ("ItemAcquirePopup", "slots/" + i, ""))).Concat(Enumerable.Range(0, 5).Select(i => ("MasterListItem", "stars/" + i, "UISprite"))).ToArray();
+		}.Concat(Enumerable.Range(0, 10).Select(i => ("ItemAcquirePopup", "slots/" + i, ""))).Concat(Enumerable.Range(0, 5).Select(i => ("MasterListItem", "stars/" + i, "UISprite")))
+			// An item's info as the pop-ups and the comparison show it; the enhance pop-up's four materials.
+			.Concat(new[] { ("ItemCompareTooltip", "info"), ("PopupEnhance", "window/Section1"), ("PopupGrow", "window/Section1"), ("PopupSell", "window/Section1"), ("PopupSelectSell", "scrollview/__UI_ItemRenderer") }
+				.SelectMany(i => new[] { ("ItemFrame/ItemTexture", "UISprite"), ("ItemFrame/ItemBG", "UISprite"), ("ItemStars", "GradeStars"), ("ItemName", "UILabel"), ("ItemAbility/grid", "AbilityGrid") }.Select(c => (i.Item1, i.Item2 + "/" + c.Item1, c.Item2))))
+			.Concat(Enumerable.Range(0, 4).SelectMany(i => new[] { ("PopupEnhance", "window/Section3/Materials/" + i + "/Texture", "UISprite"), ("PopupEnhance", "window/Section3/Materials/" + i + "/Label", "UILabel") })).ToArray();
 
 		// The child UIs that a scene lists to be initialized (SceneBase.__UI_childUIs), in order: the scene, the path under
 		// it, the UI's class. The friend scene's tab contents are named after their tab.
@@ -280,6 +290,8 @@ namespace Player
 				Part(invite.uiElementsReward.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteRewardListItem");
 				Part(invite.uiElementsFriend.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteFriendListItem");
 			}
+			if (go.GetComponent<Equipment>() is Equipment equipment)
+				Equipment(equipment);
 			foreach (MonoBehaviour owner in go.GetComponentsInChildren<MonoBehaviour>(true))
 				FillFields(owner);
 			foreach (Transform owner in go.GetComponentsInChildren<Transform>(true))
@@ -415,6 +427,38 @@ namespace Player
 			iTweenPath path = Child<iTweenPath>(pick.transform, "CameraPath", "");
 			path.pathName = "CameraPath";
 			path.nodes.AddRange(new[] { Vector3.zero, -Vector3.right, Vector3.up, Vector3.right });
+		}
+
+		// The equipment scene: its slots are equipment buttons of the six gear types in slot order; the inventory's rows,
+		// the fusion panel's five slots (numbered from 1), its failure's four recoverable materials and the results'
+		// items are item buttons (a slot's tap is its OnItemClick), the fusion's confirm button fuses, the fusion's result,
+		// failure and recovery question (a MessageBoxOld) are closed; the sort pop-up's toggles are named after the gear
+		// type that they filter or the key that they sort by.
+		static void Equipment(Equipment equipment)
+		{
+			for (int i = 0; i < equipment.equipSlots.Length; i++)
+				(equipment.equipSlots[i].itemButtonType, equipment.equipSlots[i].slotType) = (ItemButton.ItemButtonType.Equipment, (CommonDataClass.ItemType)(i + 1));
+			Part(equipment.inventory.transform, "__UI_ItemRenderer", "ItemButton UIButton");
+			for (int i = 1; i <= 5; i++)
+				Part(equipment.synthesisPanel.transform, "Slots/" + i, "ItemButton");
+			foreach (ItemButton slot in equipment.equipSlots.Concat(equipment.synthesisPanel.transform.Find("Slots").GetComponentsInChildren<ItemButton>()))
+				EventDelegate.Set(slot.gameObject.AddComponent<UIButton>().onClick, slot.OnItemClick);
+			for (int i = 0; i < 4; i++)
+				Part(equipment.synthesisPanel.popupSynthesisFail.recoveryAttributes.grid.transform, i.ToString(), "ItemButton");
+			foreach (ItemResult result in equipment.GetComponentsInChildren<ItemResult>(true))
+				Part(result.transform, "EquipItem", "ItemButton");
+			PopupSynthesisFail fail = equipment.synthesisPanel.popupSynthesisFail;
+			PopupSynthesisFail.RecoveryAttributes recovery = fail.recoveryAttributes;
+			Object.DestroyImmediate(recovery.confirm.gameObject);
+			recovery.confirm = Part(fail.transform, "confirm", "MessageBoxOld").GetComponent<MessageBox>();
+			fail.recoveryAttributes = recovery;
+			foreach (PopupBase popup in new PopupBase[] { recovery.confirm, fail, equipment.synthesisPanel.popupSynthesisResult })
+				popup.gameObject.SetActive(false);
+			EventDelegate.Set(equipment.synthesisPanel.confirmButton.onClick, equipment.synthesisPanel.OnSynthesisClick);
+			ItemSortPopup.Attributes sort = equipment.popupSort.attributes;
+			sort.typeToggle = new[] { "weapon", "helmet", "armor", "jewelry", "special_weapon", "relic" }.Select(t => Part(equipment.popupSort.transform, t, "UIToggle").GetComponent<UIToggle>()).ToArray();
+			sort.sortToggle = new[] { "lv_l", "grade_l" }.Select(t => Part(equipment.popupSort.transform, t, "UIToggle").GetComponent<UIToggle>()).ToArray();
+			equipment.popupSort.attributes = sort;
 		}
 
 		// A child holding T and these components, and grandchildren ("name component...") holding theirs.

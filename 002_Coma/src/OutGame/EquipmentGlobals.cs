@@ -107,15 +107,15 @@ namespace Coma.OutGame
 			}
 
 			/// <summary>
-			/// Fills the free slots with unequipped items of the slots' grade, or of the first
-			/// fusible item's grade when the slots are empty.
+			/// Fills the free slots with unequipped gear of the slots' grade, or of the first
+			/// fusible gear's grade when the slots are empty.
 			/// </summary>
 			public void autoSelect()
 			{
 				foreach (DC_ITEM item in Singleton<DataManager>.Instance.items)
 				{
 					ItemTable table = item.GetItem();
-					if (item.eq_sid == 0 && table != null && (grade == 0 ? ItemSynthesisTable.Find(e => e.grade == table.grade) != null : table.grade == grade))
+					if (item.eq_sid == 0 && table != null && table.type >= (int)ItemType.WEAPON && table.type <= (int)ItemType.RELIC && (grade == 0 ? ItemSynthesisTable.Find(e => e.grade == table.grade) != null : table.grade == grade))
 						addItem(item.uid);
 				}
 			}

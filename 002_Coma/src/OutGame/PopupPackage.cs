@@ -23,9 +23,9 @@ namespace Coma.OutGame
 
         private List<Package> contents = new List<Package>();
 
-        protected override void Start()
+        protected override void Awake()
         {
-            base.Start();
+            base.Awake();
 
             scrollview.onInitializeItem = OnInitializeItem;
         }
