@@ -39,7 +39,7 @@ namespace Coma.Tests
 		public void ItemsEquipsAWeaponOnTheMasterAndUnequipsIt()
 		{
 			using var s = Gear(replies: new[] { ("EquipItem", "{char: {owner_uid: 1, sid: 1001, lv: 2, star_grade: 1, item_slt1: 50}, item_list: [{uid: 50, sid: 10, amount: 1, lv: 1, eq_sid: 1001}]}"),
-				("UnequipItem", "{char: {owner_uid: 1, sid: 1001, lv: 2, star_grade: 1}, item_list: [{uid: 50, sid: 10, amount: 1, lv: 1}]}") });
+				("UnequipItem", "{char: {owner_uid: 1, sid: 1001, lv: 2, star_grade: 1, item_slt1: 0}, item_list: [{uid: 50, sid: 10, amount: 1, lv: 1}]}") });
 			Assert.Equal(new[] { "50", "51", "70", "71", "72", "73", "74" }, Host.Find("Equipment/inventory").GetComponentsInChildren<Coma.OutGame.ItemButton>().Skip(1).Select(b => b.name));
 			Player.Program.Command("click Equipment/inventory/50");
 			Assert.Equal("UI.Equipment.Compare.Selected", Label("Equipment/ItemCompare/toolTip1/title"));

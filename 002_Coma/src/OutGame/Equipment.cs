@@ -16,9 +16,9 @@ namespace Coma.OutGame
 	/// Equipment scene root: the current master's six equipment slots and the account's gear as item
 	/// buttons, with the open tab's panel (fitting, fusion or bulk sale). A gear pick opens the
 	/// comparison on the fitting tab and goes to the open panel otherwise. The comparison's and the
-	/// pop-ups' answers become item requests; a reply's master row (char) and item rows (item_list,
-	/// an amount of 0 for a used-up item) are taken into DataManager before RefreshEquipItem redraws
-	/// the buttons.
+	/// pop-ups' answers become item requests; a reply's item rows (item_list, an amount of 0 for a
+	/// used-up item) are taken into DataManager, as its master row (char) is by NetworkManager,
+	/// before RefreshEquipItem redraws the buttons.
 	/// </summary>
 	public class Equipment : OutGameScene
 	{
@@ -173,12 +173,9 @@ namespace Coma.OutGame
 		{
 			Singleton<NetworkManager>.Instance.Request(type, result =>
 			{
-				DataManager data = Singleton<DataManager>.Instance;
-				if (result["char"] != null)
-					data.SetMasterData(result["char"]);
 				if (result["item_list"] != null)
 					foreach (JToken item in result["item_list"])
-						data.SetItemData(item);
+						Singleton<DataManager>.Instance.SetItemData(item);
 
 				if (onSuccess != null)
 					onSuccess(result);
