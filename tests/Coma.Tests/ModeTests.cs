@@ -72,6 +72,7 @@ namespace Coma.Tests
 			Command("click Lobby/OnMineButton");
 			Command("wait 3");
 			Assert.Equal("MineJewelEnchant", Application.loadedLevelName);
+			Assert.StartsWith("advices", Label("MineJewelEnchant/adviceLabel"));
 			Command("click MineJewelEnchant/towerButton");
 			Assert.Equal("01:00:00", Label("MineJewelEnchant/__UI_childUIs0/__UI_MasterSendTypeArray0/__UI_Label_Time"));
 			Command("click MineJewelEnchant/__UI_childUIs0/__UI_Button_OK");
@@ -280,6 +281,16 @@ namespace Coma.Tests
 			Assert.Equal("ArenaReady", Application.loadedLevelName);
 			Command("wait 3");
 			Assert.Equal(new[] { 7, 3001, 1001, 0, 0 }, s.Sent("StartArenaNormal")[0]["args"].ToObject<int[]>());
+		}
+
+		// When the opponents can't be found, the rows stay empty and their fight buttons off.
+		[Fact]
+		public void NormalArenaKeepsItsRowsOffWithoutOpponents()
+		{
+			using var s = new Session(Ladder);
+			Mode(1);
+			Command("click ArenaNormal/__UI_UserListItemArray0/Button_Battle");
+			Assert.Empty(s.Sent("VisitAccount"));
 		}
 
 		[Fact]

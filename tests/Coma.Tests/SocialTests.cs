@@ -28,7 +28,7 @@ namespace Coma.Tests
 		}
 
 		// Mail: the list comes a page at a time; a mail without attachment is read on opening; one with an attachment
-		// is taken, its items are shown, and once the pop-up is closed they reach the account.
+		// is taken, the count goes down, its items are shown, and once the pop-up is closed they reach the account.
 		[Fact]
 		public void MailListReadAndTakeAttachment()
 		{
@@ -48,6 +48,7 @@ namespace Coma.Tests
 
 			Do("click Lobby/Mail/__UI_ScrollView/0", "click Lobby/Mail/__UI_Button_GetAttachment");
 			Assert.Equal("[7]", Args(s, "ReadMailAndGetAttachment"));
+			Assert.Equal("1", Label("Lobby/Mail/__UI_Label_MailCount"));
 			Assert.Equal("Item.Name.10", Label("Lobby/ItemAcquire/name"));
 			Assert.Empty(DataManager.Instance.items);
 			Do("click Lobby/ItemAcquire");
@@ -97,16 +98,22 @@ namespace Coma.Tests
 		static string[] Rows<T>(string list, System.Func<T, UILabel> label) where T : Component =>
 			Host.Find(list).GetComponentsInChildren<T>().Skip(1).Select(i => label(i).text).ToArray();
 
-		// Each tab lists its own missions: claimable first, then those in progress, then the taken ones.
+		// Each tab (daily, weekly, monthly) lists its own missions: claimable first, then those in progress, then the taken
+		// ones; a claimable one's reward is asked for.
 		[Fact]
 		public void MissionTabsSortByState()
 		{
-			using var s = new Session(r => r["GetMissionList"] = JObject.Parse("{'mission_info':{'1':-3,'2':2,'3':-1}}"));
+			using var s = new Session(r => r["GetMissionList"] = JObject.Parse("{'mission_info':{'1':-3,'2':2,'3':-1,'4':3,'5':-1}}"));
 			Do("click Lobby/OnMissionButton", "wait 2");
 			Assert.Equal(new[] { "Mission.Name.2", "Mission.Name.1" }, Rows<OutGame.Mission.MissionListItem>("Mission/__UI_ScrollView", i => i.__UI_Label_MissionTitle));
 			Assert.Equal("2/5", Label("Mission/__UI_ScrollView/__UI_ItemRenderer(Clone)/__UI_Label_Progress"));
 			Do("click Mission/__UI_TabButtonArray1");
 			Assert.Equal(new[] { "Mission.Name.3" }, Rows<OutGame.Mission.MissionListItem>("Mission/__UI_ScrollView", i => i.__UI_Label_MissionTitle));
+			Do("click Mission/__UI_TabButtonArray2");
+			Assert.Equal(new[] { "Mission.Name.5", "Mission.Name.4" }, Rows<OutGame.Mission.MissionListItem>("Mission/__UI_ScrollView", i => i.__UI_Label_MissionTitle));
+			Assert.Equal("3/10", Label("Mission/__UI_ScrollView/__UI_ItemRenderer(Clone)#2/__UI_Label_Progress"));
+			Do("click Mission/__UI_ScrollView/__UI_ItemRenderer(Clone)/__UI_Button_Reward");
+			Assert.Equal("[5]", Args(s, "GetMissionReward"));
 		}
 
 		// A player with a friend (20), a received request (30), a sent one (40) and a recommended player (50), their
@@ -453,7 +460,7 @@ namespace Coma.Tests
 			Assert.Equal(new[] { "UI.Guild.Log.Type1", "UI.Guild.Log.Type2" }, Rows<OutGame.Guild.ContentLogListItem>("Guild/GameObject_Log/SBBUIScrollView_Log", i => i.uiElements.UILabel_Text));
 		}
 
-		// Contributing items: the equipment not worn is listed, one grade picked in bulk, and once confirmed the items go
+		// Contributing items: the equipment not worn is listed, a row's tap adds it on the first open, one grade picked in bulk, and once confirmed the items go
 		// to the guild, leave the account and the member's contribution is the guild's new count; the guild store opens.
 		[Fact]
 		public void GuildContributeAndStore()
@@ -467,6 +474,9 @@ namespace Coma.Tests
 			string sell = "Guild/ItemSell";
 			Do("click Lobby/OnGuildButton", "wait 2", "click Guild/GameObject_Guild/UIButton_ItemSell");
 			Assert.Equal(2, Host.Find(sell + "/SBBUIScrollView_ItemsMine").GetComponentsInChildren<OutGame.Guild.PopUpItemSellMyListItem>().Length - 1);
+			Do("click " + sell + "/SBBUIScrollView_ItemsMine/__UI_ItemRenderer(Clone)#2");
+			Assert.Equal("1/50", Label(sell + "/UILabel_ItemCountToSell"));
+			Do("click " + sell + "/UIButton_RemoveAllItems");
 			Do("click " + sell + "/UIButton_AddManyItems", "click Guild/ManyItemsSelector/Array_Buttons1", "click Guild/ManyItemsSelector/UIButton_OK");
 			Assert.Equal("1/50", Label(sell + "/UILabel_ItemCountToSell"));
 			Do("click " + sell + "/UIButton_OK", "click Guild/MessageBox(Clone)/button_yes");
