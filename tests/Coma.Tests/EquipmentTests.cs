@@ -200,22 +200,26 @@ namespace Coma.Tests
 			Assert.Equal(new[] { "50", "70", "71", "72", "73", "74" }, Host.Find("Equipment/inventory").GetComponentsInChildren<Coma.OutGame.ItemButton>().Skip(1).Select(b => b.name));
 		}
 
-		// MasterInfo's item slot opens the scene on that master, whom the slots show.
+		// The Lobby's Equipment button and MasterInfo's item slot, for a hero picked in the village, open the scene on
+		// that master (not the first owned one), whose slots it shows.
 		[Fact]
-		public void MasterInfosItemSlotOpensItsMaster()
+		public void TheMastersScreensOpenTheSceneOnTheirMaster()
 		{
-			using var s = new Session(r =>
+			foreach (string open in new[] { "click Lobby/OnEquipmentButton", "click Lobby/OnMasterInfoButton|click MasterInfo/OnItemClick" })
 			{
-				StoryTests.Team(r);
-				r["GetCharacterList"] = JObject.Parse("{char_list: [{owner_uid: 1, sid: 1001, lv: 2, star_grade: 1}, {owner_uid: 1, sid: 1002, lv: 2, star_grade: 5, item_slt6: 80}]}");
-				r["GetItemList"] = JObject.Parse("{item_list: [{uid: 80, sid: 10, amount: 1, lv: 3, eq_sid: 1002}]}");
-			});
-			Player.Program.Command("click Lobby/OnMastersButton");
-			Player.Program.Command("click MasterInfo/MasterList/scrollview/Master.Name.1002");
-			Player.Program.Command("click MasterInfo/OnItemClick");
-			Player.Program.Command("wait 1");
-			Assert.Equal(1002, Coma.OutGame.EquipmentGlobals.currentMasterID);
-			Assert.Equal("3", Label("Equipment/equipSlots5/level"));
+				using var s = new Session(r =>
+				{
+					StoryTests.Team(r, ", team_slot1: 1002");
+					r["GetCharacterList"] = JObject.Parse("{char_list: [{owner_uid: 1, sid: 1001, lv: 2, star_grade: 1}, {owner_uid: 1, sid: 1002, lv: 2, star_grade: 5, item_slt6: 80}]}");
+					r["GetItemList"] = JObject.Parse("{item_list: [{uid: 80, sid: 10, amount: 1, lv: 3, eq_sid: 1002}]}");
+				});
+				Player.Program.Command("click Theme1/MyCharacters/1/Master1002");
+				foreach (string command in open.Split('|'))
+					Player.Program.Command(command);
+				Player.Program.Command("wait 1");
+				Assert.Equal(1002, Coma.OutGame.EquipmentGlobals.currentMasterID);
+				Assert.Equal("3", Label("Equipment/equipSlots5/level"));
+			}
 		}
 	}
 }
