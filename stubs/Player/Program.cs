@@ -189,7 +189,7 @@ namespace Player
 			.Concat(new[] { ("ItemCompareTooltip", "info"), ("PopupEnhance", "window/Section1"), ("PopupGrow", "window/Section1"), ("PopupSell", "window/Section1"), ("PopupSelectSell", "scrollview/__UI_ItemRenderer") }
 				.SelectMany(i => new[] { ("ItemFrame/ItemTexture", "UISprite"), ("ItemFrame/ItemBG", "UISprite"), ("ItemStars", "GradeStars"), ("ItemName", "UILabel"), ("ItemAbility/grid", "AbilityGrid") }.Select(c => (i.Item1, i.Item2 + "/" + c.Item1, c.Item2))))
 			.Concat(Enumerable.Range(0, 4).SelectMany(i => new[] { ("PopupEnhance", "window/Section3/Materials/" + i + "/Texture", "UISprite"), ("PopupEnhance", "window/Section3/Materials/" + i + "/Label", "UILabel") }))
-			.Concat(Enumerable.Range(1, 6).SelectMany(i => new[] { ("ItemUpgradeResultPopup", "Items/" + i, "ItemButton BoxCollider"), ("ItemUpgradeResultPopup", "Items/" + i + "/slotTooltip/window", "UISprite"), ("ItemUpgradeResultPopup", "Levelups/" + i + "/Effect_MaxGrowth", ""), ("ItemUpgradeResultPopup", "Levelups/" + i + "/Label", "UILabel") })).ToArray();
+		.Concat(Enumerable.Range(1, 6).SelectMany(i => new[] { ("ItemUpgradeResultPopup", "Items/" + i, "ItemButton BoxCollider"), ("ItemUpgradeResultPopup", "Items/" + i + "/slotTooltip/window", "UISprite"), ("ItemUpgradeResultPopup", "Levelups/" + i + "/Effect_MaxGrowth", ""), ("ItemUpgradeResultPopup", "Levelups/" + i + "/Label", "UILabel") })).ToArray();
 
 		// The child UIs that a scene lists to be initialized (SceneBase.__UI_childUIs), in order: the scene, the path under
 		// it, the UI's class. The friend scene's tab contents are named after their tab.
