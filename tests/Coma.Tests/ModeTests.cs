@@ -253,6 +253,51 @@ namespace Coma.Tests
 			Assert.Equal("Arena_01", SceneBase.nextScene);
 		}
 
+		// The ranking arena's pop-ups: grade, reward and record information; the formation from the player's own row,
+		// where a master's piece opens its skill order (two unlocked skills swapped and saved) and a soldier moves to the
+		// last square; the ranking-coin shop refuses a buy without coins.
+		[Fact]
+		public void RankingArenaPopUpsSetTheFormationAndSkillOrder()
+		{
+			using var s = new Session(r =>
+			{
+				Ladder(r);
+				r["GetCharacterList"] = JObject.Parse("{char_list:[{sid:1001,lv:5,star_grade:2}]}");
+				r["CharacterSetSkillSequence"] = new JObject();
+				r["UpdateArenaRankFormation"] = new JObject();
+				r["GetShopInfo"] = JObject.Parse("{purchase_cnt:{}}");
+			});
+			Mode(4);
+			foreach (string popup in new[] { "GradeInfo", "RewardInfo", "RecentRecord" })
+			{
+				Command("click ArenaRank/Button_" + popup);
+				Assert.True(Host.Find("ArenaRank/" + popup).activeSelf);
+				Command("click ArenaRank/" + popup + "/__UI_Button_OK");
+				Assert.False(Host.Find("ArenaRank/" + popup).activeSelf);
+			}
+			Assert.Equal("UI.ArenaRank.Grade5", Label("ArenaRank/GradeInfo/__UI_Label_GradeName4"));
+
+			Command("click ArenaRank/ScrollView/__UI_ItemRenderer(Clone)#2/__UI_Button_BattleFormation");
+			Command("click ArenaRank/Formation/Array_FormationChessman0/Button_Chessman");
+			Assert.True(Host.Find("ArenaRank/SkillOrderSetting").activeSelf);
+			foreach (int slot in new[] { 0, 0, 1 })
+				Command("click ArenaRank/SkillOrderSetting/Array_SkillSlot" + slot + "/UIButton_Select");
+			Command("click ArenaRank/SkillOrderSetting/Button_Save");
+			JArray args = (JArray)s.Sent("CharacterSetSkillSequence")[0]["args"];
+			Assert.Equal(1001, (int)args[0]);
+			Assert.Equal("{\"sequence1\":1,\"sequence2\":0,\"sequence3\":2}", Encoding.UTF8.GetString(Convert.FromBase64String((string)args[1])));
+			Command("click ArenaRank/Formation/Array_FormationChessman3/Button_Chessman");
+			Command("click ArenaRank/Formation/Array_FormationSlot8/Button_Slot");
+			Command("click ArenaRank/Formation/Button_OK");
+			Assert.Equal("065002134", (string)s.Sent("UpdateArenaRankFormation")[0]["args"][0]);
+
+			Command("click ArenaRank/Button_RankingStore");
+			Command("click ArenaRank/storePopupPrefab(Clone)/scrollview/0/OnBuyClick");
+			Command("click ArenaRank/storePopupPrefab(Clone)/popupBuyOne/UIButton_Yes");
+			Assert.Equal(Localization.Get("Error.Insufficient_RankingWarPoint"), Label("ArenaRank/MessageBox(Clone)/label_text"));
+			Assert.Empty(s.Sent("BuyShopGacha"));
+		}
+
 		[Fact]
 		public void ArenaResultShowsTheRankedBattlesOutcomeAndTheNewRanks()
 		{
