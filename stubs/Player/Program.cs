@@ -25,7 +25,7 @@ namespace Player
 		static readonly (string scene, string cls)[] Scenes = { ("MineJewelEnchant", "Mine") };
 		// Additive UI scenes and their popups' classes: the scene holds an AdditiveUIRoot whose actual root is the first popup
 		// and holds the others.
-		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance AttendanceCharge"), ("Event", "EventMain PopUpLottery"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
+		static readonly (string scene, string cls)[] AdditiveUIs = { ("Attendance", "Attendance AttendanceCharge AttendanceNormal AttendanceAccumulation AttendanceContinuous RewardResult"), ("Event", "EventMain PopUpLottery"), ("EventNDay", "EventNDay"), ("EventFirstCharge", "EventFirstCharge"),
 			("Mail", "Mail"), ("ItemAcquire", "ItemAcquirePopup"), ("Relationship", "RelationshipPopup"), ("GameSetting", "GameSetting"),
 			("MasterMemories", "PopupMasterMemories"), ("Visit", "VisitPopup"), ("ContentsGuide", "ContentsGuide"), ("WarriorPerformNotification", "WarriorPerformNotification"),
 			("Result", "Result"), ("ResultOAD", "ResultOAD"), ("ResultSweep", "ResultSweep"), ("StageReward", "StageReward"), ("ItemCompare", "ItemCompare"), ("AdminUI", "AdminUI") };
@@ -99,7 +99,7 @@ namespace Player
 			("GlobalMessage", "Scroll View/Label", "UILabel TypewriterEffect UIURLLabel"),
 			("PopupStage", "stage/cleared", ""), ("PopupStage", "challenge/Textcount/count", "UILabel"),
 			("ResultSweep", "InfoArea/Reward/Item/1", ""), ("ResultSweep", "InfoArea/Reward/Gold/Label", "UILabel"), ("ResultSweep", "InfoArea/UserInfo/LevelBar", "UISlider ResultLevelExp"),
-			("ResultSweep", "InfoArea/MasterInfo", ""), ("ResultSweep", "Win/Stars", ""),
+			("ResultSweep", "InfoArea/MasterInfo", ""), ("ResultSweep", "Win/Stars", ""), ("ResultSweep", "rewardPrefab", "RewardSlot"),
 			("MessageBoxOld", "window/yes", "UIButton BoxCollider"), ("MessageBoxOld", "window/no", "UIButton BoxCollider"), ("MessageBoxOld", "window/label", "UILabel"), ("PopupStage", "resetMsgBox/window/history", "UILabel"),
 			("SelectMasterPopup", "scrollView/__UI_ItemRenderer", "UIButton"),
 			("Theme1", "MyCharacters/1", ""), ("Theme1", "MyCharacters/2", ""), ("Theme1", "MyCharacters/3", ""),
@@ -130,8 +130,13 @@ namespace Player
 			("ContentConfigMemberMenu", "UIButton_Master", "UISprite"), ("PopUpGuildInfo", "SBBUIScrollView_Member/__UI_ItemRenderer", "PopUpGuildInfoMemberListItem"),
 			("StorePopup", "itemSmallPrefab/free", ""), ("StorePopup", "itemSmallPrefab/timer", "UILabel"), ("StorePopup", "itemSmallPrefab/price", "UIGrid"), ("StorePopup", "itemSmallPrefab/price/0/Label", "UILabel"), ("StorePopup", "itemSmallPrefab/price/1", ""),
 			("StorePopup", "popupBuyOne/UIGrid_Price/0/Label", "UILabel"), ("StorePopup", "popupBuyOne/UIGrid_Price/1", ""),
+			("StorePopup", "itemLargePrefab/free", ""), ("StorePopup", "itemLargePrefab/timer", "UILabel"), ("StorePopup", "itemLargePrefab/price", "UIGrid"), ("StorePopup", "itemLargePrefab/price/0/Label", "UILabel"),
+			("StorePopup", "itemLargePrefab/price/1", ""), ("StorePopup", "itemLargePrefab", "StoreItem"), ("StorePopup", "vipItemPrefab", "StoreVIPItem"), ("StorePopup", "vipItemPrefab/grid", "UIGrid"), ("StorePopup", "vipItemPrefab/rewardPrefab", "RewardSlot"),
+			("StorePopup", "resource/Label", "UILabel"), ("StorePopup", "resource/Icon", "UISprite"),
 			("Guild", "storePopupPrefab", "StorePopup"), ("StorePopup", "itemSmallPrefab", "StoreItem"),
 			("Store", "storePopupPrefab", "StorePopup"), ("Store", "storeLink/grid", "UIGrid"), ("Store", "storeLink/grid/Gold", "UIButton"), ("Store", "storeLink/grid/Summon", "UIButton"),
+			("Store", "storeLink/grid/Peri", "UIButton"), ("Store", "storeLink/grid/Vip", "UIButton"), ("Store", "storeLink/grid/BloodStone", "UIButton"), ("Store", "storeLink/grid/RankingCoin", "UIButton"), ("Store", "storeLink/grid/MineJewel", "UIButton"),
+			("ArenaRank", "storePopupPrefab", "StorePopup"), ("DailyQuest", "storePopupPrefab", "StorePopup"),
 			("StorePopup", "Window/Top/CurrentVIP", "UISlider"), ("StorePopup", "Window/Top/CurrentVIP/vip", "UISprite"), ("StorePopup", "Window/Top/CurrentVIP/spend", "UILabel"),
 			("PopUpItemSell", "SBBUIScrollView_ItemsMine/__UI_ItemRenderer", "PopUpItemSellMyListItem"), ("PopUpItemSell", "SBBUIScrollView_ItemsToSell/__UI_ItemRenderer", "PopUpItemSellSellListItem"),
 			("SelectGameMode", "GameModeList/scrollview", "UIScrollView"), ("SelectGameMode", "modeItemPrefab", "UIButton"), ("SelectGameMode", "modeItemPrefab/restrictionLevel/label", "UILabel"),
@@ -142,9 +147,9 @@ namespace Player
 			("WarriorPerform", "__UI_childUIs0", "Send"), ("WarriorPerform", "__UI_childUIs0/__UI_LockedCash", "UIButton"),
 			("WarriorPerform", "__UI_childUIs1", "Receive"), ("WarriorPerform", "__UI_childUIs1/__UI_ScrollView/__UI_ItemRenderer", "ReceiveListItem"),
 			("WarriorPerform", "__UI_childUIs2", "FriendSelect"), ("WarriorPerform", "__UI_childUIs2/__UI_ScrollView/__UI_ItemRenderer", "FriendSelectListItem"),
-			("WarriorPerform", "__UI_childUIs3", "Coma.OutGame.WarriorPerform.HourChoice"),
+			("WarriorPerform", "__UI_childUIs3", "Coma.OutGame.WarriorPerform.HourChoice"), ("WarriorPerform", "__UI_childUIs4", "SlotBuy"),
 			("WarriorPerform", "selectMasterPrefab", "SelectMasterPopup"), ("WarriorPerform", "selectMasterPrefab/scrollView/__UI_ItemRenderer", "UIButton"),
-			("ArenaRank", "ScrollView/__UI_ItemRenderer", "Coma.OutGame.ArenaRank.UserListItem"), ("ContentRanking", "scrollView/__UI_ItemRenderer", "Coma.OutGame.ContentRanking.ListItem"),
+			("ArenaRank", "ScrollView/__UI_ItemRenderer", "Coma.OutGame.ArenaRank.UserListItem"), ("RecentRecord", "__UI_ScrollView/__UI_ItemRenderer", "RecentRecordListItem"), ("ContentRanking", "scrollView/__UI_ItemRenderer", "Coma.OutGame.ContentRanking.ListItem"),
 			("ContentRanking", "Button_1", "UIToggle"), ("ContentRanking", "Button_2", "UIToggle"), ("ContentRanking", "Button_3", "UIToggle"),
 			("ArenaReady", "Slots/0", "ArenaReadySlot"), ("ArenaReady", "Slots/1", "ArenaReadySlot"), ("ArenaReady", "Slots/2", "ArenaReadySlot"),
 			("ArenaReady", "Slots/3", "ArenaReadySlot"), ("ArenaReady", "Slots/4", "ArenaReadySlot"), ("ArenaReady", "Slots/5", "ArenaReadySlot"),
@@ -159,6 +164,12 @@ namespace Player
 			("RaidReady", "selectMasterPrefab", "SelectMasterPopup"),
 			("CoreSystem", "CoreInfo/UpgradeCore", "UIButton"), ("CoreSystem", "CoreInfo/CoreType", "UILabel"), ("CoreSystem", "CoreInfo/CorePartsCount", "UISlider"),
 			("CoreSystem", "CoreInfo/CorePartsCount/Label", "UILabel"), ("CoreSystem", "CoreInfo/CoreGrade", "GradeStars"), ("CoreSystem", "EquipCore", "UIButton"),
+			("ItemButton", "slotTooltip/window", "UISprite"), ("ItemButton", "slotTooltip/name", "UILabel"), ("ItemButton", "slotTooltip/description", "UILabel"), ("ItemButton", "slotTooltip/lock", "UILabel"),
+			("SynthesisPanel", "MoneySection/money", "UILabel"), ("SynthesisPanel", "ComposeFrame/text/chance", "UILabel"), ("ItemResult", "Label", "UILabel"),
+			("PopupEnhance", "window/Section2/slider", "UISlider"), ("PopupEnhance", "window/Section4/Cost", "UILabel"), ("PopupEnhance", "window/Section4/StartLabel", "UILabel"), ("PopupEnhance", "window/Section4/EndLabel", "UILabel"),
+			("PopupSell", "window/CostLabel", "UILabel"), ("PopupSell", "window/title", "UILabel"), ("PopupSell", "window/desc", "UILabel"), ("PopupSell", "window/ConfirmBTN/label", "UILabel"),
+			("PopupSelectSell", "scrollview/__UI_ItemRenderer/CancelBtn", "UIButton"), ("PopupPackage", "scrollview/__UI_ItemRenderer/RewardSlot", "RewardSlot"),
+			("PopupPackage", "scrollview/__UI_ItemRenderer/Name", "UILabel"), ("PopupPackage", "scrollview/__UI_ItemRenderer/Probability", "UILabel"),
 			("ChaosForest", "ChaosForestList/PageGrid", "UIGrid"), ("ChaosForest", "ChaosForestList/StageGrid", "UIGrid"), ("ChaosForest", "ChaosForestList/Refresh/price", "UILabel"),
 			("ChaosForest", "pagePrefab", "UIToggle"), ("ChaosForest", "stagePrefab", "UIToggle"), ("ChaosForest", "AreaInfo/EnterBTN", "UIButton"), ("ChaosForest", "AreaInfo/EnterBTN/Label", "UILabel"),
 			("ChaosForest", "AreaInfo/Buff/FreeBuff", "ToolTip"), ("ChaosForest", "AreaInfo/Buff/FreeBuff/Label", "UILabel"), ("ChaosForest", "AreaInfo/Buff/PayBuff", "UIButton"),
@@ -189,6 +200,11 @@ namespace Player
 			("Coma.OutGame.MasterInfo", "itemPrefab", "MasterListItem BoxCollider"), ("MasterListItem", "portrait", "UISprite"), ("MasterListItem", "selected", ""), ("MasterListItem", "placed", ""), ("MasterListItem", "piece/Slider", "UISprite"),
 			("ArenaResult", "main/TeamB/score", "UILabel"), ("ArenaResult", "main/TeamB/lv", "UILabel"), ("ArenaResult", "main/TeamB/name", "UILabel"), ("ArenaResult", "main/TeamB/1", ""), ("ArenaResult", "main/TeamB/2", ""), ("ArenaResult", "main/TeamB/3", ""),
 		}.Concat(Enumerable.Range(0, 10).Select(i => ("ItemAcquirePopup", "slots/" + i, ""))).Concat(Enumerable.Range(0, 5).Select(i => ("MasterListItem", "stars/" + i, "UISprite")))
+			// An item's info as the pop-ups and the comparison show it; the enhance pop-up's four materials.
+			.Concat(new[] { ("ItemCompareTooltip", "info"), ("PopupEnhance", "window/Section1"), ("PopupGrow", "window/Section1"), ("PopupSell", "window/Section1"), ("PopupSelectSell", "scrollview/__UI_ItemRenderer") }
+				.SelectMany(i => new[] { ("ItemFrame/ItemTexture", "UISprite"), ("ItemFrame/ItemBG", "UISprite"), ("ItemStars", "GradeStars"), ("ItemName", "UILabel"), ("ItemAbility/grid", "AbilityGrid") }.Select(c => (i.Item1, i.Item2 + "/" + c.Item1, c.Item2))))
+			.Concat(Enumerable.Range(0, 4).SelectMany(i => new[] { ("PopupEnhance", "window/Section3/Materials/" + i + "/Texture", "UISprite"), ("PopupEnhance", "window/Section3/Materials/" + i + "/Label", "UILabel") }))
+		.Concat(Enumerable.Range(0, 28).Select(i => ("AttendanceNormal", "__UI_Grid/" + i, "AttendanceItem"))).Concat(Enumerable.Range(0, 5).SelectMany(i => new[] { ("RewardResult", "__UI_RewardSlotEffectGrid/" + i, ""), ("RewardResult", "__UI_RewardSlotGrid/" + i, "RewardSlot") }))
 		.Concat(Enumerable.Range(1, 6).SelectMany(i => new[] { ("ItemUpgradeResultPopup", "Items/" + i, "ItemButton BoxCollider"), ("ItemUpgradeResultPopup", "Items/" + i + "/slotTooltip/window", "UISprite"), ("ItemUpgradeResultPopup", "Levelups/" + i + "/Effect_MaxGrowth", ""), ("ItemUpgradeResultPopup", "Levelups/" + i + "/Label", "UILabel") })).ToArray();
 
 		// The child UIs that a scene lists to be initialized (SceneBase.__UI_childUIs), in order: the scene, the path under
@@ -203,6 +219,8 @@ namespace Player
 			("Guild", "ItemSell", "PopUpItemSell"), ("Guild", "ManyItemsSelector", "PopUpManyItemsSelector"),
 			("MasterInfo", "PopupTranscendenceAbilitySelect", "PopupTranscendenceAbilitySelect"),
 			("Rune", "RuneEquipped", "RuneEquipped"), ("Rune", "RuneLarge", "RuneLarge"), ("Rune", "RuneDetail", "RuneDetail"), ("Rune", "RuneEnchant", "RuneEnchant"), ("Rune", "RuneEnchantSuccess", "RuneEnchantSuccess"),
+			("ArenaRank", "Formation", "Coma.OutGame.ArenaRank.Formation"), ("ArenaRank", "SkillOrderSetting", "Coma.OutGame.ArenaRank.SkillOrderSetting"), ("ArenaRank", "GradeInfo", "Coma.OutGame.ArenaRank.GradeInfo"),
+			("ArenaRank", "RecentRecord", "Coma.OutGame.ArenaRank.RecentRecord"), ("ArenaRank", "RewardInfo", "Coma.OutGame.ArenaRank.RewardInfo"),
 			("Rune", "RuneEnchantFail", "RuneEnchantFail"), ("Rune", "RuneDisassemble", "RuneDisassemble"), ("Rune", "RuneDisassembleResult", "RuneDisassembleResult"), ("Rune", "RuneSlotBuy", "RuneSlotBuy"), ("Rune", "RuneEffect", "RuneEffect"),
 		};
 
@@ -222,10 +240,11 @@ namespace Player
 		static readonly (string owner, string field, int count, string components)[] Arrays =
 		{
 			("Mail", "__UI_RewardSlot", 5, ""), ("GameSetting", "uiElements.coupon.UIInput_Text", 4, ""), ("Mission", "__UI_TabButtonArray", 3, "UIToggle"), ("MissionListItem", "__UI_RewardSlot", 3, ""),
-			("Mine", "__UI_childUIs", 1, ""), ("Mine", "mineAttribute.advices", 2, ""), ("WarriorPerform", "__UI_childUIs", 4, ""),
+			("Mine", "__UI_childUIs", 1, ""), ("Mine", "mineAttribute.advices", 2, ""), ("WarriorPerform", "__UI_childUIs", 5, ""),
 			("ContentGuildMyBuff", "uiElements.buffSlotList", 5, ""), ("PopUpManyItemsSelector", "uiElements.Array_Buttons", 7, ""),
 			("UserListItem", "__UI_Label_Grade", 5, ""), ("UserListItem", "__UI_GradeSpriteName", 5, ""), ("UserListItem", "__UI_RankingSpriteName", 3, ""),
 			("UserListItem", "__UI_Texture_Master", 3, ""), ("RankingInfo", "__UI_Label_Grade", 5, ""),
+			("GradeInfo", "__UI_Label_GradeName", 5, ""), ("GradeInfo", "__UI_Label_GradeInfo", 5, ""),
 			("ArenaNormal", "__UI_UserListItemArray", 4, ""), ("ListItem", "uiElements.RankingBGSpriteName", 4, ""),
 			("AbyssNest", "__UI_DifficultyButtonArray", 4, "UIButton"), ("AbyssNest", "__UI_MasterSlotArray", 6, "UIButton"),
 			("OAD", "__UI_childUIs", 11, ""),
@@ -243,6 +262,7 @@ namespace Player
 			("StageButtonNormal", "uiElements2.spriteNames", "7"), ("PopupStage", "resetMsgBox", "MessageBoxOld"), ("ChaosForest", "buyBuffPopup", "MessageBoxOld"), ("MasterSelect", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"),
 			("Coma.OutGame.MasterInfo", "uiElements.Prefab_SelectMasterPopUp", "SelectMasterPopup"), ("PopupTranscendenceAbilitySelect", "uiElements.list_item", "PopupTranscendenceAbilityItem*6"),
 			("TargetHealthBar", "colorArray", "3"),
+			("Coma.OutGame.OAD.MainUI", "uiElements.storePopupPrefab", "StorePopup"),
 		};
 
 		// What the scenes and prefabs hold beyond their class's inspector references: a UI scene's root is NGUI's
@@ -335,6 +355,8 @@ namespace Player
 				Part(invite.uiElementsReward.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteRewardListItem");
 				Part(invite.uiElementsFriend.ScrollView.transform, "__UI_ItemRenderer", "ContentKakaoFriendInviteFriendListItem");
 			}
+			if (go.GetComponent<Equipment>() is Equipment equipment)
+				Equipment(equipment);
 			foreach (MonoBehaviour owner in go.GetComponentsInChildren<MonoBehaviour>(true))
 				FillFields(owner);
 			foreach (Transform owner in go.GetComponentsInChildren<Transform>(true))
@@ -355,6 +377,9 @@ namespace Player
 				cards.uiElements.Array_UITabContent = Enum.GetValues<Coma.OutGame.OAD.PlacementType>().Select(t => new Coma.OutGame.OAD.CardList.UITabContent { placementType = t,
 					TabButton = Part(cards.transform, t + "Tab", "UIButton UIToggle").GetComponent<UIButton>(), GameObject_ContentRoot = Part(cards.transform, t.ToString(), ""),
 					ScrollView = Part(Part(cards.transform, t + "/ScrollView", "SBBUIScrollView").transform, "__UI_ItemRenderer", "CardListItem" + t).GetComponentInParent<Coma.UI.Component.SBBUIScrollView>() }).ToArray();
+			// The OAD main UI, which the scene's child UIs hold, has its inspector fields too.
+			if (go.GetComponentInChildren<Coma.OutGame.OAD.MainUI>(true) is Coma.OutGame.OAD.MainUI oadMain)
+				FillFields(oadMain);
 			if (go.GetComponentInChildren<Coma.OutGame.OAD.PopUpMyInfo>(true) is Coma.OutGame.OAD.PopUpMyInfo myInfo)
 				myInfo.uiElements.Array_TabData = new[] { ("LogDefense", "LogDefense"), ("LogOffense", "LogOffense"), ("Ranking", "LogRanking"), ("RewardInfo", "RewardInfo") }.Select(t =>
 					new Coma.OutGame.OAD.PopUpMyInfo.TabData { tabType = Enum.Parse<Coma.OutGame.OAD.PopUpMyInfo.TabType>(t.Item1), tabButton = Part(myInfo.transform, t.Item1 + "Tab", "UIButton UIToggle").GetComponent<UIButton>(),
@@ -525,6 +550,38 @@ namespace Player
 			iTweenPath path = Child<iTweenPath>(theme, "CameraPath", "");
 			path.pathName = "CameraPath";
 			path.nodes.AddRange(new[] { Vector3.zero, -Vector3.right, Vector3.up, Vector3.right });
+		}
+
+		// The equipment scene: its slots are equipment buttons of the six gear types in slot order; the inventory's rows,
+		// the fusion panel's five slots (numbered from 1), its failure's four recoverable materials and the results'
+		// items are item buttons (a slot's tap is its OnItemClick), the fusion's confirm button fuses, the fusion's result,
+		// failure and recovery question (a MessageBoxOld) are closed; the sort pop-up's toggles are named after the gear
+		// type that they filter or the key that they sort by.
+		static void Equipment(Equipment equipment)
+		{
+			for (int i = 0; i < equipment.equipSlots.Length; i++)
+				(equipment.equipSlots[i].itemButtonType, equipment.equipSlots[i].slotType) = (ItemButton.ItemButtonType.Equipment, (CommonDataClass.ItemType)(i + 1));
+			Part(equipment.inventory.transform, "__UI_ItemRenderer", "ItemButton UIButton");
+			for (int i = 1; i <= 5; i++)
+				Part(equipment.synthesisPanel.transform, "Slots/" + i, "ItemButton");
+			foreach (ItemButton slot in equipment.equipSlots.Concat(equipment.synthesisPanel.transform.Find("Slots").GetComponentsInChildren<ItemButton>()))
+				EventDelegate.Set(slot.gameObject.AddComponent<UIButton>().onClick, slot.OnItemClick);
+			for (int i = 0; i < 4; i++)
+				Part(equipment.synthesisPanel.popupSynthesisFail.recoveryAttributes.grid.transform, i.ToString(), "ItemButton");
+			foreach (ItemResult result in equipment.GetComponentsInChildren<ItemResult>(true))
+				Part(result.transform, "EquipItem", "ItemButton");
+			PopupSynthesisFail fail = equipment.synthesisPanel.popupSynthesisFail;
+			PopupSynthesisFail.RecoveryAttributes recovery = fail.recoveryAttributes;
+			Object.DestroyImmediate(recovery.confirm.gameObject);
+			recovery.confirm = Part(fail.transform, "confirm", "MessageBoxOld").GetComponent<MessageBox>();
+			fail.recoveryAttributes = recovery;
+			foreach (PopupBase popup in new PopupBase[] { recovery.confirm, fail, equipment.synthesisPanel.popupSynthesisResult })
+				popup.gameObject.SetActive(false);
+			EventDelegate.Set(equipment.synthesisPanel.confirmButton.onClick, equipment.synthesisPanel.OnSynthesisClick);
+			ItemSortPopup.Attributes sort = equipment.popupSort.attributes;
+			sort.typeToggle = new[] { "weapon", "helmet", "armor", "jewelry", "special_weapon", "relic" }.Select(t => Part(equipment.popupSort.transform, t, "UIToggle").GetComponent<UIToggle>()).ToArray();
+			sort.sortToggle = new[] { "lv_l", "grade_l" }.Select(t => Part(equipment.popupSort.transform, t, "UIToggle").GetComponent<UIToggle>()).ToArray();
+			equipment.popupSort.attributes = sort;
 		}
 
 		// A child holding T and these components, and grandchildren ("name component...") holding theirs.

@@ -197,6 +197,44 @@ namespace Coma.Tests
 			Assert.Equal(Localization.Format("Glossary.Common.Level", 6), Label("WarriorPerform/WarriorPerformNotification/__UI_Label_Level"));
 		}
 	
+		// The locked cash slot's tap opens the slot buy at its price; OK buys it and the slot opens.
+		[Fact]
+		public void WarriorPerformBuysTheLockedCashSlot()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetWarriorPerform"] = JObject.Parse("{warrior_perform_info:{owner_uid:1,slot2:-1}}");
+				r["UnlockWarriorPerformSlot"] = JObject.Parse("{warrior_perform_info:{owner_uid:1,slot2:0}}");
+			});
+			Mode(5);
+			Command("click WarriorPerform/__UI_childUIs0/__UI_LockedCash");
+			Assert.True(Host.Find("WarriorPerform/__UI_childUIs4").activeSelf);
+			Assert.Equal("100", Label("WarriorPerform/__UI_childUIs4/__UI_Label_Price"));
+			Command("click WarriorPerform/__UI_childUIs4/__UI_Button_OK");
+			Assert.Single(s.Sent("UnlockWarriorPerformSlot"));
+			Assert.False(Host.Find("WarriorPerform/__UI_childUIs0/__UI_LockedCash").activeSelf);
+			Assert.False(Host.Find("WarriorPerform/__UI_childUIs4").activeSelf);
+		}
+
+		// The daily quest's shop is the blood-stone section, bought with blood stones.
+		[Fact]
+		public void DailyQuestShopSellsForBloodStones()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetMyAccountInfo"]["account_info"]["b_stone"] = 30;
+				r["GetShopInfo"] = JObject.Parse("{purchase_cnt:{}}");
+			});
+			Mode(2);
+			Command("click DailyQuest/OnStoreClick");
+			Assert.Equal("30", Label("DailyQuest/storePopupPrefab(Clone)/resource/Label"));
+			Command("click DailyQuest/storePopupPrefab(Clone)/scrollview/0/OnBuyClick");
+			Command("click DailyQuest/storePopupPrefab(Clone)/popupBuyOne/UIButton_Yes");
+			Assert.Equal(new[] { 5001, 1 }, s.Sent("BuyShopGacha")[0]["args"].ToObject<int[]>());
+		}
+
 		[Fact]
 		public void RankingArenaChallengesTheOpponentFromItsLobby()
 		{
@@ -214,6 +252,51 @@ namespace Coma.Tests
 			Command("wait 3");
 			Assert.Equal(new[] { 7, 2, 1, 3004, 1001, 0, 0 }, s.Sent("StartArenaRank")[0]["args"].ToObject<int[]>());
 			Assert.Equal("Arena_01", SceneBase.nextScene);
+		}
+
+		// The ranking arena's pop-ups: grade, reward and record information; the formation from the player's own row,
+		// where a master's piece opens its skill order (two unlocked skills swapped and saved) and a soldier moves to the
+		// last square; the ranking-coin shop refuses a buy without coins.
+		[Fact]
+		public void RankingArenaPopUpsSetTheFormationAndSkillOrder()
+		{
+			using var s = new Session(r =>
+			{
+				Ladder(r);
+				r["GetCharacterList"] = JObject.Parse("{char_list:[{sid:1001,lv:5,star_grade:2}]}");
+				r["CharacterSetSkillSequence"] = new JObject();
+				r["UpdateArenaRankFormation"] = new JObject();
+				r["GetShopInfo"] = JObject.Parse("{purchase_cnt:{}}");
+			});
+			Mode(4);
+			foreach (string popup in new[] { "GradeInfo", "RewardInfo", "RecentRecord" })
+			{
+				Command("click ArenaRank/Button_" + popup);
+				Assert.True(Host.Find("ArenaRank/" + popup).activeSelf);
+				Command("click ArenaRank/" + popup + "/__UI_Button_OK");
+				Assert.False(Host.Find("ArenaRank/" + popup).activeSelf);
+			}
+			Assert.Equal("UI.ArenaRank.Grade5", Label("ArenaRank/GradeInfo/__UI_Label_GradeName4"));
+
+			Command("click ArenaRank/ScrollView/__UI_ItemRenderer(Clone)#2/__UI_Button_BattleFormation");
+			Command("click ArenaRank/Formation/Array_FormationChessman0/Button_Chessman");
+			Assert.True(Host.Find("ArenaRank/SkillOrderSetting").activeSelf);
+			foreach (int slot in new[] { 0, 0, 1 })
+				Command("click ArenaRank/SkillOrderSetting/Array_SkillSlot" + slot + "/UIButton_Select");
+			Command("click ArenaRank/SkillOrderSetting/Button_Save");
+			JArray args = (JArray)s.Sent("CharacterSetSkillSequence")[0]["args"];
+			Assert.Equal(1001, (int)args[0]);
+			Assert.Equal("{\"sequence1\":1,\"sequence2\":0,\"sequence3\":2}", Encoding.UTF8.GetString(Convert.FromBase64String((string)args[1])));
+			Command("click ArenaRank/Formation/Array_FormationChessman3/Button_Chessman");
+			Command("click ArenaRank/Formation/Array_FormationSlot8/Button_Slot");
+			Command("click ArenaRank/Formation/Button_OK");
+			Assert.Equal("065002134", (string)s.Sent("UpdateArenaRankFormation")[0]["args"][0]);
+
+			Command("click ArenaRank/Button_RankingStore");
+			Command("click ArenaRank/storePopupPrefab(Clone)/scrollview/0/OnBuyClick");
+			Command("click ArenaRank/storePopupPrefab(Clone)/popupBuyOne/UIButton_Yes");
+			Assert.Equal(Localization.Get("Error.Insufficient_RankingWarPoint"), Label("ArenaRank/MessageBox(Clone)/label_text"));
+			Assert.Empty(s.Sent("BuyShopGacha"));
 		}
 
 		[Fact]
