@@ -15,7 +15,10 @@ namespace Player
 	{
 		// The battle maps that the client loads: StageTable's mapName, and MasterInfo's training ground.
 		static readonly string[] BattleMaps = { "Stage_101", "Stage_102", "Stage_103", "Stage_104", "Stage_105", "Stage_106", "Raid_01", "Arena_01", "Abyss_01",
-			"ChaosForest_01", "RoadOfTest_01", "OadStage_01", "Daily_01", "Unexpected_01", "Training_01" };
+			"ChaosForest_01", "RoadOfTest_01", "OadStage_01", "Daily_01", "Unexpected_01", "Treasure_01", "Training_01", "Pvp_01" };
+		// The maps whose scene holds another stage class than its mode's: two story maps hold a survival and a defense,
+		// and the lane PvP map of the LAN arena, whose host (the Wi-Fi room) can't run here, has no StageTable row.
+		static readonly (string map, string stage)[] MapStages = { ("Stage_105", "SurviveStage"), ("Stage_106", "DefenseStage"), ("Pvp_01", "Pvp1Stage") };
 		// The stage class of a mode by the StageTable row's modeType (NormalStage for the others; NONE: the training
 		// ground), and the HUD that GameScene holds for it.
 		static readonly (GameModeType mode, string stage, string hud)[] StageClasses = { (GameModeType.RAID, "RaidStage", ""), (GameModeType.ARENA, "ArenaStage", "ArenaRankUI"),
@@ -23,7 +26,7 @@ namespace Player
 			(GameModeType.ROAD_OF_TEST, "RoadOfTestStage", "RoadOfTestUI"), (GameModeType.UNEXPECTED_MISSION, "UnexpectedStage", ""), (GameModeType.OAD, "OadStage", ""), (GameModeType.NONE, "TrainingStage", "") };
 		// The fighters' prefabs: path (a prefix ending in '*'), their actor class, and its logic and skill phases.
 		static readonly (string path, string cls, string logic)[] Fighters = { ("Game/Master/Master*", "Master", "MasterAI ActorPhases"), ("Game/Monster/*", "Demon", "DemonAI"),
-			("Game/Boss/*", "Boss", "DemonAI"), ("Game/Oad/Card*", "Demon", "DemonAI"), ("Game/Oad/Nexus", "Nexus", "TowerAI") };
+			("Game/Boss/*", "Boss", "DemonAI"), ("Game/Oad/Card*", "Demon", "DemonAI"), ("Game/Oad/Nexus", "Nexus", "TowerAI"), ("Game/Minion/*", "Demon", "MinionAI"), ("Game/Tower/Tower*", "Tower", "TowerAI") };
 
 		static void StartBattles()
 		{
@@ -47,6 +50,9 @@ namespace Player
 					Host.AddComponent(go, Class(logic));
 				fighter.miniHealthBar = false;
 			}
+			// A treasure piece is worth 6 points.
+			if (go.GetComponent<AcquiredPoint>() is AcquiredPoint point)
+				point.pointAttributes.point = 6;
 			// The HUD: a button a master, and the mode's own part.
 			if (go.GetComponent<GameScene>() != null)
 			{
@@ -72,12 +78,12 @@ namespace Player
 			scene.references = (Coma.Game.SceneManager.References)references;
 			foreach (var (id, type) in StageTable.table.Where(s => s.mapName == go.name).Select(s => (s.ID, (GameModeType)s.modeType)).DefaultIfEmpty((0, GameModeType.NONE)))
 			{
-				string cls = StageClasses.FirstOrDefault(s => s.mode == type).stage ?? "NormalStage";
+				string cls = MapStages.FirstOrDefault(m => m.map == go.name).stage ?? StageClasses.FirstOrDefault(s => s.mode == type).stage ?? "NormalStage";
 				GameObject mode = new GameObject(id + ":" + cls) { transform = { parent = go.transform } };
 				Stage stage = (Stage)Host.AddComponent(mode, Class(cls));
 				stage.sceneAttributes.UI = "GameScene";
 				Host.AddComponent(mode, Class(cls + "Config"));
-				mode.AddComponent<FieldMasters>().elements = Enumerable.Range(0, type == GameModeType.NONE ? 1 : type == GameModeType.ARENA ? 6 : 3).Select(i => new FieldMasters.Element {
+				mode.AddComponent<FieldMasters>().elements = Enumerable.Range(0, stage is TrainingStage ? 1 : stage is ArenaStage or PvpStage ? 6 : 3).Select(i => new FieldMasters.Element {
 					position = new Vector3(i % 3, 0f, i / 3 * 6f), angle = i / 3 * 180f, camp = i < 3 ? Actor.Camp.Allies : Actor.Camp.Enemies, group = 1, logic = "MasterAI", actor = new MasterPrefab { uri = "" } }).ToArray();
 				if (stage is ArenaStage arena)
 					foreach (FieldDummies team in new[] { arena.aTeam, arena.bTeam })
@@ -88,12 +94,49 @@ namespace Player
 						Enemies(mode, area, area == "nexus" ? "Game/Oad/Nexus" : "", area == "nexus" ? 1 : 4);
 					mode.AddComponent<FieldItems>().elements = new[] { "area1", "area2", "area3" }.Select(area => new FieldItems.Element { fieldID = area, item = new ItemPrefab { uri = "Assets/Resources/Game/Oad/Wall.prefab" } }).ToArray();
 				}
+				else if (stage is PvpStage pvp)
+					// Each side's lane: the towers that the other side breaks, tower then nexus, and the minions its nexus sends.
+					foreach (Actor.Camp camp in new[] { Actor.Camp.Allies, Actor.Camp.Enemies })
+					{
+						(camp == Actor.Camp.Allies ? pvp.bTeam : pvp.aTeam).objectives = new[] { new Stage.Objective { towers = new[] { "Tower", "Nexus" }.Select((cls, i) =>
+							PlaceTower(mode, camp + cls, cls, camp, camp == Actor.Camp.Allies ? -2f - i : 8f + i)).ToArray() } };
+						Enemies(mode, camp.ToString(), "Game/Minion/Minion1", 1).autoSpawn = false;
+					}
 				else if (type != GameModeType.NONE)
-					Enemies(mode, "wave1", type == GameModeType.RAID ? "Game/Boss/Boss1" : "Game/Monster/Monster1", 1).elements[0].grade = type == GameModeType.RAID ? Actor.Grade.Boss : Actor.Grade.Creep;
+				{
+					// The treasure hunt's enemy is its Linka; the survival's and the defense's come from their spawners.
+					FieldActors enemies = Enemies(mode, "wave1", type == GameModeType.RAID ? "Game/Boss/Boss1" : stage.type is Stage.Type.Survive or Stage.Type.Defense ? "Game/Minion/Minion1" : "Game/Monster/Monster1", 1);
+					enemies.elements[0].grade = type == GameModeType.RAID ? Actor.Grade.Boss : stage is TreasureStage ? Actor.Grade.Minion : Actor.Grade.Creep;
+					enemies.autoSpawn = !(stage.type is Stage.Type.Survive or Stage.Type.Defense);
+				}
 				// The abyss's waves (each reported when its enemies are gone) and objectives.
 				if (stage is AbyssStage abyss)
 					abyss.waves.AddRange(Enumerable.Range(0, 2).Select(i => new DefenseStage.WaveInfo { spawnIndex = "0" }));
+				// The survival's spawner, two enemies at a time; the defense's one wave, and the two towers it guards.
+				else if (stage is SurviveStage survive)
+				{
+					survive.surviveAttributes.maxEnemies = 2;
+					Child<SurviveSpawn>(mode.transform, "spawn", "").actorsID = "wave1";
+				}
+				else if (stage is DefenseStage defense)
+				{
+					defense.waves.Add(new DefenseStage.WaveInfo { actor = "wave1", spawnIndex = "0" });
+					Child<DefenseSpawn>(mode.transform, "spawn", "");
+					defense.objectives = new[] { new Stage.Objective { towers = Enumerable.Range(0, 2).Select(i => PlaceTower(mode, "Tower" + i, "Tower", Actor.Camp.Allies, -2f - i)).ToArray() } };
+				}
+				// The treasure hunt's two treasure pieces.
+				else if (stage is TreasureStage)
+					mode.AddComponent<FieldItems>().elements = Enumerable.Range(0, 2).Select(i => new FieldItems.Element { position = new Vector3(i, 0f, 1f), item = new ItemPrefab { uri = "Assets/Resources/Game/Item/AcquiredPoint.prefab" } }).ToArray();
 			}
+		}
+
+		// A tower of this class and side that the map holds, in front of or behind the masters.
+		static Tower PlaceTower(GameObject mode, string name, string cls, Actor.Camp camp, float z)
+		{
+			Tower tower = (Tower)Host.AddComponent(Part(mode.transform, name, ""), Class(cls));
+			(tower.camp, tower.level, tower.group, tower.transform.localPosition) = (camp, 1, 1, new Vector3(0f, 0f, z));
+			BuildBattle(tower.gameObject);
+			return tower;
 		}
 
 		// A group of enemies' places in front of the masters, holding this prefab (none: an empty place).

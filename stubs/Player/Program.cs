@@ -188,6 +188,7 @@ namespace Player
 			("ChaosForestUI", "clearPopup/Area/grid", "UIGrid"), ("ChaosForestUI", "clearPopup/Area/grid/0", "RewardSlot"), ("ChaosForestUI", "clearPopup/Area/grid/1", "RewardSlot"),
 			("ChaosForestUI", "failPopup/Label", "UILabel"), ("ChaosForestUI", "failPopup/Area/Time", "UILabel"), ("ChaosForestUI", "failPopup/Area/FreeBuff", "ToolTip"), ("ChaosForestUI", "failPopup/Button", "UIButton"),
 			("ChaosForestUI", "waveNotice/Label01", "UILabel"), ("ChaosForestUI", "waveNotice/Label02", "UILabel"),
+			("TreasureHunterUI", "score/Label", "UILabel"), ("TreasureHunterUI", "PopupEnd/time", "UILabel"),
 			("Result", "Win", "UIPlaySound"), ("Result", "Win/Stars", ""), ("Result", "InfoArea/UserInfo/LevelBar", "UISlider ResultLevelExp"), ("Result", "InfoArea/MasterInfo", ""), ("Result", "InfoArea/MissionBox", ""),
 			("Result", "InfoArea/Reward/Gold/Label", "UILabel"), ("Result", "InfoArea/Reward/Item", ""),
 			("ResultOAD", "Win", "UIPlaySound"), ("ResultOAD", "Win/Stars", ""), ("ResultOAD", "Lose", "UIPlaySound"),

@@ -230,6 +230,44 @@ namespace Coma.Tests
 			Assert.Null(DataManager.Instance.clearReward);
 		}
 
+		// Behind its closed hours (the test opens them, as the hunt's hours would), Enter starts the hunt with the team on its
+		// map (jobs 69, 86): the 30th hit on the Linka sets off the fever, which drains; the treasure's points stop at their cap
+		// (10); the Linka's fall starts the exit countdown, whose end wins the hunt; its result goes back to the hunt.
+		[Fact]
+		public void TreasureHuntPlaysOnItsMapFromItsEntry()
+		{
+			using Session s = Mode(3, "", r => { r["StartTreasureHunter"] = JObject.Parse("{clear_reward: {stage_id: 7001, stage_key: 'key-7001'}}"); r["EndTreasureHunter"] = new JObject(); });
+			foreach (string open in new[] { "availableTime", "canToPlay" })
+				typeof(Coma.OutGame.TreasureHunter).GetField(open, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Object.FindObjectOfType<Coma.OutGame.TreasureHunter>(), true);
+			Player.Program.Command("click TreasureHunter/OnEnterClick");
+			Assert.Equal(new JArray(7001, 1001, 0, 0), Args(s, "StartTreasureHunter"));
+			Player.Program.Command("wait 8");
+			Assert.Equal("Treasure_01", Application.loadedLevelName);
+			var stage = Object.FindObjectOfType<Coma.Game.TreasureStage>();
+			Assert.True(stage.IsState(Coma.Game.Stage.State.Play));
+			Coma.Game.Character player = Coma.Game.Field.instance.players[0], linka = Coma.Game.Field.instance.enemies[0];
+			for (int hit = 1; hit <= 30; hit++)
+			{
+				Assert.False(Host.Find("GameScene/TreasureHunterUI/__UI_GameObject_Fever").activeSelf);
+				EventManager.Send(new Coma.Game.Event.ActorHit(player, null, linka, new Coma.Game.Power()));
+			}
+			Assert.True(Host.Find("GameScene/TreasureHunterUI/__UI_GameObject_Fever").activeSelf && Host.Find("GameScene/TreasureHunterUI/__UI_Slider_Fever2").activeSelf);
+			Player.Program.Command("wait 10");
+			Assert.Equal(0f, stage.fever);
+			Assert.True(Host.Find("GameScene/TreasureHunterUI/__UI_Slider_Fever1").activeSelf);
+			foreach (Coma.Game.Item point in Coma.Game.Field.instance.items)
+				EventManager.Send(new Coma.Game.Event.ItemTakenEvent((Coma.Game.Master)player, point));
+			Assert.Equal("10", Label("GameScene/TreasureHunterUI/score/Label"));
+			StageTests.Kill(player, linka);
+			Assert.True(Host.Find("GameScene/TreasureHunterUI/PopupEnd").activeSelf);
+			Player.Program.Command("wait 12");
+			Assert.Equal((int)StageResultType.WIN_1STAR, (int)Result(s, "EndTreasureHunter")["result"]);
+			Assert.True(Host.Find("GameScene/Result/Win").activeSelf);
+			Player.Program.Command("click GameScene/Result/UIButton_Close");
+			Player.Program.Command("wait 2");
+			Assert.Equal("TreasureHunter", Application.loadedLevelName);
+		}
+
 		// The daily quest's list refreshes free once the wait is over; during the wait only for its fee, once confirmed.
 		// A quest's button starts its battle on its map; quitting it, its result goes back to the list.
 		[Fact]
