@@ -52,13 +52,14 @@ namespace Coma.Tests
 			EventManager.Send(new ActorDead(killer, target));
 		}
 
-		// Story stage 101 played from its pop-up: the map's master and creep on the field.
-		static (Session, NormalStage, Master, Character) StoryStage()
+		// A story stage played from its pop-up (101, or a later one once the one before is cleared): the map's master and
+		// its first enemy on the field.
+		static (Session, Stage, Master, Character) StoryStage(int id = 101)
 		{
-			Session s = StoryTests.Story("{sid: 101, clr_state: 0}");
+			Session s = StoryTests.Story("{sid: " + id + ", clr_state: 0}", id == 101 ? "" : ", max_stage: '{\\'1\\':" + (id - 1) + "}'", id);
 			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_Play");
 			Player.Program.Command("wait 3");
-			return (s, UnityEngine.Object.FindObjectOfType<NormalStage>(), Field.instance.players[0], Field.instance.enemies[0]);
+			return (s, UnityEngine.Object.FindObjectOfType<Stage>(), Field.instance.players[0], Field.instance.enemies.FirstOrDefault());
 		}
 
 		[Fact]
@@ -96,6 +97,41 @@ namespace Coma.Tests
 			EventManager.Send(new ActorHit(enemy, null, player, new Power { value = 30f }));
 			Assert.Equal(life - 30f, player.life);
 			Assert.Equal(30f, hitted);
+		}
+
+		// Job 85: story stage 105's map holds a survival, whose spawner keeps two enemies on the field while it lasts and
+		// sends no more once the player quits.
+		[Fact]
+		public void SurviveStageSpawnsUpToItsCapOnlyWhileSurviving()
+		{
+			var (s, _, player, _) = StoryStage(105);
+			using var session = s;
+			Assert.Equal(2, Field.instance.enemies.Count);
+			Kill(player, Field.instance.enemies[0]);
+			Host.RunFor(2f);
+			Assert.Equal(2, Field.instance.enemies.Count);
+			Player.Program.Command("click GameScene/OnQuit");
+			Kill(player, Field.instance.enemies[0]);
+			Host.RunFor(2f);
+			Assert.Single(Field.instance.enemies);
+		}
+
+		// Job 89: story stage 106's map holds a defense, whose wave comes from its spawner; it is lost when every tower
+		// that it guards falls.
+		[Fact]
+		public void DefenseStageIsLostWhenEveryObjectiveTowerDies()
+		{
+			var (s, stage, _, _) = StoryStage(106);
+			using var session = s;
+			Host.RunFor(2f);
+			Character minion = Field.instance.enemies.Single();
+			Tower[] towers = ((DefenseStage)stage).objectives[0].towers;
+			Kill(minion, towers[0]);
+			Assert.True(stage.IsState(Stage.State.Play));
+			Kill(minion, towers[1]);
+			Assert.True(stage.IsState(Stage.State.Finish));
+			Player.Program.Command("wait 8");
+			Assert.Equal((int)StageResultType.LOSE, (int)StoryTests.Result(s, "EndStage")["result"]);
 		}
 
 		// The training ground (job 73), from a master's detail: the chosen master plays at level 1 with five stars, and

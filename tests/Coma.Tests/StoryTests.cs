@@ -20,9 +20,10 @@ namespace Coma.Tests
 
 		static JToken Args(Session s, string request) => s.Sent(request).Last()["args"];
 
-		// The Lobby's adventure button opens the chapter map on stage 101, the one after nothing cleared; tapping it
-		// asks for its record and opens its pop-up; Play starts it.
-		internal static Session Story(string stageInfo, string account = "")
+		// The Lobby's adventure button opens the chapter map on stage 101, the one after nothing cleared; tapping it (or
+		// another stage of the chapter, open once the one before is cleared) asks for its record and opens its pop-up;
+		// Play starts it.
+		internal static Session Story(string stageInfo, string account = "", int stage = 101)
 		{
 			var s = new Session(r =>
 			{
@@ -33,7 +34,7 @@ namespace Coma.Tests
 			});
 			Player.Program.Command("click Lobby/OnAdventureButton");
 			Player.Program.Command("wait 2");
-			Player.Program.Command("click SelectChapter/stageItemGroup/StageItem1/101/button");
+			Player.Program.Command("click SelectChapter/stageItemGroup/StageItem" + (stage - 100) + "/" + stage + "/button");
 			return s;
 		}
 
