@@ -17,7 +17,7 @@ namespace Player
 		static readonly string[] BattleMaps = { "Stage_101", "Stage_102", "Stage_103", "Stage_104", "Stage_105", "Stage_106", "Raid_01", "Arena_01", "Abyss_01",
 			"ChaosForest_01", "RoadOfTest_01", "OadStage_01", "Daily_01", "Unexpected_01", "Treasure_01", "Training_01", "Pvp_01" };
 		// The maps whose scene holds another stage class than its mode's: two story maps hold a survival and a defense,
-		// and the lane PvP map of the LAN arena, whose host (the Wi-Fi room) can't run here, has no StageTable row.
+		// and the LAN arena's map (stage 3003, which the Wi-Fi room starts) a lane PvP.
 		static readonly (string map, string stage)[] MapStages = { ("Stage_105", "SurviveStage"), ("Stage_106", "DefenseStage"), ("Pvp_01", "Pvp1Stage") };
 		// The stage class of a mode by the StageTable row's modeType (NormalStage for the others; NONE: the training
 		// ground), and the HUD that GameScene holds for it.
@@ -25,8 +25,8 @@ namespace Player
 			(GameModeType.ABYSS_NEST, "AbyssStage", "AbyssNestUI"), (GameModeType.CHAOS_FOREST, "ChaosStage", "ChaosForestUI"), (GameModeType.TREASURE_HUNTER, "TreasureStage", "TreasureHunterUI"),
 			(GameModeType.ROAD_OF_TEST, "RoadOfTestStage", "RoadOfTestUI"), (GameModeType.UNEXPECTED_MISSION, "UnexpectedStage", ""), (GameModeType.OAD, "OadStage", ""), (GameModeType.NONE, "TrainingStage", "") };
 		// The fighters' prefabs: path (a prefix ending in '*'), their actor class, and its logic and skill phases.
-		static readonly (string path, string cls, string logic)[] Fighters = { ("Game/Master/Master*", "Master", "MasterAI ActorPhases"), ("Game/Monster/*", "Demon", "DemonAI"),
-			("Game/Boss/*", "Boss", "DemonAI"), ("Game/Oad/Card*", "Demon", "DemonAI"), ("Game/Oad/Nexus", "Nexus", "TowerAI"), ("Game/Minion/*", "Demon", "MinionAI"), ("Game/Tower/Tower*", "Tower", "TowerAI") };
+		static readonly (string path, string cls, string logic)[] Fighters = { ("Game/Master/Master*", "Master", "MasterAI ActorPhases"), ("Game/Minion/Minion*", "Demon", "MinionAI"), ("Game/Monster/*", "Demon", "DemonAI"),
+			("Game/Boss/*", "Boss", "DemonAI"), ("Game/Oad/Card*", "Demon", "DemonAI"), ("Game/Oad/Nexus", "Nexus", "TowerAI"), ("Game/Tower/Tower*", "Tower", "TowerAI") };
 
 		static void StartBattles()
 		{
@@ -46,7 +46,7 @@ namespace Player
 				go.AddComponent<NetworkView>();
 			if (go.GetComponent<Character>() is Character fighter)
 			{
-				foreach (string logic in Fighters.FirstOrDefault(f => f.cls == fighter.GetType().Name).logic?.Split(' ') ?? new string[0])
+				foreach (string logic in Fighters.FirstOrDefault(f => f.cls == fighter.GetType().Name && go.name.StartsWith(f.path.Substring(f.path.LastIndexOf('/') + 1).TrimEnd('*'))).logic?.Split(' ') ?? new string[0])
 					Host.AddComponent(go, Class(logic));
 				fighter.miniHealthBar = false;
 			}
@@ -99,7 +99,7 @@ namespace Player
 					foreach (Actor.Camp camp in new[] { Actor.Camp.Allies, Actor.Camp.Enemies })
 					{
 						(camp == Actor.Camp.Allies ? pvp.bTeam : pvp.aTeam).objectives = new[] { new Stage.Objective { towers = new[] { "Tower", "Nexus" }.Select((cls, i) =>
-							PlaceTower(mode, camp + cls, cls, camp, camp == Actor.Camp.Allies ? -2f - i : 8f + i)).ToArray() } };
+							PlaceTower(mode, cls + camp, cls, camp, camp == Actor.Camp.Allies ? -2f - i : 8f + i)).ToArray() } };
 						Enemies(mode, camp.ToString(), "Game/Minion/Minion1", 1).autoSpawn = false;
 					}
 				else if (type != GameModeType.NONE)
@@ -130,11 +130,12 @@ namespace Player
 			}
 		}
 
-		// A tower of this class and side that the map holds, in front of or behind the masters.
+		// A tower of this class and side that the map holds, in front of or behind the masters, seeing 10 m around it.
 		static Tower PlaceTower(GameObject mode, string name, string cls, Actor.Camp camp, float z)
 		{
 			Tower tower = (Tower)Host.AddComponent(Part(mode.transform, name, ""), Class(cls));
 			(tower.camp, tower.level, tower.group, tower.transform.localPosition) = (camp, 1, 1, new Vector3(0f, 0f, z));
+			tower.abilities.detect.visible.Set(10f);
 			BuildBattle(tower.gameObject);
 			return tower;
 		}

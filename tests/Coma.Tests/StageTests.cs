@@ -134,6 +134,40 @@ namespace Coma.Tests
 			Assert.Equal((int)StageResultType.LOSE, (int)StoryTests.Result(s, "EndStage")["result"]);
 		}
 
+		// Job 92: the LAN arena's map (stage 3003) holds a lane PvP, started here as its Wi-Fi room starts it (the room's
+		// invite needs a native plugin): a hit on a master turns its side's towers on the attacker; the lane opens tower by
+		// tower, kills count, and the enemy nexus wins it; a peer whose camp is not the server's sees the result the other
+		// way round.
+		[Fact]
+		public void PvpStageOpensTheLaneTowerByTowerCountsKillsAndIsWonWithTheEnemyNexus()
+		{
+			using var s = new Session(r => { StoryTests.Team(r); r["StartArenaWifi"] = new JObject(); });
+			GameManager room = GameManager.Instance;
+			room.Clear();
+			room.SetDefaultData(new List<int> { 1001 });
+			room.SetOpponent(JObject.Parse("{account_info: {uid: 7, n_name: 'Brann', lv: 9, buff: '{}'}, char_list: [{sid: 1002, lv: 1, star_grade: 2}]}"));
+			room.StartGame(GameModeType.ARENA, GameModeSubType.WIFI, false, null, null, 7, 3003, 0, 1001, 0, 0);
+			Player.Program.Command("wait 5");
+			Pvp1Stage stage = UnityEngine.Object.FindObjectOfType<Pvp1Stage>();
+			Master ours = Field.instance.players.Single(), theirs = Field.instance.masters.Single(m => m.camp == Actor.Camp.Enemies);
+			Tower gate = stage.aTeam.objectives[0].towers[0], nexus = stage.aTeam.objectives[0].towers[1];
+			UpdateKillScore score = null;
+			EventManager.Add<UpdateKillScore>(e => score = e);
+			Assert.True(gate.hitAccept && !nexus.hitAccept);
+			EventManager.Send(new ActorHit(theirs, null, ours, new Power { value = 30f }));
+			Assert.Same(theirs, stage.bTeam.objectives[0].towers[0].target);
+
+			Kill(ours, theirs);
+			Assert.Equal((1, 0), (score.ateam, score.bteam));
+			Kill(ours, gate);
+			Assert.True(nexus.hitAccept);
+			Kill(ours, nexus);
+			Assert.True(stage.IsState(Stage.State.Finish));
+			Assert.Equal(UIStageResult.Win, stage.stageResult);
+			EventManager.Send(new SetStageResult(UIStageResult.Win, Actor.Camp.Enemies));
+			Assert.Equal(UIStageResult.Lose, stage.stageResult);
+		}
+
 		// The training ground (job 73), from a master's detail: the chosen master plays at level 1 with five stars, and
 		// the account's record stays; quitting goes back to the master.
 		[Fact]
