@@ -68,6 +68,8 @@ namespace Coma.Tests
 			var (s, stage, player, enemy) = StoryStage();
 			using var session = s;
 			Assert.True(stage.IsState(Stage.State.Play));
+			// The HUD has a button for the map's one master.
+			Assert.True(Host.Find("GameScene/Ingame/MasterList/MasterButton0").activeSelf && !Host.Find("GameScene/Ingame/MasterList/MasterButton1").activeSelf);
 			Kill(player, enemy);
 			Assert.True(stage.IsState(Stage.State.Finish));
 			Assert.Equal(UIStageResult.Win, stage.stageResult);

@@ -264,8 +264,8 @@ namespace Coma.Tests
 			Player.Program.Command("wait 12");
 			Assert.Equal((int)StageResultType.WIN_1STAR, (int)Result(s, "EndTreasureHunter")["result"]);
 			Assert.True(Host.Find("GameScene/Result/Win").activeSelf);
-			Player.Program.Command("click GameScene/Result/UIButton_Close");
-			Player.Program.Command("wait 2");
+			foreach (string command in new[] { "click GameScene/Result/newContents/Close", "click GameScene/Result/UIButton_Close", "wait 2" })
+				Player.Program.Command(command);
 			Assert.Equal("TreasureHunter", Application.loadedLevelName);
 		}
 

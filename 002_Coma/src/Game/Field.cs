@@ -104,7 +104,11 @@ namespace Coma.Game
 
 			Master master = actor as Master;
 			if (master != null && master.IsLocalPlayer)
+			{
 				localPlayerCamp = master.camp;
+				// The player's master gets its button on the HUD as it joins the field.
+				EventManager.Send(new SetMasterIcon(master, master.iconName));
+			}
 		}
 
 		public void UnregisterActor(Actor actor)
