@@ -228,7 +228,7 @@ namespace Coma.Tests
 		[Fact]
 		public void ChatRefusesEmptyAndHastyLinesAndStarsSlang()
 		{
-			using var s = new Session(r => r["AccountGuildInfo"] = JObject.Parse("{ accguildinfo: { guilduid: 0 } }"));
+			using var s = new Session();
 			OpenChat(s, 1);
 			Player.Program.Command("enter " + ChatInput);
 			Say("no badword here");
@@ -243,7 +243,7 @@ namespace Coma.Tests
 		[Fact]
 		public void ChatSaysWhenTheChatServerIsLost()
 		{
-			using var s = new Session(r => r["AccountGuildInfo"] = JObject.Parse("{ accguildinfo: { guilduid: 0 } }"));
+			using var s = new Session();
 			OpenChat(s, 1);
 			s.server.Chat.Dispose();
 			Until(() => Label(ChatArea) != "");
