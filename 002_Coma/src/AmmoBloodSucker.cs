@@ -58,9 +58,9 @@ namespace Coma
 				case Property.OwnerLife:	return (owner != null ? owner.life : 0.0f);
 				case Property.OwnerHealth:	return (owner != null ? (float)owner.abilities.body.health : 0.0f);
 				
-				// This uses the target cached in Start, not the target passed in as a parameter.
-				case Property.TargetLife:	return (this.target != null ? this.target.life : 0.0f);
-				case Property.TargetHealth:	return (this.target != null ? (float)this.target.abilities.body.health : 0.0f);
+				// This uses the target passed in as a parameter.
+				case Property.TargetLife:	return (target != null ? target.life : 0.0f);
+				case Property.TargetHealth:	return (target != null ? (float)target.abilities.body.health : 0.0f);
 				}
 				return 0.0f;
 			}
