@@ -945,7 +945,7 @@ namespace Coma.Data
 				case CoreLimit.Defense:
 				case CoreLimit.Allround:
 					// CoreLimit values sit one above the master type values, hence the minus one.
-					if(masters.FindAll( e => e.GetMaster().type == (int)type-1 ).Count < value)
+					if(masters.FindAll( e => e != null && e.GetMaster().type == (int)type-1 ).Count < value)
 						return false;
 					break;
 				case CoreLimit.MasterID:
