@@ -106,6 +106,7 @@ namespace Coma.Data
 			if (index == -1) return;
 
 			guildMemberList[index] = guildMember;
+			myGuildMember = findMember(Singleton<DataManager>.Instance.accountInfo.uid);
 
 			EventManager.Send<Guild_UpdateDataGuild>(new Guild_UpdateDataGuild());
 		}
