@@ -383,6 +383,7 @@ namespace Coma.Data.OAD
         {
             if (SBBUIUtil.IsInToday(this.accountOADShop.regDate))
             {
+                this.refreshAvailableCardList();
                 callback();
                 return;
             }
