@@ -246,7 +246,7 @@ namespace Coma
 				{
 					case "[PlayVoice]":
 						var subplam = param[1].Split(',');
-						NGUITools.PlaySound(voices[subplam[0]], float.Parse(subplam[1]));
+						NGUITools.PlaySound(voices[subplam[0]], float.Parse(subplam[1], System.Globalization.CultureInfo.InvariantCulture));
 						break;
 				}
 

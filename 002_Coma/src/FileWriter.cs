@@ -162,7 +162,7 @@ public class FileWriter : MonoBehaviour
                                     break;
 
                                 case "float":
-                                    bw.Write(Convert.ToSingle(values[j]));
+                                    bw.Write(Convert.ToSingle(values[j], CultureInfo.InvariantCulture));
                                     break;
                                 case "bool":
                                     // bool cells must be integer text such as 0 or 1, because
@@ -280,7 +280,7 @@ public class FileWriter : MonoBehaviour
                         case "float":
                             // A float that round-trips keeps its source text, so "1.50" still
                             // compares equal.
-                            if (Convert.ToSingle(values[j]) == BitConverter.ToSingle(header.data, offset))
+                            if (Convert.ToSingle(values[j], CultureInfo.InvariantCulture) == BitConverter.ToSingle(header.data, offset))
                                 data += values[j];
                             else
                                 data += BitConverter.ToSingle(header.data, offset);
