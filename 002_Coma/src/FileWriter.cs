@@ -52,6 +52,8 @@ public class FileWriter : MonoBehaviour
 
             if (temp == null)
             {
+                header.tables.Add(new TableInfo());
+                readers.Add(new Tuple<string[], string[]>(new string[0], new string[0]));
                 continue;
             }
 
@@ -65,8 +67,9 @@ public class FileWriter : MonoBehaviour
             for (int i = 1; i < strArray.Length; i++)
             {
                 string[] values = strArray[i].Split(',');
-                // Lines with no comma, such as a trailing empty line, are not counted as records.
-                if (values.Length > 1)
+                // Lines with no comma, such as a trailing empty line, rows with a wrong column count
+                // and rows with an empty first cell are not counted as records.
+                if (values.Length > 1 && values.Length == column.Length && values[0].Length > 0)
                 {
                     info.count++;
                 }
@@ -248,7 +251,8 @@ public class FileWriter : MonoBehaviour
             {
                 string[] values = strArray[i].Split(',');
 
-                if (values.Length < 2)
+                // Rows that Export does not write are skipped here too.
+                if (values.Length < 2 || values.Length != column.Length || values[0].Length == 0)
                 {
                     continue;
                 }
