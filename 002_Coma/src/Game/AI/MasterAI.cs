@@ -792,8 +792,8 @@ namespace Coma.Game.AI
 					if (mode.type == Stage.Type.Pvp1 || mode.type == Stage.Type.Pvp2) {
 						var isProtective = false;
 						// In PvP only hits on this lane's protected towers draw the hero in.
-						// protectives.towers is used without a null check.
-						for (int i = 0; i < protectives.towers.Length; i += 1) {
+						// protectives.towers may be unset, in which case no tower counts.
+						for (int i = 0; protectives.towers != null && i < protectives.towers.Length; i += 1) {
 							var obj = protectives.towers[i];
 							if (obj != null && obj == tower) {
 								isProtective = true;
