@@ -22,6 +22,8 @@ namespace Coma.Game.AI
 
         public TowerAttributes towerAttributes;
 
+        private bool masterHitListening;
+
         protected override void Start()
         {
             base.Start();
@@ -30,8 +32,9 @@ namespace Coma.Game.AI
         public override Coroutine Play()
         {
             Coroutine result = base.Play();
-            if (towerAttributes.retargetOnMasterHit)
+            if (towerAttributes.retargetOnMasterHit && !masterHitListening)
             {
+                masterHitListening = true;
                 // The tower listens only to its own side's master-hit event; camps other than
                 // Allies and Enemies never subscribe.
                 switch (owner.camp)
