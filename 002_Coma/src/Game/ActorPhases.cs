@@ -268,7 +268,7 @@ namespace Coma.Game
             for (var i = 0; i < skills.elements.Length; i++)
             {
                 var node = skills.Get(i);
-                if (node != null && node.action is Coma.Game.Skill.HealSkill && node.action.usable)
+                if (node != null && node.action is Coma.Game.Skill.HealSkill && node.action.usable && node.action.opened)
                 {
                     return i;
                 }
