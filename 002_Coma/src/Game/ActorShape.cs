@@ -37,6 +37,7 @@ namespace Coma.Game
 
 		private void ClearMesh()
 		{
+			DetachMesh();
 			meshes.Clear();
 		}
 
