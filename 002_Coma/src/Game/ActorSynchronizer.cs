@@ -65,8 +65,8 @@ namespace Coma.Game
 			{
 				// Both offsets are captured once at Start, so later target changes keep the
 				// relation from the moment of spawn.
-				localRotation = target.rotation * Quaternion.Inverse(transform.rotation);
-				localPosition = (Quaternion.Inverse(target.rotation) * Quaternion.Inverse(localRotation)) * (transform.position - target.position);
+				localRotation = Quaternion.Inverse(target.rotation) * transform.rotation;
+				localPosition = (Quaternion.Inverse(localRotation) * Quaternion.Inverse(target.rotation)) * (transform.position - target.position);
 			}
 		}
 
