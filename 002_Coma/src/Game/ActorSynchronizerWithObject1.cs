@@ -64,8 +64,8 @@ namespace Coma.Game
 		{
 			if ( target != null )
 			{
-				localRotation = target.transform.rotation * Quaternion.Inverse(transform.rotation);
-				localPosition = (Quaternion.Inverse(target.transform.rotation) * Quaternion.Inverse(localRotation)) * (transform.position - target.transform.position);
+				localRotation = Quaternion.Inverse(target.transform.rotation) * transform.rotation;
+				localPosition = (Quaternion.Inverse(localRotation) * Quaternion.Inverse(target.transform.rotation)) * (transform.position - target.transform.position);
 				localScale = target.transform.localScale;
 			}
 		}
