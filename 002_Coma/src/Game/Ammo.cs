@@ -329,7 +329,7 @@ namespace Coma.Game
 				{
 					AmmoOrder.Status ts = this.order.statuses[i];
 					// Names the owner cannot resolve are dropped without error.
-					StatusOrder order = this.owner.GetStatusOrder(ts.name);
+					StatusOrder order = this.owner != null ? this.owner.GetStatusOrder(ts.name) : null;
 					if (order != null)
 						statusOrders.Add(order);
 				}
@@ -355,7 +355,7 @@ namespace Coma.Game
 				for (int i = 0; i < this.order.statuses.Length; i++)
 				{
 					AmmoOrder.Status ts = this.order.statuses[i];
-					StatusOrder order = this.owner.GetStatusOrder(ts.name);
+					StatusOrder order = this.owner != null ? this.owner.GetStatusOrder(ts.name) : null;
 					if (order != null)
 						statusOrders.Add(order);
 				}
