@@ -136,6 +136,27 @@ namespace Coma.Tests
 			Assert.Equal((int)StageResultType.LOSE, (int)StoryTests.Result(s, "EndStage")["result"]);
 		}
 
+		// A defense's last wave that sends its minions some seconds apart is won only once every minion that it sends is
+		// dead, not when the field is empty between two of them.
+		[Fact]
+		public void DefenseStageIsWonOnlyOnceItsLastWaveHasSentAndLostEveryMinion()
+		{
+			using Session s = StoryTests.Story("{sid: 106, clr_state: 0}", ", max_stage: '{\\'1\\':105}'", 106);
+			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_Play");
+			DefenseStage stage = UnityEngine.Object.FindObjectOfType<DefenseStage>();
+			stage.waves[0].spawnIndex = "0,0";
+			stage.waves[0].spawnInterval = 5f;
+			Player.Program.Command("wait 3");
+			Host.RunFor(2f);
+			Master player = Field.instance.players[0];
+			Kill(player, Field.instance.enemies.Single());
+			Assert.True(stage.IsState(Stage.State.Play));
+			Host.RunFor(5f);
+			Kill(player, Field.instance.enemies.Single());
+			Assert.True(stage.IsState(Stage.State.Finish));
+			Assert.Equal(UIStageResult.Win, stage.stageResult);
+		}
+
 		// Job 92: the LAN arena's map (stage 3003) holds a lane PvP, started here as its Wi-Fi room starts it (the room's
 		// invite needs a native plugin): a hit on a master turns its side's towers on the attacker; the lane opens tower by
 		// tower, kills count, and the enemy nexus wins it; a peer whose camp is not the server's sees the result the other

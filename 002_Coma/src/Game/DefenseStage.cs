@@ -287,7 +287,8 @@ namespace Coma.Game
 
 		protected bool CheckClearConditions()
 		{
-			// Victory is only possible on the last wave, and only once no non-prop enemies remain.
+			// Victory is only possible on the last wave, and only once no non-prop enemies remain
+			// and every minion that the wave sends has died.
 			if (progress.waveIndex >= waves.Count - 1 && field != null && field.enemies != null)
 			{
 				//@x 우선은 적을 다 죽이면 승리.
@@ -295,7 +296,7 @@ namespace Coma.Game
 				var liveEnemies = field.enemies.FindAll (delegate(Character e) {
 					return e.grade != Actor.Grade.Prop;
 				});
-				if (liveEnemies.Count == 0)
+				if (liveEnemies.Count == 0 && progress.minionDeadCount >= progress.minionSpawnCount)
 					{
 						return true;
 					}
