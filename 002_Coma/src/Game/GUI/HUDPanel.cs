@@ -209,6 +209,7 @@ namespace Coma.Game.GUI
 
 		void OnDestroy()
 		{
+			EventManager.Remove<UpdateHealthBar>(OnUpdateHealthBar);
 			_instance = null;
 		}
 
