@@ -92,8 +92,8 @@ namespace Coma.Game.GUI {
 		// 아이콘이 차징되는 중
 		IEnumerator UpdateCoolTime () {
 			if (cooltimeLabel != null && cooldownSprite != null) {
-				readyAction1.gameObject.SetActive (false);
-				readyAction2.gameObject.SetActive (false);
+				if (readyAction1 != null) readyAction1.gameObject.SetActive (false);
+				if (readyAction2 != null) readyAction2.gameObject.SetActive (false);
 				cooltimeLabel.gameObject.SetActive (true);
 				cooldownSprite.gameObject.SetActive (true);
 
