@@ -192,6 +192,7 @@ namespace Coma.Game.GUI
 
 			if (master != null)
 			{
+				Field.instance.players.Remove(master);
 				Field.instance.allies.Remove(master);
 				
 				DestroyImmediate(master.gameObject, true);
@@ -264,6 +265,8 @@ namespace Coma.Game.GUI
 				}
 
 				EventManager.Send(new Event.SetMasterIcon(master, master.iconName));
+
+				Field.instance.players.Add(master);
 			}
 		}
 		#endregion
