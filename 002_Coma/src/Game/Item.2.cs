@@ -81,7 +81,7 @@ namespace Coma.Game
 		
 		public ItemAttributes itemAttributes;
 		public SpawnAttributes spawnAttributes;
-		public BackupAttributes backupAttributes;
+		public BackupAttributes backupAttributes = new BackupAttributes();
 		#endregion
 		
 		#region ::Public:Properties::
