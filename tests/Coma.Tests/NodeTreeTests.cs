@@ -99,6 +99,23 @@ namespace Coma.Tests
 			Assert.Equal("outro", trigger.id);
 		}
 
+		[Fact]
+		public void BehaviourTreeStopsLoopingWhenTerminated()
+		{
+			GameObject tree = Tree();
+			new GameObject("gate");
+			var root = Add<Coma.Game.NodeTree.Behaviour.Root>(tree, n => n.next = Remove(tree, "gate"));
+			tree.SetActive(true);
+			root.Execute();
+			Host.RunFrames(1);
+			Assert.Null(Host.Find("gate"));
+
+			root.Terminate();
+			new GameObject("gate");
+			Host.RunFor(0.5f);
+			Assert.NotNull(Host.Find("gate"));
+		}
+
 		enum Step { Patch, Error, Play, Idle, Move }
 
 		// An owner as the scenes hold one: handlers switch on the condition and change state from

@@ -247,9 +247,11 @@ public class Root : Coma.Game.NodeTree.Root
     /// </summary>
     public override void Terminate()
     {
-        // Only a tree still playing is dropped here; the main coroutine itself is not stopped.
+        // Only a tree still playing is dropped here; its coroutine is stopped first.
         if (main != null && execute && playing)
         {
+            StopCoroutine(main.enumerator);
+            main.enumerator.Stop();
             main = null;
             execute = false;
         }
