@@ -103,13 +103,13 @@ namespace Coma.Game.NodeTree
         }
 
         /// <summary>
-        /// Field.instance is not checked for null here, unlike the other getters.
+        /// Field.instance is checked for null here, like the other getters.
         /// </summary>
         private List<Character> GetSlaves()
         {
             var slaves = new List<Character>();
             var owner = GetOwner();
-            if (owner != null)
+            if (owner != null && Field.instance != null)
             {
                 for (int i = 0; i < Field.instance.actors.Count; ++i)
                 {
