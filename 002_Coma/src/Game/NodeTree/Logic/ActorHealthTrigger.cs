@@ -55,7 +55,7 @@ namespace Coma.Game.NodeTree.Logic
 
             var targets = this.targets.ToValues<Actor>();
             // An empty target list tracks every actor.
-            if (targets.Count == 0 || targets.Contains(targetCharacter))
+            if (targetCharacter != null && (targets.Count == 0 || targets.Contains(targetCharacter)))
             {
                 // Example: life 30 of health 120 gives 0.25, which fires RateUnder at a value of
                 // 0.3.
@@ -89,7 +89,7 @@ namespace Coma.Game.NodeTree.Logic
 
             var targets = this.targets.ToValues<Actor>();
             // An empty target list tracks every actor.
-            if (targets.Count == 0 || targets.Contains(targetCharacter))
+            if (targetCharacter != null && (targets.Count == 0 || targets.Contains(targetCharacter)))
             {
                 var rate = targetCharacter.life.DivideBy(targetCharacter.abilities.body.health);
                 switch (this.condition)
