@@ -20,6 +20,10 @@ namespace Coma.Game.NodeTree
 
         void Awake()
         {
+            RegisterNodeInput(targetOnly);
+            RegisterNodeInput(onceOnly);
+            RegisterNodeInput(rehitInterval);
+            RegisterNodeInput(maxCount);
             // Created once here; each Execute changes this same instance in place.
             m_value = new AmmoOrder.Hit();
         }

@@ -32,6 +32,18 @@ namespace Coma.Game.NodeTree
 
 		public MakePowerFlags() { }
 
+		private void Awake()
+		{
+			RegisterNodeInput(attack);
+			RegisterNodeInput(skill);
+			RegisterNodeInput(force);
+			RegisterNodeInput(critical);
+			RegisterNodeInput(tick);
+			RegisterNodeInput(explosion);
+			RegisterNodeInput(additional);
+			RegisterNodeInput(reflect);
+		}
+
 		#region [[ Node ]]
 
 		public override bool Execute()

@@ -33,9 +33,9 @@ public class ChangeScene : Action
 
     private void Awake()
     {
-        // Only these three inputs are registered; the parameter name and value are read without
-        // registration.
         RegisterNodeInput(sceneName);
+        RegisterNodeInput(parameterName);
+        RegisterNodeInput(parameterValue);
         RegisterNodeInput(stageID);
         RegisterNodeInput(fadeTime);
     }

@@ -25,6 +25,7 @@ namespace Coma.Game.NodeTree.Logic
 		{
 			RegisterNodeInput(groupID);
 			RegisterNodeInput(dummyID);
+			RegisterNodeInput(interval);
 		}
 
 		public override bool Execute()
