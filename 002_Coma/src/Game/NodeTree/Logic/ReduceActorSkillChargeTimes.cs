@@ -76,10 +76,11 @@ namespace Coma.Game.NodeTree.Logic
 					{
 						// On the character path, -1 is what selects every skill when All is
 						// chosen.
+						Number characterSkillIndex = skillIndex;
 						if (skill == Skill.All)
-							skillIndex = -1;
+							characterSkillIndex = -1;
 
-						character.phases.ReduceSkillChargeTime(skillIndex, reduceRate);
+						character.phases.ReduceSkillChargeTime(characterSkillIndex, reduceRate);
 
 						Master master = actor as Master;
 
