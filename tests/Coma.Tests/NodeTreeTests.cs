@@ -100,6 +100,25 @@ namespace Coma.Tests
 		}
 
 		[Fact]
+		public void RestartDropsTheMainRunThatWaitsOnATimeAction()
+		{
+			GameObject tree = Tree();
+			new GameObject("gate");
+			WaitForTime wait = Add<WaitForTime>(tree, n => n.time = new NodeInputNumber(1f));
+			wait.next = Remove(tree, "gate");
+			Root root = Add<Root>(tree, n => n.next = wait);
+			tree.SetActive(true);
+			root.Execute();
+			Host.RunFor(0.5f);
+
+			root.Restart();
+			Host.RunFor(0.7f);
+			Assert.NotNull(Host.Find("gate"));
+			Host.RunFor(0.5f);
+			Assert.Null(Host.Find("gate"));
+		}
+
+		[Fact]
 		public void BehaviourTreeStopsLoopingWhenTerminated()
 		{
 			GameObject tree = Tree();

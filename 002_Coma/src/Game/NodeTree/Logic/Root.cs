@@ -171,10 +171,11 @@ namespace Coma.Game.NodeTree.Logic
 
 		public override void Terminate()
 		{
-			// Main is only cleared, not stopped. Its coroutine keeps running unless something else
-			// stops it.
+			// Main is stopped both as a coroutine and as an enumerator, then cleared.
 			if (main != null && execute && playing)
 			{
+				StopCoroutine(main.enumerator);
+				main.enumerator.Stop();
 				main = null;
 				execute = false;
 			}
