@@ -319,8 +319,8 @@ namespace Coma.Game
             if(sender.camp == field.localPlayerCamp)
             {
                 // A kill counts toward a streak only when it is made by a local-camp master and
-                // the victim is not an ally.
-                if(target.camp != Actor.Camp.Allies)
+                // the victim is not in the local camp.
+                if(target.camp != field.localPlayerCamp)
                 {
                     if(killComboDic.ContainsKey(sender.name))
                     {
