@@ -21,9 +21,10 @@ public class RaidStage : Stage
 	}
 
 	protected override void OnActorDeadEvent(ActorDead data){
-		// A wipe is checked first. If both conditions hold in one event, DoFinish is called twice.
-		if(field.masters.Count==0){
+		// A wipe is checked first. If both conditions hold in one event, only the loss is reported.
+		if(field.masters.Count==0 && fsm != null && fsm.IsState(State.Play)){
 			DoFinish(Data.UIStageResult.Lose, new Actor[]{(Character)data.target});
+			return;
 		}
 
 		if( fsm != null
