@@ -230,6 +230,8 @@ namespace Coma.Game
 			if (this.mode != null && this.mode.sceneAttributes.UI.Length > 0) {
 				EventManager.Add<UIWasLoaded>(OnUIWasLoaded);
 				ResourceManager.LoadLevelAdditive(this.mode.sceneAttributes.UI);
+			} else if (this.mode != null) {
+				this.PlayBGM();
 			}
 		}
 
