@@ -60,9 +60,10 @@ namespace Coma.Game.Skill
         protected override IEnumerator Execute()
         {
             //타겟 바라보기.
+            spawn = owner.position;
+            destination = spawn + owner.transform.forward;
             if (target != null)
             {
-                spawn = owner.position;
                 destination = target.position;
                 owner.BeginMove();
                 while (!IsLook(destination, 5.0f))
