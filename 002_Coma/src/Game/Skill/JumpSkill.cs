@@ -78,9 +78,8 @@ namespace Coma.Game.Skill
             if (slide != null)
             {
                 slide.curve = attributes.jumpCurve;
-                // The slide uses the facing direction, not the direction to the target; only its
-                // length comes from destination.
-                slide.direction = aht.transform.forward;
+                // The slide follows both the direction and the length from the actor to destination.
+                slide.direction = (destination - aht.position).normalized;
                 slide.distance = (destination - aht.position).magnitude;
                 slide.time = attributes.jumpTime;
                 slide.onComplete = OnKnockbackComplete;
