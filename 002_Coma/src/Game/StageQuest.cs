@@ -85,8 +85,8 @@ public class StageQuest
 
 		var stage_table = Coma.Data.StageTable.Get(stage_sid);
 
-		// With no stage row no quests are added, and CheckQuest would then fail when it reads
-		// quests[0].
+		// With no stage row no quests are added, so no event listener is set and CheckQuest never
+		// runs.
 		if(stage_table == null)return;
 
 		SetQuest(stage_table.stageQuestID01);
@@ -400,8 +400,8 @@ public class StageQuest
 		// see no actor or data.
 		lastActor = null;
 		eventData = null;
-		// Indexes exactly three quests. Fewer than three valid quest rows would throw here.
-		EventManager.Send(new UpdateStageQuest(quests[0].cleared,quests[1].cleared,quests[2].cleared));
+		// Reports three quest slots. A slot with no valid quest row is sent as uncleared.
+		EventManager.Send(new UpdateStageQuest(quests.Count > 0 && quests[0].cleared,quests.Count > 1 && quests[1].cleared,quests.Count > 2 && quests[2].cleared));
 	}
 
 	
