@@ -135,6 +135,7 @@ namespace Coma
 
 			void OnGameOver(Event.GameOver data)
 			{
+				StopCoroutine("SpawnMinions");
 				CancelInvoke();
 			}
 		}
