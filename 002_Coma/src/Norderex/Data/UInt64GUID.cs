@@ -20,7 +20,7 @@ namespace Coma.Data {
             // Resets the counter to zero once it reaches 0x1000000, so the next increment starts
             // again at 1.
             Interlocked.CompareExchange(ref _count, 0, 0x1000000);
-            ulong count64       = (ulong)Interlocked.Increment(ref _count);
+            ulong count64       = (ulong)(Interlocked.Increment(ref _count) & 0xFFFFFF);
 
             timeStamp <<= 32; //32bit ( Second of 4-byte )
             ID64      <<= 24; // 8bit ( ID of 1-byte )
