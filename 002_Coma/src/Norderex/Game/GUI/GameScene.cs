@@ -1026,8 +1026,8 @@ namespace Coma.Game.GUI
             for (int i = 0; i < skillButtons.Length; i++)
             {
                 // Every other skill button is sent a cancel, so a held press is dropped when focus
-                // moves. Every slot must be filled, or this throws.
-                if (skillButtons[i].name != data.name)
+                // moves. Empty slots are skipped.
+                if (skillButtons[i] != null && skillButtons[i].name != data.name)
                 {
                     EventManager.Send(new Coma.Game.Event.NotifyButton(skillButtons[i].type, TouchPhase.Canceled));
                 }
