@@ -930,16 +930,18 @@ namespace Coma.OutGame.Event
             {
                 foreach (var detailProperty in this.detailList)
                 {
-                    // A detail key with no entry in the bought list is not counted as buyable
-                    // here.
+                    // A detail key with no entry in the bought list counts as buyable.
+                    bool found = false;
                     foreach (var boughtItem in this.myData.buyrewardinfolist)
                     {
+                        if (boughtItem.key == detailProperty.key) found = true;
                         if (boughtItem.key == detailProperty.key &&
                             boughtItem.count < detailProperty.buyCountPerUser)
                         {
                             return true;
                         }
                     }
+                    if (!found) return true;
                 }
 
                 return false;
