@@ -291,14 +291,14 @@ namespace Coma.OutGame
 						// label, in green, and the colour then returns to white.
 						if (level != 0 || star_grade != 0)
 						{
+							value_level = 1.0f;
 							var itemLevel2 = ItemLevel.Find((row) => { return row.grade == itemTable.grade && row.itemLevel == level; });
 
 							// 있을 경우 레벨코드 exel 대로 가고 아닐 경우 1배 상승
 							if (itemLevel2 != null)
 							{
 								// The preview starts again from the target level's factor; with no
-								// row for that level, the current level and star product carries
-								// over and the star factor is applied on top of it.
+								// row for that level, it starts again from 1.
 								value_level = Convert.ToSingle(itemLevel2[key]);
 							}
 
@@ -327,6 +327,7 @@ namespace Coma.OutGame
 					}
 					else if (level != 0 || star_grade != 0)
 					{
+						value_level = 1.0f;
 						var itemLevel2 = ItemLevel.Find((row) => { return row.grade == itemTable.grade && row.itemLevel == level; });
 
 						// 있을 경우 레벨코드 exel 대로 가고 아닐 경우 1배 상승
