@@ -98,6 +98,7 @@ namespace Coma.OutGame.ArenaRank {
 
             __UI_GameObject_BackgroundOther.SetActive(true);
             __UI_GameObject_BackgroundMe.SetActive(false);
+            __UI_Button_Battle.gameObject.SetActive(false);
         }
 
         /// <summary>
