@@ -363,6 +363,23 @@ namespace Coma.Tests
 			Assert.True(Host.Find("GameScene/ChaosForestUI/failPopup").activeSelf);
 		}
 
+		// A progress reply without the forest's info still ends the wait: the login's info stands, and the stage records
+		// it reaches past the saved ones are fetched.
+		[Fact]
+		public void TheChaosForestGoesOnWhenItsProgressReplyLacksTheInfo()
+		{
+			using var s = new Session(r =>
+			{
+				Team(r, ", max_stage: '{\\'1\\':101}'");
+				r["GetChaosForestInfo"] = JObject.Parse("{chaos_forest_info: {max_forest_id: 5001, free_buff: '{}', pay_buff: '{}'}}");
+				r["GetNewcntInfo"] = JObject.Parse("{tutorial_info: {flag0: '18446744073709551615', flag1: '18446744073709551615', flag2: '0'}}");
+			});
+			s.Reply("GetChaosForestInfo", new JObject());
+			foreach (string command in new[] { "click Lobby/OnPvpButton", "wait 2", "click SelectGameMode/GameModeList/scrollview/7", "wait 2" })
+				Player.Program.Command(command);
+			Assert.Equal("[5001,5001]", Args(s, "GetStageInfo").ToString(Newtonsoft.Json.Formatting.None));
+		}
+
 		// Entry past the day's tickets shows why and starts nothing.
 		[Fact]
 		public void TheChaosForestRefusesEntryPastItsTickets()

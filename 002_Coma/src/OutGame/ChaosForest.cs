@@ -47,8 +47,8 @@ namespace Coma.OutGame
                     // Stage tiles are rebuilt only when the response carries forest info, and they
                     // are rebuilt before any stage records are requested.
                     this.InitStageItem();
-                    received = true;
                 }
+                received = true;
             };
             Action OnFail = delegate {
                 received = true;
@@ -400,13 +400,13 @@ namespace Coma.OutGame
         {
             base.transform.SetChildActive("ChaosForestList/Prev", true, true);
             base.transform.SetChildActive("ChaosForestList/Next", true, true);
-            // The Prev and Next arrows are shown first and then one is hidden at an edge. With a
-            // single page only Prev is hidden, because of the else-if.
+            // The Prev and Next arrows are shown first and then each is hidden at its edge. With a
+            // single page both are hidden.
             if (page == 0)
             {
                 base.transform.SetChildActive("ChaosForestList/Prev", false, true);
             }
-            else if (page >= (this.pageGrid.transform.childCount - 1))
+            if (page >= (this.pageGrid.transform.childCount - 1))
             {
                 base.transform.SetChildActive("ChaosForestList/Next", false, true);
             }
