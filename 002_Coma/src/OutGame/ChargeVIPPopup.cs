@@ -179,9 +179,9 @@ namespace Coma.OutGame {
 				}
 
 				while (accm < next) {
-					// Each step adds deltaTime/levelupDuration of diff; a tiny step that truncates
-					// to 0 keeps the loop from advancing.
-					accm += (long)((UnityEngine.Time.deltaTime / attritbues.levelupDuration) * diff);
+					// Each step adds deltaTime/levelupDuration of diff; a tiny step still adds
+					// at least 1 so the loop keeps advancing.
+					accm += Math.Max(1L, (long)((UnityEngine.Time.deltaTime / attritbues.levelupDuration) * diff));
 					UpdateInformation(level, accm);
 					yield return 0;
 				}
