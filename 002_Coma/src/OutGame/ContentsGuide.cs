@@ -277,10 +277,9 @@ namespace Coma.OutGame
                             if (chapterIndex != 0)
                             {
                                 book = bookTable;
-                                // The lock state uses stage 1 of the book's first chapter, not of
-                                // the requested chapter. So the row unlocks as soon as the book
-                                // has any progress, and the jump lands at the start of the book.
-                                firstStage = ChapterTable.Get(bookTable.chapter1ID).stage1ID;
+                                // The lock state and the jump both use stage 1 of the requested
+                                // chapter.
+                                firstStage = ChapterTable.Get(cc.param).stage1ID;
                                 break;
                             }
                         }
