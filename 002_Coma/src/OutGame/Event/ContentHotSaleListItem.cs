@@ -140,6 +140,7 @@ namespace Coma.OutGame.Event
 			}
 
 			ZENMETORTextUtil.localizeButton(this.uiElements.Button_Buy, "UI.Popup.BuyCount", buyCount, data.buyCountPerUser);
+			this.uiElements.Button_Buy.gameObject.SetActive(true);
 			this.uiElements.Button_Buy.isEnabled = buyable;
 
 			this.uiElements.GameObject_Completed.SetActive(buyable == false);
