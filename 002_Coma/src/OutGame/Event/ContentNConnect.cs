@@ -118,8 +118,8 @@ namespace Coma.OutGame.Event
 
         private void selectDay(int day)
         {
-            // Selecting the already selected day does nothing, which keeps repeated clicks and
-            // event refreshes from rebuilding the reward panel.
+            // Selecting the already selected day does nothing, which keeps repeated clicks from
+            // rebuilding the reward panel.
             if (day != this.selectedDay)
             {
                 this.selectedDay = day;
@@ -278,6 +278,7 @@ namespace Coma.OutGame.Event
                 // completed panel shows.
                 if (this.dataProvider.Count > 0)
                 {
+                    this.selectedDay = -1;
                     this.selectDay(this.dataProvider[0].day);
                 }
                 else
