@@ -116,6 +116,7 @@ namespace Coma.OutGame.Event
 			// Bought packages show the completed mark and keep the button visible but disabled.
 			bool isCompleted = EventGlobals.allEventData.disposableVIPPackageEvent.isRewardReceived(data.packagename);
 			uiElements.GameObject_Completed.SetActive(isCompleted);
+			uiElements.Button_Reward.gameObject.SetActive(true);
 			uiElements.Button_Reward.isEnabled = !isCompleted;
 		}
 
