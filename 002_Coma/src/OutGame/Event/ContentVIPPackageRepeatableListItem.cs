@@ -110,6 +110,7 @@ namespace Coma.OutGame.Event
 			// disabled until the data is reloaded.
 			bool isCompleted = EventGlobals.allEventData.repeatableVIPPackageEvent.isRewardReceived(data.packagename);
 			uiElements.GameObject_Completed.SetActive(isCompleted);
+			uiElements.Button_Reward.gameObject.SetActive(true);
 			uiElements.Button_Reward.isEnabled = !isCompleted;
 		}
 
