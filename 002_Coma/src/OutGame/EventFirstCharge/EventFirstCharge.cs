@@ -104,7 +104,7 @@ namespace Coma.OutGame.EventFirstCharge
 			// Only a download whose URL matches the current event's bglink is applied, so other
 			// downloads are ignored.
 			DC_SERVER_EVENT_FIRST_CHARGE_SETTING setting = EventFirstChargeGlobals.data.getEvent();
-			if(!string.IsNullOrEmpty(setting.bglink) && setting.bglink.Equals(e.url) && e.texture != null)
+			if(setting != null && !string.IsNullOrEmpty(setting.bglink) && setting.bglink.Equals(e.url) && e.texture != null)
 			{
 				uiElements.Texture_Image.mainTexture = e.texture;
 				EventManager.Send(new SetWaiting(false));
