@@ -16,7 +16,7 @@ namespace Coma.OutGame.Friend
 		[Tooltip("친구 삭제 안내")]
 		public UILabel __UI_Label_Info;
 
-		List<CommonDataClass.DC_FRIEND> dataList;
+		List<CommonDataClass.DC_FRIEND> dataList = new List<CommonDataClass.DC_FRIEND>();
 		ZENMETORSortState sortState;
 
 
