@@ -45,13 +45,13 @@ namespace Coma.OutGame.Friend
         }
 
         /// <summary>
-        /// Dictionary order is not guaranteed. The enumerator is only advanced index times, so
-        /// index 0 reads Current before any MoveNext, and index n returns the (n-1)th entry.
+        /// Dictionary order is not guaranteed. The enumerator is advanced index + 1 times, so
+        /// index n returns the nth entry.
         /// </summary>
         public static DC_SIMPLE_ACCOUNT getSimpleAccountByIndex(int index)
         {
             Dictionary<long, DC_SIMPLE_ACCOUNT>.Enumerator enumerator = dataDic.GetEnumerator();
-            for (int i = 0; i < index; ++i)
+            for (int i = 0; i <= index; ++i)
             {
                 if (enumerator.MoveNext() == false)
                 {
