@@ -211,14 +211,15 @@ namespace Coma.OutGame.Guild
             });
         }
 
-        /// <summary>
-        /// The callback is never invoked, so callers cannot chain on completion.
-        /// </summary>
         public static void Request_GuildPropertyChange(string guildName, string guildIntroduction, GuildJoinPermit guildJoinPermit, string guildComment, Action callback = null)
         {
             Action<JObject> onSuccess = delegate(JObject result)
             {
                 DataManager.Instance.guild.setGuildInfo(result["guildinfo"]);
+                if (callback != null)
+                {
+                    callback();
+                }
             };
             // The fixed 0 fills a slot in the argument list that this method never exposes.
             NetworkManager.Instance.Request(CMMCMsgType.GuildPropertyChange, onSuccess, null, new object[]
@@ -235,9 +236,11 @@ namespace Coma.OutGame.Guild
         {
             Action<JObject> onSuccess = delegate(JObject result)
             {
-                // On success only the local entry is removed. The callback is not called here
-                // either.
                 DataManager.Instance.guild.removeMyJoinReqList(guildKey);
+                if (callback != null)
+                {
+                    callback();
+                }
             };
             NetworkManager.Instance.Request(CMMCMsgType.GuildJoinWaitingCancel, onSuccess, new Action(GuildUILogic.processOnFail), new object[]
             {
@@ -283,6 +286,10 @@ namespace Coma.OutGame.Guild
             Action<JObject> onSuccess = delegate(JObject result)
             {
                 DataManager.Instance.guild.removeMember(userAUID);
+                if (callback != null)
+                {
+                    callback();
+                }
             };
 
             NetworkManager.Instance.Request(CMMCMsgType.GuildForceQuit, onSuccess, null, new object[]
@@ -298,6 +305,10 @@ namespace Coma.OutGame.Guild
                 // The success reply means the name is free; a taken name arrives as a failure and
                 // is not handled here.
                 SceneBase.ShowMessage(Localization.Get("UI.Guild.Create.CanToUseGuildName"), MessageBox.Type.OK, null);
+                if (callback != null)
+                {
+                    callback();
+                }
             };
             NetworkManager.Instance.Request(CMMCMsgType.GuildNameIsExists, onSuccess, null, new object[]
             {
