@@ -241,6 +241,8 @@ namespace Coma.OutGame
         public void UpdateItem(long uid)
         {
             this.uid = uid;
+            if (_itemInfo != null && _itemInfo.uid != uid)
+                _itemInfo = null;
 
             var info = itemInfo;
             if (info == null)
