@@ -531,7 +531,14 @@ namespace Coma.OutGame
             if (currentVillageTheme != null)
             {
                 // The old theme is destroyed before the lookup, so an unknown id or a failed load
-                // leaves no village at all.
+                // leaves no village at all. Heroes are detached first so they outlive the old theme.
+                for (int i = 0; i < masters.Length; i++)
+                {
+                    if (masters[i] != null)
+                    {
+                        masters[i].transform.parent = null;
+                    }
+                }
                 Destroy(currentVillageTheme);
                 currentVillageTheme = null;
             }
