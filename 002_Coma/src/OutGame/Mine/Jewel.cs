@@ -81,6 +81,7 @@ namespace Coma.OutGame.Mine {
             jewelAttribute.normalWindow.preEffect.SetActive(false);
             jewelAttribute.normalWindow.successEffect.SetActive(false);
             jewelAttribute.normalWindow.failEffect.SetActive(false);
+            jewelAttribute.normalWindow.modalCover.SetActive(false);
 
             // The popup instance is reused. Show clears the wait flags and coroutine handles
             // because afterClose stops all coroutines without nulling them, and a stale non-null
