@@ -221,7 +221,8 @@ namespace Coma.OutGame
 				int platformIndex = AppInfo.GetPlatformName() == "android" ? 0 : 1;
 				// The server version field holds platform entries separated by ';', android first;
 				// a string with no ';' has only index 0.
-				string version = versionText.Split(';')[platformIndex];
+				string[] versions = versionText.Split(';');
+				string version = versions[Math.Min(platformIndex, versions.Length - 1)];
 				int reqVersion = GetMajorMinorVersion(version);
 				int curVersion = GetMajorMinorVersion(AppInfo.GetClientVersion());
 				// Only major and minor are compared, so a newer required major or minor sends the
