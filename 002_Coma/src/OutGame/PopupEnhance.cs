@@ -61,6 +61,7 @@ namespace Coma.OutGame
 			if (itemUpgrade == null)
 			{
 				SceneBase.ShowMessage(Localization.Get("UI.Equipment.Enhancement.Impossible"), MessageBox.Type.OK, null);
+				this.callback = callback;
 				OnButtonNo();
 				return;
 			}
