@@ -120,6 +120,20 @@ namespace Coma.Tests
 			Assert.Equal("2", Label("Equipment/popupResult/label_valueLevel"));
 		}
 
+		// +1 stops at the item's max level: a grade-1 weapon grows to level 3 at most, however often +1 is pressed.
+		[Fact]
+		public void GrowingByOneStopsAtTheMaxLevel()
+		{
+			using var s = Gear(replies: ("LevelupItem", "{account_info: {g_money: 1200}, item_list: [{uid: 50, sid: 10, amount: 1, lv: 3}]}"));
+			Player.Program.Command("click Equipment/inventory/50");
+			Player.Program.Command("click Equipment/ItemCompare/growButton");
+			Player.Program.Command("click Equipment/popupGrow/plusOneButton");
+			Player.Program.Command("click Equipment/popupGrow/plusOneButton");
+			Assert.Equal("Lv.3", Label("Equipment/popupGrow/endLabel"));
+			Player.Program.Command("click Equipment/popupGrow/yes");
+			Assert.Equal("[50,3]", Args(s, "LevelupItem"));
+		}
+
 		// The comparison hides its sell button; where a tutorial step shows it, the item is sold at its price and leaves
 		// the inventory.
 		[Fact]

@@ -70,7 +70,7 @@ namespace Coma.OutGame
             
             EventDelegate.Set(plusOneButton.onClick, () => {
 
-                UpdateLevel(curLevel + 1);
+                UpdateLevel(Math.Min(curLevel + 1, maxLevel));
             });
 
             plusOneButton.isEnabled = true;
