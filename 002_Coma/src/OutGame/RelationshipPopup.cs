@@ -93,6 +93,8 @@ namespace Coma.OutGame
       // 마스터 유대감 정보가 있는지 확인
       if (relationship == null)
       {
+        uiElements.totalStar.value.text = ZENMETORTextUtil.currencyFormat(totalStar);
+        uiElements.totalLevel.value.text = ZENMETORTextUtil.currencyFormat(totalLevel);
         return;
       }
 
