@@ -127,7 +127,7 @@ namespace Coma.OutGame.SelectChapter
 			{
 				int index = BookTable.table.Count;
 				while (--index >= 0) {
-					int stageID = Singleton<DataManager>.Instance.GetLastClearedStageOfBook(BookTable.Get(index).ID);
+					int stageID = Singleton<DataManager>.Instance.GetLastClearedStageOfBook(BookTable.Get(index + 1).ID);
 					if (stageID != 0) {
 						return stageID;
 					}
