@@ -71,5 +71,16 @@ namespace Coma.Tests
 			Player.Program.Command("click Login/OnStartButtonClick");
 			Assert.Equal(7, (int)JObject.Parse(System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String((string)s.Sent("LoginEx").Last()["args"][2])))["auid"]);
 		}
+
+		// With no recommended server and the only one full at congestion 2, the server select still offers it.
+		[Fact]
+		public void LoginOffersAFullServerWhenAllAreFull()
+		{
+			using var s = new Session(r =>
+			{
+				r["GetServerGroupList"] = JObject.Parse("{ server_group_info: { '1': { sg_num: '1', sg_name: 'Local', sg_ip: '{server}', status: 1, congestion: 2, allow_new_account: 0 } }, recommended_server_group_num: 0 }");
+			}, false);
+			Assert.Equal("Local", Session.Label("Login/uiSelectServer/window/SingleAccount/server"));
+		}
 	}
 }

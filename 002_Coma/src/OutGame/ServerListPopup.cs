@@ -198,7 +198,8 @@ namespace Coma.OutGame
 		/// <summary>
 		/// Returns null when no server is active. Preference order: the recommended group for a new
 		/// account, or the last connected server otherwise; then the group of the highest-ranked
-		/// character; then a random server that is not both full and at congestion 2.
+		/// character; then a random server that is not both full and at congestion 2, or any
+		/// active server when all are.
 		/// </summary>
 		public ServerInfo SelectServer(bool newAccount)
 		{
@@ -230,6 +231,10 @@ namespace Coma.OutGame
 			if (serverInfo == null)
 			{
 				List<ServerInfo> list = this.activeServers.FindAll((ServerInfo server) => !server.full || server.congestion != 2);
+				if (list.Count == 0)
+				{
+					list = this.activeServers;
+				}
 				serverInfo = list[UnityEngine.Random.Range(0, list.Count)];
 			}
 			return serverInfo;
@@ -406,7 +411,7 @@ namespace Coma.OutGame
 			{
 				account.level
 			});
-			go.transform.localize("servername", server.name, new object[0]);
+			go.transform.localize("servername", (server == null) ? null : server.name, new object[0]);
 			UIButton component = go.GetComponent<UIButton>();
 			// Add, not Set, so a reused row keeps its earlier handlers as well as this one.
 			EventDelegate.Add(component.onClick, new EventDelegate.Callback(this.OnChangeAccountClick));
