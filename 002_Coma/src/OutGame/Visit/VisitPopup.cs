@@ -237,7 +237,10 @@ namespace Coma.OutGame.Visit
 				masters[i] = null;
 
 				if(i >= visitInfo.masters.Count)
+				{
+					masterAttributes.masterClicker[i].onClick.Clear();
 					continue;
+				}
 
 				Master master = Master.Get(visitInfo.masters[i].sid);
 				GameObject instance = ResourceManager.InstantiatePrefab(master.GetCostumePrefab(true));
@@ -256,7 +259,7 @@ namespace Coma.OutGame.Visit
 					masters[i] = lobbyMaster;
 				}
 
-				// Slots without hero data keep their previous click handler.
+				// Slots without hero data have their click handler cleared above.
 				EventDelegate.Set(masterAttributes.masterClicker[i].onClick, OnClickMasterSlot);
 			}
 		}
