@@ -110,7 +110,7 @@ namespace Coma.OutGame.Wifi {
 
 			item.SetInfo(info);
 			item.inviteActived = CheckCanInvite(info);
-			item.inviteEnabled = CheckCanMoreCheck();
+			item.inviteEnabled = item.inviteChecked || CheckCanMoreCheck();
 
 			if (reposition) {
 				grid.Reposition();
