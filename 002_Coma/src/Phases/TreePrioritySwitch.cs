@@ -64,7 +64,9 @@ namespace Coma.Phases
 
 				// Shifts the roll past this element's share so the next comparison starts from
 				// zero.
-				rand -= element.rate; //기준 갱신
+				if(element != null && element.rate > 0) {
+					rand -= element.rate; //기준 갱신
+				}
 			}
 
 			return node;
