@@ -149,7 +149,8 @@ namespace Coma
 			{
 				//パッチあり
 				PatchFile patch = instance.patchInfo.files[path];
-				json = Encoding.UTF8.GetString(patch.ReadData());
+				byte[] patchData = patch.ReadData();
+				json = patchData != null ? Encoding.UTF8.GetString(patchData) : null;
 			}
 			else
 			{
