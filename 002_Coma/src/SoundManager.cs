@@ -154,6 +154,7 @@ namespace Coma
 			if (bgmSource != null)
 			{
 				bgmSource.Stop();
+				bgmSource.clip = null;
 			}
 		}
 
