@@ -4,8 +4,8 @@ namespace Coma {
 		public static string[] Slice( this string[] tokens, int begin ){
 
 			// Clamping to Length - 1 means a begin past the end still returns the last element; an
-			// empty array makes this -1.
-			begin = UnityEngine.Mathf.Clamp(begin,0,tokens.Length-1);
+			// empty array keeps this at 0.
+			begin = UnityEngine.Mathf.Clamp(begin,0,UnityEngine.Mathf.Max(0,tokens.Length-1));
 
 			string[] slice = new string[tokens.Length-begin];
 
