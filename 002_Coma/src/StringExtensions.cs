@@ -134,9 +134,8 @@ namespace Coma {
 		public static string ExtractFirst( this string _this, string head, string tail ){
 			
 			int headIndex = _this.IndexOf( head );
-			// Tail is searched from headIndex, not after head, so when head and tail share
-			// characters the first match can fall inside head.
-			int tailIndex = (headIndex >= 0) ? _this.IndexOf( tail, headIndex ) : -1;
+			// Tail is searched from the end of head, so the first match cannot fall inside head.
+			int tailIndex = (headIndex >= 0) ? _this.IndexOf( tail, headIndex + head.Length ) : -1;
 			
 			// Either marker missing yields an empty string rather than the whole text.
 			if ( headIndex < 0 || tailIndex < 0 ) {
