@@ -197,15 +197,17 @@ namespace Coma
 		private void UpdateTicks(float delta)
 		{
 			if (ticks == null) return;
-			for (int i = 0; i < ticks.Count; i++)
+			List<TimerTick> current = new List<TimerTick>(ticks);
+			for (int i = 0; i < current.Count; i++)
 			{
-				if (ticks[i].Update(delta))
+				if (ticks == null || !ticks.Contains(current[i])) continue;
+				if (current[i].Update(delta) && ticks != null)
 				{
-					ticks.RemoveAt(i--);
+					ticks.Remove(current[i]);
 				}
 			}
 			// A null list means no ticks; Add methods create it again on demand.
-			if (ticks.Count == 0) ticks = null;
+			if (ticks != null && ticks.Count == 0) ticks = null;
 		}
 		public TimerView AddView(object id)
 		{
