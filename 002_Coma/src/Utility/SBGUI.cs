@@ -208,9 +208,8 @@ namespace Coma.Utility {
 
 				// A null filter shows every record.
 				if( filter == null || filter( record ) ) {
-					// The prefab is loaded by its ToString name rather than cloned from the
-					// reference.
-					GameObject item = ResourceManager.InstantiatePrefab( itemPrefab.ToString() );
+					// The item is cloned from the prefab reference.
+					GameObject item = UnityEngine.Object.Instantiate( itemPrefab ) as GameObject;
 
 					if( item != null ) {
 						item.transform.parent		= grid.transform;
