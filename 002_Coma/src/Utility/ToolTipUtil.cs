@@ -317,7 +317,7 @@ namespace Coma.Utility
             itemInfo.sid = item.ID;
             // The upgrade level is set to the master's start grade, so the stars show the grade
             // the master begins at.
-            itemInfo.u_lv = Master.Get(item.itemParam01).startGrade;
+            itemInfo.u_lv = Master.Get(item.itemParam01)?.startGrade ?? itemInfo.u_lv;
 
             data.setDescription(parent, "ItemDescription");
             var master = Master.Get(item.itemParam01);
