@@ -203,7 +203,7 @@ namespace Coma
                         congestion = 0;
                         break;
                     case 2: // 점검중
-                        status = 1;
+                        status = 2;
                         congestion = 0;
                         break;
                     case 3: // 서버다운
