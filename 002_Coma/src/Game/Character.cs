@@ -279,16 +279,16 @@ namespace Coma.Game
         {
             // A stars value of 99 skips the star-based gating, both here and in SetAbility.
             if (stars != 99) {
-                var gconpos = GetComponents<ActorSkill>();
-                for (int i = 0; i < gconpos.Length; ++i) {
-                    var gconpo = gconpos[i];
-                    int index = gconpo.index;
+                var skills = GetComponents<ActorSkill>();
+                for (int i = 0; i < skills.Length; ++i) {
+                    var skill = skills[i];
+                    int index = skill.index;
                     if (index == 3) { 
-                        gconpo.opened = true;
+                        skill.opened = true;
                     } else { 
                         // The skill with index 3 is always open. Other skills open up to stars −
                         // 1, so 2 stars opens indices 0 and 1.
-                        gconpo.opened = index <= (int)stars - 1;
+                        skill.opened = index <= (int)stars - 1;
                     }
                 }
             }

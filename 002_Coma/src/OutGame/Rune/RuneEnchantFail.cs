@@ -22,7 +22,7 @@ namespace Coma.OutGame.Rune
             // Event
             {
                 // This only opens the popup. The event carries no data that is used.
-                EventManager.Add<Rune_EnchantFailOpen>(OnEhcnahtFailOpen);
+                EventManager.Add<Rune_EnchantFailOpen>(OnEnchantFailOpen);
             }
 
             // Start()를 호출하기 위해 일단 active 합니다.
@@ -32,7 +32,7 @@ namespace Coma.OutGame.Rune
 
         // Event --------------------------------------------------
 
-        private void OnEhcnahtFailOpen(Rune_EnchantFailOpen e)
+        private void OnEnchantFailOpen(Rune_EnchantFailOpen e)
         {
             Show();
         }
