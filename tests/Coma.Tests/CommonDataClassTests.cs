@@ -9,7 +9,7 @@ namespace Coma.Tests
 {
 	public class CommonDataClassTests
 	{
-		// Job 107: reflective access by property name, as the client's DataExtensions uses it.
+		// Reflective access by property name, as the client's DataExtensions uses it.
 		[Fact]
 		public void RowGetsSetsAndTypesPropertiesByName()
 		{
@@ -26,7 +26,7 @@ namespace Coma.Tests
 			Assert.False(new DC_ACCOUNT_INFO(1).GetValidData());
 		}
 
-		// Job 108: the registry knows every row class of the library by name.
+		// The registry knows every row class of the library by name.
 		[Fact]
 		public void RegistryCreatesEveryRowClassByNameAndSplitsItIntoNameAndKeys()
 		{
@@ -78,7 +78,7 @@ namespace Coma.Tests
 			Assert.Throws<ArgumentException>(() => util.SetDataClassProperty("DC_NICKNAME", new HashSet<string>(), new Dictionary<string, Type>()));
 		}
 
-		// Job 109: account rows.
+		// Account rows.
 		[Fact]
 		public void SimpleAccountSummarisesLevelAndTeamSlots()
 		{
@@ -110,7 +110,7 @@ namespace Coma.Tests
 			Assert.Equal((0, 50, 0), (cp.t_s1_cp, cp.t_s2_cp, cp.t_s3_cp));
 		}
 
-		// Job 110: character, item and transcend rules.
+		// Character, item and transcend rules.
 		[Fact]
 		public void CharacterTranscendPointsAndItemSlots()
 		{
@@ -154,7 +154,7 @@ namespace Coma.Tests
 			Assert.Throws<FormatException>(() => inv.UnequipItem(3));
 		}
 
-		// Job 111: progress rows.
+		// Progress rows.
 		[Fact]
 		public void TutorialFlagsPackIntoThreeWords()
 		{
@@ -194,7 +194,7 @@ namespace Coma.Tests
 			Assert.Equal("5,12,5", cnt.refundable_muids);
 		}
 
-		// Job 112: social rows.
+		// Social rows.
 		[Fact]
 		public void FriendInfoResetsDailyCounters()
 		{
@@ -204,7 +204,7 @@ namespace Coma.Tests
 			Assert.Equal((0, 0, 0, "", now), (f.recv_freq_del_day, f.sent_freq_del_day, f.friend_del_day, f.del_day_f_uids, f.utime));
 		}
 
-		// Job 113: mode rows.
+		// Mode rows.
 		[Fact]
 		public void ModeRowsResetRankAndDailyPlaysAndReadOadMaps()
 		{
@@ -231,7 +231,7 @@ namespace Coma.Tests
 			Assert.Equal((1200, "k", true), (copy.elo, copy.currentBattleKey, copy.isAttack));
 		}
 
-		// Job 114: event settings keep their key when initialised again.
+		// Event settings keep their key when initialised again.
 		[Fact]
 		public void EventSettingInitializeKeepsItsKey()
 		{
@@ -240,7 +240,7 @@ namespace Coma.Tests
 			Assert.Equal(((object)44L, 3, 2, 5, "5,10;7,1"), (s.GetUniqueKey(), s.day, s.conditionType, s.conditionParam, s.reward));
 		}
 
-		// Job 115: a cleared receipt reads as neither purchased nor consumed.
+		// A cleared receipt reads as neither purchased nor consumed.
 		[Fact]
 		public void ReceiptClearResetsToUnknownState()
 		{
@@ -249,7 +249,7 @@ namespace Coma.Tests
 			Assert.Equal(("", -1, -1, 0), (r.orderid, r.purchasestate, r.consumptionstate, r.goodsnumber));
 		}
 
-		// Job 116: rewards merge; the account's buff JSON reads as the client parses it.
+		// Rewards merge; the account's buff JSON reads as the client parses it.
 		[Fact]
 		public void RewardsMergeAndBuffsParseFromAccountJson()
 		{

@@ -13,7 +13,7 @@ namespace Coma.Tests
 		static readonly string Resources = Host.DataFolder;
 
 		/// <summary>
-		/// Job 103: FileWriter packs the shipped CSVs, reads the file back and checks every row; the
+		/// FileWriter packs the shipped CSVs, reads the file back and checks every row; the
 		/// result is the committed table.bytes, and GameTable serves its rows to the table classes.
 		/// </summary>
 		[Fact]

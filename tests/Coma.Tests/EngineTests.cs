@@ -92,7 +92,7 @@ namespace Coma.Tests
 			Assert.Same(copy.transform.Find("probe"), probe.transform);
 		}
 
-		// Job 105: the project's own engine checks in src/Test run on the stand-in and print nothing.
+		// The project's own engine checks in src/Test run on the stand-in and print nothing.
 		[Fact]
 		public void ProjectEngineChecksRunSilently()
 		{

@@ -33,7 +33,7 @@ namespace Coma.Tests
 
 		static string Icon(string path) => Host.Find(path + "/icon").GetComponent<UISprite>().spriteName;
 
-		// Job 78: Items fits the first master; a tapped weapon is compared alone and equipped into the weapon slot, then
+		// Items fits the first master; a tapped weapon is compared alone and equipped into the weapon slot, then
 		// unequipped from there, each as the server's master row says.
 		[Fact]
 		public void ItemsEquipsAWeaponOnTheMasterAndUnequipsIt()
@@ -151,7 +151,7 @@ namespace Coma.Tests
 			Assert.Null(Host.Find("Equipment/inventory/70"));
 		}
 
-		// Job 79: the bulk sale takes the tapped items, counts them and their price, and sells them in one request.
+		// The bulk sale takes the tapped items, counts them and their price, and sells them in one request.
 		[Fact]
 		public void BulkSaleSellsThePickedItems()
 		{
@@ -167,7 +167,7 @@ namespace Coma.Tests
 			Assert.Equal("0/50", Label("Equipment/popupSelectSell/countLabel"));
 		}
 
-		// Job 80: five weapons of grade 1 fuse for 1000 gold; the fusion fails, keeping one material, and the other four
+		// Five weapons of grade 1 fuse for 1000 gold; the fusion fails, keeping one material, and the other four
 		// are bought back at their restore price.
 		[Fact]
 		public void AFailedFusionIsRecovered()
@@ -189,7 +189,7 @@ namespace Coma.Tests
 			Assert.NotNull(Host.Find("Equipment/inventory/73"));
 		}
 
-		// Job 81: with materials of a grade picked, the package shows what that grade's fusion may give and how likely.
+		// With materials of a grade picked, the package shows what that grade's fusion may give and how likely.
 		[Fact]
 		public void ThePackageShowsAFusionsPossibleResults()
 		{

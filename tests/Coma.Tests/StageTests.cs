@@ -77,7 +77,7 @@ namespace Coma.Tests
 			Assert.Equal((int)StageResultType.WIN_1STAR, (int)StoryTests.Result(s, "EndStage")["result"]);
 		}
 
-		// Job 104: the play camera's track follows the controlled master, kept at the play camera's offset.
+		// The play camera's track follows the controlled master, kept at the play camera's offset.
 		[Fact]
 		public void ThePlayCameraFollowsTheControlledMaster()
 		{
@@ -101,7 +101,7 @@ namespace Coma.Tests
 			Assert.Equal(30f, hitted);
 		}
 
-		// Job 85: story stage 105's map holds a survival, whose spawner keeps two enemies on the field while it lasts and
+		// Story stage 105's map holds a survival, whose spawner keeps two enemies on the field while it lasts and
 		// sends no more once the player quits.
 		[Fact]
 		public void SurviveStageSpawnsUpToItsCapOnlyWhileSurviving()
@@ -118,7 +118,7 @@ namespace Coma.Tests
 			Assert.Single(Field.instance.enemies);
 		}
 
-		// Job 89: story stage 106's map holds a defense, whose wave comes from its spawner; it is lost when every tower
+		// Story stage 106's map holds a defense, whose wave comes from its spawner; it is lost when every tower
 		// that it guards falls.
 		[Fact]
 		public void DefenseStageIsLostWhenEveryObjectiveTowerDies()
@@ -157,7 +157,7 @@ namespace Coma.Tests
 			Assert.Equal(UIStageResult.Win, stage.stageResult);
 		}
 
-		// Job 92: the LAN arena's map (stage 3003) holds a lane PvP, started here as its Wi-Fi room starts it (the room's
+		// The LAN arena's map (stage 3003) holds a lane PvP, started here as its Wi-Fi room starts it (the room's
 		// invite needs a native plugin): a hit on a master turns its side's towers on the attacker; the lane opens tower by
 		// tower, kills count, and the enemy nexus wins it; a peer whose camp is not the server's sees the result the other
 		// way round.
@@ -191,7 +191,7 @@ namespace Coma.Tests
 			Assert.Equal(UIStageResult.Lose, stage.stageResult);
 		}
 
-		// The training ground (job 73), from a master's detail: the chosen master plays at level 1 with five stars, and
+		// The training ground, from a master's detail: the chosen master plays at level 1 with five stars, and
 		// the account's record stays; quitting goes back to the master.
 		[Fact]
 		public void TrainingStagePlaysTheChosenMasterAtLevelOneWithFiveStarsAndLeavesTheAccountsRecord()

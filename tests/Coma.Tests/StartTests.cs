@@ -47,7 +47,7 @@ namespace Coma.Tests
 			File.Delete(file);
 		}
 
-		// The server select (job 3): the notices are listed; the account list picks an account on the server, the server
+		// The server select: the notices are listed; the account list picks an account on the server, the server
 		// list's tab lists the servers and one picked comes with its account there, which the start logs in to.
 		[Fact]
 		public void LoginListsNoticesAndPicksAccountAndServer()

@@ -109,7 +109,7 @@ namespace Coma.Tests
 			Assert.Equal(102, SelectChapterGlobals.currentInfo.getSelectedStage());
 		}
 
-		// A win that draws a bonus mission (job 87): the result's button starts the mission on its own map, where each
+		// A win that draws a bonus mission: the result's button starts the mission on its own map, where each
 		// enemy killed adds the mission's value to its gold.
 		[Fact]
 		public void AWinThatDrawsABonusMissionStartsItFromTheResult()
@@ -232,7 +232,7 @@ namespace Coma.Tests
 		}
 
 		// Behind its closed hours (the test opens them, as the hunt's hours would), Enter starts the hunt with the team on its
-		// map (jobs 69, 86): the 30th hit on the Linka sets off the fever, which drains; the treasure's points stop at their cap
+		// map: the 30th hit on the Linka sets off the fever, which drains; the treasure's points stop at their cap
 		// (10); the Linka's fall starts the exit countdown, whose end wins the hunt; its result goes back to the hunt.
 		[Fact]
 		public void TreasureHuntPlaysOnItsMapFromItsEntry()

@@ -6,7 +6,7 @@ namespace Coma.Tests
 {
 	public class ToolTests
 	{
-		// Job 106: what the project logs through its Debug wrapper and its Console reaches the engine's log, and a
+		// What the project logs through its Debug wrapper and its Console reaches the engine's log, and a
 		// scene's SBLogCallback lists it on screen in the colour of its kind; the compiled-out Log shows nothing.
 		[Fact]
 		public void TheProjectsLogsAreListedOnScreenInTheirColours()
