@@ -178,6 +178,21 @@ namespace Coma.Tests
 		}
 
 		[Fact]
+		public void OadMyInfoShowsTheServersRankWhenThePlayerIsNotInTheList()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["AccountOadLog"] = new JObject();
+				r["OadRankingListRequest"] = JObject.Parse("{rankInfoList:[{auid:7,elo:1500}],myRank:42}");
+			});
+			Command("click Lobby/OnOADButton");
+			Command("wait 3");
+			Command("click OAD/__UI_childUIs0/UIButton_MyInfo");
+			Assert.Equal("42", Label("OAD/__UI_childUIs7/UILabel_RankingValue"));
+		}
+
+		[Fact]
 		public void OadCollectsTheRankRewardOfYesterdaysAttack()
 		{
 			using var s = new Session(r =>

@@ -609,7 +609,7 @@ namespace Coma.Data.OAD
             {
                 ranking = -1;
                 long myRanking;
-                if (result["myrank"] != null && long.TryParse(result["myrank"].ToString(), out myRanking) == true)
+                if (result["myRank"] != null && long.TryParse(result["myRank"].ToString(), out myRanking) == true)
                 {
                     ranking = myRanking;
                 }
