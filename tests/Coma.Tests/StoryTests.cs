@@ -178,6 +178,17 @@ namespace Coma.Tests
 			Assert.Equal(new JArray(101, 2), Args(s, "GetStageResult"));
 		}
 
+		// The sweep's gems take an item slot; its gold, shown apart, takes none.
+		[Fact]
+		public void ASweepShowsItsGemsInAnItemSlotAndItsGoldApart()
+		{
+			using Session s = Story("{sid: 101, clr_state: 6, dp_cnt: 0}", ", act_pts: 12");
+			s.Reply("GetStageResult", JObject.Parse("{stage_info: {sid: 101, clr_state: 6, dp_cnt: 1}, gr_reward_delta: [{type: 4, amount: 5}, {type: 3, amount: 100}]}"));
+			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_CleanUp");
+			Player.Program.Command("wait 3");
+			Assert.Equal("resource_4", Host.Find("SelectChapter/ResultSweep/InfoArea/Reward/Item/1/rewardPrefab(Clone)/UISprite_Icon").GetComponent<UISprite>().spriteName);
+		}
+
 		// A team slot's button lists the masters; the one picked goes to the server in the whole slot set (base64 JSON)
 		// and, once answered, shows in that slot.
 		[Fact]

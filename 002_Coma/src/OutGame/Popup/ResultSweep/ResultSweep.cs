@@ -103,7 +103,7 @@ namespace Coma.OutGame.Popup.ResultSweep
 			var tweeners = this.transform.GetComponentsInChildren<UITweener>();
 			for (int i=0;i<tweeners.Length; i++)
 			{
-				tweeners[i].ignoreTimeScale = false;
+				tweeners[i].ignoreTimeScale = true;
 			}
 
 			//---------------------------------------------------
@@ -152,7 +152,7 @@ namespace Coma.OutGame.Popup.ResultSweep
 			this.sweepCallback = sweepCallback;
 
 			// 돈이 빠진 리워드만 추린다. - 젬은 돈 위치에 가능하지만 아이템 리워드 쪽에 출력해야 한다.
-			rewardInfos = this.data.rewardInfos.FindAll(x => x.type != CommonDataClass.GameResourceType.CASH_MONEY);
+			rewardInfos = this.data.rewardInfos.FindAll(x => x.type != CommonDataClass.GameResourceType.GAME_MONEY);
 
 			// The base show runs before reset and SetData, so the popup is active when tweeners
 			// replay and the timed steps are scheduled.
