@@ -402,7 +402,7 @@ namespace Coma.Tests
 		}
 
 		// Guild admin, as its master: a join request accepted (the guild reloads); from the member menu a member is made
-		// elder, who can't be kicked, made member again and kicked after confirming.
+		// elder, who can't be kicked, made member again and kicked after confirming, today's first kick.
 		[Fact]
 		public void GuildAdminMembers()
 		{
@@ -412,6 +412,8 @@ namespace Coma.Tests
 				r["GuildJoinPermit"] = new JObject();
 				r["GuildDelegation"] = JObject.Parse("{'delegation_auid':9,'delegation_power':3}");
 				r["GuildForceQuit"] = new JObject();
+				r["GuildInfo"]["guildinfo"]["forcequitcount"] = 3;
+				r["GuildInfo"]["guildinfo"]["lastforcequitdate"] = "2020-01-01T00:00:00Z";
 			});
 			string config = "Guild/GameObject_Config", kim = config + "/SBBUIScrollView_GuildMember/__UI_ItemRenderer(Clone)";
 			Do("click Lobby/OnGuildButton", "wait 2", "click Guild/TabButton_Config");
@@ -431,6 +433,23 @@ namespace Coma.Tests
 			Do("click " + kim + "/UIButton_Command", "click Guild/MemberMenu/UIButton_Kick", "click Guild/MessageBox(Clone)/button_yes");
 			Assert.Equal("[9]", Args(s, "GuildForceQuit"));
 			Assert.Equal("1/20", Label(config + "/UILabel_GuildMemberCount"));
+			// The kicks of an earlier day don't count: this is today's first.
+			Assert.Equal(1, DataManager.Instance.guild.getCurrentForceQuitCount());
+		}
+
+		// The member menu opens at the row whose command was tapped.
+		[Fact]
+		public void GuildMemberMenuOpensAtTheTappedRow()
+		{
+			using var s = Member(1, r =>
+			{
+				r["GuildInfo"]["memberlist"].Value<JArray>().Add(JObject.Parse("{'auid':10,'level':4,'contribute':20}"));
+				r["GuildInfo"]["sa"].Value<JArray>().Add(JObject.Parse("{'owner_uid':10,'name':'Lee'}"));
+			});
+			// Rows: Kim, my own, Lee.
+			string lee = "Guild/GameObject_Config/SBBUIScrollView_GuildMember/__UI_ItemRenderer(Clone)#3/UIButton_Command";
+			Do("click Lobby/OnGuildButton", "wait 2", "click Guild/TabButton_Config", "click " + lee);
+			Assert.Equal(Host.Find(lee).transform.position, Host.Find("Guild/MemberMenu").transform.position);
 		}
 
 		// Guild settings, as its master: the notice edited in its pop-up, then free joining switched off; each sends the

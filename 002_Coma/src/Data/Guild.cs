@@ -145,8 +145,9 @@ namespace Coma.Data
 		public void removeMember(long userAUID)
 		{
 			// The kick counter is bumped locally so getCurrentForceQuitCount reflects the kick
-			// without a refetch.
-			guild.forcequitcount++;
+			// without a refetch; a count from an earlier day starts again at this kick.
+			guild.forcequitcount = getCurrentForceQuitCount() + 1;
+			guild.lastforcequitdate = NetworkManager.Instance.ServerUtcNow;
 			guildMemberList.RemoveAll(x => x.auid == userAUID);
 
 			EventManager.Send<Guild_UpdateDataGuild>(new Guild_UpdateDataGuild());

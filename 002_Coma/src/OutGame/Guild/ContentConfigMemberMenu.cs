@@ -229,11 +229,11 @@ namespace Coma.OutGame.Guild
 		}
 		private void open()
 		{
-			// Selection moves to the background before activation, so the first Update's focus
-			// check keeps the menu open instead of closing it at once.
-			UICamera.selectedObject = this.uiElements.UISprite_BG.gameObject;
 			base.gameObject.SetActive(true);
 			this.updateScreen();
+			// Selection moves to the background after the layout, which places the menu at the
+			// selected row, and before the first Update, whose focus check then keeps it open.
+			UICamera.selectedObject = this.uiElements.UISprite_BG.gameObject;
 		}
 		private void close()
 		{
