@@ -197,6 +197,28 @@ namespace Coma.Tests
 			Assert.Equal(Localization.Format("Glossary.Common.Level", 6), Label("WarriorPerform/WarriorPerformNotification/__UI_Label_Level"));
 		}
 	
+		// A master whose hours run out while the scene is open is taken back at the next change of the slots, here the
+		// cash slot's purchase.
+		[Fact]
+		public void WarriorPerformTakesBackAMasterWhoseHoursRunOutWhileItIsOpen()
+		{
+			using var s = new Session(r =>
+			{
+				Account(r);
+				r["GetWarriorPerformReward"] = JObject.Parse("{warrior_perform_info:{owner_uid:1,slot2:0},char_list:[{sid:1001,lv:6,exp:0}]}");
+			});
+			string sent = Coma.Network.NetworkManager.Instance.ServerUtcNow.AddHours(-Coma.OutGame.WarriorPerform.WarriorPerformGlobals.getHour(1)).AddSeconds(3).ToString("o");
+			string slot1 = "owner_uid:1,slot1:1001,f1_uid:7,s1_type:1,s1_time:'" + sent + "'";
+			s.Reply("GetWarriorPerform", JObject.Parse("{warrior_perform_info:{" + slot1 + ",slot2:-1}}"));
+			s.Reply("UnlockWarriorPerformSlot", JObject.Parse("{warrior_perform_info:{" + slot1 + ",slot2:0}}"));
+			Mode(5);
+			Assert.Empty(s.Sent("GetWarriorPerformReward"));
+			System.Threading.Thread.Sleep(3000);
+			Command("click WarriorPerform/__UI_childUIs0/__UI_LockedCash");
+			Command("click WarriorPerform/__UI_childUIs4/__UI_Button_OK");
+			Assert.Single(s.Sent("GetWarriorPerformReward"));
+		}
+
 		// The locked cash slot's tap opens the slot buy at its price; OK buys it and the slot opens.
 		[Fact]
 		public void WarriorPerformBuysTheLockedCashSlot()

@@ -77,13 +77,10 @@ namespace Coma.OutGame.WarriorPerform
             if (ignoreGetWarriorPerformReward)
                 return;
 
-            // Set before the request so update events raised while it is in flight cannot send a
-            // second claim.
-            ignoreGetWarriorPerformReward = true;
-
             if (WarriorPerformGlobals.checkWarriorPerformDone()) {
-                // The lock is released only when the request succeeds; with no finished slot it
-                // stays set until the next load.
+                // Set before the request so update events raised while it is in flight cannot
+                // send a second claim; released only when the request succeeds.
+                ignoreGetWarriorPerformReward = true;
                 WarriorPerformUILogic.Request_WarriorPerformGetReward(()=> { ignoreGetWarriorPerformReward = false; });
             }
         }
