@@ -172,10 +172,10 @@ namespace Coma {
 		
 		public static float ToFloat( this string _this ){
 
-			// Same digit rule as ToInt, so the result is always a whole number.
-			string numbers = System.Text.RegularExpressions.Regex.Match( _this, @"\d+" ).Value;
+			// The first number with its sign and fraction is read, so "-3.5" gives -3.5.
+			string numbers = System.Text.RegularExpressions.Regex.Match( _this, @"-?\d*\.?\d+" ).Value;
 
-			return	string.IsNullOrEmpty(numbers) ? 0 : float.Parse(numbers);
+			return	string.IsNullOrEmpty(numbers) ? 0 : float.Parse(numbers, System.Globalization.CultureInfo.InvariantCulture);
 		}
 	
 		public static string ToHex( this string _this ){

@@ -71,6 +71,17 @@ namespace Coma.Tests
 			Assert.False(root.playing);
 		}
 
+		// A number made from text keeps its sign and fraction.
+		[Fact]
+		public void MakeNumberFromStringKeepsTheSignAndTheFraction()
+		{
+			GameObject tree = Tree();
+			MakeNumberFromString make = Add<MakeNumberFromString>(tree, n => n.source = new NodeInputString { constant = "-1.5" });
+			tree.SetActive(true);
+			make.Execute();
+			Assert.Equal(-1.5f, (float)make.value);
+		}
+
 		[Fact]
 		public void TriggerStartsItsBranchOnItsEventUntilTheTreeIsTerminated()
 		{
