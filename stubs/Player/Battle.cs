@@ -112,7 +112,8 @@ namespace Player
 				// The abyss's waves (each reported when its enemies are gone) and objectives.
 				if (stage is AbyssStage abyss)
 					abyss.waves.AddRange(Enumerable.Range(0, 2).Select(i => new DefenseStage.WaveInfo { spawnIndex = "0" }));
-				// The survival's spawner, two enemies at a time; the defense's one wave, and the two towers it guards.
+				// The survival's spawner, two enemies at a time; the defense's one wave, its two spawners, and the two towers
+				// it guards.
 				else if (stage is SurviveStage survive)
 				{
 					survive.surviveAttributes.maxEnemies = 2;
@@ -122,6 +123,7 @@ namespace Player
 				{
 					defense.waves.Add(new DefenseStage.WaveInfo { actor = "wave1", spawnIndex = "0" });
 					Child<DefenseSpawn>(mode.transform, "spawn", "");
+					Child<DefenseSpawn>(mode.transform, "spawn2", "").index = 1;
 					defense.objectives = new[] { new Stage.Objective { towers = Enumerable.Range(0, 2).Select(i => PlaceTower(mode, "Tower" + i, "Tower", Actor.Camp.Allies, -2f - i)).ToArray() } };
 				}
 				// The treasure hunt's two treasure pieces.

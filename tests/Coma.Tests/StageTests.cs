@@ -157,6 +157,28 @@ namespace Coma.Tests
 			Assert.Equal(UIStageResult.Win, stage.stageResult);
 		}
 
+		// A wave that every spawner sends (-1) counts each spawner's pass: two spawners sending two minions each, seconds
+		// apart, are not beaten by the first two.
+		[Fact]
+		public void DefenseWaveOfEverySpawnerIsWonOnlyOnceEachHasSentItsMinions()
+		{
+			using Session s = StoryTests.Story("{sid: 106, clr_state: 0}", ", max_stage: '{\\'1\\':105}'", 106);
+			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_Play");
+			DefenseStage stage = UnityEngine.Object.FindObjectOfType<DefenseStage>();
+			stage.waves[0].spawnIndex = "-1,-1";
+			stage.waves[0].spawnInterval = 5f;
+			Player.Program.Command("wait 3");
+			Host.RunFor(2f);
+			Master player = Field.instance.players[0];
+			Assert.Equal(2, Field.instance.enemies.Count);
+			Field.instance.enemies.ToList().ForEach(e => Kill(player, e));
+			Assert.True(stage.IsState(Stage.State.Play));
+			Host.RunFor(5f);
+			Assert.Equal(2, Field.instance.enemies.Count);
+			Field.instance.enemies.ToList().ForEach(e => Kill(player, e));
+			Assert.Equal(UIStageResult.Win, stage.stageResult);
+		}
+
 		// The LAN arena's map (stage 3003) holds a lane PvP, started here as its Wi-Fi room starts it (the room's
 		// invite needs a native plugin): a hit on a master turns its side's towers on the attacker; the lane opens tower by
 		// tower, kills count, and the enemy nexus wins it; a peer whose camp is not the server's sees the result the other

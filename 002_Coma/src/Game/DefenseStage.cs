@@ -244,9 +244,13 @@ namespace Coma.Game
 				var spawn = FieldElements.Get<FieldActors>(waveInfo.actor);
 				if (spawn != null)
 				{
-					// Expected spawns = actors in the group × entries in spawnIndex, e.g. 3 actors
-					// and "0,1" give 6; each entry is one spawner pass over the group.
-					progress.minionSpawnCount = spawn.elements.Length * waveInfo.spawnIndex.Split(',').Length;
+					// Expected spawns = actors in the group × spawner passes, e.g. 3 actors and "0,1"
+					// give 6; each entry is one spawner pass over the group, and -1 one pass by every
+					// spawner.
+					int passes = 0;
+					foreach (var token in waveInfo.spawnIndex.Split(','))
+						passes += System.Convert.ToInt32(token) == -1 ? FindObjectsOfType<DefenseSpawn>().Length : 1;
+					progress.minionSpawnCount = spawn.elements.Length * passes;
 				}
 
 				EventManager.Send<Game.Event.StartWave>(new Game.Event.StartWave(waveIndex, waveInfo.spawnIndex, waveInfo.actor, waveInfo.spawnInterval), false);
