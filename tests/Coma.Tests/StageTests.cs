@@ -136,19 +136,27 @@ namespace Coma.Tests
 			Assert.Equal((int)StageResultType.LOSE, (int)StoryTests.Result(s, "EndStage")["result"]);
 		}
 
+		// Story stage 106's defense, its one wave sent from the spawners that spawnIndex names, its passes 5 s apart; two
+		// seconds into the wave.
+		static (Session, DefenseStage, Master) DefenseWave(string spawnIndex)
+		{
+			Session s = StoryTests.Story("{sid: 106, clr_state: 0}", ", max_stage: '{\\'1\\':105}'", 106);
+			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_Play");
+			DefenseStage stage = UnityEngine.Object.FindObjectOfType<DefenseStage>();
+			stage.waves[0].spawnIndex = spawnIndex;
+			stage.waves[0].spawnInterval = 5f;
+			Player.Program.Command("wait 3");
+			Host.RunFor(2f);
+			return (s, stage, Field.instance.players[0]);
+		}
+
 		// A defense's last wave that sends its minions some seconds apart is won only once every minion that it sends is
 		// dead, not when the field is empty between two of them.
 		[Fact]
 		public void DefenseStageIsWonOnlyOnceItsLastWaveHasSentAndLostEveryMinion()
 		{
-			using Session s = StoryTests.Story("{sid: 106, clr_state: 0}", ", max_stage: '{\\'1\\':105}'", 106);
-			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_Play");
-			DefenseStage stage = UnityEngine.Object.FindObjectOfType<DefenseStage>();
-			stage.waves[0].spawnIndex = "0,0";
-			stage.waves[0].spawnInterval = 5f;
-			Player.Program.Command("wait 3");
-			Host.RunFor(2f);
-			Master player = Field.instance.players[0];
+			var (s, stage, player) = DefenseWave("0,0");
+			using var session = s;
 			Kill(player, Field.instance.enemies.Single());
 			Assert.True(stage.IsState(Stage.State.Play));
 			Host.RunFor(5f);
@@ -162,14 +170,8 @@ namespace Coma.Tests
 		[Fact]
 		public void DefenseWaveOfEverySpawnerIsWonOnlyOnceEachHasSentItsMinions()
 		{
-			using Session s = StoryTests.Story("{sid: 106, clr_state: 0}", ", max_stage: '{\\'1\\':105}'", 106);
-			Player.Program.Command("click SelectChapter/PopupStage/__UI_Button_Play");
-			DefenseStage stage = UnityEngine.Object.FindObjectOfType<DefenseStage>();
-			stage.waves[0].spawnIndex = "-1,-1";
-			stage.waves[0].spawnInterval = 5f;
-			Player.Program.Command("wait 3");
-			Host.RunFor(2f);
-			Master player = Field.instance.players[0];
+			var (s, stage, player) = DefenseWave("-1,-1");
+			using var session = s;
 			Assert.Equal(2, Field.instance.enemies.Count);
 			Field.instance.enemies.ToList().ForEach(e => Kill(player, e));
 			Assert.True(stage.IsState(Stage.State.Play));
